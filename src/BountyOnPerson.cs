@@ -1,0 +1,8 @@
+/// <summary>
+/// Bounty amount owed by a single character.
+/// </summary>
+public class BountyOnPerson
+{
+    public BaseClass Character;
+    public int Amount;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// TOTAL is 3, one past BOTTOM, and is not a row.
+/// </summary>
+public enum CombatPositionRow
+{
+	TOP,
+	MIDDLE,
+	BOTTOM,
+	TOTAL
+}

@@ -1,0 +1,36 @@
+/// <summary>
+/// NONE is 28 and TOTAL is 29, so a loop up to TOTAL includes NONE.
+/// </summary>
+public enum DamageType
+{
+	HOLY,
+	DARK,
+	LIGHTNING,
+	FIRE,
+	FROST,
+	EARTH,
+	FORCE,
+	SLASHING,
+	PIERCING,
+	CRUSHING,
+	BLEED,
+	POISON,
+	STUN,
+	CHARM,
+	SLEEP,
+	FREEZE,
+	BURN,
+	SILENCE,
+	BLIND,
+	FEAR,
+	RESTRAIN,
+	TAUNT,
+	SPIRIT,
+	NECROTIC,
+	FLANKED,
+	SLOW,
+	DECAY,
+	OVERSHIELD,
+	NONE,
+	TOTAL
+}

@@ -1,0 +1,23 @@
+using TilemapTile;
+using TilemapTile.Prefabinstantiation;
+using UnityEngine;
+
+
+
+/// <summary>
+/// Holds the DungeonTile data for one scene layout.
+/// </summary>
+public class TioDungeonSceneLayout : MonoBehaviour{
+    [SerializeField]
+    public DungeonTile Scene;
+}
+
+
+
+/// <summary>
+/// A theme points at exactly one layout.
+/// </summary>
+public class TioDungeonSceneTheme : MonoBehaviour {
+    [SerializeField]
+    public TioDungeonSceneLayout Layout;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker subtype with no members of its own.
+/// </summary>
+public class InjuryBrokenLeg : BaseInjury
+{
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class LightPropUpdate : MonoBehaviour
+{
+    SpriteRenderer sprite;
+    float AmbientIntensity;
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+        // The ambient intensity is cached here, so the check in Update never sees later light
+        // changes.
+        sprite = GetComponent<SpriteRenderer>();
+
+        AmbientIntensity = TioDungeons.Instance.AmbientLight.intensity;
+
+        
+    }
+
+    private void Update()
+    {
+
+
+        // This runs every frame, and each frame multiplies the current alpha again.
+        if (AmbientIntensity > 0.6f)
+        {
+            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sprite.color.a * 0.25f);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+public enum LootContainer
+{
+	/// <summary>
+	/// FLOOR is zero, the value an unset container takes.
+	/// </summary>
+	FLOOR,
+	CRATE,
+	BARREL
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class PartyUI : MonoBehaviour
+{
+  private static PartyUI _instance;
+
+  public static PartyUI Instance
+  {
+    get
+    {
+      if ((Object) PartyUI._instance == (Object) null)
+      {
+        PartyUI._instance = Object.FindObjectOfType(typeof (PartyUI)) as PartyUI;
+        // A missing PartyUI is created from the Global prefab, except during shutdown, where null
+        // is returned.
+        if ((Object) PartyUI._instance == (Object) null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
+        {
+          GameObject gameObject = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+          PartyUI._instance = gameObject.GetComponent<PartyUI>();
+        }
+      }
+      return PartyUI._instance;
+    }
+  }
+
+  private void OnGUI()
+  {
+  }
+}

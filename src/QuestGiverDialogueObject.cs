@@ -1,0 +1,8 @@
+using UnityEngine;
+using Yarn.Unity;
+
+/// <summary>
+/// Marker component with no members.
+/// </summary>
+public class QuestGiverDialogueObject : MonoBehaviour {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component placeholder with no behaviour.
+/// </summary>
+public class RosterLineupWindow : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+using Raven;
+using Raven.Data;
+using UnityEngine;
+
+public class SimClaimToLand
+{
+    public ClaimToLandType ClaimType;
+    public CityDetails ClaimedArea;
+    public bool IsClaimBeingPressed;
+    public RulerPerson PersonWithClaim;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SimNonAgressionPact
+{
+    public int StartDate;
+    public int EndDate;
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+public class Spellsinger : BaseClass
+{
+	public Spellsinger() : base()
+	{
+		// Core stats are assigned first because the HP calculation below reads them.
+		mCoreStats[0].SetStartingValue(5); //STR
+		mCoreStats[1].SetStartingValue(5); //AGI
+		mCoreStats[2].SetStartingValue(6); //FOC
+		mCoreStats[3].SetStartingValue(11); //INT
+		mCoreStats[4].SetStartingValue(8); //PIE
+		mCoreStats[5].SetStartingValue(5); //LUK
+
+		// HP is derived from the core stats above, so this line must follow them.
+		mSubStats[0].SetStartingValue(CalculateBaseHp());
+		mSubStats[5].SetStartingValue (100); //Crit chance
+		mSubStats[3].SetStartingValue(5); //Evasion Chance
+		WeaponAttack basicAttack = new WeaponAttack(this);
+		basicAttack.InitWeaponAttack (DamageType.LIGHTNING, CharacterEnums.CharacterStats.STR, "Attack", "Default Weapon Attack", WeaponDamageAmount.MID);
+		mSkills.Add(basicAttack);
+
+		// The display name "Troubadour" differs from the type name Spellsinger.
+		ClassName = "Troubadour";
+	}
+	protected override List<ResistType> _GetClassResists()
+	{
+		List<ResistType> classResists = new List<ResistType>();
+		return classResists;
+	}
+	/// <summary>
+	/// Adds nothing to base.Init.
+	/// </summary>
+	public override void Init()
+	{
+		base.Init ();
+	}
+}
