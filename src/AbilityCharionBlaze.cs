@@ -14,7 +14,7 @@ public class AbilityCharionBlaze : BaseSkill
         PreventMovement = false;
         mDamageType = DamageType.FIRE;
         mResourceSkillAnimation = "Attack2";
-        CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.SPELL_DMG;
+        CurrentSkillTypeClassification = SkillTypeClassification.SPELL_DMG;
         StatXP = CharacterEnums.CharacterStats.STR;
         mRange = 1;
         mToolTipInfo.name = Name;

@@ -15,7 +15,7 @@ public class AbilityFrostcall : BaseSkill
         PreventMovement = true;
         mDamageType = DamageType.NONE;
         mResourceSkillAnimation = "Attack3";
-        CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.SPELL_BUFF;
+        CurrentSkillTypeClassification = SkillTypeClassification.SPELL_BUFF;
         StatXP = CharacterEnums.CharacterStats.STR;
         mRange = 10;
         mToolTipInfo.name = Name;

@@ -19,7 +19,7 @@ public class AbilityHoarwulfFrostBreath : BaseSkill
         mResourceSkillAnimation = "Attack1";
         ExtraRowsEffected = 0;
         ExtraColsEffected = 0;
-        CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.MELEE_DMG;
+        CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
         mRange = 1;
         StatXP = CharacterEnums.CharacterStats.STR;
         mToolTipInfo.name = Name;

@@ -18,7 +18,7 @@ public class AbilityHouseCommanderCripple : BaseSkill
         mResourceSkillAnimation = "Attack3";
         ExtraRowsEffected = 0;
         ExtraColsEffected = 0;
-        CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.MELEE_DMG;
+        CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
         mRange = 1;
         StatXP = CharacterEnums.CharacterStats.STR;
         mToolTipInfo.name = Name;

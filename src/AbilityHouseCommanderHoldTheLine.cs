@@ -14,7 +14,7 @@ public class AbilityHouseCommanderHoldTheLine : BaseSkill
         PreventMovement = true;
         mDamageType = DamageType.NONE;
         mResourceSkillAnimation = "Attack1";
-        CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.BUFF_SELF;
+        CurrentSkillTypeClassification = SkillTypeClassification.BUFF_SELF;
         StatXP = CharacterEnums.CharacterStats.CHA;
         mRange = 3;
         mToolTipInfo.name = Name;

@@ -35,7 +35,7 @@ public class AbilityHouseCommanderUnburden : BaseSkill
             // clear_stances is false.
             if(enemy != mLastUser && neighbours.Contains(enemy.StageObject.Cell))
             {
-                enemy.ClearConditions(clear_stances: false);
+                enemy.ClearConditions(false, true);
             }
         }
     }

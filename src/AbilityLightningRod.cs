@@ -76,8 +76,8 @@ public class AbilityLightningRod : PlayerSkill
             mCurrentStack = 0;
             DebuffDisabled debuff = new DebuffDisabled(mMarkedCharacter, null);
             mMarkedCharacter.AddDebuff(debuff);
-            float num = GetDamageAmount(mLastUser, mDamageStrength);
-            mMarkedCharacter.TakeDamage(this, DamageType.LIGHTNING, num, mLastUser);
+            float num = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
+            mMarkedCharacter.TakeDamage(this, DamageType.LIGHTNING, num, mLastUser, false);
             mMarkedCharacter = null;
             EventManager.Instance.OnCharacterDiedEvent -= OnCharacterDeath;
         }
@@ -96,7 +96,7 @@ public class AbilityLightningRod : PlayerSkill
             {
                 // Damage grows with the stack: stack 0 gives strength 0.35 * 1/3, stack 1 gives
                 // 0.35 * 2/3, and only a quarter of the final amount is applied.
-                float num2 = GetDamageAmount(mLastUser, mDamageStrength * ((float)(mCurrentStack + 1) / 3f));
+                float num2 = GetDamageAmount(mLastUser, mDamageStrength * ((float)(mCurrentStack + 1) / 3f), StatXP);
                 bool flag = false;
                 if (_CheckForCrit(mLastUser, mLastTarget.CharacterClass))
                 {

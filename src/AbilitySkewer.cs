@@ -28,7 +28,7 @@ public class AbilitySkewer : PlayerSkill
 		this.mToolTipInfo.range = "2";
 		this.mToolTipInfo.hexPreviewAnim = "CenterPlusLeftOrRight";
 		this.mToolTipInfo.castTimeInfo = "Instant";
-		this.CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.MELEE_DMG;
+		this.CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
 		this.RequiresLineOfSight = LineOfSightType.LOS_ONLY_FULL_BLOCKED;
 	}
 

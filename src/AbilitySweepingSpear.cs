@@ -24,7 +24,7 @@ public class AbilitySweepingSpear : PlayerSkill
 		this.mToolTipInfo.range = "1";
 		this.mToolTipInfo.hexPreviewAnim = "AdjacentLeftOrRight";
 		this.mToolTipInfo.castTimeInfo = "Instant";
-		this.CurrentSkillTypeClassification = BaseSkill.SkillTypeClassification.MELEE_DMG;
+		this.CurrentSkillTypeClassification = SkillTypeClassification.MELEE_DMG;
 	}
 
 	protected override void DealDamage(float attackStrength)
@@ -32,7 +32,7 @@ public class AbilitySweepingSpear : PlayerSkill
 		base.DealDamage(attackStrength);
 		// The resist type passed is SLASHING even though mDamageType is PIERCING; only units
 		// returned as hit get the stun.
-		List<BaseClass> list = base.DoAttackAdjacentCells(this.mLastCellTargetted, 1f, ResistType.SLASHING, 0f);
+		List<BaseClass> list = base.DoAttackAdjacentCells(this.mLastCellTargetted != null, 1f, ResistType.SLASHING, 0f);
 		if (list.Count > 0)
 		{
 			foreach (BaseClass baseClass in list)
@@ -63,7 +63,7 @@ public class AbilitySweepingSpear : PlayerSkill
 		List<Cell> list2 = neighbours.FindAll((Cell c) => c.IsTaken);
 		for (int i = 0; i < list2.Count; i++)
 		{
-			if (this.CellGrid.IsAttackableCell(list2[i]))
+			if (CellGrid.IsAttackableCell(list2[i]))
 			{
 				list.Add(list2[i]);
 			}

@@ -60,7 +60,7 @@ public class AbilityTempest : PlayerSkill
             {
                 FModSounds.Instance.PlayOneShot(FModEvents.StormcallerTempestHitLanded);
                 BaseClass characterClass = unitOfCell.CharacterClass;
-                float num = GetDamageAmount(mLastUser, mDamageStrength);
+                float num = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
                 bool flag = false;
                 if (_CheckForCrit(mLastUser, characterClass))
                 {

@@ -2,6 +2,7 @@ using I2.Loc;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using HardShellStudios.CompleteControl;
 
 /// <summary>
 /// Tooltip for a skill that chooses a full or minimal layout from the skill's ToolTipInfo. It

@@ -2733,7 +2733,7 @@ public class BaseClass
         TinyTween.FloatTween fader_tween = new TinyTween.FloatTween();
         fader_tween.Start(0f, 0.95f, 0.25f, TinyTween.ScaleFuncs.Linear);
         //fade in
-        while (fader_tween.State == TinyTween.TweeningState.TWEENING)
+        while (fader_tween.State == TinyTween.TweenState.Running)
         {
             fader.color = new Color(0f, 0f, 0f, fader_tween.CurrentValue);
             fader_tween.Update(Time.deltaTime);
@@ -2779,7 +2779,7 @@ public class BaseClass
         //fade out
         fader_tween = new TinyTween.FloatTween();
         fader_tween.Start(fader.color.a, 0f, 0.5f, TinyTween.ScaleFuncs.Linear);
-        while (fader_tween.State == TinyTween.TweeningState.TWEENING)
+        while (fader_tween.State == TinyTween.TweenState.Running)
         {
             fader.color = new Color(0, 0, 0, fader_tween.CurrentValue);
             fader_tween.Update(Time.deltaTime);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Antlr4.Runtime;
 
 /// <summary>
 /// Resource base with a name and an id; GOLD_ICON is read from Utility.CoinAbbrev once, when the

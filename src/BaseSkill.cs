@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using EVSATIA_AudioManager;
 
 public class BaseSkill
 {
@@ -137,7 +136,7 @@ public class BaseSkill
         {
             return null;
         }
-        AbilityArtAsset asset = DynamicDataManager.Instance.AbilityArt[mResourceSkillIcon];
+        DynamicArt asset = DynamicDataManager.Instance.AbilityArt[mResourceSkillIcon];
         return asset.Art;
     }
 
@@ -836,7 +835,7 @@ public class BaseSkill
             {
                 FModSounds.Instance.PlayOneShot(character.BlockDodgeSoundEffect);
                 character.StageObject.SetFacing(!mLastUser.StageObject.IsFacingRight);
-                if(character.EvasionType == EvasionType.Block)
+                if(character.EvasionType == EvasionType.BLOCK)
                 {
                     GameObject go = GameObject.Instantiate(GlobalPrefabs.Instance.BlockEffect, character.StageObject.GetCenterOfCharacterWorldPos(),Quaternion.identity);
                     if(!character.StageObject.IsFacingRight)
@@ -875,7 +874,7 @@ public class BaseSkill
         else
         {
             LastAttackHit = false;
-            if(character.EvasionType != EvasionType.Block)
+            if(character.EvasionType != EvasionType.BLOCK)
             {
                 character.AddStatusText("Dodged");
             }

@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ES2InternalUnity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 using TinyTween;
 using TIO;
 using TIO.Quests;
-using FMODUnity;
-using FMOD.Studio;
 using Newtonsoft.Json;
 
 /// <summary>
@@ -351,6 +348,15 @@ public class BaseUnitStageObject : BaseUnit
     }
 
     /// <summary>
+    /// Moves to newCell over time seconds without the walking animation, facing the way it goes.
+    /// With hasItFinishedMovingCallback the turn ends once the move is done.
+    /// </summary>
+    public void MoveToNewLocationGradually(Cell newCell, float time = 0.1f, bool hasItFinishedMovingCallback = false)
+    {
+        MoveToNewLocationGradually(newCell, time, false, true, 0, 0, false, hasItFinishedMovingCallback);
+    }
+
+    /// <summary>
     /// Fun coroutine that we can use to smoothly move the character to their new position over a short few seconds
     /// </summary>
     /// <param name="newCell">The new location for the unit (ie where you typically want the unit to go)</param>
@@ -661,7 +667,7 @@ public class BaseUnitStageObject : BaseUnit
     /// Show/hide the outline for the character
     /// </summary>
     /// <param name="visible">Whether to show or hide the sprite outline</param>
-    public void ShowOutline(bool visible, Color color, bool flash)
+    public void ShowOutline(bool visible, Color color, bool flash = false)
     {
         // Any previous outline is destroyed first, so a call with visible true replaces rather
         // than stacks outlines.
@@ -823,7 +829,7 @@ public class BaseUnitStageObject : BaseUnit
                     }
                     var cRect = CombatEngineTIO.Instance.CombatUi.GetComponentInParent<Canvas>().GetComponent<RectTransform>();
 
-                    Vector2 pos = Utility.GetScreenPosFromWorldPosWithCanvas(transform.position, cRect);
+                    Vector2 pos = Utility.GetScreenPosFromWorldPosWithCanvas(transform.position, cRect, false);
                     // Keeps the pointer 110 units from the right edge while following the
                     // character's screen height.
                     OffScreenPointer.GetComponent<RectTransform>().anchoredPosition = new Vector2(Utility.ScreenWidth - 110f, pos.y);
@@ -841,7 +847,7 @@ public class BaseUnitStageObject : BaseUnit
                     }
                     var cRect = CombatEngineTIO.Instance.CombatUi.GetComponentInParent<Canvas>().GetComponent<RectTransform>();
 
-                    Vector2 pos = Utility.GetScreenPosFromWorldPosWithCanvas(transform.position, cRect);
+                    Vector2 pos = Utility.GetScreenPosFromWorldPosWithCanvas(transform.position, cRect, false);
                     OffScreenPointer.GetComponent<RectTransform>().anchoredPosition = new Vector2(110f + 50f, pos.y);
                 }
                 else

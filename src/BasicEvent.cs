@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TIO.Quests;
-using TIO.Scripts.Core.Quests;
 using UnityEngine;
 
 /// <summary>

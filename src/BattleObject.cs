@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using UnityEngine.UI;
 using TMPro;
-using ES2Internal;
 
 public class BattleObject : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {

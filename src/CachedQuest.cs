@@ -105,7 +105,7 @@ public class CachedQuest
 	}
 
 	/// <summary>
-	/// With onlyFirstActive, returns just the first IN_PROGRESS objective's text; otherwise the
+	/// With onlyFirstActive, returns just the first ACTIVE objective's text; otherwise the
 	/// descriptions are joined by newlines, with none after the last.
 	/// </summary>
 	public string GetObjectiveText(bool onlyFirstActive)
@@ -119,7 +119,7 @@ public class CachedQuest
 			{
 				text += "\n";
 			}
-			if (onlyFirstActive && questObjective.Status == ObjectiveStatus.IN_PROGRESS)
+			if (onlyFirstActive && questObjective.Status == QuestObjectiveStatus.ACTIVE)
 			{
 				return questObjective.ShortDescription;
 			}

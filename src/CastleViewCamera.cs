@@ -20,14 +20,14 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 	// Update is called once per frame
 	public void Update()
 	{
-		if (StateManager.Instance.CurrentGameState == GameState.NONE)
+		if (StateManager.Instance.CurrentGameState == GameState.PlayerControl)
 		{
 			if (mIsMouseDown)
 			{
 				RectTransform component = GetComponent<RectTransform>();
 
 				// Dragging pans at 15 times the mouse axis delta, only while the pointer is held
-				// and the game state is NONE.
+				// and the game state is PlayerControl.
 				float x = 15.0f * Input.GetAxis("Mouse X");
 				float y = 15.0f * Input.GetAxis("Mouse Y");
 

@@ -11,7 +11,7 @@ public class CharacterGridSlot : MonoBehaviour, IDropHandler
     public CombatPositionRow Row;
     public CombatPositionCol Col;
 
-    public MissionPartySelectScreen Screen;
+    public NewMissionPartySelectScreen Screen;
 
     public void OnDrop(PointerEventData eventData)
     {

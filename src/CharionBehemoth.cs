@@ -278,7 +278,7 @@ public class CharionBehemoth : BaseEnemy
 			{
 				if (cell != null && cell.ValidHexInCombat)
 				{
-					cell = cell.GetCelInDirection(RotationalDirection.Right);
+					cell = cell.GetCelInDirection(HexDirection.RIGHT);
 				}
 				else
 				{
@@ -294,7 +294,7 @@ public class CharionBehemoth : BaseEnemy
 				{
 					if (cell != null && cell.ValidHexInCombat)
 					{
-						cell = cell.GetCelInDirection(RotationalDirection.Right);
+						cell = cell.GetCelInDirection(HexDirection.RIGHT);
 					}
 					else
 					{

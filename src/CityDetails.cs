@@ -300,7 +300,7 @@ public class CityDetails
         // Both of these must be read before Them is reassigned and the faith mods are rebuilt
         // below. Reading them afterwards would reflect the new ruler.
         bool ourFaithWasOfficial = ReputationWithRulers.HasOpinion(OpinionModifierEnum.OfficialReligionIsMine);
-        bool youWereReverted = ReputationWithRulers.GetRelationshipStatus() >= RelationshipStatus.Revered;
+        bool youWereReverted = ReputationWithRulers.GetRelationshipStatus() >= HouseRelationship.GREAT_FRIENDS;
 
         // From here on, ReputationWithRulers describes the new ruler. The TookMyCity check above
         // had to run while Them still held the old house.

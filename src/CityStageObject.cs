@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Pathfinding;
-using Assets.Scripts.TalkingHeads;
 
 public class CityStageObject : TravelDestinationObj 
 {
@@ -79,7 +78,7 @@ public class CityStageObject : TravelDestinationObj
 
         // Child 0 holds the normal sprite and child 1 the other-status sprite; the chosen one is
         // copied onto this renderer and its own renderer hidden so it isn't drawn twice.
-        if(Data.Status == CityStatus.Normal)
+        if(Data.Status == CityStatus.NORMAL)
         {
             CurrentArtObject.transform.GetChild(0).gameObject.SetActive(true);
             CurrentArtObject.transform.GetChild(1).gameObject.SetActive(false);
@@ -334,13 +333,13 @@ public class CityStageObject : TravelDestinationObj
             // resizes the city, rather than travelling there.
             if (ConsoleInitializer.mDemoBuild == false && Input.GetKey(KeyCode.LeftShift))
             {
-                if (Data.Status == CityStatus.Normal)
+                if (Data.Status == CityStatus.NORMAL)
                 {
                     Data.ChangeCityStatus(CityStatus.Busy);
                 }
                 else
                 {
-                    Data.ChangeCityStatus(CityStatus.Normal);
+                    Data.ChangeCityStatus(CityStatus.NORMAL);
                 }
 
             }

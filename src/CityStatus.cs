@@ -5,5 +5,6 @@ public enum CityStatus
 {
 	NORMAL,
 	REVOLTING,
-	DESTROYED
+	DESTROYED,
+	Busy
 }

@@ -484,19 +484,19 @@ public class ConsoleInitializer : MonoBehaviour
 				switch (r)
 				{
 					case 0:
-						GuildManager.Instance.AddNewRecruit(new Guardian());
+						GuildManager.Instance.AddNewRecruit(new Guardian(), 100);
 						break;
 					case 1:
-						GuildManager.Instance.AddNewRecruit(new Pyrolancer());
+						GuildManager.Instance.AddNewRecruit(new Pyrolancer(), 100);
 						break;
 					case 2:
-						GuildManager.Instance.AddNewRecruit(new Stormcaller());
+						GuildManager.Instance.AddNewRecruit(new Stormcaller(), 100);
 						break;
 					case 3:
-						GuildManager.Instance.AddNewRecruit(new Valkyrie());
+						GuildManager.Instance.AddNewRecruit(new Valkyrie(), 100);
 						break;
 					case 4:
-						GuildManager.Instance.AddNewRecruit(new Grappler());
+						GuildManager.Instance.AddNewRecruit(new Grappler(), 100);
 						break;
 				}
 			}
@@ -523,25 +523,25 @@ public class ConsoleInitializer : MonoBehaviour
 		if (arg0.ToLowerInvariant() == "guardian")
 		{
 			var c = new Guardian();
-			GuildManager.Instance.AddNewRecruit(c);
+			GuildManager.Instance.AddNewRecruit(c, 100);
 			return "added a Guardian to the guild";
 		}
 		else if (arg0.ToLowerInvariant() == "pyrolancer")
 		{
 			var c = new Pyrolancer();
-			GuildManager.Instance.AddNewRecruit(c);
+			GuildManager.Instance.AddNewRecruit(c, 100);
 			return "added a Pyrolancer to the guild";
 		}
 		else if (arg0.ToLowerInvariant() == "stormcaller")
 		{
 			var c = new Stormcaller();
-			GuildManager.Instance.AddNewRecruit(c);
+			GuildManager.Instance.AddNewRecruit(c, 100);
 			return "added a Stormcaller to the guild";
 		}
 		else if (arg0.ToLowerInvariant() == "valkyrie")
 		{
 			var c = new Valkyrie();
-			GuildManager.Instance.AddNewRecruit(c);
+			GuildManager.Instance.AddNewRecruit(c, 100);
 			return "added a Valkyrie to the guild";
 		}
 

@@ -67,7 +67,7 @@ public class ConversationManager : MonoBehaviour
 
     private void Init()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.Dungeon)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
         }
     }

@@ -32,5 +32,6 @@ public enum DamageType
 	DECAY,
 	OVERSHIELD,
 	NONE,
-	TOTAL
+	TOTAL,
+	GENERIC_MAGIC
 }

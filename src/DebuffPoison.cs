@@ -1,8 +1,6 @@
 using UnityEngine;
-using Sally.States;
 using System.Collections.Generic;
 using CharacterEnums;
-using Articy.Unity;
 
 public class DebuffPoison : DebuffBase
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Sally.States;
 using System.Collections.Generic;
-using Articy.Unity;
 
 public class DebuffRestrain : DebuffBase
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Sally.States;
 using CharacterEnums;
-using Articy.Unity;
 
 
 public class DebuffSlow : DebuffBase

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Sally.States;
-using Articy.Unity;
 
 
 public class DebuffTaunt : DebuffBase

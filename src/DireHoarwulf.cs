@@ -238,9 +238,9 @@ public class DireHoarwulf : BaseEnemy
 		if (this.SummonsRemaining > 0 && this.SummonCooldown-- <= 0 && CombatEngineTIO.Instance.GetEnemies().Count < 6)
 		{
 			AbilitySimpleSummon abilitySimpleSummon = this.mSkills.Find((BaseSkill f) => f.GetType() == typeof(AbilitySimpleSummon)) as AbilitySimpleSummon;
-			// Equal odds of a young or savage wolf. Set on the shared skill before the desire is
+			// Equal odds of a young or adult wolf. Set on the shared skill before the desire is
 			// returned.
-			abilitySimpleSummon.EnemyId = ((UnityEngine.Random.Range(0, 100) < 50) ? EnemyIds.YoungHoarwulf : EnemyIds.SavageHoarwulf);
+			abilitySimpleSummon.EnemyId = ((UnityEngine.Random.Range(0, 100) < 50) ? EnemyIds.YoungHoarwulf : EnemyIds.AdultHoarwulf);
 			this.SummonsRemaining--;
 			this.SummonCooldown = UnityEngine.Random.Range(4, 6);
 			list.Add(new AiCombatDesire(AiCombatDesireType.SummonUnit, this.SkillsByName.GetValue("Summon", null), 1f));

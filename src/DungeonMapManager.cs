@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using StructEnums;
-using DevionGames;
-using DungeonQuest;
 using TIO.Quests;
 
 public class TilePathObject

@@ -1,5 +1,3 @@
-using TilemapTile;
-using TilemapTile.Prefabinstantiation;
 using UnityEngine;
 
 

@@ -163,7 +163,7 @@ public class DungeonTile : MonoBehaviour
             case "tutorial0":
                 // Registered so that every cell becomes selectable again when combat ends.
                 EventManager.Instance.OnCombatEnd += _OnTutorialEnd;
-                PartyManager.Instance.GetCurrentParty()[0].ModifyHP(-80);
+                PartyManager.Instance.GetCurrentParty()[0].ModifyHP(-80, false);
                 CombatEngineTIO.Instance.UpdatePlayerStatsUI(PartyManager.Instance.GetCurrentParty()[0]);
                 bc.GetSubStat(CharacterEnums.CharacterSubStats.HP).BaseValue = 455;
                 bc.AddHate(999999f, PartyManager.Instance.GetCurrentParty()[2]);

@@ -1,4 +1,3 @@
-using MarkLight;
 using System.Collections;
 using UnityEngine;
 
@@ -162,7 +161,7 @@ public class DungeonTileEventIcon : MonoBehaviour
             // Linear alpha 0 to 1 over 0.8 seconds, advanced by frame time.
             tween.Start(0, 1, 0.8f, TinyTween.ScaleFuncs.Linear);
 
-            while (tween.State == TinyTween.State.Running)
+            while (tween.State == TinyTween.TweenState.Running)
             {
                 tween.Update(Time.deltaTime);
 

@@ -145,14 +145,13 @@ internal class DynamicDataManager : MonoBehaviour
 
                 if (config != null)
                 {
-                    // The key is the name of the folder that holds the config file, split on
-                    // backslashes. For example "...\\Goblin\\Goblin_TIOcharacterConfig.json" is
-                    // stored under "Goblin". A later file in a folder with the same name
-                    // overwrites the earlier one.
-                    int endIndex = configFile.LastIndexOf("\\");
+                    // The key is the name of the folder that holds the config file. For example
+                    // ".../Goblin/Goblin_TIOcharacterConfig.json" is stored under "Goblin". A later
+                    // file in a folder with the same name overwrites the earlier one.
+                    int endIndex = configFile.LastIndexOf(Path.DirectorySeparatorChar);
                     string directory = configFile.Substring(0, endIndex);
 
-                    endIndex = directory.LastIndexOf("\\");
+                    endIndex = directory.LastIndexOf(Path.DirectorySeparatorChar);
                     CharacterConfig[directory.Substring(endIndex + 1)] = config;
 
                     // Each of the three string arrays is optional. When present, every entry is
@@ -323,7 +322,7 @@ internal class DynamicDataManager : MonoBehaviour
         }
 
         //Dynamic Dialogue
-        files = Directory.GetFiles(SystemsManager.Instance.DATA_FOLDER + "Dialogue\\DynamicDialogue\\", "*.json", SearchOption.AllDirectories);
+        files = Directory.GetFiles(SystemsManager.Instance.DATA_FOLDER + "Dialogue/DynamicDialogue/", "*.json", SearchOption.AllDirectories);
         for (int i = 0; i < files.Length; i++)
         {
             data = this.GetDataFromFiles(files[i]);

@@ -544,8 +544,8 @@ public class DynamicDialogueManager : MonoBehaviour
                 }
                 for (int i = 0; i < aliveFriendlies.Count; i++)
                 {
-                    // Only allies whose relationship toward the target is Hated remain candidates.
-                    if ((relationshipState.Hated != aliveFriendlies[i].GetRelationShip(character.UNIQUE_ID).Status))
+                    // Only allies whose relationship toward the target is ENEMIES remain candidates.
+                    if ((RelationshipStatus.ENEMIES != aliveFriendlies[i].GetRelationShip(character.UNIQUE_ID).Status))
                     {
                         aliveFriendlies.Remove(aliveFriendlies[i--]);
                     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TextTable;
 
 /// <summary>
 /// Holds one dialogue entry with its timing window, trigger pair, party requirements and repeat

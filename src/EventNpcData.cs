@@ -1,4 +1,3 @@
-using Pathfinding.Serialization.JsonFx;
 
 public class EventNpcData
 {

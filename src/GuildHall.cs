@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Pathfinding.Ionic.Zip;
 
 #region Guild Hall Classes
 /// <summary>
@@ -79,7 +78,7 @@ internal class BuildingBase : MonoBehaviour, IPointerEnterHandler,IPointerClickH
 
 	    private void UpdateStatus(){
 	    	// Only unemployed workers get a hire button; employed workers show their job instead.
-	    	if (this.mWorker.CurrentJob == JobEnum.None) {
+	    	if (this.mWorker.CurrentJob == JobEnum.NONE) {
 	            this.mLabel.text = this.mWorker.FirstLastName + "   |   Age: " + this.mWorker.CurrentAge + " years old";
 				this.mHireButton.gameObject.SetActive (true);
 	        } else {

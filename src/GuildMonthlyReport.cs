@@ -377,7 +377,7 @@ public class GuildMonthlyReport : MonoBehaviour
             int num3 = currentDaySinceStartOfTime;
             foreach (CityDetails city in RealmSimManager.Instance.GetCities())
             {
-                if (city.CitizenReputationOfGuild.Status > (GuildReputationStatus) 1)
+                if (city.CitizenReputationOfGuild.Status > (RelationshipStatus) 1)
                     ++num1;
                 // num3 starts at today and only goes down, so the earliest qualifying
                 // DayOfLastAssistance wins.
@@ -394,7 +394,7 @@ public class GuildMonthlyReport : MonoBehaviour
             List<SimRulingHouse> simRulingHouseList = new List<SimRulingHouse>();
             foreach (SimRulingHouse activeHouse in SimHouseDataManager.Instance.GetActiveHouses())
             {
-                if (activeHouse.GuildReputation.Status > (GuildReputationStatus) 1)
+                if (activeHouse.GuildReputation.Status > (RelationshipStatus) 1)
                 {
                     ++num2;
                     simRulingHouseList.Add(activeHouse);
@@ -487,7 +487,7 @@ public class GuildMonthlyReport : MonoBehaviour
                 for (int index2 = 0; index2 < SimHouseDataManager.Instance.Factions.Count; ++index2)
                 {
                     SimFaction simFaction2 = SimHouseDataManager.Instance.Factions[index2];
-                    if (simFaction2 != simFaction1 && SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(simFaction1.Liege, simFaction2.Liege).GetRelationshipStatus() == HouseRelationshipStatus.ENEMY)
+                    if (simFaction2 != simFaction1 && SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(simFaction1.Liege, simFaction2.Liege).GetRelationshipStatus() == HouseRelationship.SEETHING_HATRED)
                     {
                         simRulingHouseList.Add(simFaction1.Liege);
                         simRulingHouseList.Add(simFaction2.Liege);

@@ -9,6 +9,13 @@ public enum HexDirection
 	RIGHT,
 	DOWN_RIGHT,
 	DOWN_LEFT,
+	// Other spellings the code uses for the same directions.
+	RIGHT_UP = UP_RIGHT,
+	NE = UP_RIGHT,
+	W = LEFT,
+	RIGHT_DOWN = DOWN_RIGHT,
+	LEFT_UP = UP_LEFT,
+	LEFT_DOWN = DOWN_LEFT,
 	/// <summary>
 	/// This equals six, the count of real directions, and must stay last.
 	/// </summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Raven;
 using UnityEngine;
 
 public class Kingdom
@@ -127,8 +126,8 @@ public class Kingdom
     {
         var rep = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(Capital.Ruler, k.Capital.Ruler);
 
-        // Borders count as open only at peaceful relations or better.
-        return rep.GetRelationshipStatus() >= HouseRelationship.Peaceful;
+        // Borders count as open only at friendly relations or better.
+        return rep.GetRelationshipStatus() >= HouseRelationship.FRIENDLY;
     }
     #endregion functions
 }

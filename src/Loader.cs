@@ -1,4 +1,3 @@
-using Patterns;
 using System;
 using System.Collections;
 using System.Collections.Generic;

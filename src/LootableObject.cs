@@ -151,7 +151,7 @@ internal class LootableObject : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D obj)
     {
-        if (StateManager.Instance.CurrentGameState == GameState.Adventuring)
+        if (StateManager.Instance.CurrentGameState == GameState.PlayerControl)
         {
             if (obj.tag == "Player")
             {
@@ -222,7 +222,7 @@ internal class LootableObject : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D obj)
     {
-        if (StateManager.Instance.CurrentGameState == GameState.Adventuring)
+        if (StateManager.Instance.CurrentGameState == GameState.PlayerControl)
         {
             if (obj.tag == "Player")
             {

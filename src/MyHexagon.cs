@@ -1,4 +1,3 @@
-using MiniGameBase;
 using UnityEngine;
 
 /// <summary>

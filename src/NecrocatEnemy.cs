@@ -25,8 +25,13 @@ public class NecrocatEnemy : BaseEnemy {
 
 		ClassName = "Necrocat";
 		ClassDescription = "<elementdark>Dark</elementdark> Undead";
-		CharacterInfo.FirstName = "Necro Cat";
 		PreferredCol = CombatPositionCol.FRONT;
+	}
+
+	public override void Init()
+	{
+		base.Init();
+		CharacterInfo.FirstName = "Necro Cat";
 	}
 
 	public override FModEvents BasicWeaponSfx

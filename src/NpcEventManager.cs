@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TIO.Quests;
-using TIO.Scripts.Core.Quests;
 using UnityEngine;
 
 public class NpcEventManager : MonoBehaviour

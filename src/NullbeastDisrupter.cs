@@ -1,5 +1,4 @@
 using System;
-using Model.Audio;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

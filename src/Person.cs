@@ -6,7 +6,6 @@ using UnityEngine;
 using System.IO;
 using System.Text;
 using Newtonsoft.Json;
-using Assets.Scripts.TalkingHeads;
 using Pathfinding;
 
 public enum Personality { Diligent, Honorable, Treacherous, SelfPreserving}
@@ -108,7 +107,7 @@ public class PersonData
     private static float[] pregnancyChance = new float[] { 5, 12, 14, 20, 30, 35, 35, 35, 30, 25, 25, 25, 22, 19, 15, 12, 11, 9, 7, 6, 5, 4, 3, 2, 1 };
 }
 
-public enum RulerAttribute { Charm, Diplomacy, Intrique, Martial, Stewardship, Learning, Command }
+public enum RulerAttribute { Charm, Diplomacy, Intrique, Martial, Stewardship, Learning, Command, Governance, Warfare, Scheming, Devotion, Total }
 
 public class FamilyData
 {

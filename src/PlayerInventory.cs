@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TIO.Tio.events.EventFunctions;
 using UnityEngine;
 
 public class PlayerInventory : MonoBehaviour
@@ -275,7 +274,7 @@ public class PlayerInventory : MonoBehaviour
 	/// </summary>
 	public void OpenCharacterSystem()
 	{
-		if (StateManager.Instance.CurrentGameState == GameState.DungeonExploring || StateManager.Instance.CurrentGameState == GameState.Inventory)
+		if (StateManager.Instance.CurrentGameState == GameState.PlayerControl || StateManager.Instance.CurrentGameState == GameState.Inventory)
 		{
 			if (!this.characterSystem.activeSelf)
 			{
@@ -292,7 +291,7 @@ public class PlayerInventory : MonoBehaviour
 	/// </summary>
 	public void OpenInventory()
 	{
-		if (StateManager.Instance.CurrentGameState == GameState.DungeonTileView || StateManager.Instance.CurrentGameState == GameState.DungeonExploring || StateManager.Instance.CurrentGameState == GameState.Combat || StateManager.Instance.CurrentGameState == GameState.Inventory)
+		if (StateManager.Instance.CurrentGameState == GameState.DungeonTileView || StateManager.Instance.CurrentGameState == GameState.PlayerControl || StateManager.Instance.CurrentGameState == GameState.Combat || StateManager.Instance.CurrentGameState == GameState.Inventory)
 		{
 			if (this.useItemUi.activeInHierarchy)
 			{

@@ -57,21 +57,21 @@ public class PlayerRelationship {
         //different cultures = -1 with each other, same = +5
         startingAffection += Us.CharacterInfo.CultureName == Them.CharacterInfo.CultureName ? 5 : -1;
 
-        // Only MEDIUM, HIGH and ZEALOT devotion change affection; any other level adds nothing.
+        // Only Regular, Pious and Fanatic devotion change affection; any other level adds nothing.
         bool ReligionMatches = Us.CharacterInfo.ReligionName == Them.CharacterInfo.Religion.ReligionName;
         switch (Us.CharacterInfo.Religion.DevotionToReligion) {
-            case ReligiousDevotionStatus.MEDIUM:
+            case ReligiousDevotionStatus.Regular:
                 startingAffection += ReligionMatches ? 5 : -1;
                 break;
-            case ReligiousDevotionStatus.HIGH:
+            case ReligiousDevotionStatus.Pious:
                 startingAffection += ReligionMatches ? 15 : -10;
                 break;
-            case ReligiousDevotionStatus.ZEALOT:
+            case ReligiousDevotionStatus.Fanatic:
                 startingAffection += ReligionMatches ? 15 : -30;
                 break;
         }
 
-        // Clamped to -50..50. Two shared traits (+10), the same culture (+5) and matching HIGH
+        // Clamped to -50..50. Two shared traits (+10), the same culture (+5) and matching Pious
         // devotion (+15) give 30, which is FRIENDS.
         mAffection = Mathf.Min(50, Mathf.Max(-50, startingAffection));
     }

@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 
 public class PlayerSkill : BaseSkill
 {

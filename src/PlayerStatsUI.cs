@@ -514,7 +514,7 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
                 Vector2Tween buffTween = new Vector2Tween();
                 buffTween.Start(buff.Rt.anchoredPosition, new Vector2(0, 0), 0.75f, ScaleFuncs.SineEaseInOut);
-                while (buffTween.State == TinyTween.Tween.TweenState.Running && buff != null)
+                while (buffTween.State == TinyTween.TweenState.Running && buff != null)
                 {
                     buffTween.Update(Time.deltaTime);
                     buff.Rt.anchoredPosition = buffTween.CurrentValue;

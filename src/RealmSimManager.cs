@@ -928,7 +928,7 @@ public class RealmSimManager : MonoBehaviour
 					continue;
 				}
 				HouseRelationship houseRelationship = repWithOtherFaction.GetRelationshipStatus();
-				if (houseRelationship >= HouseRelationship.Indifferent && city.CanTradeWithCity(otherCity))
+				if (houseRelationship >= HouseRelationship.NEUTRAL && city.CanTradeWithCity(otherCity))
 				{
 					result = city.RequestTradeDeal(resourceId, otherCity, priceMult);
 					if (result <= 0)

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.IO;
 using System.Text;
 using Newtonsoft.Json;
-using Assets.Scripts.TalkingHeads;
 
 class ReligionDataManager : MonoBehaviour
 {  

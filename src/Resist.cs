@@ -142,27 +142,27 @@ public class Resist
 		switch (resist)
 		{
 		case ResistType.PIERCING:
-			return Utility.HexToColor(8950839U);
+			return Utility.HexToColor(8950839);
 		case ResistType.SLASHING:
-			return Utility.HexToColor(6699313U);
+			return Utility.HexToColor(6699313);
 		case ResistType.FORCE:
-			return Utility.HexToColor(13360124U);
+			return Utility.HexToColor(13360124);
 		case ResistType.EARTH:
-			return Utility.HexToColor(4942127U);
+			return Utility.HexToColor(4942127);
 		case ResistType.FROST:
-			return Utility.HexToColor(6278628U);
+			return Utility.HexToColor(6278628);
 		case ResistType.FIRE:
-			return Utility.HexToColor(14640936U);
+			return Utility.HexToColor(14640936);
 		case ResistType.LIGHTNING:
-			return Utility.HexToColor(5992161U);
+			return Utility.HexToColor(5992161);
 		case ResistType.DARK:
-			return Utility.HexToColor(7750272U);
+			return Utility.HexToColor(7750272);
 		case ResistType.HOLY:
-			return Utility.HexToColor(16768805U);
+			return Utility.HexToColor(16768805);
 		case ResistType.CRUSHING:
-			return Utility.HexToColor(13016459U);
+			return Utility.HexToColor(13016459);
 		case ResistType.NECROTIC:
-			return Utility.HexToColor(6284457U);
+			return Utility.HexToColor(6284457);
 		}
 		return Globals.GlobalStyles.MainColor;
 	}

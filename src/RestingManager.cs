@@ -129,7 +129,7 @@ public class RestingManager : MonoBehaviour {
     /// The active quest's scripted camping events play first, one per call, in order. Only after
     /// they run out is a random tagged event chosen.
     /// </summary>
-    public void PlayEvent(String[] tags) {
+    public void PlayEvent(params String[] tags) {
         List<CampingEvent> possibleEvents = new List<CampingEvent>();
         if(QuestEngine.Instance.CurrentlyActiveQuest.Quest.CampingEvents.Count > 0 && TioDungeons.Instance.CurrentCampingIndex < QuestEngine.Instance.CurrentlyActiveQuest.Quest.CampingEvents.Count) {
             // The post-increment moves the index on so the next camp shows the next scripted
@@ -261,7 +261,7 @@ public class RestingManager : MonoBehaviour {
 
 		foreach (Kindling k in mKindling) {
 			switch (k) {
-			case Kindling.Good_Wood:
+			case Kindling.IncreaseIntensityBy5:
 				highestVal += 0.05f;
 				break;
                 default:

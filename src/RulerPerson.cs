@@ -181,13 +181,13 @@ public class RulerPerson : PersonData
 
                             SimHouseReputationData rep = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(newAlly.county.Ruler, mehouse);
                             HouseRelationship status = rep.GetRelationshipStatus();
-                            // Peaceful scores higher than warm or better (10 versus 3); anything
-                            // below peaceful gets -50 but stays a candidate.
-                            if (status >= HouseRelationship.Warm)
+                            // Friendly scores higher than great friends (10 versus 3); anything
+                            // below friendly gets -50 but stays a candidate.
+                            if (status >= HouseRelationship.GREAT_FRIENDS)
                             {
                                 newAlly.score += 3;
                             }
-                            else if (status == HouseRelationship.Peaceful)
+                            else if (status == HouseRelationship.FRIENDLY)
                             {
                                 newAlly.score += 10;
                             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Raven;
 using UnityEngine;
 
 public class TraitMod

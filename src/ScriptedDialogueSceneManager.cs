@@ -195,7 +195,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         stageObj.Cell.IsTaken = false;
         stageObj.GetAnimator().Play("Idle", 0);
         Cell newCell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position, fixedWidth:true);
-        stageObj.MoveToNewLocationGradually(newCell, Vector2.Distance(newCell.transform.position, stageObj.Cell.transform.position) / 300 / speed);
+        stageObj.MoveToNewLocationGradually(newCell, Vector2.Distance(newCell.transform.position, stageObj.Cell.transform.position) / 300 / speed, true, true, 0);
     }
 
     public void QueueEvent(string name, int days)
@@ -507,7 +507,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
                                 var roster = GuildManager.Instance.GetRoster(true);
                                 foreach (BaseClass character in roster)
                                 {
-                                    List<BodyPartInjuryTier> injuries = character.GetInjuries(false);
+                                    IList<BodyPartInjuryTier> injuries = character.GetInjuries(false);
                                     foreach (BodyPartInjuryTier injury in injuries)
                                     {
                                         if (injury.InjuryTier >= injuryTier)
@@ -693,7 +693,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             {
                 // Duration scales with distance: 1000 units takes 2 seconds.
                 tween.Start(curEvent.CameraPosition, position, distance / 500, ScaleFuncs.SineEaseInOut);
-                while (tween.State == TinyTween.TweenState.RUNNING)
+                while (tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     curEvent.CameraPosition = tween.CurrentValue;

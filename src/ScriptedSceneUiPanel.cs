@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TIO.Quests;
-using TIO.UI;
 using TinyTween;
 using UnityEngine;
 using UnityEngine.UI;
@@ -247,7 +246,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
             DialogueEventEnum eventEnum = DialogueEventMessages.Instance.EventNames[command];
             switch (eventEnum)
             {
-                case DialogueEventEnum.AddLocation:
+                case DialogueEventEnum.CHANGE_LOCATION:
 
                     // The metadata match ignores case, so "Tavern" and "tavern" open the same town
                     // screen. Any other value does nothing.
@@ -357,7 +356,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         if (GameSceneManager.Instance.CurrentWorldState != WorldState.WORLD_MAP && TioDungeons.Instance.MapManager.ShowingMap == true)
         {
             CameraAnimManager.Instance.Effects.TiltShiftOn();
-            CameraAnimManager.Instance.Effects.ZoomIn(0.75f, ScaleFuncs.Linear, Camera.main.transform.position);
+            CameraAnimManager.Instance.Effects.ZoomIn(0.75f, ScaleFuncs.Linear, Camera.main.transform.position, false);
         }
     }
 
@@ -504,7 +503,7 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         if (_timeMod > 0)
         {
             WindowSizeTween.Start(contentRect.sizeDelta, new Vector2(contentRect.sizeDelta.x, finalSize), _timeMod, ScaleFuncs.SineEaseInOut);
-            while (WindowSizeTween.State == TinyTween.State.Running)
+            while (WindowSizeTween.State == TinyTween.TweenState.Running)
             {
                 WindowSizeTween.Update(Time.deltaTime);
                 contentRect.sizeDelta = WindowSizeTween.CurrentValue;

@@ -216,7 +216,7 @@ public class ShrineUi : MonoBehaviour
 
     protected void AddDialogueChoice(string gameObjectName, string text, int choiceIndex, Transform parent, ShrineDataObject.ShrineOption optionData, bool forceCloseOnPress)
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Dungeon/Shrine/ShrineTextChoice.prefab", string.Empty), UnityEngine.Vector3.zero, Quaternion.identity);
+        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Dungeon/Shrine/ShrineTextChoice.prefab"), UnityEngine.Vector3.zero, Quaternion.identity);
         gameObject.name = gameObjectName;
         gameObject.transform.SetParent(parent);
         gameObject.GetComponent<ShrineTextChoice>().ShowReactions = false;

@@ -37,7 +37,7 @@ public class ShrineVisualObject : MonoBehaviour
             CircleCollider2D componentInChildren = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
             if (componentInChildren == obj)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Dungeon/Shrine/ShrineUi.prefab", string.Empty), Vector3.zero, Quaternion.identity);
+                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Dungeon/Shrine/ShrineUi.prefab"), Vector3.zero, Quaternion.identity);
                 gameObject.GetComponent<RectTransform>().SetParent(UnityEngine.GameObject.Find("Canvas/DynamicUiLayer").transform, false);
             }
         }

@@ -1,5 +1,3 @@
-using Raven;
-using Raven.Data;
 using UnityEngine;
 
 public class SimClaimToLand

@@ -551,7 +551,7 @@ public class SimFaction
 			}
 			for (int j = 0; j < list.Count; j++)
 			{
-				if (SimHouseDataManager.Instance.HouseRep[list[j].UNIQUE_ID][vassal.UNIQUE_ID].GetRelationshipStatus() >= RelationshipStatus.FRIENDLY)
+				if (SimHouseDataManager.Instance.HouseRep[list[j].UNIQUE_ID][vassal.UNIQUE_ID].GetRelationshipStatus() >= HouseRelationship.FRIENDLY)
 				{
 					OnVassalExit(list[j]);
 				}

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Codex;
-using Steamworks;
 using System;
 using System.Linq;
 using System.Collections;

@@ -1,4 +1,3 @@
-using Pathfinding.Serialization.JsonFx;
 using System;
 using System.Collections.Generic;
 
@@ -143,7 +142,7 @@ public class SimPlot
         // The witnesses are every house of the instigator's faction plus the rulers of cities
         // within 1200 of either seat. Each is listed once, and the instigator never is.
         List<SimRulingHouse> witnesses = new List<SimRulingHouse>(Instigator.Faction.AllHouses);
-        foreach (var city in Instigator.Seat.GetNearbyCities(1200))
+        foreach (var city in Instigator.Seat.GetNearbyCities(1200, false))
         {
             if (!witnesses.Contains(city.City.Ruler))
                 witnesses.Add(city.City.Ruler);

@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using HardShellStudios.CompleteControl;
 
 /// <summary>
 /// One skill slot. It handles hover tooltips, clicks and the usable/active state. AbilityIndex must

@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Tracks the rank and the limited uses per rest, defaulting to 4.

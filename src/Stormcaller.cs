@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ES2InternalUnity;
 using UnityEngine;
 using TIO;
 
@@ -21,7 +20,7 @@ public class Stormcaller : BaseClass {
         mCharacterIdleSize = new Vector2(62f, 142f);
 
 		WeaponAttack attackButton = new WeaponAttack(this);
-        attackButton.InitWeaponAttack(DamageType.LIGHTNING, CharacterEnums.CharacterStats.INT, "Electrocute", "Deal [dmg] Lightning damage.", WeaponDamageAmount.MID, 0f, FModEvents.StormcallerStaticCharge, "Prefabs/Combat/CharacterAbilities/Stormcaller/BasicAttack/basicAttack.prefab", 3, string.Empty, OnElectricute);
+        attackButton.InitWeaponAttack(DamageType.LIGHTNING, CharacterEnums.CharacterStats.INT, "Electrocute", "Deal [dmg] Lightning damage.", WeaponDamageAmount.MID, 0f, FModEvents.StormcallerStaticCharge, "Prefabs/Combat/CharacterAbilities/Stormcaller/BasicAttack/basicAttack.prefab", 3, string.Empty, OnElectricute, null);
         // The hurt sound is played by OnElectricute instead of the default path, so it is not
         // doubled.
         attackButton.HandleTargetTakingDamageSoundOverride = true;
@@ -71,7 +70,7 @@ public class Stormcaller : BaseClass {
 		base.Init();
 
 		// HP is set after base.Init so it uses whatever stats base initialisation produced.
-		mSubStats[(int)General.CharacterEnums.CharacterStatsSub.HP].SetStartingValue(CalculateBaseHp());
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
 	}
 
 	protected override void SetDefaultPortrait()

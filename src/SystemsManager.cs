@@ -227,13 +227,13 @@ public class SystemsManager : MonoBehaviour
         {
             CodexDatabase.Instance.ShowCodex();
         }
-        else if(TioInputManager.Instance.HandleInput(TioInputAction.SHOW_MAP) != 0 && (StateManager.Instance.CurrentGameState == GameState.OUT_OF_COMBAT || StateManager.Instance.CurrentGameState == GameState.ViewMap))
+        else if(TioInputManager.Instance.HandleInput(TioInputAction.SHOW_MAP) != 0 && (StateManager.Instance.CurrentGameState == GameState.PlayerControl || StateManager.Instance.CurrentGameState == GameState.ViewMap))
         {
         }
         
         else if (TioInputManager.Instance.HandleInput(TioInputAction.SHOW_QUEST_JOURNAL) != 0)
         {
-            if (StateManager.Instance.CurrentGameState == GameState.OUT_OF_COMBAT || StateManager.Instance.CurrentGameState == GameState.ViewQuestJournal)
+            if (StateManager.Instance.CurrentGameState == GameState.PlayerControl || StateManager.Instance.CurrentGameState == GameState.ViewQuestJournal)
                 Instance.ShowHideQuestJournal();
 
         }
@@ -376,7 +376,7 @@ public class SystemsManager : MonoBehaviour
     /// reaches zero. The func and delay arguments are not used here; the coroutine always ends in
     /// DoAnimation.
     /// </summary>
-    public void DelaySkillCall(BaseSkill skill, string func, float delay)
+    public void DelaySkillCall(BaseSkill skill, string func, float delay = 0)
     {
         if(mCurrentlyInUseSkill != null && skill != mCurrentlyInUseSkill)
         {

@@ -343,7 +343,7 @@ public class TioDungeons : InputHandlerBase
 
         tile.ClearFog();
 
-        while(tween.State == TinyTween.State.Running)
+        while(tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             // X and y are rounded each frame so the figures stay on whole-unit positions while
@@ -934,7 +934,7 @@ public class TioDungeons : InputHandlerBase
     public void CheckForEndOfDungeon()
     {
         // you land on the exit after defeating the boss
-        CombatEngine ce = GameObject.FindGameObjectWithTag("Systems").GetComponent<CombatEngine>();
+        CombatEngineTIO ce = GameObject.FindGameObjectWithTag("Systems").GetComponent<CombatEngineTIO>();
 
         Quest quest = QuestEngine.Instance.GetQuestByNodeName(PartyManager.Instance.CurrentlActiveQuestBeingRun);
 
@@ -1081,7 +1081,7 @@ public class TioDungeons : InputHandlerBase
 
         MapManager.DisplayMap(OccupiedTiles, CurrentTile.mTileObject);
 
-        while(tween.State == TinyTween.State.Running)
+        while(tween.State == TinyTween.TweenState.Running)
         {
             tween.Update(Time.deltaTime);
             floor.position = tween.CurrentValue;
@@ -1223,7 +1223,7 @@ public class TioDungeons : InputHandlerBase
 
         SolidTween.Start(SolidColorBg.color.a, alpha, 1.5f, TinyTween.ScaleFuncs.SineEaseInOut);
         
-        while(SolidTween.State == TinyTween.State.Running)
+        while(SolidTween.State == TinyTween.TweenState.Running)
         {
             SolidTween.Update(Time.deltaTime);
 
@@ -1337,7 +1337,7 @@ public class TioDungeons : InputHandlerBase
                 tween.Start(floor.position, floor.position + new Vector3(0, FloorYOffset - 50 + tile.TileHeight * .5f, 0), 
                 2.0f, TinyTween.ScaleFuncs.SineEaseOut);
 
-                while(tween.State == TinyTween.State.Running)
+                while(tween.State == TinyTween.TweenState.Running)
                 {
                     tween.Update(Time.deltaTime);
                     floor.position = tween.CurrentValue;

@@ -225,9 +225,9 @@ public class TioInputManager : MonoBehaviour
         this.InputRegistry.Remove(r);
     }
 
-    public void SetReticleVisible(bool vis)
+    public void SetReticleVisible(bool visible)
     {
-        this.SetReticleVisible(vis, false);
+        this.SetReticleVisible(visible, false);
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class TioPortraits : MonoBehaviour
         var fader = new TinyTween.FloatTween();
         // Linear fade from 0 to 1 over 0.65 seconds, advanced by frame time.
         fader.Start(0, 1, 0.65f, TinyTween.ScaleFuncs.Linear);
-        while (fader.State == TinyTween.TweenState.RUNNING)
+        while (fader.State == TinyTween.TweenState.Running)
         {
             fader.Update(Time.deltaTime);
             Group.alpha = fader.CurrentValue;

@@ -227,7 +227,7 @@ public class TrapManager
         }
         CachedCharacterToDoDisarm = bestChoice;
         // Exposes the chosen character's first name to dialogue as $DisarmCharacter.
-        QuestAndDialogueLoader.Instance.SetVariable ("$DisarmCharacter", new Yarn.Value (CachedCharacterToDoDisarm.CharacterInfo.FirstName));
+        TIO.Quests.QuestAndDialogueLoader.Instance.SetVariable ("$DisarmCharacter", new Yarn.Value (CachedCharacterToDoDisarm.CharacterInfo.FirstName));
         CachedDisarmStat = statObject;
         return bestChoice;
     }
@@ -248,7 +248,7 @@ public class TrapManager
                 continue;
             }
             // A fixed 30 HP hit; the amount shown is whatever ModifyHP returns.
-            int val = TargetOfCurrentTrap [i].ModifyHP (-30);
+            int val = TargetOfCurrentTrap [i].ModifyHP (-30, true);
             CombatEngineTIO.Instance.GetPlayerStatsUI (TargetOfCurrentTrap [i]).OnTakeDamage ();
             CombatEngineTIO.Instance.UpdatePlayerStatsUI (TargetOfCurrentTrap [i]);
             mNextEventText += TargetOfCurrentTrap [i].CharacterInfo.FirstLastName + " lost " + val + "HP";

@@ -114,7 +114,7 @@ public class TravelDestinationObj : TravelPathNode
             tween.Start(group.alpha, fadeIn ? 1 : 0, 1.5f, TinyTween.ScaleFuncs.Linear);
             // A fade takes 1.5 seconds from the current alpha, so a reversed fade starts where the
             // last one stopped.
-            while (tween.State == TinyTween.TweeningState.Active && IsWaitingToAnimate == false)
+            while (tween.State == TinyTween.TweenState.Running && IsWaitingToAnimate == false)
             {
                 tween.Update(Time.deltaTime);
                 group.alpha = tween.CurrentValue;

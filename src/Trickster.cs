@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ES2InternalUnity;
 using UnityEngine;
 using TIO;
 
@@ -18,9 +17,9 @@ public class Trickster : BaseClass {
 
         // HP is computed in the constructor after the core stats above, so it depends on their
         // starting values being set first.
-        mSubStats[(int)General.CharacterEnums.CharacterStatsSub.HP].SetStartingValue(CalculateBaseHp());
-        mSubStats[(int)General.CharacterEnums.CharacterStatsSub.EVADE].SetStartingValue(5);
-        mSubStats[(int)General.CharacterEnums.CharacterStatsSub.CRIT].SetStartingValue(100);
+        mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
+        mSubStats[(int)CharacterEnums.CharacterSubStats.EVA].SetStartingValue(5);
+        mSubStats[(int)CharacterEnums.CharacterSubStats.CRIT_CHANCE].SetStartingValue(100);
 
         WeaponAttack bcn = new WeaponAttack(this); //LIGHTNING
         bcn.InitWeaponAttack(DamageType.LIGHTNING, CharacterEnums.CharacterStats.STR, "Attack", "Default Weapon Attack", WeaponDamageAmount.MID);

@@ -171,7 +171,7 @@ public abstract class Unit : TioStageObject
         CharacterClass.StageObject.MoveToNewLocationGradually( newCell, 0.1f, false, faceDirection, delay );
     }
 
-    public void AttemptMoveToNewCell( HexDirection dir, bool faceDirection, float delay )
+    public void AttemptMoveToNewCell( HexDirection dir, bool faceDirection = false, float delay = 0 )
     {
         Cell destinationCell = Cell.GetCelInDirection( (int)dir );
         CharacterClass.StageObject.MoveToNewLocationGradually( destinationCell, 0.1f, false, faceDirection, delay );

@@ -945,7 +945,7 @@ public static class Utility
         return proportionalPosition;
     }
 
-    public static Vector3 GetScreenPositionFromWorldPosition(Vector3 worldPos)
+    public static Vector3 GetScreenPositionFromWorldPosition(this Vector3 worldPos)
     {
         return CameraAnimManager.GetCamera().WorldToScreenPoint(worldPos);
     }

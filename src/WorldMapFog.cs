@@ -70,7 +70,7 @@ public class WorldMapFog : MonoBehaviour {
 		for(int i=0;i<Fog.Length; i++)
 	          dirs.Add ((Random.Range (0, 100) > 50) ? 6.0f : -6.0f);
 
-		while (ct.State == TinyTween.TweenState.PLAYING) {
+		while (ct.State == TinyTween.TweenState.Running) {
 			ct.Update (Time.deltaTime);
 			for(int i=0;i<Fog.Length; i++)
 			{

@@ -389,7 +389,7 @@ namespace TIO.Quests
         public void CompleteQuest(string questNodeName)
         {
             CachedQuest quest = GuildManager.Instance.GetActiveQuestByNodeName(questNodeName);
-            GuildManager.Instance.TurnInQuest(quest);
+            GuildManager.Instance.TurnInQuest(quest, null);
         }
 
         /// <summary>

@@ -1,0 +1,64 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Lets the player change a guild member's portrait: the face type and the colour palette, shown
+/// on the screen's portrait as they change.
+/// </summary>
+public class CharacterCustomizerScreen : MonoBehaviour
+{
+    [SerializeField]
+    private TioPortraits Portrait;
+
+    [SerializeField]
+    private TextMeshProUGUI NameText;
+
+    public BaseClass Character { get; private set; }
+
+    public void SetCharacter(BaseClass character)
+    {
+        Character = character;
+        if (NameText != null)
+        {
+            NameText.SetText(character.CharacterInfo.FirstLastName);
+        }
+        RefreshPortrait();
+    }
+
+    public void OnNextFace()
+    {
+        ++Character.PortraitFaceTypeIndex;
+        RefreshPortrait();
+    }
+
+    public void OnPreviousFace()
+    {
+        Character.PortraitFaceTypeIndex = Mathf.Max(0, Character.PortraitFaceTypeIndex - 1);
+        RefreshPortrait();
+    }
+
+    public void OnNextPalette()
+    {
+        ++Character.CurrentPaletteIndex;
+        RefreshPortrait();
+    }
+
+    public void OnPreviousPalette()
+    {
+        Character.CurrentPaletteIndex = Mathf.Max(0, Character.CurrentPaletteIndex - 1);
+        RefreshPortrait();
+    }
+
+    public void OnClose()
+    {
+        Destroy(gameObject);
+    }
+
+    private void RefreshPortrait()
+    {
+        if (Portrait != null)
+        {
+            Portrait.SetCharacter(Character);
+        }
+    }
+}

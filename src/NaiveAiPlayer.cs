@@ -1,0 +1,122 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Plays an enemy's turn: the enemy picks its most useful option (BaseEnemy.ChooseCombatAction),
+/// walks to the option's cell and uses the chosen skill on the option's target. With no option
+/// it walks toward the nearest party member and ends its turn.
+/// </summary>
+public class NaiveAiPlayer
+{
+    /// <summary>
+    /// Debug: every option the enemy weighed is logged before it acts.
+    /// </summary>
+    public static bool DEBUG_PICK_ACTION_ON = false;
+
+    /// <summary>
+    /// Seconds waited after the turn start before the enemy acts.
+    /// </summary>
+    private const float THINK_TIME = 0.3f;
+
+    public void Play(BaseEnemy enemy)
+    {
+        SystemsManager.Instance.StartChildCoroutine(_play(enemy));
+    }
+
+    private IEnumerator _play(BaseEnemy enemy)
+    {
+        CombatEngineTIO engine = CombatEngineTIO.Instance;
+        float timeout = 3f;
+        while (!enemy.CharacterTurnIsFullyInitialized && timeout > 0f)
+        {
+            timeout -= Time.deltaTime;
+            yield return null;
+        }
+        yield return new WaitForSeconds(THINK_TIME);
+        if (engine.GetCurrentCharactersTurn() != enemy || !engine.IsCombatActive)
+        {
+            yield break;
+        }
+
+        Unit unit = enemy.StageObject.CharacterUnit;
+        CellToConsider choice = enemy.ChooseCombatAction();
+        if (DEBUG_PICK_ACTION_ON && choice != null)
+        {
+            Debug.Log(enemy.ClassName + " picks " + (choice.AbilityToConsider != null && choice.AbilityToConsider.CombatDesire != null && choice.AbilityToConsider.CombatDesire.Skill != null ? choice.AbilityToConsider.CombatDesire.Skill.IdName : "nothing")
+                + " from " + choice.Cell.name + " on " + (choice.TargettedCell != null ? choice.TargettedCell.name : "nothing") + " (usefulness " + choice.Usefullness + ")");
+        }
+
+        Cell standOn = choice != null && choice.Cell != null ? choice.Cell : GetCellTowardParty(enemy, unit);
+        if (standOn != null && standOn != unit.Cell && unit.CanStillMove && !enemy.PreventMovingInCombat)
+        {
+            List<Cell> path = unit.FindPath(engine.CellGrid.Cells, standOn);
+            if (path.Count > 0)
+            {
+                // Wait for the walk (and any attacks of opportunity on the way) to end. A unit
+                // without movement speed is put there at once and raises no event.
+                bool finished = unit.MovementSpeed <= 0;
+                System.EventHandler onFinished = null;
+                onFinished = (sender, e) => { finished = true; unit.UnitFinishedMoving -= onFinished; };
+                unit.UnitFinishedMoving += onFinished;
+                unit.Move(standOn, path);
+                engine.MovedCharacter(enemy);
+                while (!finished && engine.IsCombatActive)
+                {
+                    yield return null;
+                }
+                unit.UnitFinishedMoving -= onFinished;
+            }
+        }
+
+        if (engine.GetCurrentCharactersTurn() != enemy || !engine.IsCombatActive)
+        {
+            yield break;
+        }
+
+        BaseSkill skill = choice != null && choice.AbilityToConsider != null && choice.AbilityToConsider.CombatDesire != null ? choice.AbilityToConsider.CombatDesire.Skill : null;
+        if (skill == null || choice.TargettedCell == null || !enemy.IsAlive || !enemy.CanAttack || unit.EndTurnPrematurely)
+        {
+            engine.GoToNextTurn();
+            yield break;
+        }
+
+        // The target may have moved away or died while the enemy walked.
+        if (!skill.GetTargettableCells(unit).Contains(choice.TargettedCell))
+        {
+            engine.GoToNextTurn();
+            yield break;
+        }
+
+        engine.SetQueuedAbility(skill);
+        engine.SetCombatState(CombatState.WAITING);
+        enemy.DoAbility(skill.IdName, choice.TargettedCell, true);
+    }
+
+    /// <summary>
+    /// With nothing to do, the enemy closes in: the reachable cell nearest to the nearest party
+    /// member.
+    /// </summary>
+    private Cell GetCellTowardParty(BaseEnemy enemy, Unit unit)
+    {
+        int dist;
+        Cell playerCell = unit.Cell.GetClosestPlayerCell(out dist);
+        if (playerCell == null)
+        {
+            return null;
+        }
+        List<Cell> reachable = unit.GetAvailableDestinations(CombatEngineTIO.Instance.CellGrid.Cells, enemy.MovementPoints);
+        Cell best = unit.Cell;
+        int bestDist = dist;
+        foreach (Cell c in reachable)
+        {
+            int d = c.GetDistance(playerCell);
+            if (d < bestDist)
+            {
+                bestDist = d;
+                best = c;
+            }
+        }
+        return best;
+    }
+}

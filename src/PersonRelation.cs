@@ -1,0 +1,6 @@
+/// <summary>
+/// How a ruler is related to the ruler before them.
+/// </summary>
+public class PersonRelation
+{
+}

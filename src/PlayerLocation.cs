@@ -1,0 +1,5 @@
+public enum PlayerLocation
+{
+	PARTY,
+	INFIRMARY
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// The screen before a dungeon: the party is picked for the quest named by QuestNodeName, then the
+/// party sets out. QuestNodeName and AllowExit are set by whoever starts the flow; without
+/// AllowExit the screen cannot be closed. A name that is no quest is a scripted event played on
+/// the region's outdoor tileset.
+/// </summary>
+public class PrepareForDungeonScreen : MonoBehaviour
+{
+    public static string QuestNodeName = string.Empty;
+
+    public static bool AllowExit = true;
+
+    [SerializeField]
+    private GameObject ExitButton;
+
+    void OnEnable()
+    {
+        if (ExitButton != null)
+        {
+            ExitButton.SetActive(AllowExit);
+        }
+    }
+
+    public void OnEmbarkPressed()
+    {
+        EnterDungeon();
+    }
+
+    /// <summary>
+    /// Sets out at once, without showing the screen.
+    /// </summary>
+    public void SkipScreen()
+    {
+        EnterDungeon();
+    }
+
+    public void OnClosePressed()
+    {
+        if (AllowExit)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    private void EnterDungeon()
+    {
+        if (QuestEngine.Instance.GetQuestByNodeName(QuestNodeName) != null)
+        {
+            GameSceneManager.Instance.LoadDungeon(QuestNodeName);
+        }
+        else
+        {
+            GameSceneManager.Instance.LoadRegionalSpecificOutdoorTileset(QuestNodeName);
+        }
+        Destroy(gameObject);
+    }
+}

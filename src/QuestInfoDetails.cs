@@ -1,0 +1,6 @@
+/// <summary>
+/// Extra display details of a quest template.
+/// </summary>
+public class QuestInfoDetails
+{
+}

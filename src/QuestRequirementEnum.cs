@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of requirement a quest can have before it is offered.
+/// </summary>
+public enum QuestRequirementEnum
+{
+    LOCATION
+}

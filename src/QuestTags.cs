@@ -1,0 +1,6 @@
+/// <summary>
+/// A tag attached to a quest template.
+/// </summary>
+public class QuestTags
+{
+}

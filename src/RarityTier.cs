@@ -1,0 +1,5 @@
+public enum RarityTier
+{
+	Common,
+	Rare
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of repeatable quest that hub towns can offer.
+/// </summary>
+public enum RepeatableQuestType
+{
+    ClearBandits
+}

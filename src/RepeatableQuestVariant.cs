@@ -1,0 +1,7 @@
+/// <summary>
+/// Variants of a repeatable quest kind.
+/// </summary>
+public enum RepeatableQuestVariant
+{
+    Common
+}

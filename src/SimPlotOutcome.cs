@@ -1,0 +1,6 @@
+/// <summary>
+/// The outcome of a plot between houses.
+/// </summary>
+public class SimPlotOutcome
+{
+}

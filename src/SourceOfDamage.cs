@@ -1,0 +1,5 @@
+public enum SourceOfDamage
+{
+	MELEE,
+	BOTH
+}

@@ -1,0 +1,8 @@
+public enum StorageFilter
+{
+	Weapons,
+	Armor,
+	Accessories,
+	Consumables,
+	Other
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Identifiers of story triggers; the data manager keeps one list per value.
+/// </summary>
+public enum StoryTriggerEnum
+{
+}

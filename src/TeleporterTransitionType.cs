@@ -1,0 +1,7 @@
+/// <summary>
+/// How a teleporter moves the party to its destination.
+/// </summary>
+public enum TeleporterTransitionType
+{
+    NONE
+}

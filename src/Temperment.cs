@@ -1,0 +1,9 @@
+public enum Temperment
+{
+	NORMAL,
+	HAPPY,
+	ENERGIZED,
+	HEROIC,
+	SAD,
+	SCARED
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Special marks a dungeon map tile can carry.
+/// </summary>
+public enum TilePropertiesSpecial
+{
+    FarthestTile
+}

@@ -1,0 +1,9 @@
+// Stand-in for TextMeshPro's TMPro.TextAlignmentOptions (no engine here; only the alignments the code names).
+namespace TMPro
+{
+	public enum TextAlignmentOptions
+	{
+		TopLeft,
+		Right
+	}
+}

@@ -1,0 +1,35 @@
+// Stand-in for Unity's UnityEngine.UI.Button (no engine here): a left click on an active, interactable button fires onClick.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Button : Selectable, IPointerClickHandler
+	{
+		public class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick
+		{
+			get { return m_OnClick; }
+			set { m_OnClick = value; }
+		}
+
+		private void Press()
+		{
+			if (!IsActive() || !IsInteractable())
+				return;
+			m_OnClick.Invoke();
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left)
+				return;
+			Press();
+		}
+	}
+}
