@@ -64,7 +64,8 @@ public class AvoidCell : MonoBehaviour
         EventManager.Instance.OnEnterCombatCellEvent -= OnEnterCombatCell;
         EventManager.Instance.OnStartOfNewRound -= OnStartOfNewRound;
         EventManager.Instance.OnCombatEnd -= OnCombatEnd;
-        if (mRegistered)
+        // While the scene is torn down the engine may already be gone.
+        if (mRegistered && CombatEngineTIO.Instance != null)
         {
             CombatEngineTIO.Instance.CellGrid.CellsToAvoid.Remove(OurCell);
             mRegistered = false;

@@ -44,6 +44,11 @@ public class CombatEngineTIO : MonoBehaviour
     /// </summary>
     public static bool WaitingOnDeathAnim = false;
 
+    /// <summary>
+    /// Longest a death animation plays, in seconds.
+    /// </summary>
+    private const float MAX_DEATH_ANIM_TIME = 3f;
+
     public CellGrid CellGrid;
     /// <summary>
     /// Parent of the combat UI; its CanvasGroup hides and shows it.
@@ -130,15 +135,24 @@ public class CombatEngineTIO : MonoBehaviour
     #region Start of combat
 
     /// <summary>
-    /// Starts a fight against the enemies of encounter. The grid must be set up. Party members
-    /// stand on the cells nearest to where they are; enemies whose positions the encounter does
-    /// not set itself are put on the far side. With useDeployment and deployment enabled the
-    /// player places the party first, otherwise the first round starts at once.
+    /// Starts a fight against the enemies of encounter, on the next frame, so that whoever set
+    /// up the fight can still say where the party gathers (CustomUnitGenerator.PlayerPosOverride).
+    /// The grid must be set up. Party members stand on the cells nearest to their spots; enemies
+    /// whose places the encounter does not set itself are put on the far side. With
+    /// useDeployment and deployment enabled the player places the party first, otherwise the
+    /// first round starts at once.
     /// </summary>
     public void StartCombat(CombatEncounter encounter, bool startOnLeft, bool useDeployment)
     {
         mEncounter = encounter;
         StartCombatOnLeft = startOnLeft;
+        StartCoroutine(_startCombat(encounter, startOnLeft, useDeployment));
+    }
+
+    private IEnumerator _startCombat(CombatEncounter encounter, bool startOnLeft, bool useDeployment)
+    {
+        yield return null;
+
         NumRounds = 0;
         MovedThisRound = new List<BaseClass>();
         mFrontOfNextRound = new List<BaseClass>();
@@ -219,7 +233,9 @@ public class CombatEngineTIO : MonoBehaviour
         Unit unit = character.StageObject.CharacterUnit;
         unit.SetCharacterClassObject(character);
         unit.PlayerNumber = playerNumber;
-        if (unit.Cell == null)
+        // Enemies placed by the encounter get their cells from it once the fight has begun.
+        bool placedByEncounter = playerNumber == 1 && mEncounter != null && mEncounter.CustomEnemyPositions;
+        if (unit.Cell == null && !placedByEncounter)
         {
             Cell cell = CellGrid.GetClosestCellToPosition(unit.transform.position, true);
             unit.Cell = cell;
@@ -228,7 +244,10 @@ public class CombatEngineTIO : MonoBehaviour
         }
         unit.Initialize();
         CellGrid.AddUnit(unit);
-        EventManager.Instance.TriggerOnEnterCombatCellEvent(unit.Cell, character);
+        if (unit.Cell != null)
+        {
+            EventManager.Instance.TriggerOnEnterCombatCellEvent(unit.Cell, character);
+        }
     }
 
     /// <summary>
@@ -454,10 +473,17 @@ public class CombatEngineTIO : MonoBehaviour
 
     private IEnumerator _goToNextTurn()
     {
-        while (WaitingOnDeathAnim || mEndOfRoundBlocks.Count > 0)
+        // The death animation reports its end; it lasts at most MAX_DEATH_ANIM_TIME.
+        float deathWait = MAX_DEATH_ANIM_TIME;
+        while ((WaitingOnDeathAnim && deathWait > 0f) || mEndOfRoundBlocks.Count > 0)
         {
+            if (WaitingOnDeathAnim)
+            {
+                deathWait -= Time.deltaTime;
+            }
             yield return null;
         }
+        WaitingOnDeathAnim = false;
         mTurnChangeInProgress = false;
 
         // Blocks may have ended the fight meanwhile (damage over time).
@@ -708,7 +734,9 @@ public class CombatEngineTIO : MonoBehaviour
         SetQueuedAbility(skill);
 
         bool wantsTarget = skill.OnSelectedOnTaskBar(user);
-        if (!wantsTarget || mCurrentCharacter != user || CellGrid.CellGridState != stateBefore || QueuedAbility != skill)
+        // Moving is chosen on the grid, not aimed like a skill.
+        if (!wantsTarget || skill.CurrentSkillTypeClassification == SkillTypeClassification.MOVE
+            || mCurrentCharacter != user || CellGrid.CellGridState != stateBefore || QueuedAbility != skill)
         {
             return;
         }

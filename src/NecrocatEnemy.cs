@@ -32,6 +32,7 @@ public class NecrocatEnemy : BaseEnemy {
 	{
 		base.Init();
 		CharacterInfo.FirstName = "Necro Cat";
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
 	}
 
 	public override FModEvents BasicWeaponSfx

@@ -348,8 +348,7 @@ public class PartyManager : MonoBehaviour
 	{
 		foreach (BaseClass member in mParty)
 		{
-			member.LastDungeonStats = new LastDungeonStats(member);
-			member.LastDungeonStats.Character = member;
+			member.EnterDungeon();
 			member.NumMissions++;
 			AlterRelationshipForEntireParty(member, RelationshipAlteringEvent.ENTERING_DUNGEON_TOGETHER);
 		}
@@ -357,10 +356,14 @@ public class PartyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shrine effects and the camp spot last only while in the dungeon.
+	/// The members leave the dungeon; shrine effects and the camp spot last only while in it.
 	/// </summary>
 	public void OnExitDungeon()
 	{
+		foreach (BaseClass member in mParty)
+		{
+			member.ExitDungeon();
+		}
 		ActiveShrineEffects.Clear();
 		CanWeRest = false;
 	}

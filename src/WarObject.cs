@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A war between two factions, started by a house pressing its claims. Each side is its leader's
 /// whole faction. Warscore runs from -MAX_WARSCORE (defender won) to MAX_WARSCORE (attacker won);
-/// battles move it, and the war ends when it reaches either end, when one side has lost its seat,
-/// or after MAX_DAYS_OF_WAR days, in favour of whoever leads then.
+/// battles move it, and the war ends when it reaches either end, else when one side has lost its
+/// seat, else after MAX_DAYS_OF_WAR days, in favour of whoever leads then.
 /// </summary>
 public class WarObject
 {
@@ -169,11 +169,19 @@ public class WarObject
             return;
         }
 
-        if (Warscore >= MAX_WARSCORE || Defender.Seat == null)
+        if (Warscore >= MAX_WARSCORE)
         {
             EndWar(WarResult.ATTACKER_WIN, true);
         }
-        else if (Warscore <= -MAX_WARSCORE || Attacker.Seat == null)
+        else if (Warscore <= -MAX_WARSCORE)
+        {
+            EndWar(WarResult.DEFENDER_WIN, true);
+        }
+        else if (Defender.Seat == null)
+        {
+            EndWar(WarResult.ATTACKER_WIN, true);
+        }
+        else if (Attacker.Seat == null)
         {
             EndWar(WarResult.DEFENDER_WIN, true);
         }

@@ -457,7 +457,7 @@ public class WorldInfo : MonoBehaviour
 
     public void RefreshUiInfo()
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.LOCATION)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
         {
             TioDungeons dungeon = TioDungeons.Instance;
 

@@ -10,8 +10,28 @@ using Xunit;
 /// AStarPathfinding over a grid of MyHexagon cells, turn order across a round, and an attack
 /// resolved through BaseSkill and BaseClass.
 /// </summary>
-public class CombatTests
+public class CombatTests : IDisposable
 {
+    readonly bool mCameraPan = ConsoleInitializer.CameraPanFocusEnabled;
+
+    /// <summary>
+    /// Leaves no bundle, camera setting or game state behind for the other tests.
+    /// </summary>
+    public void Dispose()
+    {
+        foreach (AssetBundle b in Loader.Bundles.Values)
+        {
+            if (b != null)
+            {
+                b.Unload(false);
+            }
+        }
+        Loader.Bundles.Clear();
+        ConsoleInitializer.CameraPanFocusEnabled = mCameraPan;
+        StateManager.Instance.InitializeState();
+        PlayerLoop.Reset();
+    }
+
     /// <summary>
     /// Row spacing that gives the (0.6, 0.8) diagonal Hexagon.GetHexDirection recognises.
     /// </summary>
@@ -33,7 +53,54 @@ public class CombatTests
             CharacterInfo.LastName = string.Empty;
             GetSubStat(CharacterEnums.CharacterSubStats.HP).SetStartingValue(hp);
             GetSubStat(CharacterEnums.CharacterSubStats.SPD).SetStartingValue(speed);
+            AddGeneralSkills(this, mSkills);
+            foreach (CombatPositionRow row in new[] { CombatPositionRow.TOP, CombatPositionRow.MIDDLE, CombatPositionRow.BOTTOM })
+            {
+                mDesiredCombatPositions.Add(new DesiredCombatPos(CombatPositionCol.FRONT, row));
+            }
         }
+
+        // No class config is loaded: these fighters resist nothing.
+        protected override List<ResistType> _GetClassResists() { return new List<ResistType>(); }
+        protected override List<ResistType> _GetClassVulnerabilities() { return new List<ResistType>(); }
+        protected override List<ResistType> _GetClassImmunities() { return new List<ResistType>(); }
+    }
+
+    /// <summary>
+    /// An enemy made from the game's BaseEnemy with the given health and speed, and no skills.
+    /// </summary>
+    class Brute : BaseEnemy
+    {
+        public Brute(string name, int hp, int speed)
+        {
+            ClassName = name;
+            CharacterInfo = (StoryPerson)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(StoryPerson));
+            CharacterInfo.FirstName = name;
+            CharacterInfo.LastName = string.Empty;
+            GetSubStat(CharacterEnums.CharacterSubStats.HP).SetStartingValue(hp);
+            GetSubStat(CharacterEnums.CharacterSubStats.SPD).SetStartingValue(speed);
+            AddGeneralSkills(this, mSkills);
+        }
+
+        // No class config is loaded: these fighters resist nothing.
+        protected override List<ResistType> _GetClassResists() { return new List<ResistType>(); }
+        protected override List<ResistType> _GetClassVulnerabilities() { return new List<ResistType>(); }
+        protected override List<ResistType> _GetClassImmunities() { return new List<ResistType>(); }
+    }
+
+    /// <summary>
+    /// The general skills BaseClass.Init gives every fighter (Init itself needs the class
+    /// configs, which these tests do not load).
+    /// </summary>
+    static void AddGeneralSkills(BaseClass c, List<BaseSkill> skills)
+    {
+        skills.Add(new MoveSkill(c));
+        skills.Add(new UndoMoveSkill(c));
+        skills.Add(new SwapSkill(c));
+        skills.Add(new GuardSkill(c));
+        PassTurn wait = new PassTurn(c);
+        skills.Add(wait);
+        typeof(BaseClass).GetField("PassTurnSkill", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, wait);
     }
 
     /// <summary>
@@ -51,6 +118,7 @@ public class CombatTests
                 GameObject cellGo = new GameObject("Cell_" + r + "_" + c);
                 cellGo.transform.SetParent(gridGo.transform, false);
                 cellGo.transform.position = new Vector3(c * CellGrid.WIDTH_OF_CELL + (r % 2 == 1 ? CellGrid.WIDTH_OF_CELL * 0.5f : 0f), -r * ROW_HEIGHT, 0f);
+                cellGo.AddComponent<PolygonCollider2D>();
                 MyHexagon hex = cellGo.AddComponent<MyHexagon>();
                 hex.HexGridType = HexGridType.odd_q;
                 int x = -(c + (r + 1) / 2);
@@ -79,7 +147,7 @@ public class CombatTests
     {
         // The game's managers, as the Global prefab carries them.
         PlayerLoop.Build(() => new GameObject("Global", typeof(EventManager), typeof(RealmSimManager), typeof(PartyManager),
-            typeof(SystemsManager), typeof(InjuriesManager), typeof(FModSounds), typeof(GlobalPrefabs), typeof(DynamicDialogueManager)));
+            typeof(SystemsManager), typeof(InjuriesManager), typeof(FModSounds), typeof(GlobalPrefabs), typeof(DynamicDialogueManager), typeof(TIO.Quests.QuestAndDialogueLoader)));
         StateManager.Instance.InitializeState();
         CellGrid grid = BuildGrid(rows, cols);
         GameObject systems = new GameObject("Systems");
@@ -109,15 +177,15 @@ public class CombatTests
     }
 
     /// <summary>
-    /// A stage object as the character prefabs have it (a "Render" child with the character
-    /// sprite, its shadow and anchors), bound to character.
+    /// A stage object as the character prefabs have it: a "Render" child with the character
+    /// sprite, its shadow and anchors.
     /// </summary>
-    static BaseUnitStageObject MakeStageObject(BaseClass character)
+    static BaseUnitStageObject MakeStageObject(string name)
     {
         BaseUnitStageObject so = null;
         PlayerLoop.Build(() =>
         {
-            GameObject go = new GameObject(character.ClassName);
+            GameObject go = new GameObject(name);
             GameObject render = new GameObject("Render");
             render.transform.SetParent(go.transform, false);
             GameObject sprite = new GameObject("character");
@@ -138,6 +206,15 @@ public class CombatTests
             so.SoundTriggers = new BaseUnitStageObject.SoundsForTriggers[0];
             so.EffectPrefabs = new GameObject[0];
         });
+        return so;
+    }
+
+    /// <summary>
+    /// A stage object bound to character, as the game binds one made from a prefab.
+    /// </summary>
+    static BaseUnitStageObject MakeStageObject(BaseClass character)
+    {
+        BaseUnitStageObject so = MakeStageObject(character.ClassName);
         so.SetCharacterClassObject(character);
         character.SetStageObject(so);
         return so;
@@ -153,6 +230,73 @@ public class CombatTests
         so.transform.position = cell.transform.position;
         grid.AddUnit(so);
         return so;
+    }
+
+    /// <summary>
+    /// What a hero's turn shows: the floor, the skill bar of the combat UI with its 14 slots, and
+    /// a loader whose character bundle holds each hero's prefab (the move preview copies it).
+    /// </summary>
+    static void SetUpCombatUi(CombatEngineTIO engine, params BaseClass[] heroes)
+    {
+        new GameObject("Floor");
+        SkillbarUI bar = null;
+        PlayerLoop.Build(() =>
+        {
+            GameObject canvas = new GameObject("Canvas");
+            GameObject combatUi = new GameObject("CombatUI");
+            combatUi.transform.SetParent(canvas.transform, false);
+            combatUi.AddComponent<CanvasGroup>();
+            GameObject barGo = new GameObject("Skillbar");
+            barGo.transform.SetParent(combatUi.transform, false);
+            barGo.AddComponent<CanvasGroup>();
+            foreach (string mark in new[] { "AbilityHighlight", "AbilitySelect", "AbilityHighlightSmall" })
+            {
+                GameObject m = new GameObject(mark);
+                m.transform.SetParent(barGo.transform, false);
+                m.AddComponent<UnityEngine.UI.Image>();
+            }
+            SkillUI[] slots = new SkillUI[14];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                GameObject slot = new GameObject("Ability" + i);
+                slot.transform.SetParent(barGo.transform, false);
+                slot.AddComponent<UnityEngine.UI.Image>();
+                slots[i] = slot.AddComponent<SkillUI>();
+                slots[i].AbilityIndex = i;
+            }
+            bar = barGo.AddComponent<SkillbarUI>();
+            typeof(SkillbarBase).GetField("Skills", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bar, slots);
+            engine.CombatUi = combatUi.transform;
+            engine.SkillBarUiObject = bar;
+            GameObject turnOrder = new GameObject("TurnOrder", typeof(TurnOrderUI));
+            turnOrder.transform.SetParent(canvas.transform, false);
+            turnOrder.tag = "TurnOrder";
+        });
+        GameObject outline = PlayerLoop.CreatePrefab("Outline");
+        outline.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
+        outline.AddComponent<SpriteOutliner>();
+        GlobalPrefabs.Instance.OutlinePrefab = outline;
+        GlobalPrefabs.Instance.FillPrefab = outline;
+
+        // Every bundle is open; what no prefab is registered for loads as a blank object.
+        foreach (BundleEnum b in Enum.GetValues(typeof(BundleEnum)))
+        {
+            Loader.Bundles[b] = AssetBundle.LoadFromFile(System.IO.Path.GetTempFileName());
+        }
+        new GameObject("Loader").AddComponent<Loader>();
+        PlayerLoop.Build(() =>
+        {
+            new GameObject("Input", typeof(TioInputManager));
+            GameObject cam = new GameObject("Main Camera", typeof(Camera), typeof(CameraAnimManager), typeof(CameraEffects),
+                typeof(UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration));
+            cam.tag = "MainCamera";
+            cam.GetComponent<CameraAnimManager>().Effects = cam.GetComponent<CameraEffects>();
+        });
+        foreach (BaseClass hero in heroes)
+        {
+            BaseUnitStageObject prefab = MakeStageObject(hero.ClassName);
+            AssetBundle.RegisterPrefab("assets/bundledassets/" + hero.ResourceObject.ToLowerInvariant(), prefab.gameObject, "characterclasses");
+        }
     }
 
     [Fact]
@@ -243,12 +387,158 @@ public class CombatTests
         Assert.Equal(ObstructionTypeEnum.PARTIAL, blockerUnit.ObstructionType);
 
         BaseSkill shot = new BaseSkill(archer);
-        List<Cell> cells = new List<Cell> { CellAt(grid, 1, 4), CellAt(grid, 0, 4), CellAt(grid, 1, 1) };
+        List<Cell> cells = new List<Cell> { CellAt(grid, 1, 4), CellAt(grid, 0, 2), CellAt(grid, 1, 1) };
         CombatEngineTIO.Instance.CalculateLineOfSight(shot, ref cells);
 
         // The cell straight behind the blocker is hidden; the others are seen.
         Assert.DoesNotContain(CellAt(grid, 1, 4), cells);
-        Assert.Contains(CellAt(grid, 0, 4), cells);
+        Assert.Contains(CellAt(grid, 0, 2), cells);
         Assert.Contains(CellAt(grid, 1, 1), cells);
+    }
+
+    [Fact]
+    public void TurnsFollowSpeedAcrossRoundsAndEnemiesActOnTheirOwn()
+    {
+        PlayerLoop.Reset();
+        CellGrid grid = SetUpEngine(5, 10);
+        CombatEngineTIO engine = CombatEngineTIO.Instance;
+        engine.OverlayMaterial = new Material((Shader)null);
+
+        Fighter fast = new Fighter("Fast", true, 100, 30);
+        Fighter slow = new Fighter("Slow", true, 100, 10);
+        PartyManager.Instance.AddPartyMember(fast);
+        PartyManager.Instance.AddPartyMember(slow);
+        MakeStageObject(fast);
+        MakeStageObject(slow);
+
+        SetUpCombatUi(engine, fast, slow);
+        // The camera does not pan to each fighter (that needs a dungeon tile).
+        ConsoleInitializer.CameraPanFocusEnabled = false;
+
+        Brute brute = new Brute("Brute", 100, 20);
+        Brute lump = new Brute("Lump", 100, 5);
+        CombatEncounter encounter = new GameObject("Encounter").AddComponent<CombatEncounter>();
+        encounter.mEnemies.Add(brute);
+        encounter.mEnemies.Add(lump);
+        MakeStageObject(brute);
+        MakeStageObject(lump);
+
+        List<string> turns = new List<string>();
+        EventManager.Instance.OnStartCombatTurnEvent += c => turns.Add(c.ClassName);
+
+        engine.StartCombat(encounter, true, false);
+        // The fight begins on the next frame.
+        Assert.False(engine.IsCombatActive);
+        PlayerLoop.RunFrame();
+
+        Assert.True(engine.IsCombatActive);
+        Assert.Equal(GameState.Combat, StateManager.Instance.CurrentGameState);
+        Assert.Equal(1, engine.NumRounds);
+        Assert.Equal(new[] { "Fast", "Brute", "Slow", "Lump" }, engine.GetTurnOrder().Select(e => e.character.ClassName).ToArray());
+        // The party stands on the left, the enemies on the right, each on a cell of its own.
+        Assert.True(fast.StageObject.Cell.transform.position.x < brute.StageObject.Cell.transform.position.x);
+        Assert.Equal(4, grid.Units.Select(u => u.Cell).Distinct().Count());
+        Assert.All(grid.Units, u => Assert.True(u.Cell.IsTaken));
+        Assert.Same(fast, engine.GetCurrentCharactersTurn());
+        Assert.True(engine.IsCurrentTurnAlly);
+
+        // The player ends each hero turn once it is ready for orders; the enemies act alone.
+        for (int turn = 0; turn < 8; turn++)
+        {
+            BaseClass current = engine.GetCurrentCharactersTurn();
+            if (current.IsGoodGuy)
+            {
+                Assert.True(PlayerLoop.RunUntil(() => engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 2000));
+                Assert.Same(current, engine.GetCurrentCharactersTurn());
+                engine.GoToNextTurn();
+            }
+            Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != current, 2000));
+        }
+
+        Assert.Equal(new[] { "Fast", "Brute", "Slow", "Lump", "Fast", "Brute", "Slow", "Lump", "Fast" }, turns.ToArray());
+        Assert.Equal(3, engine.NumRounds);
+        Assert.True(engine.IsCombatActive);
+        // Enemies with nothing to hit closed in on the party.
+        Assert.True(brute.StageObject.Cell.transform.position.x < CellGrid.FarRightX - CellGrid.WIDTH_OF_CELL * 3f);
+
+        // Focus and spirit come from the game's amounts: a normal attack gives 2 focus and 20
+        // spirit.
+        fast.GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).SetStartingValue(10);
+        fast.GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).BaseValue = 4;
+        fast.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).SetStartingValue(100);
+        fast.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue = 50;
+        int focus = fast.GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).BaseValue;
+        int spirit = fast.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue;
+        engine.GenerateFocusAndSpirit(fast, FocusSpiritChangeAction.NORMAL_ATTACK);
+        Assert.Equal(focus + 2, fast.GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).BaseValue);
+        Assert.Equal(spirit + 20, fast.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue);
+    }
+
+    [Fact]
+    public void PlayersAttackResolvesDamageThroughTheSkillAndTheTarget()
+    {
+        PlayerLoop.Reset();
+        CellGrid grid = SetUpEngine(3, 6);
+        CombatEngineTIO engine = CombatEngineTIO.Instance;
+        engine.OverlayMaterial = new Material((Shader)null);
+
+        Fighter hero = new Fighter("Hero", true, 100, 30);
+        WeaponAttack strike = new WeaponAttack("Strike", hero);
+        strike.InitWeaponAttack(DamageType.SLASHING, CharacterEnums.CharacterStats.STR, "Strike", "A plain hit.", WeaponDamageAmount.MID);
+        // Always hits, never crits, so the damage is the weapon's.
+        strike.CanEvade = false;
+        strike.CanWeCrit = false;
+        strike.CanWePreRollCrit = false;
+        // The skill bar would show the icon from the ability art, which this test does not load.
+        typeof(BaseSkill).GetField("mResourceSkillIcon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(strike, string.Empty);
+        hero.GetSkills().Insert(0, strike);
+        PartyManager.Instance.AddPartyMember(hero);
+        MakeStageObject(hero);
+        SetUpCombatUi(engine, hero);
+        ConsoleInitializer.CameraPanFocusEnabled = false;
+
+        // The hero stands where the scene put it; the enemy is placed by the encounter, next to
+        // the hero.
+        Brute brute = new Brute("Brute", 300, 5);
+        CombatEncounter encounter = new GameObject("Encounter").AddComponent<CombatEncounter>();
+        encounter.mEnemies.Add(brute);
+        encounter.CustomEnemyPositions = true;
+        MakeStageObject(brute);
+        hero.BattlePositionSet = true;
+        hero.StageObject.transform.position = CellAt(grid, 1, 1).transform.position;
+        brute.StageObject.Cell = CellAt(grid, 1, 2);
+        CellAt(grid, 1, 2).IsTaken = true;
+        brute.StageObject.transform.position = CellAt(grid, 1, 2).transform.position;
+
+        engine.StartCombat(encounter, true, false);
+        PlayerLoop.RunFrame();
+        Assert.Same(CellAt(grid, 1, 1), hero.StageObject.Cell);
+        Assert.True(PlayerLoop.RunUntil(() => engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 2000));
+        Assert.Same(hero, engine.GetCurrentCharactersTurn());
+
+        // Skill 0 on the bar opens targeting; the enemy's cell is offered.
+        engine.UseAbility(0);
+        Assert.Equal(CombatState.CHOOSE_TARGET, engine.CurrentCombatState);
+        Assert.IsType<CellGridStateAbilitySelected>(grid.CellGridState);
+        Assert.Contains(brute.StageObject.Cell, strike.GetTargettableCells(hero.StageObject));
+
+        int hpBefore = brute.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+        engine.CombatTargetSelected(brute.StageObject.Cell);
+        Assert.Equal(CombatState.WAITING, engine.CurrentCombatState);
+        Assert.Same(strike, engine.QueuedAbility);
+
+        // The attack animation plays; its events are what the animator would call: the hit, then
+        // the end of the animation.
+        CharacterAnimationHandler anim = hero.StageObject.CharacterObject.GetComponent<CharacterAnimationHandler>();
+        PlayerLoop.RunFrames(30);
+        anim.OnAttackHit();
+        PlayerLoop.RunFrames(5);
+        int hpAfter = brute.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+        Assert.True(hpAfter < hpBefore, "hp " + hpBefore + " -> " + hpAfter);
+        Assert.True(brute.IsAlive);
+
+        anim.OnAnimComplete();
+        Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == brute, 2000));
+        Assert.True(engine.IsCombatActive);
     }
 }

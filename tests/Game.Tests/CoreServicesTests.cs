@@ -4,6 +4,44 @@ using Xunit;
 
 public class CoreServicesTests
 {
+    class CancelCountingScreen : InputHandlerBase
+    {
+        public int Closed;
+
+        public override void OnEnable()
+        {
+            base.OnEnable();
+            AddCloseOnCancel();
+            HasSoloFocus = true;
+        }
+
+        protected override void OnCloseButton()
+        {
+            base.OnCloseButton();
+            Closed++;
+        }
+    }
+
+    [Fact]
+    public void RegisteredInputReachesItsScreenUntilTheScreenIsDisabled()
+    {
+        GameHost.Boot(false);
+        PlayerLoop.RunFrames(200);
+        Input.PressKey(KeyCode.Return);
+        Assert.True(PlayerLoop.RunUntil(() => GameObject.FindGameObjectWithTag("WorldMap") != null && TioInputManager.Instance.IsFullyLoaded, 3000));
+
+        CancelCountingScreen screen = new GameObject("TestScreen").AddComponent<CancelCountingScreen>();
+        Input.PressKey(KeyCode.Escape);
+        PlayerLoop.RunFrame();
+        Assert.Equal(1, screen.Closed);
+
+        screen.gameObject.SetActive(false);
+        Assert.DoesNotContain(TioInputManager.Instance.InputRegistry, r => r.Obj == screen);
+        Input.PressKey(KeyCode.Escape);
+        PlayerLoop.RunFrame();
+        Assert.Equal(1, screen.Closed);
+    }
+
     [Fact]
     public void EventRaisedByGameCallerReachesGameSubscriber()
     {
@@ -31,6 +69,7 @@ public class CoreServicesTests
         PlayerLoop.RunFrame();
 
         Assert.Equal(0, uiTop.transform.childCount);
+        Assert.Empty(PlayerLoop.Exceptions);
         StateManager.Instance.InitializeState();
     }
 
@@ -75,6 +114,7 @@ public class CoreServicesTests
         // The console input stays hidden, and the demo gate is untouched.
         Assert.False(input.activeSelf);
         Assert.True(ConsoleInitializer.mDemoBuild);
+        Assert.Empty(PlayerLoop.Exceptions);
         ConsoleInitializer.mIsCombatEnabled = true;
     }
 

@@ -160,6 +160,42 @@ no endif here
     }
 
     [Fact]
+    public void QuestAndDialogueLoaderBuildsAQuestFromAQuestNode()
+    {
+        PlayerLoop.Reset();
+        GameObject global = null;
+        PlayerLoop.Build(() =>
+        {
+            global = new GameObject("Global", typeof(EventManager), typeof(RealmSimManager), typeof(SystemsManager),
+                typeof(TIOQuestAndDialogueVariableStorage), typeof(DialogueRunner));
+            DialogueRunner runner = global.GetComponent<DialogueRunner>();
+            runner.variableStorage = global.GetComponent<TIOQuestAndDialogueVariableStorage>();
+            runner.sourceText = new TextAsset[] { new TextAsset(QuestScript) };
+            runner.dialogueUI = global.AddComponent<TIO.Quests.QuestAndDialogueLoader>();
+        });
+
+        // The loader starts from Awake (Invoke after 0.1 s) once the runner has loaded its sources.
+        Assert.True(PlayerLoop.RunUntil(() => QuestEngine.Instance.GetQuestByNodeName("Quest.LoaderQuest") != null, 200));
+
+        Quest quest = QuestEngine.Instance.GetQuestByNodeName("Quest.LoaderQuest");
+        Assert.Equal("Rats in the Cellar", quest.Name);
+        Assert.Equal("Clear the cellar of rats.", quest.Description);
+        Assert.Equal("Outlaws", quest.EnemyCategoryGroup);
+        Assert.True(quest.StartDungeonAutomatically);
+    }
+
+    const string QuestScript = @"title: Quest.LoaderQuest
+tags: Quest
+---
+<<set $QuestName to ""Rats in the Cellar"">>
+<<set $QuestDescription to ""Clear the cellar of rats."">>
+<<set $XpReward to 150>>
+<<set $EnemyCategoryGroup to ""Outlaws"">>
+<<set $StartDungeonImmediately to true>>
+===
+";
+
+    [Fact]
     public void NodeThatDoesNotCompileIsDisabled()
     {
         TIOQuestAndDialogueVariableStorage storage;
