@@ -208,7 +208,9 @@ public class BaseEnemy : BaseClass
 	/// target can be reached this turn) and the desire with the skill to use. The most useful
 	/// option wins: the desire's weight, plus how long the skill has waited, plus how much its
 	/// target is hated; an option that cannot reach its target this turn only moves toward it.
-	/// Returns null when there is nothing to do.
+	/// When DoCombatAi offers nothing that can be done (e.g. during a channel), the enemy's
+	/// SPELL_DEBUFF request (GetSkillToUseByType) is weighed instead. Returns null when there is
+	/// nothing to do.
 	/// </summary>
 	public CellToConsider ChooseCombatAction()
 	{
@@ -219,8 +221,24 @@ public class BaseEnemy : BaseClass
 			return forced;
 		}
 
+		CellToConsider best = MostUseful(DoCombatAi());
+		if (best == null)
+		{
+			BaseSkill fallback = GetSkillToUseByType(SkillTypeClassification.SPELL_DEBUFF);
+			if (fallback != null)
+			{
+				List<AiCombatDesire> request = new List<AiCombatDesire>();
+				request.Add(new AiCombatDesire(DesireTypeOf(fallback.CurrentSkillTypeClassification), fallback, 1f));
+				best = MostUseful(request);
+			}
+		}
+		return best;
+	}
+
+	private CellToConsider MostUseful(List<AiCombatDesire> desires)
+	{
 		CellToConsider best = null;
-		foreach (AiCombatDesire wanted in DoCombatAi())
+		foreach (AiCombatDesire wanted in desires)
 		{
 			BaseSkill skill = wanted.Skill != null ? wanted.Skill : GetSkillToUseByType(ClassificationOf(wanted.Type));
 			if (skill == null)
@@ -244,11 +262,6 @@ public class BaseEnemy : BaseClass
 					continue;
 				}
 				Cell targetCell = target.StageObject.Cell;
-				if (desire.RequireHorizTarget && targetCell.OffsetCoord.y != StageObject.Cell.OffsetCoord.y)
-				{
-					continue;
-				}
-
 				bool inReach = true;
 				Cell standCell = StageObject.Cell;
 				if (desire.Type == AiCombatDesireType.SummonUnit)
@@ -263,7 +276,11 @@ public class BaseEnemy : BaseClass
 				}
 				else if (target != this)
 				{
-					standCell = PickStandCell(targetCell, skill, preferred, out inReach);
+					standCell = PickStandCell(targetCell, skill, preferred, desire.RequireHorizTarget, out inReach);
+					if (standCell == null)
+					{
+						continue;
+					}
 				}
 
 				// Earlier targets are the more hated ones (attack targets come sorted by hate).
@@ -289,9 +306,10 @@ public class BaseEnemy : BaseClass
 	/// <summary>
 	/// Of the free cells within this enemy's movement (its own cell included), the one nearest to
 	/// the preferred distance from the target while in the skill's reach, fewest steps first; when
-	/// none is in reach, the one closest to the target.
+	/// none is in reach, the one closest to the target. With sameRow only cells on the target's row
+	/// count, and null is returned when there is none.
 	/// </summary>
-	private Cell PickStandCell(Cell targetCell, BaseSkill skill, int preferred, out bool inReach)
+	private Cell PickStandCell(Cell targetCell, BaseSkill skill, int preferred, bool sameRow, out bool inReach)
 	{
 		Cell myCell = StageObject.Cell;
 		List<Cell> candidates = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(myCell, MovementPoints);
@@ -300,12 +318,16 @@ public class BaseEnemy : BaseClass
 			candidates.Add(myCell);
 		}
 
-		Cell best = myCell;
+		Cell best = null;
 		int bestScore = int.MaxValue;
 		inReach = false;
 		foreach (Cell cell in candidates)
 		{
 			if (cell != myCell && (cell.IsTaken || !cell.ValidHexInCombat))
+			{
+				continue;
+			}
+			if (sameRow && Mathf.Abs(cell.transform.position.y - targetCell.transform.position.y) > 0.01f)
 			{
 				continue;
 			}

@@ -133,9 +133,10 @@ public class GenPop : InputHandlerBase
 	{
 		GameObject obj = Instantiate(Loader.Instance.LoadAsset( "Prefabs/UI/Popup/PopupButton.prefab" ), Vector3.zero, Quaternion.identity );
 		PopupButtonObject btn = obj.GetComponent<PopupButtonObject>();
-		// Index follows the order buttons were added, but the list is stored newest first. Once
-		// there are two or more buttons, Index differs from the position in mChoices.
-		btn.Index = mChoices.Count;
+		// The list is stored newest first and Index is each button's position in it (hovering sets
+		// CurChoice to it), so the new button takes 0 and the earlier ones move down one.
+		mChoices.ForEach( choice => choice.Index++ );
+		btn.Index = 0;
 		btn.Popup = this;
 		if( callback == null )
 		{

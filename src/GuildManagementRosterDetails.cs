@@ -107,8 +107,8 @@ public class GuildManagementRosterDetails : BaseGuildManagementScreen
     public void OnShowMentorshipScreen()
     {
         // CanHaveMentor is compared as the string "true", so any other text, including "True",
-        // takes the popup branch.
-        if (RosterCard.Character.CanHaveMentor == "true")
+        // takes the popup branch, except for a student, whose screen shows the mentor to end with.
+        if (RosterCard.Character.CanHaveMentor == "true" || RosterCard.Character.HasMentor)
         {
             GuildMentorSelectorScreen component = Instantiate(MentorScreenPrefab, transform.parent).GetComponent<GuildMentorSelectorScreen>();
             component.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;

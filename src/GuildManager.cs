@@ -256,7 +256,7 @@ public class GuildManager : MonoBehaviour
             // passed are added.
             for (int i = 0; i < GuildXpPerLevel.Length; ++i)
             {
-                if (GuildLevel - 1 >= i)
+                if (GuildLevel - 1 <= i)
                 {
                     break;
                 }
@@ -832,12 +832,12 @@ public class GuildManager : MonoBehaviour
             {
                 // The base gain of 1 is scaled by the emissary's bonus. Example: a bonus of 0.25
                 // gives 1.25 reputation. This reads GuildCouncil.Emissary without a null check.
-                quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Reputation += 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
+                quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Reputation = 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
             }
 
             if (quest.HouseAssociatedWithQuest != null)
             {
-                quest.HouseAssociatedWithQuest.GuildReputation.Reputation += 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
+                quest.HouseAssociatedWithQuest.GuildReputation.Reputation = 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
             }
 
             CurrentMonthlyData.TotalAttemptedQuests++;
@@ -1176,7 +1176,7 @@ public class GuildManager : MonoBehaviour
         // build instances before it reads their fields.
         for (int i = 0; i < mRoster.Count; ++i)
         {
-            writer.Write(mRoster[i].ClassName);
+            writer.Write(mRoster[i].GetType().Name);
         }
 
         for (int i = 0; i < mRoster.Count; ++i)
@@ -1188,7 +1188,7 @@ public class GuildManager : MonoBehaviour
 
         for (int i = 0; i < mDeadCharacters.Count; ++i)
         {
-            writer.Write(mDeadCharacters[i].ClassName);
+            writer.Write(mDeadCharacters[i].GetType().Name);
         }
 
         for (int i = 0; i < mDeadCharacters.Count; ++i)
@@ -1202,7 +1202,7 @@ public class GuildManager : MonoBehaviour
 
         for (int i = 0; i < mAllPastAndPresentGuildMembers.Count; ++i)
         {
-            writer.Write(mAllPastAndPresentGuildMembers[i].ClassName);
+            writer.Write(mAllPastAndPresentGuildMembers[i].GetType().Name);
         }
 
         for (int i = 0; i < mAllPastAndPresentGuildMembers.Count; ++i)
@@ -1304,7 +1304,7 @@ public class GuildManager : MonoBehaviour
         for (int i = 0; i < types.Count; ++i)
         {
             string typeStr = types[i];
-            // Type.GetType must resolve the saved ClassName. Renaming or moving a BaseClass
+            // Type.GetType must resolve the saved type name. Renaming or moving a BaseClass
             // subclass makes this lookup return null and stops the load.
             BaseClass baf = Activator.CreateInstance(Type.GetType(typeStr)) as BaseClass;
             // Init runs before LoadData so that loaded values overwrite the defaults and are not

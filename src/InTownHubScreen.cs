@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Inside a city: the town square and its places (tavern, bounty board, merchant), one shown at a
-/// time. Entering the city and the tavern fire their scripted-scene triggers. The tavern lists the
+/// time. Entering the city fires its scripted-scene trigger (the tavern has no trigger countdown). The tavern lists the
 /// people of the city looking for work, the bounty board the city's notices.
 /// </summary>
 public class InTownHubScreen : MonoBehaviour
@@ -62,7 +62,6 @@ public class InTownHubScreen : MonoBehaviour
             }
             TavernText.SetText(text);
         }
-        ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedDialogueSceneManager.ENTER_TAVERN);
     }
 
     public void OnBountyButtonClicked()

@@ -167,7 +167,7 @@ public class QuestEngine
         List<BountyQuest> available = new List<BountyQuest>();
         for (int i = 0; i < mBounties.Count; i++)
         {
-            if (mBounties[i].CurrentQuestState != QuestState.ACTIVE)
+            if (!GuildManager.Instance.IsBountyActive(mBounties[i].NodeName))
             {
                 available.Add(mBounties[i]);
             }

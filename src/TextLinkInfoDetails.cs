@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One codex entry: the phrase that links to it, its fixed description and the texts added to it
-/// over the game, each with the date it was written (undated texts have an empty date).
+/// over the game, each with the date it was written (a text added without a date gets the entry's own date).
 /// </summary>
 public class TextLinkInfoDetails
 {
@@ -19,11 +19,11 @@ public class TextLinkInfoDetails
     {
         PhraseToLink = phraseToLink;
         Description = description;
-        if (dynamicText != string.Empty)
-        {
-            AddDynamicText(dynamicText, dateOfEntry);
-        }
+        // The caller adds the first text itself (CodexDatabase.UpdateCodexEntry), so only its date is kept here.
+        mDateOfEntry = dateOfEntry;
     }
+
+    private string mDateOfEntry;
 
     public string PhraseToLink { get; private set; }
 
@@ -33,7 +33,7 @@ public class TextLinkInfoDetails
 
     public void AddDynamicText(string text)
     {
-        AddDynamicText(text, string.Empty);
+        AddDynamicText(text, mDateOfEntry);
     }
 
     public void AddDynamicText(string text, string date)

@@ -76,7 +76,14 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindAll(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindObjectsOfType(Type type) { return FindAll(type).ToArray(); }
+		// Unity hands back an array of the asked type, so `as T[]` works on it.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = FindAll(type).ToList();
+			var array = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
+		}
 
 		static IEnumerable<Object> FindAll(Type type)
 		{

@@ -1,0 +1,256 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// Dungeon exploration (X), options and controls (O), localisation (L) and save/load (S) jobs, each through the entry
+/// point the game uses, on the tutorial floor the new game starts in: (1,1) entrance, (2,1), (3,1) battle, (4,1),
+/// (5,1) goal, (3,2).
+/// </summary>
+public class DungeonJobTests
+{
+	/// <summary>A new game as a new process starts it, booted to the first dungeon floor.</summary>
+	static void BootToDungeon(bool allowConsole = false)
+	{
+		Loader.Bundles.Clear();
+		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
+		GameHost.Boot(allowConsole);
+		PlayerLoop.RunFrames(200);
+		Input.PressKey(KeyCode.Return);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
+		PlayerLoop.RunFrames(120);
+	}
+
+	static TioDungeonTile Tile(int x, int y)
+	{
+		return TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y));
+	}
+
+	/// <summary>The pointer clicks a map tile (enter, down, up, click, then the mouse button is down: CONFIRM).</summary>
+	static void ClickTile(int x, int y)
+	{
+		GameObject go = Tile(x, y).gameObject;
+		string path = GameHost.PathOf(go.transform);
+		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
+		Assert.True(GameHost.Click(path + "#" + n));
+	}
+
+	[Fact]
+	public void X2_ClickNextTileMovesThePartyThereAndTheBattleTileStartsItsFight()
+	{
+		BootToDungeon();
+		DungeonMapManager map = TioDungeons.Instance.MapManager;
+
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(200);
+		Assert.Same(Tile(2, 1), map.CurrentTile);
+		Assert.True(Tile(2, 1).TileObject.hasPartyVisitedHere);
+		Assert.Equal(1, map.CurrentTime);
+		Assert.False(CombatEngineTIO.Instance.IsCombatActive);
+
+		// (4,1) is two tiles away: the click does nothing.
+		ClickTile(4, 1);
+		PlayerLoop.RunFrames(30);
+		Assert.Same(Tile(2, 1), map.CurrentTile);
+
+		ClickTile(3, 1);
+		PlayerLoop.RunFrames(400);
+		Assert.Same(Tile(3, 1), map.CurrentTile);
+		Assert.Equal(2, map.CurrentTime);
+		Assert.True(CombatEngineTIO.Instance.IsCombatActive);
+		Assert.Equal(GameState.Combat, StateManager.Instance.CurrentGameState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X3_ScoutKeyOnAHoveredTileRevealsTheCorridorAheadAndCostsTime()
+	{
+		BootToDungeon();
+		DungeonMapManager map = TioDungeons.Instance.MapManager;
+
+		ExecuteEvents.Execute(Tile(2, 1).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+		Input.PressKey(KeyCode.JoystickButton2);
+		PlayerLoop.RunFrames(300);
+
+		// Scouting goes on in the same direction for up to three more tiles and stops at the end of the corridor.
+		Assert.True(Tile(2, 1).BeenScouted);
+		Assert.True(Tile(3, 1).BeenScouted);
+		Assert.True(Tile(4, 1).BeenScouted);
+		Assert.False(Tile(3, 2).BeenScouted);
+		Assert.Same(Tile(1, 1), map.CurrentTile);
+		Assert.Equal(3, map.CurrentTime);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X13_EscapeOpensTheExitMenuWithItsChoices()
+	{
+		BootToDungeon();
+
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(30);
+
+		var shown = GameHost.ScreenTexts();
+		Assert.Contains("Canvas/Popup(Clone)/mHeader: Exit", shown);
+		foreach (string choice in new[] { "Cancel", "Change Resolution", "Restart Demo", "Quit To Desktop" })
+			Assert.Contains("Canvas/Popup(Clone)/mChoicesRect/PopupButton(Clone)/Text: " + choice, shown);
+
+		Assert.True(GameHost.Click("Cancel"));
+		PlayerLoop.RunFrames(30);
+		Assert.Null(Object.FindObjectOfType<GenPop>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X10_DungeonCompleteShowsTheExitThenTheTwoSummaryPagesLeadToTheWorldMap()
+	{
+		BootToDungeon(allowConsole: true);
+		ExitDungeonUi exit = Object.FindObjectOfType<ExitDungeonUi>();
+		Assert.False(exit.ExitButton.gameObject.activeSelf);
+
+		GameHost.Console("DungeonComplete");
+		Assert.True(exit.ExitButton.gameObject.activeSelf);
+
+		exit.OnExitClicked();
+		PlayerLoop.RunFrames(10);
+		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
+		Assert.NotNull(summary);
+		Assert.False(exit.ExitButton.gameObject.activeSelf);
+		Assert.True(summary.PartyListScreen.activeSelf);
+
+		summary.OnContinueButton();
+		Assert.False(summary.PartyListScreen.activeSelf);
+		Assert.True(summary.ObjectiveListScreen.activeSelf);
+		Assert.NotNull(TioDungeons.Instance);
+
+		summary.OnContinueButton();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 600));
+		Assert.Null(Object.FindObjectOfType<TioDungeons>());
+		Assert.Equal(WorldState.WORLD_MAP, GameSceneManager.Instance.CurrentWorldState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X14_ZoomKeyIsDemoGatedAndTheZoomBehindItHalvesTheView()
+	{
+		BootToDungeon();
+		Camera camera = CameraAnimManager.GetCamera();
+		float size = camera.orthographicSize;
+
+		Input.PressKey(KeyCode.Tab);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(size, camera.orthographicSize);
+
+		// Behind the demo gate: the zoom the key would toggle.
+		CameraAnimManager.Instance.ToggleZoomLevel();
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(2f, camera.orthographicSize / size, 2);
+		CameraAnimManager.Instance.ToggleZoomLevel();
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(size, camera.orthographicSize, 3);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void O3_EditControlsScreenTogglesAndSetsTheOptionsState()
+	{
+		BootToDungeon();
+		GameObject controls = GameObject.Find("Canvas").transform.Find("EditControlsUi").gameObject;
+		Assert.False(controls.activeSelf);
+
+		SystemsManager.Instance.ShowHideEditControls();
+		Assert.True(controls.activeSelf);
+		Assert.Equal(GameState.ChangingOptions, StateManager.Instance.CurrentGameState);
+
+		SystemsManager.Instance.ShowHideEditControls();
+		Assert.False(controls.activeSelf);
+		Assert.Equal(GameState.ViewOptionsMenu, StateManager.Instance.CurrentGameState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void L1_TranslationFileIsLoadedAndKeysTranslateWithTheirParameters()
+	{
+		BootToDungeon();
+
+		Assert.Equal("Ok", Loc.Instance.Translate("Ui.Ok"));
+		Assert.Equal("Travel to Seaspring? The journey takes about 3 days.", Loc.Instance.Translate("Pop.TravelTimeEstimate", "3", "Seaspring"));
+		// A key the file lacks comes back as itself.
+		Assert.Equal("No.Such.Key", Loc.Instance.Translate("No.Such.Key"));
+	}
+
+	[Fact]
+	public void S1_GuildSavedWithEasySaveLoadsBackItsRosterQuestsAndGold()
+	{
+		BootToDungeon();
+		GuildManager guild = GuildManager.Instance;
+		string[] names = guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray();
+		int gold = guild.Gold;
+		string path = Path.Combine(Path.GetTempPath(), "dungeon-save-" + System.Guid.NewGuid().ToString("N"), "guild.sav");
+
+		using (ES2Writer writer = ES2Writer.Create(path))
+		{
+			guild.SaveData(writer);
+			writer.Save();
+		}
+		guild.ModifyGold(500, GuildManager.GoldOriginType.MiscIncome);
+		using (ES2Reader reader = ES2Reader.Create(path))
+		{
+			guild.LoadData(reader);
+		}
+		Directory.Delete(Path.GetDirectoryName(path), true);
+
+		Assert.Equal(names, guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray());
+		Assert.Equal(new[] { "Pyrolancer", "Guardian", "Pugilist" }, guild.GetRoster().Select(c => c.ClassName).ToArray());
+		Assert.Equal(gold, guild.Gold);
+		Assert.Equal("Quest.TutorialQuest", Assert.Single(guild.GetAllActiveQuests()).Quest.NodeName);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void O4_HoveredTileShowsItsKeyHintsInTheHintBarUntilThePointerLeaves()
+	{
+		BootToDungeon();
+		GameObject tile = Tile(2, 1).gameObject;
+		System.Func<string[]> hints = () => GameHost.ScreenTexts().Where(l => l.StartsWith("Canvas/HintBar/")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+		Assert.Empty(hints());
+
+		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(new[] { "Move", "Scout" }, hints());
+
+		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.Empty(hints());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X4_TrapCommandsHitTheWholePartyUnlessTheTrapIsDisarmed()
+	{
+		BootToDungeon();
+		TIO.Quests.QuestAndDialogueLoader loader = TIO.Quests.QuestAndDialogueLoader.Instance;
+		var party = PartyManager.Instance.GetCurrentAliveParty().ToList();
+		int[] hp = party.Select(c => c.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP)).ToArray();
+
+		// <<InitTrap party>> <<TriggerTrap>>: every member is a target and loses 30 HP.
+		loader.InitTrap("party");
+		Assert.Equal("True", loader.GetVariable("$TrapDiscovered"));
+		loader.TriggerTrap();
+		Assert.Equal(hp.Select(v => v - 30), party.Select(c => c.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP)));
+		Assert.Equal("\n\nEuric Redwater lost 30HP\nAgele Seerside lost 30HP\nRuu Tahjin lost 30HP", loader.TrapManager.GetNextEventText());
+
+		// <<InitTrap singleTarget>> <<DisarmTrap>> <<TriggerTrap>>: with no disarmer picked the disarm always works.
+		loader.InitTrap("singleTarget");
+		Assert.Single(loader.TrapManager.TargetOfCurrentTrap);
+		loader.DisarmTrap();
+		Assert.Equal("True", loader.GetVariable("$TrapDisarmed"));
+		loader.TriggerTrap();
+		Assert.Equal(hp.Select(v => v - 30), party.Select(c => c.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP)));
+		Assert.Equal("\n\n", loader.TrapManager.GetNextEventText());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}

@@ -1,0 +1,537 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The guild management jobs (JOBS.md §3.4, G1-G14) on the booted world map. The guild screens sit behind the demo gate
+/// (WorldCanvasUi.ShowGuildManagement), so the tests open them as that code does; the screens' prefabs are built as their
+/// inspector would have them.
+/// </summary>
+public class GuildJobTests
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	// ---- the booted world map, with the skip-prologue guild (five members) ----
+	static void BootToWorldMap()
+	{
+		Loader.Bundles.Clear();
+		StateManager.Instance.InitializeState();
+		s_Templates.Clear();
+		s_Wired.Clear();
+		var loader = GameHost.Boot(false);
+		PlayerLoop.RunFrames(200);
+		loader.SkipPrologueButton();
+		Assert.True(PlayerLoop.RunUntil(() => GuildManager.isActive && GuildManager.Instance.GetRoster().Count == 5, 3000));
+		// Stopgap until the world map scene has one (requests/host.md).
+		if (Object.FindObjectOfType<PopupManager>() == null) new GameObject("PopupManager", typeof(PopupManager));
+		PlayerLoop.RunFrames(5);
+	}
+
+	// What WorldCanvasUi.ShowGuildManagement does past the demo gate: the panel under the world canvas.
+	static GuildManagementUi OpenGuildManagement()
+	{
+		var canvas = Object.FindObjectOfType<WorldCanvasUi>();
+		var prefab = (GameObject)typeof(WorldCanvasUi).GetField("GuildManagementPrefab", All).GetValue(canvas);
+		Wire(prefab.GetComponent<GuildManagementUi>());
+		var ui = Object.Instantiate(prefab, canvas.transform).GetComponent<GuildManagementUi>();
+		PlayerLoop.RunFrame();
+		return ui;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return Object.FindObjectsOfType<T>().FirstOrDefault(s => s.gameObject.activeInHierarchy);
+	}
+
+	static void Click(Component target)
+	{
+		var data = new PointerEventData(EventSystem.current) { pointerEnter = target.gameObject, pointerPress = target.gameObject };
+		ExecuteEvents.ExecuteHierarchy(target.gameObject, data, ExecuteEvents.pointerEnterHandler);
+		ExecuteEvents.ExecuteHierarchy(target.gameObject, data, ExecuteEvents.pointerClickHandler);
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.PressKey(key);
+		PlayerLoop.RunFrames(2);
+	}
+
+	static string Text(Component owner, string field)
+	{
+		return ((TMPro.TMP_Text)owner.GetType().GetField(field, All).GetValue(owner)).text;
+	}
+
+	// ---- the screens' prefabs as the inspector has them ----
+	// Prefab fields (owner.field) and the script their callers' GetComponent expects on the copy.
+	static readonly Dictionary<string, Type> PrefabScripts = new Dictionary<string, Type>
+	{
+		{ "GuildManagementUi.RosterScreenPrefab", typeof(GuildManagementRoster) },
+		{ "GuildManagementUi.GuildStorageScreenPrefab", typeof(GuildManagementStorageScreen) },
+		{ "GuildManagementUi.CouncilScreenPrefab", typeof(GuildManagementCouncil) },
+		{ "GuildManagementUi.HistoryScreenPrefab", typeof(GuildHistoryScreen) },
+		{ "GuildManagementRoster.RosterCardPrefab", typeof(GuildMemberRosterCard) },
+		{ "GuildManagementRoster.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
+		{ "GuildManagementRosterDetails.ListItemPrefab", typeof(SimpleListItem) },
+		{ "GuildManagementRosterDetails.MentorScreenPrefab", typeof(GuildMentorSelectorScreen) },
+		{ "GuildManagementRosterDetails.RosterAbilitiesScreenPrefab", typeof(GuildManagementAbilityScreen) },
+		{ "GuildManagementRosterDetails.RosterEquippmentScreenPrefab", typeof(GuildManagementRosterGear) },
+		{ "GuildManagementRosterGear.ListItemPrefab", typeof(EquipScreenItemGraphic) },
+		{ "GuildManagementRosterGear.RosterAbilityScreenPrefab", typeof(GuildManagementAbilityScreen) },
+		{ "GuildManagementRosterGear.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
+		{ "GuildManagementAbilityScreen.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
+		{ "GuildManagementAbilityScreen.RosterEquippmentScreenPrefab", typeof(GuildManagementRosterGear) },
+		{ "GuildManagementStorageScreen.ListItemPrefab", typeof(EquipScreenItemGraphic) },
+		{ "GuildMentorSelectorScreen.ListItemPrefab", typeof(GuildMentorMemberListItem) },
+		{ "GuildHistoryScreen.ListItemPrefab", typeof(GuildHistoryListItem) },
+		{ "GuildManagementCouncil.MapPickerPrefab", typeof(MapPicker) },
+		{ "GuildManagementCouncil.CharacterInfoPrefab", typeof(CharacterInfoPop) },
+		{ "GuildHistoryScreen.HistoryMemberScreenObject", typeof(GuildMemberHistoryScreen) },
+		{ "GuildMemberHistoryScreen.HistoryScreenObject", typeof(GuildHistoryScreen) },
+		{ "GuildMemberHistoryScreen.ListItemPrefab", typeof(GuildHistoryMemberListItem) },
+		{ "GuildMemberHistoryScreen.HistoryDetailItemPrefab", typeof(GuildMemberHistoryListItem) },
+	};
+
+	// Public fields that code sets (ShowHideOnMouseOver hands the tooltip the object it shows for).
+	static readonly HashSet<string> SetByCode = new HashSet<string> { "ShowHideOnMouseOverObjBase.MouseOverObject" };
+
+	// One prefab per script, so screens that open each other share them as assets do.
+	static readonly Dictionary<Type, GameObject> s_Templates = new Dictionary<Type, GameObject>();
+	static readonly HashSet<Component> s_Wired = new HashSet<Component>();
+
+	static GameObject Template(Type script)
+	{
+		GameObject go;
+		if (s_Templates.TryGetValue(script, out go)) return go;
+		s_Templates[script] = go = PlayerLoop.CreatePrefab(script.Name);
+		Wire((Component)go.AddComponent(script));
+		return go;
+	}
+
+	static GameObject Child(GameObject owner, string name)
+	{
+		var t = owner.transform.Find(name);
+		if (t != null) return t.gameObject;
+		var go = new GameObject(name);
+		go.transform.SetParent(owner.transform, false);
+		return go;
+	}
+
+	static Component Add(GameObject go, Type t)
+	{
+		var c = go.GetComponent(t) ?? go.AddComponent(t);
+		Wire(c);
+		return c;
+	}
+
+	/// <summary>Fills the empty inspector fields of a game script: a child of the field's name with the field's component,
+	/// a prefab field gets its screen, lists start empty; and the layout that the script's code takes for granted.</summary>
+	static void Wire(Component c)
+	{
+		if (!s_Wired.Add(c)) return;
+		for (var t = c.GetType(); t != null && t.Assembly == typeof(Loader).Assembly; t = t.BaseType)
+			foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), false)) continue;
+				bool serialized = f.IsDefined(typeof(SerializeField), false);
+				var ft = f.FieldType;
+				Type script;
+				var set = f.GetValue(c) as GameObject;
+				// A prefab the boot made gets the script its callers expect, wired through.
+				if (set != null && PrefabScripts.TryGetValue(t.Name + "." + f.Name, out script)) Add(set, script);
+				var part = f.GetValue(c) as Component;
+				// A part of this object that was left half filled gets its own fields.
+				if (part != null && part.GetType().Assembly == typeof(Loader).Assembly && part.transform.IsChildOf(c.transform) && part != c) Wire(part);
+				if (f.GetValue(c) != null) continue;
+				// A public field of a game script's type without [SerializeField] is set by code, not in the inspector
+				// (the council screen's seat panels excepted).
+				if (!serialized && (!f.IsPublic || ft.Assembly == typeof(Loader).Assembly && t != typeof(GuildManagementCouncil)) || SetByCode.Contains(t.Name + "." + f.Name)) continue;
+				if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+				else if (f.Name.Contains("Prefab") || PrefabScripts.ContainsKey(t.Name + "." + f.Name))
+				{
+					var prefab = PrefabScripts.TryGetValue(t.Name + "." + f.Name, out script) ? Template(script) : PlayerLoop.CreatePrefab(f.Name);
+					f.SetValue(c, ft == typeof(GameObject) ? (object)prefab : prefab.GetComponent(ft));
+				}
+				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
+				else if (ft == typeof(Transform) || ft == typeof(RectTransform)) f.SetValue(c, Child(c.gameObject, f.Name).transform);
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Add(Child(c.gameObject, f.Name), ft));
+			}
+		var scroll = c as UnityEngine.UI.ScrollRect;
+		if (scroll != null && scroll.content == null) scroll.content = Child(c.gameObject, "Content").GetComponent<RectTransform>();
+		if (c is UiHintObject)
+		{
+			Add(c.gameObject, typeof(UnityEngine.UI.Image));
+			Add(c.gameObject, typeof(UnityEngine.UI.LayoutElement));
+			Add(Child(c.gameObject, "Text"), typeof(TMPro.TextMeshProUGUI));
+		}
+		var gear = c as GuildManagementRosterGear;
+		if (gear != null)
+			// The four slots show what is worn: a click on one takes it off.
+			foreach (var slot in new[] { "CurHeadItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
+				((EquipScreenItemGraphic)typeof(GuildManagementRosterGear).GetField(slot, All).GetValue(gear)).IsCurEquipment = true;
+		var abilities = c as GuildManagementAbilityScreen;
+		if (abilities != null)
+		{
+			// The ability grid: a fixed set of icons that the screen fills in order.
+			var grid = ((TioScrollRect)typeof(GuildManagementAbilityScreen).GetField("AbilityScrollRect", All).GetValue(abilities)).content.gameObject;
+			for (int i = grid.transform.childCount; i < 16; i++) Add(Child(grid, "Ability" + i), typeof(AbilityIcon));
+		}
+		var picker = c as MapPicker;
+		if (picker != null)
+			// The map to pick from: one element per city, named after it.
+			foreach (var city in RealmSimManager.Instance.GetCities())
+				((MapPickerElement)Add(Child(Child(c.gameObject, "Map"), city.CityName), typeof(MapPickerElement))).ElementName = city.CityName;
+		var details = c as GuildManagementRosterDetails;
+		if (details != null)
+		{
+			// The attribute column: eighteen rows, filled in a fixed order.
+			var rows = ((TioScrollRect)typeof(GuildManagementRosterDetails).GetField("AttributesScrollRect", All).GetValue(details)).content.gameObject;
+			for (int i = rows.transform.childCount; i < 18; i++) Add(Child(rows, "Attribute" + i), typeof(AttributeListItem));
+		}
+	}
+
+	// ---- G1 ----
+	[Fact]
+	public void G1_GuildManagementOpensOnRosterSwitchesTabsAndCloses()
+	{
+		BootToWorldMap();
+		var ui = OpenGuildManagement();
+
+		Assert.NotNull(Shown<GuildManagementRoster>());
+		ui.OnStorage();
+		PlayerLoop.RunFrame();
+		Assert.Null(Shown<GuildManagementRoster>());
+		Assert.NotNull(Shown<GuildManagementStorageScreen>());
+		ui.OnHistory();
+		PlayerLoop.RunFrame();
+		Assert.Null(Shown<GuildManagementStorageScreen>());
+		Assert.NotNull(Shown<GuildHistoryScreen>());
+		// Upgrades has no view: the area is left empty.
+		ui.OnUpgrades();
+		PlayerLoop.RunFrame();
+		Assert.Null(Shown<BaseGuildManagementScreen>());
+
+		ui.OnClose();
+		PlayerLoop.RunFrame();
+		Assert.Null(Shown<GuildManagementUi>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G2 ----
+	[Fact]
+	public void G2_RosterListsTheMembersAndACardOpensTheirDetails()
+	{
+		BootToWorldMap();
+		OpenGuildManagement();
+		var cards = Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>();
+		Assert.Equal(new[] { "Agele Seerside", "Euric Redwater", "Gita Rhea", "Jorgen Brimsyg", "Ruu Tahjin" },
+			cards.Select(card => Text(card, "Name")).OrderBy(n => n).ToArray());
+
+		var jorgen = cards.First(card => Text(card, "Name") == "Jorgen Brimsyg");
+		Click(jorgen);
+		PlayerLoop.RunFrame();
+
+		var details = Shown<GuildManagementRosterDetails>();
+		Assert.Null(Shown<GuildManagementRoster>());
+		var card = (GuildMemberRosterCard)typeof(GuildManagementRosterDetails).GetField("RosterCard", All).GetValue(details);
+		Assert.Equal("Jorgen Brimsyg", Text(card, "Name"));
+		var rows = details.GetComponentsInChildren<AttributeListItem>();
+		Assert.Equal(jorgen.Character.GetCurrentCoreStat(CharacterEnums.CharacterStats.STR).ToString(), Text(rows[6], "Value"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G3 ----
+	[Fact]
+	public void G3_GearScreenEquipsAClickedItemAndTakesItOffFromItsSlot()
+	{
+		BootToWorldMap();
+		OpenGuildManagement();
+		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
+		PlayerLoop.RunFrame();
+		Shown<GuildManagementRosterDetails>().GoToGearScreen();
+		PlayerLoop.RunFrame();
+		var gear = Shown<GuildManagementRosterGear>();
+		var member = ((GuildMemberRosterCard)typeof(GuildManagementRosterGear).GetField("RosterCard", All).GetValue(gear)).Character;
+
+		var spear = GuildManager.Instance.GuildInventoryItems.First(i => i.uniqueID == "tioSpear");
+		var listed = gear.GetComponentsInChildren<EquipScreenItemGraphic>().First(g => g.transform.parent.name == "Content" && g.GetType().GetField("mItem", All).GetValue(g) == spear);
+		Click(listed);
+		Assert.Same(spear, member.GetEquipedItem(ItemType.Weapon));
+		var slot = (EquipScreenItemGraphic)typeof(GuildManagementRosterGear).GetField("CurWeaponItem", All).GetValue(gear);
+		Assert.Same(spear, slot.GetType().GetField("mItem", All).GetValue(slot));
+
+		Click(slot);
+		Assert.Null(member.GetEquipedItem(ItemType.Weapon));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G4 ----
+	[Fact]
+	public void G4_AbilityScreenShowsTheMembersSkillsAndDescribesThePointedOne()
+	{
+		BootToWorldMap();
+		OpenGuildManagement();
+		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
+		PlayerLoop.RunFrame();
+		Shown<GuildManagementRosterDetails>().GoToAbilityScreen();
+		PlayerLoop.RunFrame();
+		var screen = Shown<GuildManagementAbilityScreen>();
+		var member = ((GuildMemberRosterCard)typeof(GuildManagementAbilityScreen).GetField("RosterCard", All).GetValue(screen)).Character;
+
+		var skills = member.GetSkills().Where(k => k.GetIconSprite() != null).ToList();
+		Assert.NotEmpty(skills);
+		var icons = screen.GetComponentsInChildren<AbilityIcon>().Where(i => i.transform.parent.name == "Content").ToArray();
+		Assert.Equal(skills.Select(k => k.GetIconSprite()), icons.Take(skills.Count).Select(i => i.Art.overrideSprite));
+
+		Click(icons[1]);
+		var tip = (AbilityToolTipUi)typeof(GuildManagementAbilityScreen).GetField("CurrentSkillUi", All).GetValue(screen);
+		Assert.Equal(skills[1].Name, tip.NameText.text);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G5 ----
+	[Fact]
+	public void G5_StorageFiltersTheGuildItemsByCategory()
+	{
+		BootToWorldMap();
+		var ui = OpenGuildManagement();
+		ui.OnStorage();
+		PlayerLoop.RunFrame();
+		var storage = Shown<GuildManagementStorageScreen>();
+		Func<string[]> listed = () => storage.GetComponentsInChildren<EquipScreenItemGraphic>()
+			.Where(g => g.transform.parent.name == "Content").Select(g => (Item)g.GetType().GetField("mItem", All).GetValue(g))
+			.Where(i => i != null).Select(i => i.uniqueID).OrderBy(i => i).ToArray();
+
+		storage.OnFilterArmor();
+		PlayerLoop.RunFrame();
+		Assert.Equal(new[] { "tioReinforcedCuirass", "tioWornBoiledLeather" }, listed());
+		Assert.Equal("Armor", Text(storage, "FilterName"));
+		storage.OnFilterConsumables();
+		PlayerLoop.RunFrame();
+		Assert.Equal(new[] { "tioBandage", "tioGold", "tioHealthPotion" }, listed());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G8 ----
+	[Fact]
+	public void G8_HistoryShowsTheGuildsNotesAndAMembersBackstory()
+	{
+		BootToWorldMap();
+		var ui = OpenGuildManagement();
+		ui.OnHistory();
+		PlayerLoop.RunFrame();
+		var history = Shown<GuildHistoryScreen>();
+		Assert.Equal(GuildManager.Instance.GuildName, Text(history, "GuildName"));
+		Assert.Equal(GuildManager.Instance.History.Count, history.GetComponentsInChildren<GuildHistoryListItem>().Length);
+
+		history.OnRosterHistory();
+		PlayerLoop.RunFrame();
+		var members = Shown<GuildMemberHistoryScreen>();
+		Assert.Null(Shown<GuildHistoryScreen>());
+		var items = members.GetComponentsInChildren<GuildHistoryMemberListItem>();
+		Assert.Equal(5, items.Length);
+		Click(items[2]);
+		PlayerLoop.RunFrame();
+		var character = items[2].Character;
+		Assert.Equal(character.CharacterInfo.FirstLastName, Text(members, "CharacterNameText"));
+		var story = members.GetComponentsInChildren<GuildMemberHistoryListItem>().Single();
+		Assert.Equal(string.Concat(character.CharacterInfo.BackstoryElements.Select(b => b.GetDisplayText() + " ")), Text(story, "Text"));
+		Assert.NotEmpty(character.CharacterInfo.BackstoryElements);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G9 ----
+	[Fact]
+	public void G9_MentorIsChosenForAMemberAndTheMentorshipEnded()
+	{
+		BootToWorldMap();
+		OpenGuildManagement();
+		var cards = Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>();
+		BaseClass student = cards[0].Character, mentor = cards[1].Character;
+		// A mentor must be older than 28 and at least level 5.
+		mentor.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * 120;
+		while (mentor.CurrentCharacterLevel < 5) mentor.TriggerLevelUp();
+		Click(cards[0]);
+		PlayerLoop.RunFrame();
+		var details = Shown<GuildManagementRosterDetails>();
+
+		details.OnShowMentorshipScreen();
+		PlayerLoop.RunFrame();
+		var selector = Shown<GuildMentorSelectorScreen>();
+		Click(selector.GetComponentsInChildren<GuildMentorMemberListItem>().First(i => Text(i, "Name") == mentor.CharacterInfo.FirstLastName));
+		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(selector, "CharacterNameText"));
+		Press(KeyCode.Return);
+		Assert.Null(Shown<GuildMentorSelectorScreen>());
+		Assert.Same(mentor, GuildManager.Instance.ActiveMentorshipsStudent[student.UNIQUE_ID].Mentor);
+
+		// With a mentor, the screen shows the current one and offers to end it.
+		details.OnShowMentorshipScreen();
+		PlayerLoop.RunFrame();
+		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(Shown<GuildMentorSelectorScreen>(), "CharacterNameText"));
+		Shown<GuildMentorSelectorScreen>().OnEndMentorshipButton();
+		PlayerLoop.RunFrame();
+		Assert.True(GameHost.Click("Yes"));
+		PlayerLoop.RunFrame();
+		Assert.False(student.HasMentor);
+		Assert.Equal(WorldInfo.Instance.CurrentDaySinceStartOfTime, GuildManager.Instance.Mentorships.Single().EndDayOfMentorship);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// What GuildManager.DelayedSetup does past the demo gate: the first council's fixed officers.
+	static void HireFirstCouncil()
+	{
+		GuildManager.Instance.ReplaceBattlemaster(GuildCouncil.CreatePotentialBattlemaster(null, 4));
+		GuildManager.Instance.ReplaceEmissary(GuildCouncil.CreatePotentialEmissary(null, 5));
+		GuildManager.Instance.ReplaceSpymaster(GuildCouncil.CreatePotentialSpymaster(null, 7));
+	}
+
+	// ---- G6 ----
+	[Fact]
+	public void G6_EmissarySentToACityFromTheCouncilTabReturnsOnItsDay()
+	{
+		BootToWorldMap();
+		HireFirstCouncil();
+		var ui = OpenGuildManagement();
+		ui.OnCouncil();
+		PlayerLoop.RunFrame();
+		var council = Shown<GuildManagementCouncil>();
+		var emissary = GuildManager.Instance.GuildCouncil.Emissary;
+		Assert.Equal(emissary.FirstLastName, council.Emissary.NameText.text);
+		Assert.False(council.NoEmissary.activeSelf);
+
+		council.OnEmissaryTask2();
+		PlayerLoop.RunFrame();
+		Click(Shown<MapPicker>().GetComponentsInChildren<MapPickerElement>().First(e => e.ElementName == "Seaspring"));
+		PlayerLoop.RunFrame();
+		Assert.Null(Shown<MapPicker>());
+		Assert.Equal("Seaspring", emissary.CityWorkingWith.CityName);
+		Assert.StartsWith("Improving relations with the city Seaspring", council.Emissary.TaskText.text);
+
+		// The council's daily work: the emissary is back on the day the task ends.
+		int back = emissary.NextReputationDayCheck;
+		while (WorldInfo.Instance.CurrentDaySinceStartOfTime < back) RealmSimManager.Instance.SimulateDay();
+		Assert.Null(emissary.CityWorkingWith);
+		Assert.Equal(-1, emissary.NextReputationDayCheck);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G7 ----
+	[Fact]
+	public void G7_HiredCouncilOfficersTakeTheirSeats()
+	{
+		BootToWorldMap();
+		HireFirstCouncil();
+		var council = GuildManager.Instance.GuildCouncil;
+		Assert.Equal(new[] { 4, 5, 7 }, new GuildCouncilMemberBase[] { council.Battlemaster, council.Emissary, council.Spymaster }.Select(m => m.Level));
+		// Level 5 emissary: bonuses from its level, description from the council data.
+		Assert.InRange(council.Emissary.FactionRepGainBonus, 0.5f, 0.55f);
+		Assert.Equal(10 + (int)Mathf.Pow(10f, 5 * .26f), council.Emissary.CostPerMonth);
+		Assert.False(string.IsNullOrEmpty(council.Emissary.Description));
+		Assert.True(GuildManager.Instance.GetXpRate() > 1f);
+
+		// Employing another emissary (Yarn EmployLastCreatedEmissary past the demo gate) takes the seat.
+		var next = GuildCouncil.CreatePotentialEmissary(null, 2);
+		GuildManager.Instance.ReplaceEmissary(next);
+		Assert.Same(next, council.Emissary);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G10 ----
+	[Fact]
+	public void G10_MonthEndChargesSalariesAndFilesTheMonthlyReport()
+	{
+		BootToWorldMap();
+		int salaries = GuildManager.Instance.GetRoster().Sum(m => m.CurrentSalary);
+		var month = GuildManager.Instance.CurrentMonthlyData;
+
+		// The days pass as the guild travels; the month rolls over on its last one.
+		Assert.True(PlayerLoop.RunUntil(() => { RealmSimManager.Instance.SimulateDay(); return GuildManager.Instance.MonthlyReports.Count == 1; }, 40));
+
+		var report = GuildManager.Instance.GetLatestMonthlyReport();
+		Assert.Same(month, report);
+		Assert.Equal(salaries, report.SalaryCosts);
+		Assert.Equal(GuildManager.Instance.Gold, report.TotalGold);
+		// The adviser's advice for the month, from the council's suggestion lines of its kind.
+		Assert.Contains(report.AdviserSuggestion, DynamicDataManager.Instance.CouncilSuggestions[report.AdviserSuggestionEnum].Select(x => x.Text));
+		Assert.NotSame(month, GuildManager.Instance.CurrentMonthlyData);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G11 ----
+	[Fact]
+	public void G11_GoldRenownAndGuildXpAreBookedAndGoldShownOnTheMap()
+	{
+		BootToWorldMap();
+		var guild = GuildManager.Instance;
+		int gold = guild.Gold;
+		guild.ModifyGold(-200, GuildManager.GoldOriginType.SalaryCosts);
+		guild.ModifyGold(350, GuildManager.GoldOriginType.MissionReward);
+		Assert.Equal(gold + 150, guild.Gold);
+		Assert.Equal(200, guild.CurrentMonthlyData.SalaryCosts);
+		Assert.Equal(350, guild.CurrentMonthlyData.MissionIncome);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(Utility.CoinAbbrev + " " + (gold + 150)));
+
+		// Each thousand of renown crossed is a guild point.
+		int points = guild.CurrentGuildPoints, renown = guild.CurrentRenown, earned = guild.CurrentMonthlyData.TotalRenownEarned;
+		guild.CurrentRenown = 1950;
+		guild.CurrentRenown = 2100;
+		Assert.Equal(points + 2, guild.CurrentGuildPoints);
+		Assert.Equal(earned + 2100 - renown, guild.CurrentMonthlyData.TotalRenownEarned);
+
+		// Guild XP still needed counts the levels already passed: level 3 with 350 XP is 50 into its 500.
+		guild.GuildLevel = 3;
+		guild.GuildXp = 350;
+		Assert.Equal(450, guild.GuildXpToNextLevel);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G12 ----
+	[Fact]
+	public void G12_CustomizeOnAMembersDetailsOpensTheirPortraitEditor()
+	{
+		BootToWorldMap();
+		OpenGuildManagement();
+		var card = Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0];
+		var member = card.Character;
+		Click(card);
+		PlayerLoop.RunFrame();
+
+		// The boot fills the Global prefab's fields two levels deep only (requests/host.md).
+		Wire((Component)typeof(GuildManager).GetField("CharacterCustomizerPrefab", All).GetValue(GuildManager.Instance));
+		Press(KeyCode.JoystickButton2);
+		var customizer = Shown<CharacterCustomizerScreen>();
+		Assert.Same(member, customizer.Character);
+		Assert.Equal(member.CharacterInfo.FirstLastName, Text(customizer, "NameText"));
+		int face = member.PortraitFaceTypeIndex;
+		customizer.OnNextFace();
+		Assert.Equal(face + 1, member.PortraitFaceTypeIndex);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G13 ----
+	[Fact]
+	public void G13_DaysPassingHealInjuriesEndTraitsAndWearOffFatigue()
+	{
+		BootToWorldMap();
+		var member = GuildManager.Instance.GetRoster()[0];
+		member.AddFatigue(2);
+		var trait = CharacterTraitObject.PersonalityTraits.First(t => !member.GetPersonalityTraits().Contains(t)
+			&& !member.HasTraits(CharacterTraitObject.GetConflictingTraits(t)));
+		member.AddTrait(trait, 1);
+		member.ApplyRandomInjuryToBodyPart(true);
+		Assert.NotEmpty(member.GetInjuries(false));
+		Assert.Contains(trait, member.GetPersonalityTraits());
+
+		RealmSimManager.Instance.SimulateDay();
+		RealmSimManager.Instance.SimulateDay();
+		Assert.Equal(0, member.FatigueDays);
+		Assert.DoesNotContain(trait, member.GetPersonalityTraits());
+		Assert.True(PlayerLoop.RunUntil(() => { RealmSimManager.Instance.SimulateDay(); return member.GetInjuries(false).Count == 0; }, 400));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
