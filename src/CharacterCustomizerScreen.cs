@@ -27,7 +27,7 @@ public class CharacterCustomizerScreen : MonoBehaviour
 
     public void OnNextFace()
     {
-        ++Character.PortraitFaceTypeIndex;
+        Character.PortraitFaceTypeIndex = Mathf.Min(DynamicDataManager.Instance.PortraitCustomizationImages.Count - 1, Character.PortraitFaceTypeIndex + 1);
         RefreshPortrait();
     }
 

@@ -55,7 +55,7 @@ public class DynamicDialogueUiPanel : MonoBehaviour
         if (transform.Find("Panel") != null)
         {
             mPanelRect = transform.Find("Panel").GetComponent<RectTransform>();
-            mText = mPanelRect.Find("AllText").GetComponent<TextMeshProUGUI>();
+            SceneText = mText = mPanelRect.Find("AllText").GetComponent<TextMeshProUGUI>();
         }
 
         GetComponent<CanvasGroup>().alpha = 0;

@@ -288,6 +288,7 @@ public class PopulationManager : MonoBehaviour
         ruler.Sex = sex;
         ReligionDetails reli = new ReligionDetails();
         reli.DevotionToReligion = (ReligiousDevotionStatus)UnityEngine.Random.Range(0, 4);
+        reli.SupportForReligion = UnityEngine.Random.Range(.7f, 1f);
         // A child shares the father's religion; someone with no father gets a random one.
         if (father != ShortGuid.Empty)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop (no engine here): the host calls RunFrame(); one frame = scene loads, input, 2D triggers,
-// Start, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, destroys. Time advances by Time.frameStep.
+// Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, destroys. Time advances by Time.frameStep.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +40,8 @@ namespace UnityEngine
 					if (!b.m_Started && b.m_Awoken && b.isActiveAndEnabled && started.Add(b)) { b.m_Started = true; any = true; Messages.Send(b, "Start"); }
 				if (!any) break;
 			}
+			// The fixed step is the frame step here (Time.fixedTime == Time.time), so FixedUpdate runs once a frame.
+			foreach (var b in Behaviours()) if (b.m_Started && b.isActiveAndEnabled) Messages.Send(b, "FixedUpdate");
 			foreach (var b in Behaviours()) if (b.m_Started && b.isActiveAndEnabled) Messages.Send(b, "Update");
 			RunCoroutines(false);
 			RunInvokes();

@@ -82,6 +82,20 @@ public class DungeonJobTests
 		Assert.False(Tile(3, 2).BeenScouted);
 		Assert.Same(Tile(1, 1), map.CurrentTile);
 		Assert.Equal(3, map.CurrentTime);
+
+		// A long fight (14 rounds, as the post-combat screen counts them) fills the first tier: its time modifier is announced.
+		map.DungeonTime.AdvanceTime(TimeActionEnum.Combat, 14);
+		Assert.True(PlayerLoop.RunUntil(() => map.DungeonTime.TimeModPopup != null, 600));
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith(": Heavy Eyes"));
+		Assert.True(map.DungeonTime.IsBlockingInput());
+		NewTimeModPop popup = map.DungeonTime.TimeModPopup;
+		popup.OnConfirmClick();
+		// The exit animation's event.
+		popup.OnExit();
+		PlayerLoop.RunFrames(60);
+		Assert.Equal(new[] { TimePartyModEnum.HEAVY_EYES }, map.DungeonTime.ActiveTimeMods);
+		Assert.Null(map.DungeonTime.TimeModPopup);
+		Assert.False(map.DungeonTime.IsBlockingInput());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -251,6 +265,141 @@ public class DungeonJobTests
 		loader.TriggerTrap();
 		Assert.Equal(hp.Select(v => v - 30), party.Select(c => c.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP)));
 		Assert.Equal("\n\n", loader.TrapManager.GetNextEventText());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void O1_ChangeResolutionFromTheExitMenuAppliesTheChosenSizeAndWindowMode()
+	{
+		BootToDungeon();
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(30);
+		Assert.True(GameHost.Click("Change Resolution"));
+		PlayerLoop.RunFrames(5);
+
+		OptionsScreen options = Object.FindObjectOfType<OptionsScreen>();
+		TextSelector[] selectors = options.GetComponentsInChildren<TextSelector>();
+		TextSelector resolution = selectors.Single(t => t.TextList.Contains("1920x1080"));
+		TextSelector fullScreen = selectors.Single(t => t.TextList.Contains("Enabled"));
+		Assert.Equal(new[] { "1280x720", "1600x900", "1920x1080" }, resolution.TextList);
+		Assert.Equal("1920x1080", resolution.TextList[resolution.GetIndex()]);
+		Assert.Equal("Enabled", fullScreen.TextList[fullScreen.GetIndex()]);
+		try
+		{
+			resolution.OnLeftPress();
+			fullScreen.OnRightPress();
+			options.OnApply();
+			Assert.Equal(1600, Screen.width);
+			Assert.Equal(900, Screen.height);
+			Assert.False(Screen.fullScreen);
+
+			options.OnClose();
+			PlayerLoop.RunFrames(2);
+			Assert.Null(Object.FindObjectOfType<OptionsScreen>());
+			Assert.Empty(PlayerLoop.Exceptions);
+		}
+		finally
+		{
+			Screen.SetResolution(1920, 1080, true);
+		}
+	}
+
+	[Fact]
+	public void X7_InventoryKeyListsThePotionAndUsingItOnAMemberHealsThem()
+	{
+		BootToDungeon();
+		BaseClass guardian = PartyManager.Instance.GetCurrentAliveParty()[1];
+		guardian.ModifyHP(-40, false);
+		int hp = guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+
+		Input.PressKey(KeyCode.I);
+		PlayerLoop.RunFrames(2);
+		UseItemUi list = Object.FindObjectOfType<UseItemUi>();
+		Assert.True(list.gameObject.activeInHierarchy);
+		Item potion = Assert.Single(list.ItemsInInventory);
+		Assert.Equal("tioHealthPotion", potion.uniqueID);
+
+		// The potion's slot is clicked, then the member it is for.
+		EquipScreenItemGraphic slot = list.GetComponentsInChildren<EquipScreenItemGraphic>().First(g => g.gameObject.activeInHierarchy);
+		ExecuteEvents.Execute(slot.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.True(GameHost.Click("Agele Seerside"));
+		PlayerLoop.RunFrames(5);
+
+		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) > hp);
+		Assert.DoesNotContain(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tioHealthPotion");
+		Assert.False(list.gameObject.activeInHierarchy);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X9_MapViewIsDemoGatedAndTheMinimapBehindItDrawsTheFloorWithFogOnVisitedTiles()
+	{
+		BootToDungeon();
+		SystemsManager.Instance.ShowHideMapView();
+		PlayerLoop.RunFrames(5);
+		Assert.Contains("Canvas/Popup(Clone)/mHeader: DEMO BUILD", GameHost.ScreenTexts());
+
+		// Behind the gate: the minimap of the floor, one cell per tile, fog lifted where the party has been.
+		MinimapOverlay minimap = Object.FindObjectOfType<MinimapOverlay>();
+		minimap.CreateMinimap(TioDungeons.Instance.OccupiedTiles, TioDungeons.Instance.TileGrid);
+		Transform map = GameObject.Find("RenderCanvas/Map").transform;
+		Assert.Equal(TioDungeons.Instance.OccupiedTiles.Count, map.childCount);
+		var visited = Enumerable.Range(0, map.childCount).Select(i => map.GetChild(i).Find("FogOfWar").gameObject.activeSelf).ToArray();
+		Assert.Equal(TioDungeons.Instance.OccupiedTiles.Select(t => t.hasPartyVisitedHere), visited);
+		Assert.Single(visited, v => v);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X12_CampKeyIsDemoGatedAndTheCampBehindItHealsThePartyWithTheChosenIncense()
+	{
+		BootToDungeon();
+		var party = PartyManager.Instance.GetCurrentAliveParty().ToList();
+		party[1].ModifyHP(-80, false);
+		int hp = party[1].GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+
+		Input.PressKey(KeyCode.C);
+		PlayerLoop.RunFrames(2);
+		Assert.Null(Object.FindObjectOfType<PreCampingScreen>());
+
+		// Behind the demo gate: what the camp key opens.
+		RestingManager.Instance.ShowPreCampingPopup();
+		PlayerLoop.RunFrames(2);
+		Object.FindObjectOfType<PreCampingScreen>().OnConfirm();
+		PlayerLoop.RunFrames(3);
+		Assert.Null(Object.FindObjectOfType<PreCampingScreen>());
+		Assert.Equal(GameState.RestingInDungeon, StateManager.Instance.CurrentGameState);
+		CampingScreen camp = Object.FindObjectOfType<CampingScreen>();
+
+		camp.OnWatchSelected(party[0]);
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Chance of Disruption: 8% (Lookouts: 1/2)"));
+		// Fairy Blood (3 hours): medium healing for everyone, focus for those who are not on watch.
+		Assert.True(camp.ChooseIncense(RestingManager.Instance.AllIncense.Single(i => i.Name == "Fairy Blood")));
+		camp.OnBeginCampButton();
+		PlayerLoop.RunFrames(300);
+
+		Assert.Equal(System.Math.Min(hp + 60, party[1].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP)), party[1].GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
+		camp.OnBeginCampButton();
+		PlayerLoop.RunFrames(2);
+		Assert.Null(Object.FindObjectOfType<CampingScreen>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X5_EnteringASecretTileFindsTheSecretAndPlaysItsEvent()
+	{
+		BootToDungeon();
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(200);
+		TioDungeonSecrets secret = Tile(2, 2).TileObject.secret;
+		Assert.False(secret.Discovered);
+
+		ClickTile(2, 2);
+		PlayerLoop.RunFrames(200);
+		Assert.True(secret.Discovered);
+		Assert.Equal("Secrets.LooseBrick", Tile(2, 2).TileObject.scriptedEventName);
+		Assert.Contains(GameHost.ScreenTexts(), l => l.Contains("A loose brick hides a small stash."));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

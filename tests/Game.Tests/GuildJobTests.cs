@@ -27,8 +27,6 @@ public class GuildJobTests
 		PlayerLoop.RunFrames(200);
 		loader.SkipPrologueButton();
 		Assert.True(PlayerLoop.RunUntil(() => GuildManager.isActive && GuildManager.Instance.GetRoster().Count == 5, 3000));
-		// Stopgap until the world map scene has one (requests/host.md).
-		if (Object.FindObjectOfType<PopupManager>() == null) new GameObject("PopupManager", typeof(PopupManager));
 		PlayerLoop.RunFrames(5);
 	}
 
@@ -203,8 +201,8 @@ public class GuildJobTests
 		var ui = OpenGuildManagement();
 
 		Assert.NotNull(Shown<GuildManagementRoster>());
-		ui.OnStorage();
-		PlayerLoop.RunFrame();
+		// Down goes to the next category.
+		Press(KeyCode.DownArrow);
 		Assert.Null(Shown<GuildManagementRoster>());
 		Assert.NotNull(Shown<GuildManagementStorageScreen>());
 		ui.OnHistory();
@@ -355,7 +353,7 @@ public class GuildJobTests
 		BaseClass student = cards[0].Character, mentor = cards[1].Character;
 		// A mentor must be older than 28 and at least level 5.
 		mentor.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * 120;
-		while (mentor.CurrentCharacterLevel < 5) mentor.TriggerLevelUp();
+		if (mentor.CurrentCharacterLevel < 5) typeof(BaseClass).GetField("mCurrentLevel", All).SetValue(mentor, 5);
 		Click(cards[0]);
 		PlayerLoop.RunFrame();
 		var details = Shown<GuildManagementRosterDetails>();
@@ -422,7 +420,7 @@ public class GuildJobTests
 
 	// ---- G7 ----
 	[Fact]
-	public void G7_HiredCouncilOfficersTakeTheirSeats()
+	public void G7_HiredCouncilOfficersAndAShownCandidateTakeTheirSeats()
 	{
 		BootToWorldMap();
 		HireFirstCouncil();
@@ -434,8 +432,13 @@ public class GuildJobTests
 		Assert.False(string.IsNullOrEmpty(council.Emissary.Description));
 		Assert.True(GuildManager.Instance.GetXpRate() > 1f);
 
-		// Employing another emissary (Yarn EmployLastCreatedEmissary past the demo gate) takes the seat.
+		// A candidate shown in a scripted event and employed (Yarn CreateAndShowRandomEmissaryInfo and
+		// EmployLastCreatedEmissary past the demo gate) takes the seat.
+		var panel = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventUi.prefab"),
+			GameObject.FindGameObjectWithTag("Canvas").transform).GetComponent<ScriptedSceneUiPanel>();
 		var next = GuildCouncil.CreatePotentialEmissary(null, 2);
+		panel.ShowEmissaryDetails(next);
+		Assert.Equal(next.FirstLastName, panel.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Single(t => t.name == "Name").text);
 		GuildManager.Instance.ReplaceEmissary(next);
 		Assert.Same(next, council.Emissary);
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -456,8 +459,9 @@ public class GuildJobTests
 		Assert.Same(month, report);
 		Assert.Equal(salaries, report.SalaryCosts);
 		Assert.Equal(GuildManager.Instance.Gold, report.TotalGold);
-		// The adviser's advice for the month, from the council's suggestion lines of its kind.
-		Assert.Contains(report.AdviserSuggestion, DynamicDataManager.Instance.CouncilSuggestions[report.AdviserSuggestionEnum].Select(x => x.Text));
+		// The demo guild has no council: the adviser asks for a battlemaster first, in a line of that kind.
+		Assert.Equal(GuildReportStatus.NEED_BATTLEMASTER, report.AdviserSuggestionEnum);
+		Assert.Contains(report.AdviserSuggestion, DynamicDataManager.Instance.CouncilSuggestions[GuildReportStatus.NEED_BATTLEMASTER].Select(x => x.Text));
 		Assert.NotSame(month, GuildManager.Instance.CurrentMonthlyData);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -501,15 +505,17 @@ public class GuildJobTests
 		Click(card);
 		PlayerLoop.RunFrame();
 
-		// The boot fills the Global prefab's fields two levels deep only (requests/host.md).
-		Wire((Component)typeof(GuildManager).GetField("CharacterCustomizerPrefab", All).GetValue(GuildManager.Instance));
 		Press(KeyCode.JoystickButton2);
 		var customizer = Shown<CharacterCustomizerScreen>();
 		Assert.Same(member, customizer.Character);
 		Assert.Equal(member.CharacterInfo.FirstLastName, Text(customizer, "NameText"));
-		int face = member.PortraitFaceTypeIndex;
+		int faces = DynamicDataManager.Instance.PortraitCustomizationImages.Count;
+		member.PortraitFaceTypeIndex = faces - 2;
 		customizer.OnNextFace();
-		Assert.Equal(face + 1, member.PortraitFaceTypeIndex);
+		Assert.Equal(faces - 1, member.PortraitFaceTypeIndex);
+		// The last face is as far as it goes.
+		customizer.OnNextFace();
+		Assert.Equal(faces - 1, member.PortraitFaceTypeIndex);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

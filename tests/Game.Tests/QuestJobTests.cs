@@ -39,35 +39,38 @@ The bandits have burned the mill.
 ===
 ";
 
-	// Boots to the world map with the guild of the prologue skip (the demo build hides that button; its handler is called),
-	// the test's Yarn text assigned to the DialogueRunner beside the data files.
-	static void BootToWorldMap(string yarn)
+	// Boots as the host does, the test's Yarn text assigned to the DialogueRunner beside the data files, then either a new
+	// game (Enter; the console allowed) into the tutorial quest's first dungeon floor, or the prologue skip to the world map
+	// with its guild (the demo build hides that button; its handler is called).
+	static void Boot(string yarn, bool newGame)
 	{
 		Loader.Bundles.Clear();
 		StateManager.Instance.InitializeState();
-		Loader loader = GameHost.Boot(false);
+		Loader loader = GameHost.Boot(newGame);
 		Assert.True(PlayerLoop.RunUntil(() => Loader.Bundles.ContainsKey(BundleEnum.Global), 1000));
 		DialogueRunner runner = loader.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global).GetComponent<DialogueRunner>();
 		runner.sourceText = runner.sourceText.Concat(new[] { new TextAsset(yarn) { name = "QuestJobTests" } }).ToArray();
 		PlayerLoop.RunFrames(200);
-		loader.SkipPrologueButton();
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GuildManager>() != null && GuildManager.Instance.GetRoster().Count == 5, 3000));
+		if (newGame)
+		{
+			Input.PressKey(KeyCode.Return);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
+		}
+		else
+		{
+			loader.SkipPrologueButton();
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GuildManager>() != null && GuildManager.Instance.GetRoster().Count == 5, 3000));
+		}
 	}
 
-	// Boots a new game (console allowed) into the tutorial quest's first dungeon floor, the test's Yarn text assigned to the
-	// DialogueRunner beside the data files.
+	static void BootToWorldMap(string yarn)
+	{
+		Boot(yarn, false);
+	}
+
 	static void BootToDungeon(string yarn)
 	{
-		Loader.Bundles.Clear();
-		StateManager.Instance.InitializeState();
-		Loader loader = GameHost.Boot(true);
-		Assert.True(PlayerLoop.RunUntil(() => Loader.Bundles.ContainsKey(BundleEnum.Global), 1000));
-		DialogueRunner runner = loader.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global).GetComponent<DialogueRunner>();
-		runner.sourceText = runner.sourceText.Concat(new[] { new TextAsset(yarn) { name = "QuestJobTests" } }).ToArray();
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
+		Boot(yarn, true);
 	}
 
 	// Opens the quest journal as SystemsManager.ShowHideQuestJournal does behind the demo gate (the J key shows the
@@ -86,14 +89,18 @@ The bandits have burned the mill.
 		return Object.FindObjectsOfType<QuestTitleUI>().Single(t => t.CurrentQuest.Quest.NodeName == questNode);
 	}
 
+	// Runs frames until a text on the screen holds the given text.
+	static bool Shows(string text)
+	{
+		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
+	}
+
 	// Shows a scripted event by name, as quests and the world do, and runs frames until its dialogue has ended.
 	static void PlayEvent(string name)
 	{
 		DialogueRunner runner = Object.FindObjectOfType<DialogueRunner>();
 		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent(name);
-		bool done = PlayerLoop.RunUntil(() => !runner.isDialogueRunning, 1000);
-		foreach (var e in PlayerLoop.Exceptions) System.Console.WriteLine("EXC " + e);
-		Assert.True(done);
+		Assert.True(PlayerLoop.RunUntil(() => !runner.isDialogueRunning, 1000));
 	}
 
 	[Fact]
@@ -116,6 +123,8 @@ tags: Cutscene
 ---
 <<set $EventTrigger to ""NONE"">>
 <<set $TriggerTags to ""Forest,Night"">>
+The fire crackles.
+-> Sleep
 ===
 title: Quest.QJBroken
 tags: Quest
@@ -128,7 +137,8 @@ tags: Quest
 		Assert.Equal("Wanted: Red Hand", bounty.Name);
 		Assert.Null(QuestEngine.Instance.GetQuestByNodeName("Quest.QJWanted"));
 		Assert.Null(QuestEngine.Instance.GetQuestByNodeName("Quest.QJBroken"));
-		PlayEvent("CampingEvents.QJFireside");
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("CampingEvents.QJFireside");
+		Assert.True(Shows("The fire crackles."));
 		Assert.Contains(RestingManager.Instance.CampingEvents["Night"], e => e.ScriptedEventUniqueId == "CampingEvents.QJFireside");
 		// The bounty dungeon event is drawn once the player has a bounty on them.
 		RealmSimManager.Instance.BountiesManager.Bounties.Add(new BountyAgainstPlayer());
@@ -151,25 +161,104 @@ tags: Quest
 	}
 
 	[Fact]
+	public void Q3_JournalListsAPendingQuestShowsItAndAcceptsIt()
+	{
+		BootToWorldMap(MillQuest);
+		GuildManager.Instance.AddPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID);
+		SystemsManager.Instance.ShowHideQuestJournal();
+		Assert.Null(GameObject.FindGameObjectWithTag("QuestLogUi"));
+
+		QuestLogUi journal = OpenJournal();
+		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(": The Old Mill | Expiring in 3 days"));
+		Assert.True(GameHost.Click(GameHost.PathOf(JournalTitle("Quest.QJMill").transform)));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/QuestLog(Clone)/JournalEntry/Text:") && t.Contains("[XP: 150, Gold: 0]"));
+		journal.OnAcceptClicked();
+
+		Assert.True(GuildManager.Instance.IsQuestActive("Quest.QJMill"));
+		Assert.False(GuildManager.Instance.HasPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID));
+	}
+
+	[Fact]
+	public void Q4_TurnInPlaysTheTurnInEventThenTheMissionCompleteScreenPays()
+	{
+		BootToWorldMap(MillQuest.Replace("<<set $ExpirationEvent", "<<set $QuestTurnInEventNode to \"QJ.MillThanks\">>\n<<set $ExpirationEvent") + @"title: QJ.MillThanks
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+The miller thanks you with a purse of coin.
+-> Take the purse
+===
+");
+		PlayEvent("QJ.AcceptMill");
+		CachedQuest mill = GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill");
+		int gold = GuildManager.Instance.Gold;
+		OpenJournal();
+
+		JournalTitle("Quest.QJMill").OnTurnInPressed();
+		Assert.True(Shows("Take the purse"));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The miller thanks you with a purse of coin."));
+		Assert.Null(Object.FindObjectOfType<ContractCompletedUI>());
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ContractCompletedUI>() != null, 600));
+
+		Assert.Equal(QuestState.CLOSED, mill.CurrentQuestState);
+		Assert.True(Shows("The Old Mill <sprite name=\"difficultySkull\">"));
+		Assert.True(GuildManager.Instance.Gold > gold);
+	}
+
+	[Fact]
 	public void Q5_QuestExpiresAfterItsDaysWithPopupAndExpirationEvent()
 	{
 		BootToWorldMap(MillQuest);
 		PlayEvent("QJ.AcceptMill");
 		CachedQuest mill = GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill");
 
+		Assert.True(mill.HasLocation);
 		WorldInfo.Instance.AdvanceDay();
 		WorldInfo.Instance.AdvanceDay();
 		Assert.Same(mill, GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill"));
 		WorldInfo.Instance.AdvanceDay();
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("TextChoice0") != null, 600));
+		Assert.True(Shows("The bandits have burned the mill."));
 
 		Assert.True(mill.HasExpired);
 		Assert.Null(GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill"));
 		Assert.Contains(mill, GuildManager.Instance.GetAllFinishedQuests());
 		Assert.DoesNotContain(GameObject.FindGameObjectWithTag("ActiveDungeons").GetComponentsInChildren<DungeonTravelDestinationObj>(), d => d.QuestNodeName == "Quest.QJMill");
-		var screen = GameHost.ScreenTexts();
-		Assert.Contains(screen, t => t.Contains("\"The Old Mill\" expired."));
-		Assert.Contains(screen, t => t.Contains("The bandits have burned the mill."));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("\"The Old Mill\" expired."));
+	}
+
+	[Fact]
+	public void Q6_ObjectiveTrackerShowsQuestAndOptionalObjectivesFromYarn()
+	{
+		BootToDungeon(@"title: QJ.SewerNotes
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<UpdateQuestObjective Global(Clone) nest active ""Find the rat nest"">>
+<<UpdateQuestObjective Global(Clone) nest success>>
+<<AddOptionalQuest Global(Clone) Lantern ""Recover the lost lantern"">>
+===
+title: QJ.LanternFound
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<EndOptionalQuest Global(Clone) Lantern true>>
+===
+");
+		PlayerLoop.RunFrames(120);
+		GameHost.Console("objectivesShown 1");
+		ObjectiveTitleUI tracker = GameObject.FindGameObjectWithTag("ObjectiveTracker").GetComponentInChildren<ObjectiveTitleUI>();
+		Assert.Equal("Rats in the Cellar", tracker.QuestTitleText.text);
+
+		PlayEvent("QJ.SewerNotes");
+
+		QuestObjective nest = QuestEngine.Instance.CurrentlyActiveQuest.Objectives.Single(o => o.UniqueId == "nest");
+		Assert.Equal("Find the rat nest", nest.ShortDescription);
+		Assert.Equal(QuestObjectiveStatus.SUCCESS, nest.Status);
+		Assert.Equal("Clear the old sewers.\nOptional : Recover the lost lantern", tracker.QuestObjectiveText.text);
+
+		PlayEvent("QJ.LanternFound");
+		Assert.Equal("Clear the old sewers.\n<s>Optional : Recover the lost lantern</s>", tracker.QuestObjectiveText.text);
 	}
 
 	[Fact]
@@ -199,7 +288,30 @@ tags: ScriptedEvent
 	}
 
 	[Fact]
-	public void Q9_QuestScriptCommandsChangeRewardsVarsNotesItemsAndCompleteTheQuest()
+	public void Q8_RepeatableQuestFromYarnButHubTownsStayEmptyInTheDemo()
+	{
+		BootToWorldMap(@"title: Quest.QJBandits
+tags: Quest
+---
+<<set $QuestName to ""Bandits on the Road"">>
+<<set $QuestGiverLocation to ""Citizen"">>
+<<set $MinDaysBeforeRepeat to 30>>
+<<set $RepeatableDetails to ""King|Kingdom,ClearBandits"">>
+===
+");
+		RepeatableQuestDetails details = QuestEngine.Instance.GetQuestByNodeName("Quest.QJBandits").RepeatableDetails;
+		Assert.True(details.IsRepeatable);
+		Assert.Equal(RepeatableQuestType.ClearBandits, details.Type);
+		Assert.Equal(new List<string> { "King", "Kingdom" }, details.Requires);
+
+		// The loader repopulates the hub towns once it is done, but PopulateWithRepeatableQuests is a no-op in the demo
+		// (what it would offer, QuestEngine.GetRepeatableQuestByType, is tested in WorldTests).
+		RealmSimManager.Instance.RepopulateRepeatableQuestInHubs();
+		Assert.Empty(RealmSimManager.Instance.GetCityDetails("Haestenhold").QuestByLoc[QuestGiverLoc.Citizen]);
+	}
+
+	[Fact]
+	public void Q9_QuestScriptCommandsChangeTheQuestMakeAndMoveItemsAndCompleteIt()
 	{
 		BootToWorldMap(MillQuest + @"title: QJ.MillDeal
 tags: ScriptedEvent
@@ -208,9 +320,22 @@ tags: ScriptedEvent
 <<ModifyQuestRewards Global(Clone) Quest.QJMill xp:300,gold:75>>
 <<ModifyQuestVar Global(Clone) Quest.QJMill MillerSaved yes>>
 <<AddQuestNote Global(Clone) Quest.QJMill ""The miller hides in the loft."">>
-<<GiveItem Global(Clone) tioBandage>>
+<<CreateItem Global(Clone) QJSignet Ring signetRing ""The miller's ring."">>
 <<AddLootToNextBattle Global(Clone) Pitchfork>>
 <<DeclineQuest Global(Clone) Quest.TutorialQuest>>
+===
+title: QJ.MillRing
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<GiveItem Global(Clone) QJSignet>>
+<<GiveItem Global(Clone) tioBandage>>
+===
+title: QJ.MillDone
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<RemoveItem Global(Clone) QJSignet>>
 <<CompleteQuest Global(Clone) Quest.QJMill>>
 ===
 ");
@@ -218,49 +343,61 @@ tags: ScriptedEvent
 		CachedQuest mill = GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill");
 
 		PlayEvent("QJ.MillDeal");
-
 		Assert.Equal(300, mill.Rewards.xpReward);
 		Assert.Equal(75, mill.Rewards.goldReward);
 		Assert.Equal("yes", mill.Vars["MillerSaved"]);
 		Assert.Equal(new List<string> { "The miller hides in the loft." }, mill.QuestNotes);
-		Assert.Contains(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "tioBandage");
+		Assert.Equal(new List<string> { "tioPitchFork" }, PartyManager.Instance.NextEncounterLoot);
 		Assert.Equal(WorldInfo.Instance.CurrentDaySinceStartOfTime, QuestEngine.Instance.GetQuestByNodeName("Quest.TutorialQuest").LastDateFinished);
+		// The unique item is made once its image has loaded.
+		Assert.True(PlayerLoop.RunUntil(() => GuildManager.Instance.ItemDataBase.getItemByID("QJSignet") != null, 100));
+		Assert.Equal("The miller's ring.", GuildManager.Instance.ItemDataBase.getItemByID("QJSignet").itemDesc);
+
+		PlayEvent("QJ.MillRing");
+		Assert.Contains(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "QJSignet");
+		Assert.Contains(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "tioBandage");
+
+		PlayEvent("QJ.MillDone");
+		Assert.DoesNotContain(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "QJSignet");
 		Assert.Equal(QuestState.CLOSED, mill.CurrentQuestState);
 		Assert.Contains(mill, GuildManager.Instance.GetAllFinishedQuests());
 	}
 
 	[Fact]
-	public void Q6_ObjectiveTrackerShowsQuestAndOptionalObjectivesFromYarn()
+	public void E1_ScriptedEventShowsTextAndChoicesAndFollowsTheClickedChoice()
 	{
-		BootToDungeon(@"title: QJ.SewerNotes
+		BootToWorldMap(@"title: QJ.Crossroads
 tags: ScriptedEvent
 ---
 <<set $EventTrigger to ""NONE"">>
-<<UpdateQuestObjective Global(Clone) nest active ""Find the rat nest"">>
-<<UpdateQuestObjective Global(Clone) nest success>>
-<<AddOptionalQuest Global(Clone) Lantern ""Recover the lost lantern"">>
-===
-title: QJ.LanternFound
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-<<EndOptionalQuest Global(Clone) Lantern true>>
+<<set $EventTitle to ""A Fork in the Road"">>
+The road splits at an old shrine.
+-> Take the left path
+    Wolves howl to the west.
+-> Take the right path
+    The river is calm.
+    -> Cross the river
 ===
 ");
-		GameHost.Console("objectivesShown 1");
-		System.Console.WriteLine("RUN [" + PartyManager.Instance.CurrentlActiveQuestBeingRun + "] " + GameObject.FindGameObjectWithTag("ObjectiveTracker").GetComponentsInChildren<ObjectiveTitleUI>().Length);
-		ObjectiveTitleUI tracker = GameObject.FindGameObjectWithTag("ObjectiveTracker").GetComponentInChildren<ObjectiveTitleUI>();
-		Assert.Equal("Rats in the Cellar", tracker.QuestTitleText.text);
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("QJ.Crossroads");
+		Assert.True(Shows("Take the right path"));
+		Assert.Equal(GameState.ScriptedEvent, StateManager.Instance.CurrentGameState);
+		var screen = GameHost.ScreenTexts();
+		Assert.Contains(screen, t => t.EndsWith("HeaderText: A Fork in the Road"));
+		Assert.Contains(screen, t => t.Contains("The road splits at an old shrine."));
+		Assert.Contains(screen, t => t.Contains("TextChoice1/mText") && t.Contains("Take the right path"));
 
-		PlayEvent("QJ.SewerNotes");
+		Assert.True(GameHost.Click(GameHost.PathOf(GameObject.Find("TextChoice1").transform) + "/LinkText"));
+		Assert.True(Shows("Cross the river"));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The river is calm."));
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.Contains("Wolves howl"));
 
-		QuestObjective nest = QuestEngine.Instance.CurrentlyActiveQuest.Objectives.Single(o => o.UniqueId == "nest");
-		Assert.Equal("Find the rat nest", nest.ShortDescription);
-		Assert.Equal(QuestObjectiveStatus.SUCCESS, nest.Status);
-		Assert.Equal("Clear the old sewers.\nOptional : Recover the lost lantern", tracker.QuestObjectiveText.text);
-
-		PlayEvent("QJ.LanternFound");
-		Assert.Equal("Clear the old sewers.\n<s>Optional : Recover the lost lantern</s>", tracker.QuestObjectiveText.text);
+		// The number key picks that choice; the last choice ends the event: the panel closes and the game goes back to the
+		// state before it.
+		ScriptedSceneUiPanel panel = Object.FindObjectOfType<ScriptedSceneUiPanel>();
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => panel == null, 600));
+		Assert.NotEqual(GameState.ScriptedEvent, StateManager.Instance.CurrentGameState);
 	}
 
 	[Fact]
@@ -308,8 +445,70 @@ The new mill wheel turns again.
 		WorldInfo.Instance.AdvanceDay();
 		WorldInfo.Instance.AdvanceDay();
 		ScriptedDialogueSceneManager.Instance.TriggerScriptedScene(ScriptedDialogueSceneManager.ON_WORLD_MAP_LOAD);
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("TextChoice0") != null, 600));
-		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The new mill wheel turns again."));
+		Assert.True(Shows("The new mill wheel turns again."));
+	}
+
+	[Fact]
+	public void E2_PartyCommandsChangeLoyaltyAndTraitsAndMakeAMemberTalk()
+	{
+		BootToDungeon(@"title: QJ.Narrows
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<AdjustPartyLoyalty Global(Clone) 5>>
+<<AddCharacterTrait Global(Clone) [player1] Cautious 10>>
+<<Talk Global(Clone) [player0] ""Stay close, everyone."">>
+The sewer narrows ahead.
+-> Press on
+===
+");
+		PlayerLoop.RunFrames(120);
+		var party = PartyManager.Instance.GetCurrentAliveParty();
+		float[] loyalty = party.Select(c => c.Loyalty).ToArray();
+		bool canBeCautious = !party[1].HasTraits(CharacterTraitObject.GetConflictingTraits(CharacterTrait.Cautious));
+
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("QJ.Narrows");
+		Assert.True(Shows("Stay close, everyone."));
+
+		Assert.Equal(loyalty.Select(l => System.Math.Min(100f, l + 5f)).ToArray(), party.Select(c => c.Loyalty).ToArray());
+		Assert.Equal(canBeCautious, party[1].HasTrait(CharacterTrait.Cautious));
+	}
+
+	[Fact]
+	public void E3_EnteringADungeonPlaysTheEnterDungeonBarkInASpeechBubble()
+	{
+		BootToDungeon("");
+
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DynamicDialogueUiPanel>() != null, 600));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Smells like rats down here."));
+	}
+
+	[Fact]
+	public void E6_NpcEventSpawnsTheNpcThenFightsItAfterTheTalk()
+	{
+		BootToDungeon(@"title: QJ.Ambusher
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<ShowParty Global(Clone)>>
+Something stirs in the muck.
+-> Hold your torches high
+    <<AddNpc Global(Clone) Skeleton true>>
+    A skeleton rises from the muck.
+    -> Draw your weapons
+===
+");
+		PlayerLoop.RunFrames(120);
+		NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, "QJ.Ambusher");
+		Assert.True(Shows("Hold your torches high"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(Shows("A skeleton rises from the muck."));
+		GameObject npc = ScriptedDialogueSceneManager.Instance.NpcCharactersForCurrentEvent.Single();
+		Assert.Equal(EnemyIds.Skeleton, npc.GetComponent<BaseEnemyStageObject>().EnemyId);
+
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
+		Assert.Equal("Skeleton", Object.FindObjectOfType<CombatEncounter>().mEnemies.Single().ClassName);
 	}
 
 	[Fact]
@@ -320,129 +519,16 @@ tags: ScriptedEvent
 ---
 <<set $EventTrigger to ""NONE"">>
 <<UpdateCodexEntry Global(Clone) ""Red Hand"" ""Outlaws who burned the mill."">>
+A traveller has news of the mill.
 -> Ask about the Red Hand
 -> Leave
 ===
 ");
 		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("QJ.RedHandNews");
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("TextChoice0") != null, 600));
+		Assert.True(Shows("Ask about the <link=\"Red Hand\">"));
 
 		TextLinkInfoDetails entry = CodexDatabase.Instance.GetLinkInfo("red hand");
 		Assert.Equal("Outlaws who burned the mill.", entry.GetText());
 		Assert.Equal(WorldInfo.Instance.GetDateStringSimple(), entry.GetEntryUpdates().Single().DateOfEntry);
-		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("TextChoice0") && t.Contains("<link=\"Red Hand\">"));
-	}
-
-	[Fact]
-	public void Q3_JournalListsAPendingQuestShowsItAndAcceptsIt()
-	{
-		BootToWorldMap(MillQuest);
-		GuildManager.Instance.AddPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID);
-		SystemsManager.Instance.ShowHideQuestJournal();
-		Assert.Null(GameObject.FindGameObjectWithTag("QuestLogUi"));
-
-		QuestLogUi journal = OpenJournal();
-		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(": The Old Mill | Expiring in 3 days"));
-		Assert.True(GameHost.Click(GameHost.PathOf(JournalTitle("Quest.QJMill").transform)));
-		Assert.Contains(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/QuestLog(Clone)/JournalEntry/Text:") && t.Contains("[XP: 150, Gold: 0]"));
-		journal.OnAcceptClicked();
-
-		Assert.True(GuildManager.Instance.IsQuestActive("Quest.QJMill"));
-		Assert.False(GuildManager.Instance.HasPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID));
-	}
-
-	[Fact]
-	public void Q4_TurnInPlaysTheTurnInEventThenTheMissionCompleteScreenPays()
-	{
-		BootToWorldMap(MillQuest.Replace("<<set $ExpirationEvent", "<<set $QuestTurnInEventNode to \"QJ.MillThanks\">>\n<<set $ExpirationEvent") + @"title: QJ.MillThanks
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-The miller thanks you with a purse of coin.
--> Take the purse
-===
-");
-		PlayEvent("QJ.AcceptMill");
-		CachedQuest mill = GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill");
-		int gold = GuildManager.Instance.Gold;
-		OpenJournal();
-
-		JournalTitle("Quest.QJMill").OnTurnInPressed();
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("TextChoice0") != null, 600));
-		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The miller thanks you with a purse of coin."));
-		Assert.Null(Object.FindObjectOfType<ContractCompletedUI>());
-		Assert.True(GameHost.Click(GameHost.PathOf(GameObject.Find("TextChoice0").transform) + "/LinkText"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ContractCompletedUI>() != null, 600));
-
-		Assert.Equal(QuestState.CLOSED, mill.CurrentQuestState);
-		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The Old Mill <sprite name=\"difficultySkull\">"));
-		Assert.True(GuildManager.Instance.Gold > gold);
-	}
-
-	[Fact]
-	public void E1_ScriptedEventShowsTextAndChoicesAndFollowsTheClickedChoice()
-	{
-		BootToWorldMap(@"title: QJ.Crossroads
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-<<set $EventTitle to ""A Fork in the Road"">>
-The road splits at an old shrine.
--> Take the left path
-    Wolves howl to the west.
--> Take the right path
-    The river is calm.
-    -> Cross the river
-===
-");
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("QJ.Crossroads");
-		Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("TextChoice1") != null, 600));
-		Assert.Equal(GameState.ScriptedEvent, StateManager.Instance.CurrentGameState);
-		var screen = GameHost.ScreenTexts();
-		Assert.Contains(screen, t => t.EndsWith("HeaderText: A Fork in the Road"));
-		Assert.Contains(screen, t => t.Contains("The road splits at an old shrine."));
-		Assert.Contains(screen, t => t.Contains("TextChoice1/mText") && t.Contains("Take the right path"));
-
-		Assert.True(GameHost.Click(GameHost.PathOf(GameObject.Find("TextChoice1").transform) + "/LinkText"));
-		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("Cross the river")), 600));
-		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("The river is calm."));
-		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.Contains("Wolves howl"));
-
-		// The last choice ends the event: the panel closes and the game goes back to the state before it.
-		Assert.True(GameHost.Click(GameHost.PathOf(GameObject.Find("TextChoice0").transform) + "/LinkText"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ScriptedSceneUiPanel>() == null, 600));
-		Assert.NotEqual(GameState.ScriptedEvent, StateManager.Instance.CurrentGameState);
-	}
-
-	[Fact]
-	public void E3_EnteringADungeonPlaysTheEnterDungeonBarkInASpeechBubble()
-	{
-		BootToDungeon("");
-
-		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("Smells like rats down here.")), 600));
-		Assert.NotNull(Object.FindObjectOfType<DynamicDialogueUiPanel>());
-	}
-
-	[Fact]
-	public void Q8_RepeatableQuestFromYarnButHubTownsStayEmptyInTheDemo()
-	{
-		BootToWorldMap(@"title: Quest.QJBandits
-tags: Quest
----
-<<set $QuestName to ""Bandits on the Road"">>
-<<set $QuestGiverLocation to ""Citizen"">>
-<<set $MinDaysBeforeRepeat to 30>>
-<<set $RepeatableDetails to ""King|Kingdom,ClearBandits"">>
-===
-");
-		RepeatableQuestDetails details = QuestEngine.Instance.GetQuestByNodeName("Quest.QJBandits").RepeatableDetails;
-		Assert.True(details.IsRepeatable);
-		Assert.Equal(RepeatableQuestType.ClearBandits, details.Type);
-		Assert.Equal(new List<string> { "King", "Kingdom" }, details.Requires);
-
-		// The loader repopulates the hub towns once it is done, but PopulateWithRepeatableQuests is a no-op in the demo
-		// (what it would offer, QuestEngine.GetRepeatableQuestByType, is tested in WorldTests).
-		RealmSimManager.Instance.RepopulateRepeatableQuestInHubs();
-		Assert.Empty(RealmSimManager.Instance.GetCityDetails("Haestenhold").QuestByLoc[QuestGiverLoc.Citizen]);
 	}
 }
