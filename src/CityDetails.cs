@@ -157,11 +157,6 @@ public class CityDetails
         Wood.OnValueChanged -= OnResourceUpdated;
         Stone.OnValueChanged -= OnResourceUpdated;
         Iron.OnValueChanged -= OnResourceUpdated;
-        EventManager.Instance.OnEndOfMonth -= OnEndOfMonth;
-        EventManager.Instance.OnEndOfYear -= OnEndOfYear;
-        EventManager.Instance.OnCivilianTaxesChanged -= OnCivilianTaxesChanged;
-        EventManager.Instance.OnPersonalLeviesChanged -= OnPersonalLeviesChanged;
-        EventManager.Instance.OnAddQuest -= Instance_OnAddQuest;
     }
 
     #region Quest Methods and Events

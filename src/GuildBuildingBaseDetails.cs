@@ -17,15 +17,6 @@ public class GuildBuildingBaseDetails
         EventManager.Instance.OnNewEmployeeHired += NewEmployeeHired;
     }
 
-    /// <summary>
-    /// Unsubscribing only happens at finalization, and the event keeps the instance reachable until
-    /// then.
-    /// </summary>
-    ~GuildBuildingBaseDetails()
-    {
-        EventManager.Instance.OnNewEmployeeHired -= NewEmployeeHired;
-    }
-
     public EfficiencyEnum GetCurrentEfficiency()
     {
         return EfficiencyEnum.NORMAL;

@@ -81,8 +81,9 @@ public class NaiveAiPlayer
             yield break;
         }
 
-        // The target may have moved away or died while the enemy walked.
-        if (!skill.GetTargettableCells(unit).Contains(choice.TargettedCell))
+        // The target may have moved away or died while the enemy walked. (GetTargettableCells
+        // filters from the party's side and would drop every hero.)
+        if (choice.TargettedCell.GetDistance(unit.Cell) > skill.Range || (!skill.CanTargetEmptyCell && !choice.TargettedCell.IsTaken))
         {
             engine.GoToNextTurn();
             yield break;

@@ -23,14 +23,7 @@ public class RulerPerson : PersonData
 
     public RulerPerson()
     {
-        // The finalizer unsubscribes, but the event's handler keeps this object reachable while
-        // subscribed, so the finalizer does not run while the subscription remains.
         EventManager.Instance.OnEndOfMonth += OnEndOfMonth;
-    }
-
-    ~RulerPerson()
-    {
-        EventManager.Instance.OnEndOfMonth -= OnEndOfMonth;
     }
 
     public ShortGuid HouseId

@@ -24,17 +24,10 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         /// </summary>
         public TriggerEventDaysRemainingObj(int daysRemaining, int low, int high)
         {
-            // Subscribing here keeps the object reachable from the event, so the finalizer that
-            // unsubscribes cannot run while EventManager holds the delegate.
             EventManager.Instance.OnNewDayPassed += AdvanceDay;
             DaysRemaining = 0;
             DaysRange[0] = low;
             DaysRange[1] = high;
-        }
-
-        ~TriggerEventDaysRemainingObj()
-        {
-            EventManager.Instance.OnNewDayPassed -= AdvanceDay;
         }
 
         private void AdvanceDay()

@@ -246,14 +246,6 @@ public class SimRulingHouse
         get { return IsFactionLeader && Seat.kingdom.Capital == Seat; }
     }
 
-    ~SimRulingHouse()
-    {
-        EventManager.Instance.OnVassalTaxesChanged -= OnVassalTaxesChanged;
-        EventManager.Instance.OnVassalLeviesChanged -= OnVassalLeviesChanged;
-        EventManager.Instance.OnHouseSuccessionLawChanged -= OnHouseSuccessionLawChanged;
-        EventManager.Instance.OnEndOfYear -= OnEndOfYear;
-    }
-
     public void SetData(SimHouseData d)
     {
         Data = d;

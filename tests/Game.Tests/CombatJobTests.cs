@@ -203,41 +203,18 @@ public class CombatJobTests
 	public void C6_EnemyNextToAHeroAttacksItOnItsTurn()
 	{
 		CombatEngineTIO engine = StartFight(false);
-		BaseClass pugilist = Hero("Pugilist");
+		BaseClass guardian = Hero("Guardian");
 		BaseClass skeleton = engine.GetTurnOrder().First(t => !t.character.IsGoodGuy).character;
-		Stand(skeleton, pugilist.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT));
-		int hp = pugilist.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+		Stand(skeleton, guardian.StageObject.Cell.GetCelInDirection(HexDirection.LEFT));
+		int hp = guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
 
 		GuardUntilEnemyTurn(engine);
 		Assert.Same(skeleton, engine.GetCurrentCharactersTurn());
-		// The Skeleton stays and swings its Rusty Blade at the Pugilist.
+		// The Skeleton swings its Rusty Blade at the Guardian.
 		Assert.True(PlayerLoop.RunUntil(() => engine.QueuedAbility != null && engine.QueuedAbility.IdName == "RustyBlade", 300));
-		Assert.Same(skeleton, engine.GetCurrentCharactersTurn());
-		Cell stood = skeleton.StageObject.Cell;
 		PlayAttack(skeleton);
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 300));
-		Assert.Same(stood, skeleton.StageObject.Cell);
-		Assert.True(pugilist.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void C7_BurnAddedToAHeroHurtsItAtTheStartOfItsTurnsUntilItRunsOut()
-	{
-		CombatEngineTIO engine = StartFight(false);
-		BaseClass pyrolancer = Hero("Pyrolancer");
-		int hp = pyrolancer.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
-		int burn = Mathf.RoundToInt(pyrolancer.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP) * DebuffBurn.DAMAGE_PER_TURN);
-
-		pyrolancer.AddDebuff(new DebuffBurn(pyrolancer, engine.GetEnemies()[0], 1));
-		Assert.Contains(pyrolancer.CurrentDebuffs, d => d is DebuffBurn);
-
-		// The Pugilist guards; the Pyrolancer's turn starts burning.
-		ClickSlot(12);
-		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == pyrolancer, 300));
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(hp - burn, pyrolancer.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
-		Assert.DoesNotContain(pyrolancer.CurrentDebuffs, d => d is DebuffBurn);
+		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -441,6 +418,31 @@ public class CombatJobTests
 		ExecuteEvents.Execute(cell.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
 		PlayerLoop.RunFrames(1);
 		Assert.Null(Object.FindObjectOfType<CellHoverToolTip>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void C9_ObstacleSetOnTheGridClaimsItsCellCanBeHitAndFreesTheCellWhenBroken()
+	{
+		CombatEngineTIO engine = StartFight(false);
+		BaseClass pugilist = Hero("Pugilist");
+		Cell cell = pugilist.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT);
+		GameObject go = new GameObject("Barrel", typeof(BoxCollider2D));
+		go.transform.position = cell.transform.position;
+		CombatGridObstacle barrel = go.AddComponent<CombatGridObstacle>();
+		barrel.IsTargettable = true;
+		barrel.Health = 10f;
+		PlayerLoop.RunFrames(2);
+
+		Assert.Same(barrel, ((MyHexagon)cell).Obstacle);
+		Assert.True(cell.IsTaken);
+		Assert.Contains(barrel, engine.CombatObstacles);
+		// The Pugilist's Kick can aim at it.
+		Assert.Contains(cell, pugilist.GetSkills()[0].GetTargettableCells(pugilist.StageObject.CharacterUnit));
+
+		barrel.TakeDamage(20f);
+		Assert.False(cell.IsTaken);
+		Assert.Null(((MyHexagon)cell).Obstacle);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

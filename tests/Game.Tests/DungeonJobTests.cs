@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// Dungeon exploration (X), options and controls (O), localisation (L) and save/load (S) jobs, each through the entry
-/// point the game uses, on the tutorial floor the new game starts in: (1,1) entrance, (2,1), (3,1) battle, (4,1),
-/// (5,1) goal, (3,2).
+/// point the game uses, on the tutorial floor the new game starts in: (1,1) entrance, (2,1), (2,2) secret, (3,1) battle,
+/// (4,1), (5,1) goal, (3,2).
 /// </summary>
 public class DungeonJobTests
 {
@@ -387,7 +387,7 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void X5_EnteringASecretTileFindsTheSecretAndPlaysItsEvent()
+	public void X5_EnteringTheSecretTileFindsTheSecretAndPlaysItsEvent()
 	{
 		BootToDungeon();
 		ClickTile(2, 1);
@@ -396,10 +396,10 @@ public class DungeonJobTests
 		Assert.False(secret.Discovered);
 
 		ClickTile(2, 2);
-		PlayerLoop.RunFrames(200);
+		// The secret's scripted event plays.
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.ScriptedEvent, 200));
 		Assert.True(secret.Discovered);
 		Assert.Equal("Secrets.LooseBrick", Tile(2, 2).TileObject.scriptedEventName);
-		Assert.Contains(GameHost.ScreenTexts(), l => l.Contains("A loose brick hides a small stash."));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

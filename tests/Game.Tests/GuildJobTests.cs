@@ -25,6 +25,7 @@ public class GuildJobTests
 		s_Wired.Clear();
 		var loader = GameHost.Boot(false);
 		PlayerLoop.RunFrames(200);
+		// The skip-prologue button (shown outside the demo) stays on the world map and recruits five members.
 		loader.SkipPrologueButton();
 		Assert.True(PlayerLoop.RunUntil(() => GuildManager.isActive && GuildManager.Instance.GetRoster().Count == 5, 3000));
 		PlayerLoop.RunFrames(5);

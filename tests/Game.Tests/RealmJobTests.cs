@@ -75,10 +75,19 @@ public class RealmJobTests
 		Random.InitState(5);
 		RealmSimManager.Instance.SimulateDay();
 		PlayerLoop.RunFrames(70);
-		// A faction at peace whose every vassal comes to loathe the liege.
+		// A faction at peace whose every vassal comes to loathe the liege (grudges of -10).
 		SimFaction faction = SimHouseDataManager.Instance.Factions.First(f => f.Vassals.Count >= 2 && !f.AllHouses.Any(h => h.AreWeInAWar() || h.IsAnyAiLogicFrozen()));
 		SimRulingHouse liege = faction.Liege;
 		List<SimRulingHouse> vassals = faction.Vassals.ToList();
+		// The liege's law: high taxes on his vassals, which each of them resents in place of the old rate.
+		liege.SetVassalTaxes(SimSizeEnum.High);
+		Assert.Equal(SimSizeEnum.High, liege.Laws.VassalTaxes);
+		Assert.All(vassals, v =>
+		{
+			SimHouseReputationData opinion = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(v, liege);
+			Assert.True(opinion.HasOpinion(OpinionModifierEnum.VassalTaxesHigh));
+			Assert.False(opinion.HasOpinion(OpinionModifierEnum.VassalTaxesMedium) || opinion.HasOpinion(OpinionModifierEnum.VassalTaxesLow));
+		});
 		int required = DynamicDataManager.Instance.SimPlots[SimPlotCategory.REBELLION_TO_DEPOSE].RequiredTargetOpinion;
 		foreach (SimRulingHouse vassal in vassals)
 		{

@@ -1269,7 +1269,7 @@ namespace TIO.Quests
             var cityDetails = RealmSimManager.Instance.GetCityDetails(town);
             if (cityDetails != null)
             {
-                cityDetails.CitizenReputationOfGuild.Reputation += opinionChange;
+                cityDetails.CitizenReputationOfGuild.Reputation = opinionChange;
                 cityDetails.CitizenReputationOfGuild.DayOfLastAssistance = WorldInfo.Instance.CurrentDaySinceStartOfTime;
             }
         }
