@@ -617,7 +617,8 @@ public class CityDetails
         IList<CityDetails> cities = RealmSimManager.Instance.GetCities();
         for (int i2 = 0; i2 < cities.Count; ++i2)
         {
-            RealmSimManager.Instance.GetDistanceBetweenCities(this, cities[i2]);
+            if (cities[i2] != this)
+                RealmSimManager.Instance.GetDistanceBetweenCities(this, cities[i2]);
 
             // Distance lookups run one at a time. The coroutine waits for the manager to finish
             // each lookup before starting the next.

@@ -37,7 +37,8 @@ public class PlayerControl : MonoBehaviour
 
     /// <summary>
     /// Makes the party's stage objects and lines the members up from position toward the
-    /// left, the leader first. On entering a dungeon they face right, into it.
+    /// left, the leader first. On entering a dungeon they face right, into it. The party's
+    /// stat panels are shown too: traps, barks and event choices read them outside combat.
     /// </summary>
     public void SpawnParty(bool enteringDungeon, Vector2 position)
     {
@@ -52,5 +53,6 @@ public class PlayerControl : MonoBehaviour
             }
             loc++;
         }
+        GameObject.Find("Canvas/CombatUIOther/PlayerTeamStats").GetComponent<PlayerTeamStatsUI>().SetPlayers(PartyManager.Instance.GetCurrentAliveParty(), 0f);
     }
 }

@@ -256,7 +256,7 @@ public class SimRulingHouse
     {
         // Only a change made by our own liege replaces the succession opinion. Both primogeniture
         // rules map to the dynastic modifier.
-        if (house.IsFactionLeader && Faction.Liege == house)
+        if (house.IsFactionLeader && Faction?.Liege == house)
         {
             // All three succession modifiers are cleared first, so at most one stays in effect.
             SimHouseDataManager.Instance.HouseRep[UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.SuccessionLawAppointed);
@@ -286,7 +286,7 @@ public class SimRulingHouse
     {
         // Unlike levies and succession, the liege's tax change does not touch its opinion of
         // itself.
-        if (house.IsFactionLeader && Faction.Liege == house && house != this)
+        if (house.IsFactionLeader && Faction?.Liege == house && house != this)
         {
             SimHouseDataManager.Instance.HouseRep[UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.VassalTaxesLow);
             SimHouseDataManager.Instance.HouseRep[UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.VassalTaxesMedium);
@@ -312,7 +312,7 @@ public class SimRulingHouse
 
     public void OnVassalLeviesChanged(SimSizeEnum amount, SimRulingHouse house)
     {
-        if (house.IsFactionLeader && Faction.Liege == house)
+        if (house.IsFactionLeader && Faction?.Liege == house)
         {
             SimHouseDataManager.Instance.HouseRep[UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.VassalLeviesLow);
             SimHouseDataManager.Instance.HouseRep[UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.VassalLeviesMedium);

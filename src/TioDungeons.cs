@@ -514,6 +514,7 @@ public class TioDungeons : InputHandlerBase
         // The fader starts fully opaque, so the scene stays hidden until DoTransitionAnimation
         // fades it out.
         mFader.GetComponent<CanvasGroup>().alpha = 1.0f;
+        StateManager.Instance.ChangeGameState(GameState.InTransitionTonNewArea);
         StartCoroutine(DoTransitionAnimation(0.5f, 0.8f));
 
         mDungeonDetails = new DungeonDetails(DungeonSize.LARGE, 1);

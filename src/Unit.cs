@@ -77,6 +77,13 @@ public abstract class Unit : TioStageObject
     public void SetCharacterClassObject(BaseClass bc)
     {
         mCharacterClass = bc;
+        // The figure's health bar overlay (tag HPOverlay) shows this character's status texts,
+        // buffs and debuffs; BaseClass finds it by its character.
+        PlayerHealthbarOverlay overlay = GetComponentInChildren<PlayerHealthbarOverlay>();
+        if (overlay != null)
+        {
+            overlay.SetCharacter(bc);
+        }
     }
 
     private static IPathfinding _pathfinder = new AStarPathfinding();

@@ -22,6 +22,8 @@ public class CombatJobTests
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
 		PlayerLoop.RunFrames(60);
+		// The quest's enemy group is drawn at random: a fixed seed draws the same fight each time.
+		Random.InitState(1);
 		QuestAndDialogueLoader.Instance.StartCombat("WeAmbushed");
 		if (!deployment) QuestAndDialogueLoader.Instance.SkipDeployment();
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
@@ -112,7 +114,7 @@ public class CombatJobTests
 		Assert.Same(pugilist, engine.GetCurrentCharactersTurn());
 		Unit unit = pugilist.StageObject.CharacterUnit;
 		Cell start = unit.Cell;
-		Cell target = CellAt(3, 5);
+		Cell target = start.GetCelInDirection(HexDirection.RIGHT).GetCelInDirection(HexDirection.RIGHT);
 
 		ClickCell(target);
 		Assert.True(PlayerLoop.RunUntil(() => engine.MovedThisRound.Contains(pugilist), 600));
@@ -134,7 +136,7 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void C4_ShortcutKeyPicksTheSkillAndAClickOnTheEnemyResolvesTheHit()
+	public void C4_SkillBarAimsASkillKey1SwitchesToTheFirstAndAClickOnTheEnemyResolvesTheHit()
 	{
 		CombatEngineTIO engine = StartFight(false);
 		BaseClass pugilist = Hero("Pugilist");
@@ -167,7 +169,7 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void C10_WaitOnTheSkillBarMovesTheHeroToTheFrontOfTheNextRoundAndFleeIsDemoGated()
+	public void C10_FleeIsDemoGatedGuardEndsTheTurnAndWaitOpensTheNextRound()
 	{
 		CombatEngineTIO engine = StartFight(false);
 		BaseClass pugilist = Hero("Pugilist");
@@ -215,6 +217,34 @@ public class CombatJobTests
 		PlayAttack(skeleton);
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 300));
 		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void C7_BurnAddedToAHeroHurtsItAtTheStartOfItsTurnAndRunsOut()
+	{
+		CombatEngineTIO engine = StartFight(false);
+		BaseClass pyrolancer = Hero("Pyrolancer");
+		int hp = pyrolancer.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+		int burn = Mathf.RoundToInt(pyrolancer.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP) * DebuffBurn.DAMAGE_PER_TURN);
+
+		pyrolancer.AddDebuff(new DebuffBurn(pyrolancer, engine.GetEnemies()[0], 1));
+		Assert.Contains(pyrolancer.CurrentDebuffs, d => d is DebuffBurn);
+
+		// The Pugilist guards; the Pyrolancer's turn starts burning.
+		ClickSlot(12);
+		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == pyrolancer, 300));
+		PlayerLoop.RunFrames(2);
+		// Up to 8% of its health as fire damage, less what the Pyrolancer resists.
+		Assert.InRange(pyrolancer.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP), hp - burn, hp - 1);
+		Assert.Contains(pyrolancer.CurrentDebuffs, d => d is DebuffBurn);
+
+		// At the end of that turn the one-round burn runs out.
+		Assert.True(PlayerLoop.RunUntil(() => engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 300));
+		PlayerLoop.RunFrames(2);
+		ClickSlot(12);
+		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != pyrolancer, 300));
+		Assert.DoesNotContain(pyrolancer.CurrentDebuffs, d => d is DebuffBurn);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -100,149 +100,6 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void X13_EscapeOpensTheExitMenuWithItsChoices()
-	{
-		BootToDungeon();
-
-		Input.PressKey(KeyCode.Escape);
-		PlayerLoop.RunFrames(30);
-
-		var shown = GameHost.ScreenTexts();
-		Assert.Contains("Canvas/Popup(Clone)/mHeader: Exit", shown);
-		foreach (string choice in new[] { "Cancel", "Change Resolution", "Restart Demo", "Quit To Desktop" })
-			Assert.Contains("Canvas/Popup(Clone)/mChoicesRect/PopupButton(Clone)/Text: " + choice, shown);
-
-		Assert.True(GameHost.Click("Cancel"));
-		PlayerLoop.RunFrames(30);
-		Assert.Null(Object.FindObjectOfType<GenPop>());
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void X10_DungeonCompleteShowsTheExitThenTheTwoSummaryPagesLeadToTheWorldMap()
-	{
-		BootToDungeon(allowConsole: true);
-		ExitDungeonUi exit = Object.FindObjectOfType<ExitDungeonUi>();
-		Assert.False(exit.ExitButton.gameObject.activeSelf);
-
-		GameHost.Console("DungeonComplete");
-		Assert.True(exit.ExitButton.gameObject.activeSelf);
-
-		exit.OnExitClicked();
-		PlayerLoop.RunFrames(10);
-		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
-		Assert.NotNull(summary);
-		Assert.False(exit.ExitButton.gameObject.activeSelf);
-		Assert.True(summary.PartyListScreen.activeSelf);
-
-		summary.OnContinueButton();
-		Assert.False(summary.PartyListScreen.activeSelf);
-		Assert.True(summary.ObjectiveListScreen.activeSelf);
-		Assert.NotNull(TioDungeons.Instance);
-
-		summary.OnContinueButton();
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 600));
-		Assert.Null(Object.FindObjectOfType<TioDungeons>());
-		Assert.Equal(WorldState.WORLD_MAP, GameSceneManager.Instance.CurrentWorldState);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void X14_ZoomKeyIsDemoGatedAndTheZoomBehindItHalvesTheView()
-	{
-		BootToDungeon();
-		Camera camera = CameraAnimManager.GetCamera();
-		float size = camera.orthographicSize;
-
-		Input.PressKey(KeyCode.Tab);
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(size, camera.orthographicSize);
-
-		// Behind the demo gate: the zoom the key would toggle.
-		CameraAnimManager.Instance.ToggleZoomLevel();
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(2f, camera.orthographicSize / size, 2);
-		CameraAnimManager.Instance.ToggleZoomLevel();
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(size, camera.orthographicSize, 3);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void O3_EditControlsScreenTogglesAndSetsTheOptionsState()
-	{
-		BootToDungeon();
-		GameObject controls = GameObject.Find("Canvas").transform.Find("EditControlsUi").gameObject;
-		Assert.False(controls.activeSelf);
-
-		SystemsManager.Instance.ShowHideEditControls();
-		Assert.True(controls.activeSelf);
-		Assert.Equal(GameState.ChangingOptions, StateManager.Instance.CurrentGameState);
-
-		SystemsManager.Instance.ShowHideEditControls();
-		Assert.False(controls.activeSelf);
-		Assert.Equal(GameState.ViewOptionsMenu, StateManager.Instance.CurrentGameState);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void L1_TranslationFileIsLoadedAndKeysTranslateWithTheirParameters()
-	{
-		BootToDungeon();
-
-		Assert.Equal("Ok", Loc.Instance.Translate("Ui.Ok"));
-		Assert.Equal("Travel to Seaspring? The journey takes about 3 days.", Loc.Instance.Translate("Pop.TravelTimeEstimate", "3", "Seaspring"));
-		// A key the file lacks comes back as itself.
-		Assert.Equal("No.Such.Key", Loc.Instance.Translate("No.Such.Key"));
-	}
-
-	[Fact]
-	public void S1_GuildSavedWithEasySaveLoadsBackItsRosterQuestsAndGold()
-	{
-		BootToDungeon();
-		GuildManager guild = GuildManager.Instance;
-		string[] names = guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray();
-		int gold = guild.Gold;
-		string path = Path.Combine(Path.GetTempPath(), "dungeon-save-" + System.Guid.NewGuid().ToString("N"), "guild.sav");
-
-		using (ES2Writer writer = ES2Writer.Create(path))
-		{
-			guild.SaveData(writer);
-			writer.Save();
-		}
-		guild.ModifyGold(500, GuildManager.GoldOriginType.MiscIncome);
-		using (ES2Reader reader = ES2Reader.Create(path))
-		{
-			guild.LoadData(reader);
-		}
-		Directory.Delete(Path.GetDirectoryName(path), true);
-
-		Assert.Equal(names, guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray());
-		Assert.Equal(new[] { "Pyrolancer", "Guardian", "Pugilist" }, guild.GetRoster().Select(c => c.ClassName).ToArray());
-		Assert.Equal(gold, guild.Gold);
-		Assert.Equal("Quest.TutorialQuest", Assert.Single(guild.GetAllActiveQuests()).Quest.NodeName);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void O4_HoveredTileShowsItsKeyHintsInTheHintBarUntilThePointerLeaves()
-	{
-		BootToDungeon();
-		GameObject tile = Tile(2, 1).gameObject;
-		System.Func<string[]> hints = () => GameHost.ScreenTexts().Where(l => l.StartsWith("Canvas/HintBar/")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
-		Assert.Empty(hints());
-
-		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
-		PlayerLoop.RunFrames(2);
-		Assert.Equal(new[] { "Move", "Scout" }, hints());
-
-		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
-		PlayerLoop.RunFrames(2);
-		Assert.Empty(hints());
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
 	public void X4_TrapCommandsHitTheWholePartyUnlessTheTrapIsDisarmed()
 	{
 		BootToDungeon();
@@ -269,39 +126,20 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void O1_ChangeResolutionFromTheExitMenuAppliesTheChosenSizeAndWindowMode()
+	public void X5_EnteringTheSecretTileFindsTheSecretAndPlaysItsEvent()
 	{
 		BootToDungeon();
-		Input.PressKey(KeyCode.Escape);
-		PlayerLoop.RunFrames(30);
-		Assert.True(GameHost.Click("Change Resolution"));
-		PlayerLoop.RunFrames(5);
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(200);
+		TioDungeonSecrets secret = Tile(2, 2).TileObject.secret;
+		Assert.False(secret.Discovered);
 
-		OptionsScreen options = Object.FindObjectOfType<OptionsScreen>();
-		TextSelector[] selectors = options.GetComponentsInChildren<TextSelector>();
-		TextSelector resolution = selectors.Single(t => t.TextList.Contains("1920x1080"));
-		TextSelector fullScreen = selectors.Single(t => t.TextList.Contains("Enabled"));
-		Assert.Equal(new[] { "1280x720", "1600x900", "1920x1080" }, resolution.TextList);
-		Assert.Equal("1920x1080", resolution.TextList[resolution.GetIndex()]);
-		Assert.Equal("Enabled", fullScreen.TextList[fullScreen.GetIndex()]);
-		try
-		{
-			resolution.OnLeftPress();
-			fullScreen.OnRightPress();
-			options.OnApply();
-			Assert.Equal(1600, Screen.width);
-			Assert.Equal(900, Screen.height);
-			Assert.False(Screen.fullScreen);
-
-			options.OnClose();
-			PlayerLoop.RunFrames(2);
-			Assert.Null(Object.FindObjectOfType<OptionsScreen>());
-			Assert.Empty(PlayerLoop.Exceptions);
-		}
-		finally
-		{
-			Screen.SetResolution(1920, 1080, true);
-		}
+		ClickTile(2, 2);
+		// The secret's scripted event plays.
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.ScriptedEvent, 200));
+		Assert.True(secret.Discovered);
+		Assert.Equal("Secrets.LooseBrick", Tile(2, 2).TileObject.scriptedEventName);
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
@@ -352,6 +190,35 @@ public class DungeonJobTests
 	}
 
 	[Fact]
+	public void X10_DungeonCompleteShowsTheExitThenTheTwoSummaryPagesLeadToTheWorldMap()
+	{
+		BootToDungeon(allowConsole: true);
+		ExitDungeonUi exit = Object.FindObjectOfType<ExitDungeonUi>();
+		Assert.False(exit.ExitButton.gameObject.activeSelf);
+
+		GameHost.Console("DungeonComplete");
+		Assert.True(exit.ExitButton.gameObject.activeSelf);
+
+		exit.OnExitClicked();
+		PlayerLoop.RunFrames(10);
+		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
+		Assert.NotNull(summary);
+		Assert.False(exit.ExitButton.gameObject.activeSelf);
+		Assert.True(summary.PartyListScreen.activeSelf);
+
+		summary.OnContinueButton();
+		Assert.False(summary.PartyListScreen.activeSelf);
+		Assert.True(summary.ObjectiveListScreen.activeSelf);
+		Assert.NotNull(TioDungeons.Instance);
+
+		summary.OnContinueButton();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 600));
+		Assert.Null(Object.FindObjectOfType<TioDungeons>());
+		Assert.Equal(WorldState.WORLD_MAP, GameSceneManager.Instance.CurrentWorldState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void X12_CampKeyIsDemoGatedAndTheCampBehindItHealsThePartyWithTheChosenIncense()
 	{
 		BootToDungeon();
@@ -387,19 +254,152 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void X5_EnteringTheSecretTileFindsTheSecretAndPlaysItsEvent()
+	public void X13_EscapeOpensTheExitMenuWithItsChoices()
 	{
 		BootToDungeon();
-		ClickTile(2, 1);
-		PlayerLoop.RunFrames(200);
-		TioDungeonSecrets secret = Tile(2, 2).TileObject.secret;
-		Assert.False(secret.Discovered);
 
-		ClickTile(2, 2);
-		// The secret's scripted event plays.
-		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.ScriptedEvent, 200));
-		Assert.True(secret.Discovered);
-		Assert.Equal("Secrets.LooseBrick", Tile(2, 2).TileObject.scriptedEventName);
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(30);
+
+		var shown = GameHost.ScreenTexts();
+		Assert.Contains("Canvas/Popup(Clone)/mHeader: Exit", shown);
+		foreach (string choice in new[] { "Cancel", "Change Resolution", "Restart Demo", "Quit To Desktop" })
+			Assert.Contains("Canvas/Popup(Clone)/mChoicesRect/PopupButton(Clone)/Text: " + choice, shown);
+
+		Assert.True(GameHost.Click("Cancel"));
+		PlayerLoop.RunFrames(30);
+		Assert.Null(Object.FindObjectOfType<GenPop>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X14_ZoomKeyIsDemoGatedAndTheZoomBehindItHalvesTheView()
+	{
+		BootToDungeon();
+		Camera camera = CameraAnimManager.GetCamera();
+		float size = camera.orthographicSize;
+
+		Input.PressKey(KeyCode.Tab);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(size, camera.orthographicSize);
+
+		// Behind the demo gate: the zoom the key would toggle.
+		CameraAnimManager.Instance.ToggleZoomLevel();
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(2f, camera.orthographicSize / size, 2);
+		CameraAnimManager.Instance.ToggleZoomLevel();
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(size, camera.orthographicSize, 3);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void O1_ChangeResolutionFromTheExitMenuAppliesTheChosenSizeAndWindowMode()
+	{
+		BootToDungeon();
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(30);
+		Assert.True(GameHost.Click("Change Resolution"));
+		PlayerLoop.RunFrames(5);
+
+		OptionsScreen options = Object.FindObjectOfType<OptionsScreen>();
+		TextSelector[] selectors = options.GetComponentsInChildren<TextSelector>();
+		TextSelector resolution = selectors.Single(t => t.TextList.Contains("1920x1080"));
+		TextSelector fullScreen = selectors.Single(t => t.TextList.Contains("Enabled"));
+		Assert.Equal(new[] { "1280x720", "1600x900", "1920x1080" }, resolution.TextList);
+		Assert.Equal("1920x1080", resolution.TextList[resolution.GetIndex()]);
+		Assert.Equal("Enabled", fullScreen.TextList[fullScreen.GetIndex()]);
+		try
+		{
+			resolution.OnLeftPress();
+			fullScreen.OnRightPress();
+			options.OnApply();
+			Assert.Equal(1600, Screen.width);
+			Assert.Equal(900, Screen.height);
+			Assert.False(Screen.fullScreen);
+
+			options.OnClose();
+			PlayerLoop.RunFrames(2);
+			Assert.Null(Object.FindObjectOfType<OptionsScreen>());
+			Assert.Empty(PlayerLoop.Exceptions);
+		}
+		finally
+		{
+			Screen.SetResolution(1920, 1080, true);
+		}
+	}
+
+	[Fact]
+	public void O3_EditControlsScreenTogglesAndSetsTheOptionsState()
+	{
+		BootToDungeon();
+		GameObject controls = GameObject.Find("Canvas").transform.Find("EditControlsUi").gameObject;
+		Assert.False(controls.activeSelf);
+
+		SystemsManager.Instance.ShowHideEditControls();
+		Assert.True(controls.activeSelf);
+		Assert.Equal(GameState.ChangingOptions, StateManager.Instance.CurrentGameState);
+
+		SystemsManager.Instance.ShowHideEditControls();
+		Assert.False(controls.activeSelf);
+		Assert.Equal(GameState.ViewOptionsMenu, StateManager.Instance.CurrentGameState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void O4_HoveredTileShowsItsKeyHintsInTheHintBarUntilThePointerLeaves()
+	{
+		BootToDungeon();
+		GameObject tile = Tile(2, 1).gameObject;
+		System.Func<string[]> hints = () => GameHost.ScreenTexts().Where(l => l.StartsWith("Canvas/HintBar/")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+		Assert.Empty(hints());
+
+		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(new[] { "Move", "Scout" }, hints());
+
+		ExecuteEvents.Execute(tile, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.Empty(hints());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void L1_TranslationFileIsLoadedAndKeysTranslateWithTheirParameters()
+	{
+		BootToDungeon();
+
+		Assert.Equal("Ok", Loc.Instance.Translate("Ui.Ok"));
+		Assert.Equal("Travel to Seaspring? The journey takes about 3 days.", Loc.Instance.Translate("Pop.TravelTimeEstimate", "3", "Seaspring"));
+		// A key the file lacks comes back as itself.
+		Assert.Equal("No.Such.Key", Loc.Instance.Translate("No.Such.Key"));
+	}
+
+	[Fact]
+	public void S1_GuildSavedWithEasySaveLoadsBackItsRosterQuestsAndGold()
+	{
+		BootToDungeon();
+		GuildManager guild = GuildManager.Instance;
+		string[] names = guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray();
+		int gold = guild.Gold;
+		string path = Path.Combine(Path.GetTempPath(), "dungeon-save-" + System.Guid.NewGuid().ToString("N"), "guild.sav");
+
+		using (ES2Writer writer = ES2Writer.Create(path))
+		{
+			guild.SaveData(writer);
+			writer.Save();
+		}
+		guild.ModifyGold(500, GuildManager.GoldOriginType.MiscIncome);
+		using (ES2Reader reader = ES2Reader.Create(path))
+		{
+			guild.LoadData(reader);
+		}
+		Directory.Delete(Path.GetDirectoryName(path), true);
+
+		Assert.Equal(names, guild.GetRoster().Select(c => c.CharacterInfo.FirstLastName).ToArray());
+		Assert.Equal(new[] { "Pyrolancer", "Guardian", "Pugilist" }, guild.GetRoster().Select(c => c.ClassName).ToArray());
+		Assert.Equal(gold, guild.Gold);
+		Assert.Equal("Quest.TutorialQuest", Assert.Single(guild.GetAllActiveQuests()).Quest.NodeName);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

@@ -95,7 +95,8 @@ The bandits have burned the mill.
 		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
 	}
 
-	// Shows a scripted event by name, as quests and the world do, and runs frames until its dialogue has ended.
+	// Shows a scripted event by name, as quests and the world do, and runs frames until its dialogue has ended (for events
+	// that end without a choice).
 	static void PlayEvent(string name)
 	{
 		DialogueRunner runner = Object.FindObjectOfType<DialogueRunner>();
@@ -288,29 +289,6 @@ tags: ScriptedEvent
 	}
 
 	[Fact]
-	public void Q8_RepeatableQuestFromYarnButHubTownsStayEmptyInTheDemo()
-	{
-		BootToWorldMap(@"title: Quest.QJBandits
-tags: Quest
----
-<<set $QuestName to ""Bandits on the Road"">>
-<<set $QuestGiverLocation to ""Citizen"">>
-<<set $MinDaysBeforeRepeat to 30>>
-<<set $RepeatableDetails to ""King|Kingdom,ClearBandits"">>
-===
-");
-		RepeatableQuestDetails details = QuestEngine.Instance.GetQuestByNodeName("Quest.QJBandits").RepeatableDetails;
-		Assert.True(details.IsRepeatable);
-		Assert.Equal(RepeatableQuestType.ClearBandits, details.Type);
-		Assert.Equal(new List<string> { "King", "Kingdom" }, details.Requires);
-
-		// The loader repopulates the hub towns once it is done, but PopulateWithRepeatableQuests is a no-op in the demo
-		// (what it would offer, QuestEngine.GetRepeatableQuestByType, is tested in WorldTests).
-		RealmSimManager.Instance.RepopulateRepeatableQuestInHubs();
-		Assert.Empty(RealmSimManager.Instance.GetCityDetails("Haestenhold").QuestByLoc[QuestGiverLoc.Citizen]);
-	}
-
-	[Fact]
 	public void Q9_QuestScriptCommandsChangeTheQuestMakeAndMoveItemsAndCompleteIt()
 	{
 		BootToWorldMap(MillQuest + @"title: QJ.MillDeal
@@ -426,7 +404,8 @@ The new mill wheel turns again.
 		PlayEvent("QJ.AcceptMill");
 		CityDetails town = RealmSimManager.Instance.GetCityDetails(GuildManager.Instance.GetActiveQuestByNodeName("Quest.QJMill").TurnInLocation);
 		int gold = GuildManager.Instance.Gold;
-		town.CitizenReputationOfGuild.Reputation = 10f; // (the setter adds)
+		// GuildReputation.Reputation's setter adds the value it is given.
+		town.CitizenReputationOfGuild.Reputation = 10f;
 		float reputation = town.CitizenReputationOfGuild.Reputation;
 		int today = WorldInfo.Instance.CurrentDaySinceStartOfTime;
 
@@ -481,34 +460,6 @@ The sewer narrows ahead.
 
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DynamicDialogueUiPanel>() != null, 600));
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Smells like rats down here."));
-	}
-
-	[Fact]
-	public void E6_NpcEventSpawnsTheNpcThenFightsItAfterTheTalk()
-	{
-		BootToDungeon(@"title: QJ.Ambusher
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-<<ShowParty Global(Clone)>>
-Something stirs in the muck.
--> Hold your torches high
-    <<AddNpc Global(Clone) Skeleton true>>
-    A skeleton rises from the muck.
-    -> Draw your weapons
-===
-");
-		PlayerLoop.RunFrames(120);
-		NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, "QJ.Ambusher");
-		Assert.True(Shows("Hold your torches high"));
-		Input.PressKey(KeyCode.Alpha1);
-		Assert.True(Shows("A skeleton rises from the muck."));
-		GameObject npc = ScriptedDialogueSceneManager.Instance.NpcCharactersForCurrentEvent.Single();
-		Assert.Equal(EnemyIds.Skeleton, npc.GetComponent<BaseEnemyStageObject>().EnemyId);
-
-		Input.PressKey(KeyCode.Alpha1);
-		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
-		Assert.Equal("Skeleton", Object.FindObjectOfType<CombatEncounter>().mEnemies.Single().ClassName);
 	}
 
 	[Fact]

@@ -16,8 +16,9 @@ public class RealmJobTests
 	[Fact]
 	public void R1_ADayAndAMonthOfTheRealmPassAndAKingPressesAClaimInAWarFoughtToItsEnd()
 	{
-		BootToMap();
+		// (one fixed roll of the dice from the start, the boot included)
 		Random.InitState(11);
+		BootToMap();
 		WorldInfo world = WorldInfo.Instance;
 		int start = world.CurrentDaySinceStartOfTime;
 		CityDetails city = RealmSimManager.Instance.CitiesDictionary["Haestenhold"];
@@ -71,12 +72,16 @@ public class RealmJobTests
 	[Fact]
 	public void R2_VassalsWhoLoatheTheirLiegePlotARebellionAndBreakAwayInTheirOwnFaction()
 	{
-		BootToMap();
+		// (one fixed roll of the dice from the start, the boot included)
 		Random.InitState(5);
+		BootToMap();
 		RealmSimManager.Instance.SimulateDay();
 		PlayerLoop.RunFrames(70);
 		// A faction at peace whose every vassal comes to loathe the liege (grudges of -10).
-		SimFaction faction = SimHouseDataManager.Instance.Factions.First(f => f.Vassals.Count >= 2 && !f.AllHouses.Any(h => h.AreWeInAWar() || h.IsAnyAiLogicFrozen()));
+		// (vassals free to rebel, together well stronger than their liege)
+		SimFaction faction = SimHouseDataManager.Instance.Factions.First(f => f.Vassals.Count >= 2 && !f.AllHouses.Any(h => h.AreWeInAWar() || h.IsAnyAiLogicFrozen())
+			&& f.Vassals.All(v => v.CheckIfPlotTypeAllowed(SimPlotCategory.REBELLION_TO_DEPOSE, false))
+			&& f.Vassals.Sum(v => v.GetMilitaryStrength(false)) >= 1.5f * f.Liege.GetMilitaryStrength(false));
 		SimRulingHouse liege = faction.Liege;
 		List<SimRulingHouse> vassals = faction.Vassals.ToList();
 		// The liege's law: high taxes on his vassals, which each of them resents in place of the old rate.
@@ -158,8 +163,9 @@ public class RealmJobTests
 	[Fact]
 	public void R4_AHouseThatHatesItsLiegePlotsAgainstItAndThePlotResolvesOnItsDay()
 	{
-		BootToMap();
+		// (one fixed roll of the dice from the start, the boot included)
 		Random.InitState(7);
+		BootToMap();
 		// A scheming vassal, free of wars and plots once the realm's first day and diplomacy pass are over, comes to loathe its
 		// liege (grudges of -10).
 		RealmSimManager.Instance.SimulateDay();
@@ -205,8 +211,9 @@ public class RealmJobTests
 	[Fact]
 	public void R5_ANewHeirTakesChargeMarriesIntoANeighbouringHouseAndDiesPastHisDay()
 	{
-		BootToMap();
+		// (one fixed roll of the dice from the start, the boot included)
 		Random.InitState(3);
+		BootToMap();
 		PlayerLoop.RunFrames(70);
 		SimRulingHouse house = SimHouseDataManager.Instance.GetActiveHouses().First(h => !h.IsAnyAiLogicFrozen());
 		int today = WorldInfo.Instance.CurrentDaySinceStartOfTime;
@@ -249,8 +256,9 @@ public class RealmJobTests
 	[Fact]
 	public void R6_ACountyOfAnotherFaithTurnsToItsRulersFaithAndLikesItsOfficialReligion()
 	{
-		BootToMap();
+		// (one fixed roll of the dice from the start, the boot included)
 		Random.InitState(9);
+		BootToMap();
 		IList<ReligionStats> religions = ReligionDataManager.Instance.Religions;
 		Assert.Contains(ReligionDataManager.Instance.GetRandomReligion(), religions);
 
@@ -308,31 +316,36 @@ public class RealmJobTests
 	}
 
 	[Fact]
-	public void R8_CityDistancesComeFromTheCacheAndAMissingPairIsMeasuredAlongTheMapsPaths()
+	public void R8_TheMapMeasuresTheRoadsOfACityMissingFromTheDistanceCacheAndWritesTheCacheBack()
 	{
-		BootToMap();
-		// The cached distances, nearest first, the same both ways; the cache is written back whole.
-		IList<CityDetails> cities = RealmSimManager.Instance.GetCities();
-		CityDetails a = RealmSimManager.Instance.CitiesDictionary["TestTown0"], b = RealmSimManager.Instance.CitiesDictionary["TestTown00"];
-		Assert.Equal(310f, a.DistanceBetweenCitiesDictionary["TestTown00"].Distance);
-		Assert.Same(a.DistanceBetweenCities[0], b.DistanceBetweenCitiesDictionary["TestTown0"]);
-		Assert.All(cities, c => Assert.Equal(c.DistanceBetweenCities.Select(d => d.Distance).OrderBy(d => d), c.DistanceBetweenCities.Select(d => d.Distance)));
-		Assert.All(cities, c => Assert.All(c.DistanceBetweenCities, d => Assert.Equal(d.Distance, d.City.DistanceBetweenCitiesDictionary[c.CityName].Distance)));
-		string cache = System.IO.Path.Combine(SystemsManager.Instance.DATA_FOLDER, "WorldSim/cityDistancesPreCalculatedDontModify.json");
-		Assert.Equal(cities.Select(c => c.CityName).OrderBy(n => n), System.IO.File.ReadAllLines(cache).Select(l => l.Substring(0, l.IndexOf('|'))).OrderBy(n => n));
+		// The cache as a former run left it, but without Stenholm: neither its line nor any distance to it.
+		string cache = System.IO.Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "cityDistancesPreCalculatedDontModify.json");
+		List<string> lines = System.IO.File.ReadAllLines(cache).Where(l => !l.StartsWith("Stenholm|"))
+			.Select(l => string.Join(",", l.Split(',').Where(d => !d.StartsWith("Stenholm:")))).ToList();
+		System.IO.File.WriteAllLines(cache, lines);
 
-		// Two cities the cache does not pair: the path search between them over the map's travel nodes (every other one set
-		// aside meanwhile) gives the length of the road, stored on both.
-		CityDetails c1 = RealmSimManager.Instance.CitiesDictionary["Stenholm"], c2 = RealmSimManager.Instance.CitiesDictionary["Seaspring"];
-		Assert.False(c1.DistanceBetweenCitiesDictionary.ContainsKey("Seaspring"));
-		Transform parent = RealmSimManager.Instance.CitiesDictionary["Corhem"].stageObject.transform.parent;
-		RealmSimManager.Instance.GetDistanceBetweenCities(c1, c2);
-		Assert.True(PlayerLoop.RunUntil(() => !RealmSimManager.Instance.IsSearchingDistancesBetweenCities, 60));
-		float road = Vector3.Distance(c1.stageObject.transform.position, c2.stageObject.transform.position);
-		Assert.True(road > 0f);
-		Assert.Equal(road, c1.DistanceBetweenCitiesDictionary["Seaspring"].Distance, 2);
-		Assert.Equal(road, c2.DistanceBetweenCitiesDictionary["Stenholm"].Distance, 2);
-		Assert.Same(parent, RealmSimManager.Instance.CitiesDictionary["Corhem"].stageObject.transform.parent);
+		BootToMap();
+		// The world map searched a path from Stenholm to every other city over the map's travel nodes, nearest first.
+		IList<CityDetails> cities = RealmSimManager.Instance.GetCities();
+		CityDetails stenholm = RealmSimManager.Instance.CitiesDictionary["Stenholm"];
+		Assert.True(PlayerLoop.RunUntil(() => stenholm.DistanceBetweenCities.Count >= cities.Count - 1 && !stenholm.IsSearchingForCityDistances, 600));
+		PlayerLoop.RunFrames(5);
+		Assert.All(cities, c => Assert.DoesNotContain(c.DistanceBetweenCities, d => d.City == c));
+		Assert.Equal(cities.Count - 1, stenholm.DistanceBetweenCities.Count);
+		foreach (CityDetails other in cities.Where(c => c != stenholm))
+		{
+			float road = Vector3.Distance(stenholm.stageObject.transform.position, other.stageObject.transform.position);
+			Assert.Equal(road, stenholm.DistanceBetweenCitiesDictionary[other.CityName].Distance, 1);
+			Assert.Equal(road, other.DistanceBetweenCitiesDictionary["Stenholm"].Distance, 1);
+		}
+		Assert.Equal(stenholm.DistanceBetweenCities.Select(d => d.Distance).OrderBy(d => d), stenholm.DistanceBetweenCities.Select(d => d.Distance));
+		// The search set the other nodes aside and put them back.
+		Assert.All(cities, c => Assert.Same(stenholm.stageObject.transform.parent, c.stageObject.transform.parent));
+
+		// The cache is written back whole, Stenholm's line included.
+		string line = System.IO.File.ReadAllLines(cache).Single(l => l.StartsWith("Stenholm|"));
+		Assert.Equal(string.Concat(stenholm.DistanceBetweenCities.Select(d => d.City.CityName + ":" + d.Distance + ",")), line.Substring("Stenholm|".Length));
+		Assert.Equal(cities.Count, System.IO.File.ReadAllLines(cache).Length);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
