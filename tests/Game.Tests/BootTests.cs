@@ -23,6 +23,10 @@ public class BootTests
 		var party = PartyManager.Instance.GetCurrentParty();
 		Assert.Equal(new[] { "Euric Redwater", "Agele Seerside", "Ruu Tahjin" },
 			party.Select(c => c.CharacterInfo.FirstName + " " + c.CharacterInfo.LastName).ToArray());
+		// Stats from each class's config (Pyrolancer INT 9, Guardian WIS 8, Pugilist STR 9).
+		Assert.Equal(9, party[0].GetCoreStat(CharacterEnums.CharacterStats.INT).BaseValue);
+		Assert.Equal(8, party[1].GetCoreStat(CharacterEnums.CharacterStats.WIS).BaseValue);
+		Assert.Equal(9, party[2].GetCoreStat(CharacterEnums.CharacterStats.STR).BaseValue);
 		Assert.Equal("Quest.TutorialQuest", QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName);
 		Assert.Contains(PartyManager.Instance.InventoryItems, item => item.uniqueID == "tioHealthPotion");
 		Assert.Empty(PlayerLoop.Exceptions);
