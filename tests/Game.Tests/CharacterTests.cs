@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GridFixtures;
 
 /// <summary>
 /// The game's characters through its own code: the starting classes and their abilities, the
@@ -76,77 +77,7 @@ public class CharacterTests : System.IDisposable
 	/// </summary>
 	static CellGrid SetUpCombat(int cols)
 	{
-		GameObject gridGo = new GameObject("CellGrid");
-		CellGrid grid = gridGo.AddComponent<CellGrid>();
-		for (int c = 0; c < cols; c++)
-		{
-			GameObject cellGo = new GameObject("Cell_" + c);
-			cellGo.transform.SetParent(gridGo.transform, false);
-			cellGo.transform.position = new Vector3(c * CellGrid.WIDTH_OF_CELL, 0f, 0f);
-			MyHexagon hex = cellGo.AddComponent<MyHexagon>();
-			hex.HexGridType = HexGridType.odd_q;
-			hex.OffsetCoord = new Vector2(-c, (-c + c % 2) / 2f);
-			foreach (FieldInfo f in typeof(MyHexagon).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-			{
-				GameObject mark = new GameObject(f.Name);
-				mark.transform.SetParent(cellGo.transform, false);
-				mark.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-				f.SetValue(hex, mark);
-			}
-		}
-		GameObject systems = new GameObject("Systems");
-		systems.tag = "Systems";
-		CombatEngineTIO engine = systems.AddComponent<CombatEngineTIO>();
-		engine.CellGrid = grid;
-		grid.Initialize();
-		foreach (Cell c in grid.Cells)
-		{
-			c.ValidHexInCombat = true;
-		}
-		grid.CheckIfGridSetup();
-		grid.PostInit(false);
-		return grid;
-	}
-
-	/// <summary>
-	/// A stage object as the character prefabs have it, bound to the character and standing on
-	/// the cell.
-	/// </summary>
-	static BaseUnitStageObject PlaceFighter(CellGrid grid, BaseClass character, Cell cell, int playerNumber)
-	{
-		BaseUnitStageObject so = null;
-		PlayerLoop.Build(() =>
-		{
-			GameObject go = new GameObject(character.ClassName);
-			GameObject render = new GameObject("Render");
-			render.transform.SetParent(go.transform, false);
-			GameObject sprite = new GameObject("character");
-			sprite.transform.SetParent(render.transform, false);
-			sprite.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-			sprite.AddComponent<Animator>();
-			sprite.AddComponent<CharacterAnimationHandler>();
-			foreach (string anchor in new[] { "feetCircle", "Feet", "centerOfCharacter", "head" })
-			{
-				GameObject a = new GameObject(anchor);
-				a.transform.SetParent(render.transform, false);
-				if (anchor == "feetCircle")
-				{
-					a.AddComponent<SpriteRenderer>();
-				}
-			}
-			so = go.AddComponent<BaseUnitStageObject>();
-			so.SoundTriggers = new BaseUnitStageObject.SoundsForTriggers[0];
-			so.EffectPrefabs = new GameObject[0];
-		});
-		so.SetCharacterClassObject(character);
-		character.SetStageObject(so);
-		so.PlayerNumber = playerNumber;
-		so.Initialize();
-		so.Cell = cell;
-		cell.IsTaken = true;
-		so.transform.position = cell.transform.position;
-		grid.AddUnit(so);
-		return so;
+		return StartCombat(BuildGrid(1, cols, false));
 	}
 
 	static Item HealthPotion()

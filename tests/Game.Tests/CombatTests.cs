@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GridFixtures;
 
 /// <summary>
 /// The hex grid and the combat engine through the game's own code: paths found by the game's
@@ -31,11 +32,6 @@ public class CombatTests : IDisposable
         StateManager.Instance.InitializeState();
         PlayerLoop.Reset();
     }
-
-    /// <summary>
-    /// Row spacing that gives the (0.6, 0.8) diagonal Hexagon.GetHexDirection recognises.
-    /// </summary>
-    const float ROW_HEIGHT = CellGrid.WIDTH_OF_CELL * 2f / 3f;
 
     /// <summary>
     /// A fighter made from the game's BaseClass with the given health and speed.
@@ -104,43 +100,6 @@ public class CombatTests : IDisposable
     }
 
     /// <summary>
-    /// rows x cols MyHexagon cells under a CellGrid: even rows start at x = 0, odd rows half a
-    /// cell to the right, as the game's hexagon maths expects for its odd_q layout.
-    /// </summary>
-    static CellGrid BuildGrid(int rows, int cols)
-    {
-        GameObject gridGo = new GameObject("CellGrid");
-        CellGrid grid = gridGo.AddComponent<CellGrid>();
-        for (int r = 0; r < rows; r++)
-        {
-            for (int c = 0; c < cols; c++)
-            {
-                GameObject cellGo = new GameObject("Cell_" + r + "_" + c);
-                cellGo.transform.SetParent(gridGo.transform, false);
-                cellGo.transform.position = new Vector3(c * CellGrid.WIDTH_OF_CELL + (r % 2 == 1 ? CellGrid.WIDTH_OF_CELL * 0.5f : 0f), -r * ROW_HEIGHT, 0f);
-                cellGo.AddComponent<PolygonCollider2D>();
-                MyHexagon hex = cellGo.AddComponent<MyHexagon>();
-                hex.HexGridType = HexGridType.odd_q;
-                int x = -(c + (r + 1) / 2);
-                hex.OffsetCoord = new Vector2(x, r + (x + Math.Abs(x) % 2) / 2f);
-                foreach (FieldInfo f in typeof(MyHexagon).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-                {
-                    GameObject mark = new GameObject(f.Name);
-                    mark.transform.SetParent(cellGo.transform, false);
-                    mark.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-                    f.SetValue(hex, mark);
-                }
-            }
-        }
-        return grid;
-    }
-
-    static Cell CellAt(CellGrid grid, int r, int c)
-    {
-        return grid.Cells.Find(cell => cell.name == "Cell_" + r + "_" + c);
-    }
-
-    /// <summary>
     /// Systems object with the combat engine, and the grid set up with every cell in the fight.
     /// </summary>
     static CellGrid SetUpEngine(int rows, int cols)
@@ -149,19 +108,7 @@ public class CombatTests : IDisposable
         PlayerLoop.Build(() => new GameObject("Global", typeof(EventManager), typeof(RealmSimManager), typeof(PartyManager),
             typeof(SystemsManager), typeof(InjuriesManager), typeof(FModSounds), typeof(GlobalPrefabs), typeof(DynamicDialogueManager), typeof(TIO.Quests.QuestAndDialogueLoader)));
         StateManager.Instance.InitializeState();
-        CellGrid grid = BuildGrid(rows, cols);
-        GameObject systems = new GameObject("Systems");
-        systems.tag = "Systems";
-        CombatEngineTIO engine = systems.AddComponent<CombatEngineTIO>();
-        engine.CellGrid = grid;
-        grid.Initialize();
-        foreach (Cell c in grid.Cells)
-        {
-            c.ValidHexInCombat = true;
-        }
-        grid.CheckIfGridSetup();
-        grid.PostInit(false);
-        return grid;
+        return StartCombat(BuildGrid(rows, cols, true));
     }
 
     static BaseUnit PlaceUnit(CellGrid grid, BaseClass character, Cell cell)
@@ -174,62 +121,6 @@ public class CombatTests : IDisposable
         unit.transform.position = cell.transform.position;
         grid.AddUnit(unit);
         return unit;
-    }
-
-    /// <summary>
-    /// A stage object as the character prefabs have it: a "Render" child with the character
-    /// sprite, its shadow and anchors.
-    /// </summary>
-    static BaseUnitStageObject MakeStageObject(string name)
-    {
-        BaseUnitStageObject so = null;
-        PlayerLoop.Build(() =>
-        {
-            GameObject go = new GameObject(name);
-            GameObject render = new GameObject("Render");
-            render.transform.SetParent(go.transform, false);
-            GameObject sprite = new GameObject("character");
-            sprite.transform.SetParent(render.transform, false);
-            sprite.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-            sprite.AddComponent<Animator>();
-            sprite.AddComponent<CharacterAnimationHandler>();
-            foreach (string anchor in new[] { "feetCircle", "Feet", "centerOfCharacter", "head" })
-            {
-                GameObject a = new GameObject(anchor);
-                a.transform.SetParent(render.transform, false);
-                if (anchor == "feetCircle")
-                {
-                    a.AddComponent<SpriteRenderer>();
-                }
-            }
-            so = go.AddComponent<BaseUnitStageObject>();
-            so.SoundTriggers = new BaseUnitStageObject.SoundsForTriggers[0];
-            so.EffectPrefabs = new GameObject[0];
-        });
-        return so;
-    }
-
-    /// <summary>
-    /// A stage object bound to character, as the game binds one made from a prefab.
-    /// </summary>
-    static BaseUnitStageObject MakeStageObject(BaseClass character)
-    {
-        BaseUnitStageObject so = MakeStageObject(character.ClassName);
-        so.SetCharacterClassObject(character);
-        character.SetStageObject(so);
-        return so;
-    }
-
-    static BaseUnitStageObject PlaceFighter(CellGrid grid, BaseClass character, Cell cell, int playerNumber)
-    {
-        BaseUnitStageObject so = MakeStageObject(character);
-        so.PlayerNumber = playerNumber;
-        so.Initialize();
-        so.Cell = cell;
-        cell.IsTaken = true;
-        so.transform.position = cell.transform.position;
-        grid.AddUnit(so);
-        return so;
     }
 
     /// <summary>

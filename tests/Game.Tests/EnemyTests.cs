@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GridFixtures;
 
 /// <summary>
 /// The enemy classes through the game's own factory (Utility.AddEnemyToObject) with their class
@@ -12,8 +13,6 @@ using Xunit;
 /// </summary>
 public class EnemyTests
 {
-    const float ROW_HEIGHT = CellGrid.WIDTH_OF_CELL * 2f / 3f;
-
     /// <summary>
     /// The game's managers, as the Global prefab carries them. DynamicDataManager and
     /// ReligionDataManager are made without their Awake (which loads the whole world's data): the
@@ -85,12 +84,12 @@ public class EnemyTests
     public void EnemyFromTheFactoryPicksItsAttackAndWhereToStand()
     {
         SetUpGame();
-        CellGrid grid = SetUpGrid(3, 8);
+        CellGrid grid = StartCombat(BuildGrid(3, 8, false));
         BaseClass hero = new Hero();
         PartyManager.Instance.AddPartyMember(hero);
-        Place(grid, hero, Cell(grid, 1, 1), 0);
+        PlaceFighter(grid, hero, CellAt(grid, 1, 1), 0);
         BaseEnemy skeleton = Utility.AddEnemyToObject(null, EnemyIds.Skeleton);
-        Place(grid, skeleton, Cell(grid, 1, 4), 1);
+        PlaceFighter(grid, skeleton, CellAt(grid, 1, 4), 1);
 
         // Three cells away and two steps of movement: it walks up to the hero and strikes.
         CellToConsider choice = skeleton.ChooseCombatAction();
@@ -101,7 +100,7 @@ public class EnemyTests
 
         // Out of reach this turn: it only closes in, as far as it can.
         skeleton.StageObject.Cell.IsTaken = false;
-        skeleton.StageObject.Cell = Cell(grid, 1, 7);
+        skeleton.StageObject.Cell = CellAt(grid, 1, 7);
         skeleton.StageObject.Cell.IsTaken = true;
         choice = skeleton.ChooseCombatAction();
         Assert.Null(choice.TargettedCell);
@@ -109,7 +108,7 @@ public class EnemyTests
 
         // A forced move (the combat tutorial's) wins once over the AI's own choice.
         CellToConsider forced = new CellToConsider();
-        forced.Cell = Cell(grid, 0, 0);
+        forced.Cell = CellAt(grid, 0, 0);
         skeleton.ForceNextMovementToCell(forced);
         Assert.Same(forced, skeleton.ChooseCombatAction());
         Assert.NotSame(forced, skeleton.ChooseCombatAction());
@@ -128,91 +127,5 @@ public class EnemyTests
             GetSubStat(CharacterEnums.CharacterSubStats.HP).SetStartingValue(100);
             mDesiredCombatPositions.Add(new DesiredCombatPos(CombatPositionCol.FRONT, CombatPositionRow.MIDDLE));
         }
-    }
-
-    /// <summary>
-    /// rows x cols MyHexagon cells (odd rows half a cell to the right) under the combat engine's
-    /// grid, every cell in the fight.
-    /// </summary>
-    static CellGrid SetUpGrid(int rows, int cols)
-    {
-        GameObject gridGo = new GameObject("CellGrid");
-        CellGrid grid = gridGo.AddComponent<CellGrid>();
-        for (int r = 0; r < rows; r++)
-        {
-            for (int c = 0; c < cols; c++)
-            {
-                GameObject cellGo = new GameObject("Cell_" + r + "_" + c);
-                cellGo.transform.SetParent(gridGo.transform, false);
-                cellGo.transform.position = new Vector3(c * CellGrid.WIDTH_OF_CELL + (r % 2 == 1 ? CellGrid.WIDTH_OF_CELL * 0.5f : 0f), -r * ROW_HEIGHT, 0f);
-                MyHexagon hex = cellGo.AddComponent<MyHexagon>();
-                hex.HexGridType = HexGridType.odd_q;
-                int x = -(c + (r + 1) / 2);
-                hex.OffsetCoord = new Vector2(x, r + (x + Math.Abs(x) % 2) / 2f);
-                foreach (FieldInfo f in typeof(MyHexagon).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-                {
-                    GameObject mark = new GameObject(f.Name);
-                    mark.transform.SetParent(cellGo.transform, false);
-                    mark.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-                    f.SetValue(hex, mark);
-                }
-            }
-        }
-        GameObject systems = new GameObject("Systems");
-        systems.tag = "Systems";
-        systems.AddComponent<CombatEngineTIO>().CellGrid = grid;
-        grid.Initialize();
-        foreach (Cell c in grid.Cells)
-        {
-            c.ValidHexInCombat = true;
-        }
-        grid.CheckIfGridSetup();
-        grid.PostInit(false);
-        return grid;
-    }
-
-    static Cell Cell(CellGrid grid, int r, int c)
-    {
-        return grid.Cells.Find(cell => cell.name == "Cell_" + r + "_" + c);
-    }
-
-    /// <summary>
-    /// A stage object as the character prefabs have it ("Render" with the sprite and anchors),
-    /// bound to the character and standing on cell.
-    /// </summary>
-    static void Place(CellGrid grid, BaseClass character, Cell cell, int playerNumber)
-    {
-        BaseUnitStageObject so = null;
-        PlayerLoop.Build(() =>
-        {
-            GameObject go = new GameObject(character.ClassName);
-            GameObject render = new GameObject("Render");
-            render.transform.SetParent(go.transform, false);
-            GameObject sprite = new GameObject("character");
-            sprite.transform.SetParent(render.transform, false);
-            sprite.AddComponent<SpriteRenderer>().material = new Material((Shader)null);
-            sprite.AddComponent<Animator>();
-            sprite.AddComponent<CharacterAnimationHandler>();
-            foreach (string anchor in new[] { "feetCircle", "Feet", "centerOfCharacter", "head" })
-            {
-                GameObject a = new GameObject(anchor);
-                a.transform.SetParent(render.transform, false);
-                if (anchor == "feetCircle")
-                {
-                    a.AddComponent<SpriteRenderer>();
-                }
-            }
-            so = go.AddComponent<BaseUnitStageObject>();
-            so.SoundTriggers = new BaseUnitStageObject.SoundsForTriggers[0];
-            so.EffectPrefabs = new GameObject[0];
-        });
-        so.SetCharacterClassObject(character);
-        character.SetStageObject(so);
-        so.PlayerNumber = playerNumber;
-        so.Initialize();
-        so.Cell = cell;
-        cell.IsTaken = true;
-        so.transform.position = cell.transform.position;
-        grid.AddUnit(so);
     }
 }
