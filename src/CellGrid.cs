@@ -83,8 +83,9 @@ public class CellGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Collects the cells under the grid and resets them for a new tile: nothing stands on them
-    /// and none is valid until the combat area marks it. The grid waits for input afterwards.
+    /// Collects the cells under the grid and resets them for a new tile: nothing stands on them.
+    /// Cells the combat area has marked stay valid, as its marks come only when a cell enters it.
+    /// The grid waits for input afterwards.
     /// </summary>
     public void Initialize()
     {
@@ -109,7 +110,6 @@ public class CellGrid : MonoBehaviour
                 continue;
             }
             cell.IsTaken = false;
-            cell.ValidHexInCombat = false;
             cell.gameObject.SetActive(true);
             cell.CellClicked += OnCellClicked;
             cell.CellClickedReleased += OnCellClickedReleased;

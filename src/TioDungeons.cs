@@ -1387,11 +1387,8 @@ public class TioDungeons : InputHandlerBase
             loc += 1;
         }   
 
-        if(tile.battleEncounter != null && tile.battleEncounter.enemyIds.Count > 0)
-        {
-            //make sure the position on the grid is valid for this combat encounter
-            StartCoroutine(FindValidPositionsOnTile());
-        }
+        //make sure the position on the grid is valid for this combat encounter
+        StartCoroutine(FindValidPositionsOnTile());
     }
 
     public IEnumerator FindValidPositionsOnTile()

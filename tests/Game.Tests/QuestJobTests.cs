@@ -482,4 +482,33 @@ A traveller has news of the mill.
 		Assert.Equal("Outlaws who burned the mill.", entry.GetText());
 		Assert.Equal(WorldInfo.Instance.GetDateStringSimple(), entry.GetEntryUpdates().Single().DateOfEntry);
 	}
+
+	[Fact]
+	public void E6_NpcEventSpawnsTheNpcThenFightsItAfterTheTalk()
+	{
+		BootToDungeon(@"title: QJ.Ambusher
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<ShowParty Global(Clone)>>
+Something stirs in the muck.
+-> Hold your torches high
+    <<AddNpc Global(Clone) Skeleton true>>
+    A skeleton rises from the muck.
+    -> Draw your weapons
+===
+");
+		PlayerLoop.RunFrames(120);
+		NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, "QJ.Ambusher");
+		Assert.True(Shows("Hold your torches high"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(Shows("A skeleton rises from the muck."));
+		GameObject npc = ScriptedDialogueSceneManager.Instance.NpcCharactersForCurrentEvent.Single();
+		Assert.Equal(EnemyIds.Skeleton, npc.GetComponent<BaseEnemyStageObject>().EnemyId);
+
+		Assert.True(Shows("Draw your weapons"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
+		Assert.Equal("Skeleton", Object.FindObjectOfType<CombatEncounter>().mEnemies.Single().ClassName);
+	}
 }
