@@ -3,4 +3,7 @@ using UnityEngine;
 
 public static partial class GameHost
 {
+	static void WiringParts(string where)
+	{
+	}
 }

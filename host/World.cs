@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public static partial class GameHost
+{
+	static void WorldParts(string where)
+	{
+	}
+}
