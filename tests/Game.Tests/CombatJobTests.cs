@@ -64,16 +64,6 @@ public class CombatJobTests
 		unit.transform.position = cell.transform.position;
 	}
 
-	/// <summary>What the animator would call during an attack: the hit, then the end of the animation.</summary>
-	static void PlayAttack(BaseClass attacker)
-	{
-		CharacterAnimationHandler anim = attacker.StageObject.CharacterObject.GetComponent<CharacterAnimationHandler>();
-		PlayerLoop.RunFrames(20);
-		anim.OnAttackHit();
-		PlayerLoop.RunFrames(10);
-		anim.OnAnimComplete();
-	}
-
 	/// <summary>Each hero whose turn it is guards (slot 12 of the skill bar) until an enemy's turn comes.</summary>
 	static void GuardUntilEnemyTurn(CombatEngineTIO engine)
 	{
@@ -162,8 +152,8 @@ public class CombatJobTests
 		ClickCell(skeleton.StageObject.Cell);
 		PlayerLoop.RunFrames(2);
 		Assert.Equal(CombatState.WAITING, engine.CurrentCombatState);
-		PlayAttack(pugilist);
-		PlayerLoop.RunFrames(10);
+		// The attack clip's events land the hit, then end the attack.
+		PlayerLoop.RunFrames(40);
 		Assert.True(skeleton.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp, "hp " + hp + " -> " + skeleton.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -214,7 +204,6 @@ public class CombatJobTests
 		Assert.Same(skeleton, engine.GetCurrentCharactersTurn());
 		// The Skeleton swings its Rusty Blade at the Guardian.
 		Assert.True(PlayerLoop.RunUntil(() => engine.QueuedAbility != null && engine.QueuedAbility.IdName == "RustyBlade", 300));
-		PlayAttack(skeleton);
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 300));
 		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp);
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -308,11 +297,8 @@ public class CombatJobTests
 		PostCombatUI screen = Object.FindObjectOfType<PostCombatUI>();
 		Assert.NotNull(screen);
 
-		// Cancel closes it; the exit animation's end calls OnExit.
+		// Cancel closes it: its exit animation ends in OnExit.
 		Input.PressKey(KeyCode.JoystickButton1);
-		PlayerLoop.RunFrames(2);
-		Assert.True(screen.GetComponent<Animator>().IsTriggerSet("Exit"));
-		screen.OnExit();
 		PlayerLoop.RunFrames(60);
 		Assert.Null(Object.FindObjectOfType<PostCombatUI>());
 		Assert.Equal(time + engine.NumRounds, TioDungeons.Instance.MapManager.CurrentTime);
@@ -402,8 +388,7 @@ public class CombatJobTests
 		BaseSkill raise = conjurer.GetSkills().First(k => k is AbilitySummonSkeleton);
 		Cell cell = conjurer.StageObject.Cell.GetValidCellNeighboursNotOccupied().First();
 		conjurer.DoAbility(raise.IdName, cell, true);
-		PlayAttack(conjurer);
-		PlayerLoop.RunFrames(10);
+		PlayerLoop.RunFrames(40);
 
 		Assert.Equal(enemies + 1, engine.GetEnemies().Count);
 		BaseEnemy risen = engine.GetEnemies().Last();

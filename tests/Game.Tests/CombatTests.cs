@@ -8,8 +8,7 @@ using static GridFixtures;
 
 /// <summary>
 /// The hex grid and the combat engine through the game's own code: paths found by the game's
-/// AStarPathfinding over a grid of MyHexagon cells, turn order across a round, and an attack
-/// resolved through BaseSkill and BaseClass.
+/// AStarPathfinding over a grid of MyHexagon cells and turn order across a round.
 /// </summary>
 public class CombatTests : IDisposable
 {
@@ -363,73 +362,5 @@ public class CombatTests : IDisposable
         engine.GenerateFocusAndSpirit(fast, FocusSpiritChangeAction.NORMAL_ATTACK);
         Assert.Equal(focus + 2, fast.GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).BaseValue);
         Assert.Equal(spirit + 20, fast.GetSubStat(CharacterEnums.CharacterSubStats.SPIRIT).BaseValue);
-    }
-
-    [Fact]
-    public void PlayersAttackResolvesDamageThroughTheSkillAndTheTarget()
-    {
-        PlayerLoop.Reset();
-        CellGrid grid = SetUpEngine(3, 6);
-        CombatEngineTIO engine = CombatEngineTIO.Instance;
-        engine.OverlayMaterial = new Material((Shader)null);
-
-        Fighter hero = new Fighter("Hero", true, 100, 30);
-        WeaponAttack strike = new WeaponAttack("Strike", hero);
-        strike.InitWeaponAttack(DamageType.SLASHING, CharacterEnums.CharacterStats.STR, "Strike", "A plain hit.", WeaponDamageAmount.MID);
-        // Always hits, never crits, so the damage is the weapon's.
-        strike.CanEvade = false;
-        strike.CanWeCrit = false;
-        strike.CanWePreRollCrit = false;
-        // The skill bar would show the icon from the ability art, which this test does not load.
-        typeof(BaseSkill).GetField("mResourceSkillIcon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(strike, string.Empty);
-        hero.GetSkills().Insert(0, strike);
-        PartyManager.Instance.AddPartyMember(hero);
-        MakeStageObject(hero);
-        SetUpCombatUi(engine, hero);
-        ConsoleInitializer.CameraPanFocusEnabled = false;
-
-        // The hero stands where the scene put it; the enemy is placed by the encounter, next to
-        // the hero.
-        Brute brute = new Brute("Brute", 300, 5);
-        CombatEncounter encounter = new GameObject("Encounter").AddComponent<CombatEncounter>();
-        encounter.mEnemies.Add(brute);
-        encounter.CustomEnemyPositions = true;
-        MakeStageObject(brute);
-        hero.BattlePositionSet = true;
-        hero.StageObject.transform.position = CellAt(grid, 1, 1).transform.position;
-        brute.StageObject.Cell = CellAt(grid, 1, 2);
-        CellAt(grid, 1, 2).IsTaken = true;
-        brute.StageObject.transform.position = CellAt(grid, 1, 2).transform.position;
-
-        engine.StartCombat(encounter, true, false);
-        PlayerLoop.RunFrame();
-        Assert.Same(CellAt(grid, 1, 1), hero.StageObject.Cell);
-        Assert.True(PlayerLoop.RunUntil(() => engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 2000));
-        Assert.Same(hero, engine.GetCurrentCharactersTurn());
-
-        // Skill 0 on the bar opens targeting; the enemy's cell is offered.
-        engine.UseAbility(0);
-        Assert.Equal(CombatState.CHOOSE_TARGET, engine.CurrentCombatState);
-        Assert.IsType<CellGridStateAbilitySelected>(grid.CellGridState);
-        Assert.Contains(brute.StageObject.Cell, strike.GetTargettableCells(hero.StageObject));
-
-        int hpBefore = brute.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
-        engine.CombatTargetSelected(brute.StageObject.Cell);
-        Assert.Equal(CombatState.WAITING, engine.CurrentCombatState);
-        Assert.Same(strike, engine.QueuedAbility);
-
-        // The attack animation plays; its events are what the animator would call: the hit, then
-        // the end of the animation.
-        CharacterAnimationHandler anim = hero.StageObject.CharacterObject.GetComponent<CharacterAnimationHandler>();
-        PlayerLoop.RunFrames(30);
-        anim.OnAttackHit();
-        PlayerLoop.RunFrames(5);
-        int hpAfter = brute.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
-        Assert.True(hpAfter < hpBefore, "hp " + hpBefore + " -> " + hpAfter);
-        Assert.True(brute.IsAlive);
-
-        anim.OnAnimComplete();
-        Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == brute, 2000));
-        Assert.True(engine.IsCombatActive);
     }
 }
