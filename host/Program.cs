@@ -1,6 +1,6 @@
 // The start: does Unity's part for the game's scripts (see README.md).
 // dotnet run --project host [--frames N] [--console]; typed lines on standard input are the player's hands:
-// key <KeyCode> | click <object path>[#n] or <shown text> | console <command line> | frames N | screen | quit
+// key <KeyCode> [<KeyCode> ...] | click <object path>[#n] or <shown text> | console <command line> | frames N | screen | quit
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,9 +41,16 @@ public static class Program
 					Frames(int.Parse(rest));
 					break;
 				case "key":
-					KeyCode key;
-					if (!Enum.TryParse(rest, true, out key)) { System.Console.WriteLine("no such key: " + rest); break; }
-					Input.PressKey(key);
+					// Several keys are pressed together in one frame ("key Mouse1 E": the right mouse button with E).
+					var keys = new List<KeyCode>();
+					foreach (var name in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+					{
+						KeyCode key;
+						if (Enum.TryParse(name, true, out key)) keys.Add(key);
+						else { System.Console.WriteLine("no such key: " + name); keys = null; break; }
+					}
+					if (keys == null) break;
+					foreach (var key in keys) Input.PressKey(key);
 					Frames(1);
 					break;
 				case "click":
@@ -62,7 +69,7 @@ public static class Program
 					foreach (var text in GameHost.Status()) System.Console.WriteLine("  " + text);
 					break;
 				default:
-					System.Console.WriteLine("lines: key <KeyCode> | click <object path>[#n] or <shown text> | console <command line> | frames N | screen | quit");
+					System.Console.WriteLine("lines: key <KeyCode> [<KeyCode> ...] | click <object path>[#n] or <shown text> | console <command line> | frames N | screen | quit");
 					break;
 			}
 		}

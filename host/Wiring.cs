@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class GameHost
@@ -9,6 +10,39 @@ public static partial class GameHost
 	static void WiringParts(string where)
 	{
 	}
+
+	// Buttons, one line per button: the script, its field or child (made if missing; "field/child" for a child of a field's
+	// object) that is the button, the script's handler that the button's persistent listener calls, and the label shown on it.
+	static readonly (Type owner, string button, string handler, string label)[] Buttons =
+	{
+		(typeof(Loader), "PressAnyKeyText/WishlistButton", "OnWishlist", "Wishlist"),
+		(typeof(Loader), "PressAnyKeyText/DiscordButton", "OnDiscord", "Discord"),
+		(typeof(DemoSplash), "WishlistButton", "OnWishlist", "Wishlist"),
+		(typeof(DemoSplash), "DiscordButton", "OnDiscord", "Discord"),
+		(typeof(DemoSplash), "RestartButton", "OnRestart", "Restart"),
+		(typeof(DemoSplash), "ExitButton", "OnExit", "Quit"),
+		(typeof(ExitDungeonUi), "ExitButton", "OnExitClicked", "Exit Dungeon"),
+		(typeof(ExpeditionSummary), "ContinueButtonText", "OnContinueButton", null),
+		(typeof(NewTimeModPop), "ConfirmButton", "OnConfirmClick", "Confirm"),
+		(typeof(ContractCompletedUI), "ContinueButton", "CloseScreen", "Continue"),
+		(typeof(TravelConfirmPop), "ConfirmButton", "OnConfirmPressed", "Travel"),
+		(typeof(TravelConfirmPop), "CancelButton", "OnCancelPressed", "Cancel"),
+		(typeof(TownHubScreen), "EnterButton", "OnEnterCityPressed", "Enter City"),
+		(typeof(TownHubScreen), "LeaveButton", "OnLeavePressed", "Stay on the Map"),
+		(typeof(InTownHubScreen), "TownButton", "OnTownButtonClicked", "Town Square"),
+		(typeof(InTownHubScreen), "TavernButton", "OnTavernButtonClicked", "Tavern"),
+		(typeof(InTownHubScreen), "BountyButton", "OnBountyButtonClicked", "Bounty Board"),
+		(typeof(InTownHubScreen), "MerchantButton", "OnMerchantButtonClicked", "Merchant"),
+		(typeof(InTownHubScreen), "LeaveButton", "OnLeaveCityPressed", "Leave City"),
+		(typeof(PrepareForDungeonScreen), "EmbarkButton", "OnEmbarkPressed", "Embark"),
+		(typeof(PrepareForDungeonScreen), "ExitButton", "OnClosePressed", "Back"),
+		(typeof(RecruitPartyMemberScreen), "HireButton", "OnHirePressed", "Hire"),
+		(typeof(RecruitPartyMemberScreen), "DeclineButton", "OnDeclinePressed", "Decline"),
+		(typeof(OptionsScreen), "ApplyButton", "OnApply", "Apply"),
+		(typeof(OptionsScreen), "CloseButton", "OnClose", "Close"),
+		(typeof(TextSelector), "LeftButton", "OnLeftPress", "<"),
+		(typeof(TextSelector), "RightButton", "OnRightPress", ">"),
+	};
 
 	// Animation events (a clip's AnimationEvents), one line per prefab: the script beside the prefab's Animator, the states,
 	// triggers or bools (comma-separated) whose clips send them, and the methods sent, in order (the last at the clip's end).
@@ -25,10 +59,21 @@ public static partial class GameHost
 	static void Wire(List<Component> made)
 	{
 		foreach (var c in made.Distinct())
+		{
+			foreach (var b in Buttons.Where(b => b.owner == c.GetType()))
+			{
+				var path = b.button.Split('/');
+				var value = c.GetType().GetField(path[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c);
+				var go = value is Component ? ((Component)value).gameObject : value as GameObject ?? Child(c.gameObject, path[0]);
+				foreach (var name in path.Skip(1)) go = Child(go, name);
+				(go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick.AddPersistentListener(c, b.handler);
+				if (b.label != null) Child(go, "Text").AddComponent<TMPro.TextMeshProUGUI>().text = b.label;
+			}
 			foreach (var e in ClipEvents.Where(e => e.owner == c.GetType()))
 			{
 				var animator = c.GetComponent<Animator>() ?? c.gameObject.AddComponent<Animator>();
 				foreach (var clip in e.clips.Split(',')) animator.AddClipEvents(clip, e.methods);
 			}
+		}
 	}
 }

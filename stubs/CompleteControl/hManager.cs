@@ -42,7 +42,7 @@ namespace HardShellStudios.CompleteControl
 			// The controller buttons come first where the action shows a controller icon.
 			Key("CONFIRM", KeyCode.JoystickButton0, KeyCode.Return);
 			Key("CANCEL", KeyCode.JoystickButton1, KeyCode.None);
-			Key("ALT_ACTION", KeyCode.JoystickButton2, KeyCode.None);
+			Key("ALT_ACTION", KeyCode.JoystickButton2, KeyCode.E);
 			Key("TRIANGLE_ACTION", KeyCode.JoystickButton3, KeyCode.None);
 			Key("L1_ACTION", KeyCode.JoystickButton4, KeyCode.None);
 			Key("R1_ACTION", KeyCode.JoystickButton5, KeyCode.None);
