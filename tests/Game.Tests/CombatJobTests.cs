@@ -14,14 +14,7 @@ public class CombatJobTests
 	/// <summary>A new game booted to the first floor, then Yarn's &lt;&lt;StartCombat&gt;&gt; on the spot.</summary>
 	static CombatEngineTIO StartFight(bool deployment)
 	{
-		Loader.Bundles.Clear();
-		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(true);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(60);
+		WiringJobTests.NewGame();
 		// The quest's enemy group is drawn at random: a fixed seed draws the same fight each time.
 		Random.InitState(1);
 		QuestAndDialogueLoader.Instance.StartCombat("WeAmbushed");

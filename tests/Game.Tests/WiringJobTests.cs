@@ -8,8 +8,8 @@ using Xunit;
 /// </summary>
 public class WiringJobTests
 {
-	/// <summary>A new game as a new process starts it, booted to the first dungeon floor.</summary>
-	static void NewGame()
+	/// <summary>A new game as a new process starts it (with the developer console), booted to the first dungeon floor.</summary>
+	internal static void NewGame()
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
