@@ -70,6 +70,18 @@ public class WiringJobTests
 	}
 
 	[Fact]
+	public void B3_ContinueOnTheMissionCompleteScreenClosesItAndItsBlockerAtTheEndOfItsExitClip()
+	{
+		NewGame();
+		GuildManager.Instance.ShowEndOfQuestScreen(QuestEngine.Instance.CurrentlyActiveQuest, null);
+		PlayerLoop.RunFrames(5);
+		Click("Continue", 30);
+		Assert.Null(Object.FindObjectOfType<ContractCompletedUI>());
+		Assert.Null(GameObject.Find("UiBlockerPrefab(Clone)"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void B4_EscapeChangeResolutionAndTheSelectorsButtonsApplyAnotherSize()
 	{
 		NewGame();
