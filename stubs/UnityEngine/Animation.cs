@@ -26,8 +26,8 @@ namespace UnityEngine
 		string m_Clip;
 		float m_ClipEnd;
 
-		/// <summary>Seconds from one clip event to the next (the first comes this long after the clip starts).</summary>
-		public static float clipEventStep = 0.25f;
+		// Seconds from one clip event to the next (the first comes this long after the clip starts).
+		const float ClipEventStep = 0.25f;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
@@ -35,7 +35,7 @@ namespace UnityEngine
 		public string currentState { get; private set; } = "";
 
 		/// <summary>For the host, as a clip's AnimationEvents: when the state is played, the trigger set or the bool turned on,
-		/// each method is sent to the scripts on this object, clipEventStep seconds apart (e.g. a hit mid-clip, then its end).</summary>
+		/// each method is sent to the scripts on this object, ClipEventStep (0.25 s) apart (e.g. a hit mid-clip, then its end).</summary>
 		public void AddClipEvents(string stateOrTrigger, params string[] methods) { m_ClipEvents[stateOrTrigger] = methods; }
 
 		// Starts the clip's events unless that clip is still playing or the animator is off.
@@ -44,10 +44,10 @@ namespace UnityEngine
 			string[] methods;
 			if (!m_ClipEvents.TryGetValue(name, out methods) || !isActiveAndEnabled || m_Clip == name && Time.time < m_ClipEnd) return;
 			m_Clip = name;
-			m_ClipEnd = Time.time + methods.Length * clipEventStep;
+			m_ClipEnd = Time.time + methods.Length * ClipEventStep;
 			for (int i = 0; i < methods.Length; i++)
 				foreach (var c in gameObject.m_Components)
-					if (c is MonoBehaviour) PlayerLoop.AddInvoke((MonoBehaviour)c, methods[i], (i + 1) * clipEventStep, -1f);
+					if (c is MonoBehaviour) PlayerLoop.AddInvoke((MonoBehaviour)c, methods[i], (i + 1) * ClipEventStep, -1f);
 		}
 
 		public void SetTrigger(string name) { m_Triggers.Add(name); StartClip(name); }
