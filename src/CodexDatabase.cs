@@ -70,7 +70,7 @@ public class CodexDatabase
 
     public GameObject ShowCodex()
     {
-        return null;
+        return Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Codex/Codex.prefab"), GameObject.Find("Canvas").transform);
     }
 
     public TextLinkInfoDetails GetLinkInfo(string word)

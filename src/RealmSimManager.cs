@@ -865,6 +865,17 @@ public class RealmSimManager : MonoBehaviour
 
 		SimHouseDataManager.Instance.AdvanceDay();
 
+		// Each living person's day: a house's ruler runs his own logic (his death as its ruler, his marriage), everyone else
+		// the check of their death day.
+		foreach (PersonData person in PopulationManager.Instance.AlivePeople.Values.ToList())
+		{
+			RulerPerson ruler = person as RulerPerson;
+			if (ruler != null && SimHouseDataManager.Instance.Houses[ruler.HouseId].PersonInCharge == ruler)
+				StartCoroutine(ruler.RunSimLogic());
+			else
+				person.AdvanceDay();
+		}
+
 		for (int i = 0; i < ActiveWars.Count; i++)
 		{
 			ActiveWars[i].AdvanceDay();

@@ -660,9 +660,9 @@ public class SimRulingHouse
     public bool HasMarriageTies(SimRulingHouse house)
     {
         // A tie counts if our spouse comes from the house itself, or shares a family house with
-        // the spouse of that house's liege.
-        return PersonInCharge.Spouse.Family.FamilyHouseId == house.UNIQUE_ID ||
-               PersonInCharge.Spouse.Family.FamilyHouseId == house.Faction.Liege.PersonInCharge.Spouse.Family.FamilyHouseId;
+        // the spouse of that house's liege; an unmarried ruler has none.
+        return PersonInCharge.Spouse != null && (PersonInCharge.Spouse.Family.FamilyHouseId == house.UNIQUE_ID ||
+               house.Faction.Liege.PersonInCharge.Spouse != null && PersonInCharge.Spouse.Family.FamilyHouseId == house.Faction.Liege.PersonInCharge.Spouse.Family.FamilyHouseId);
     }
 
     public bool CanWeGoToWarWithHouse(SimRulingHouse house)

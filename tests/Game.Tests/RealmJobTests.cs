@@ -227,8 +227,8 @@ public class RealmJobTests
 		house.SetPersonInCharge(heir);
 		Assert.Null(heir.Spouse);
 
-		// His life in the realm: a grown, unmarried ruler weds into the best-liked house nearby, which ties the two houses.
-		SimHouseDataManager.Instance.StartCoroutine(heir.RunSimLogic());
+		// His life in the realm's daily tick: a grown, unmarried ruler weds into the best-liked house nearby, which ties the two houses.
+		RealmSimManager.Instance.SimulateDay();
 		PlayerLoop.RunFrame();
 		Assert.NotNull(heir.Spouse);
 		Assert.Same(heir, heir.Spouse.Spouse);
@@ -239,12 +239,12 @@ public class RealmJobTests
 		// Past his day he dies of old age, unless a plot holds the house's ruler alive; the realm hears of it.
 		List<object> deaths = new List<object>();
 		EventManager.Instance.OnWorldEventSent += (e, subject, details) => { if (e == WorldEvent.HouseRulerDied) deaths.Add(subject); };
-		heir.Deathday = today - 1;
+		heir.Deathday = today;
 		house.AiLogicFrozen[AiLogicFrozenEnum.RulerCannotDie] = true;
-		SimHouseDataManager.Instance.StartCoroutine(heir.RunSimLogic());
+		RealmSimManager.Instance.SimulateDay();
 		Assert.True(heir.IsAlive);
 		house.AiLogicFrozen[AiLogicFrozenEnum.RulerCannotDie] = false;
-		SimHouseDataManager.Instance.StartCoroutine(heir.RunSimLogic());
+		RealmSimManager.Instance.SimulateDay();
 		Assert.False(heir.IsAlive);
 		Assert.Equal(CauseOfDeath.NATURAL_CAUSES, heir.CauseOfDeath);
 		Assert.Same(heir, PopulationManager.Instance.DeadPeople[heir.UniqueId]);
@@ -361,20 +361,11 @@ public class RealmJobTests
 		CodexDatabase.Instance.UpdateCodexEntry("Seaspring", "A fire swept the docks.");
 		string fire = WorldInfo.Instance.GetDateStringSimple();
 
-		// The window as its prefab has it, its search field wired to OnSearchFieldTextChange; on waking it lists every topic.
-		GameObject prefab = PlayerLoop.CreatePrefab("Codex");
-		CodexManager codex = prefab.AddComponent<CodexManager>();
-		foreach (string text in new[] { "SearchResultsText", "TopicText", "EntryText", "EntryYearText" })
-		{
-			GameObject child = new GameObject(text, typeof(TMPro.TextMeshProUGUI));
-			child.transform.SetParent(prefab.transform, false);
-			typeof(CodexManager).GetField(text).SetValue(codex, child.GetComponent<TMPro.TextMeshProUGUI>());
-		}
-		GameObject field = new GameObject("Search", typeof(TMPro.TMP_InputField));
-		field.transform.SetParent(prefab.transform, false);
-		codex.SearchFieldText = field.GetComponent<TMPro.TMP_InputField>();
-		codex = Object.Instantiate(prefab, GameObject.Find("Canvas").transform).GetComponent<CodexManager>();
-		codex.SearchFieldText.onValueChanged.AddListener(t => codex.OnSearchFieldTextChange());
+		// The codex key puts up the window (the host's prefab, its search field wired); on waking it lists every topic.
+		Input.PressKey(KeyCode.K);
+		PlayerLoop.RunFrame();
+		CodexManager codex = Object.FindObjectOfType<CodexManager>();
+		Assert.Same(GameObject.Find("Canvas").transform, codex.transform.parent);
 		Assert.Contains("<link=Seaspring>Seaspring</link>", codex.SearchResultsText.text);
 		Assert.Contains("<link=Caelum>Caelum</link>", codex.SearchResultsText.text);
 
