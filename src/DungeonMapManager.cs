@@ -767,9 +767,17 @@ public class DungeonMapManager
     {
 		FModSounds.Instance.PlayMusic(FModEvents.MusicDungeonExploration);
 
-        // The tiles are built once. Later calls only animate the existing tiles back in.
-        if (Tiles == null || Tiles.Count == 0)
+        // The tiles are built once for each floor: a new floor's tiles replace the old floor's. Later calls for the same
+        // floor only animate the existing tiles back in.
+        if (Tiles == null || Tiles.Count == 0 || !occupiedTiles.Contains(Tiles[0].TileObject))
         {
+            foreach (TioDungeonTile old in Tiles)
+                GameObject.Destroy(old.gameObject);
+            foreach (TilePathObject path in TilePaths)
+                GameObject.Destroy(path.TilePath);
+            TilePaths.Clear();
+            TilesFromObject.Clear();
+            VisibleTiles.Clear();
             Tiles = new List<TioDungeonTile>();
             int hOffset = 174;
             int vOffset = 106;

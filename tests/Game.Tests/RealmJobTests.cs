@@ -560,9 +560,11 @@ public class RealmJobTests
 
 		Assert.Equal("generating new dungeon floor....\nentering new dungeon floor", GameHost.Console("newDun"));
 		PlayerLoop.RunFrames(120);
-		// A freshly generated floor (the map keeps its tiles and animates them back in).
+		// A freshly generated floor whose map tiles replace the old floor's, the party standing on its first tile.
 		Assert.NotSame(oldFloor, TioDungeons.Instance.TileGrid);
-		Assert.NotEmpty(TioDungeons.Instance.OccupiedTiles);
+		Assert.Equal(1, TioDungeons.Instance.CurrentFloor);
+		Assert.Equal(TioDungeons.Instance.OccupiedTiles, Object.FindObjectsOfType<TioDungeonTile>().Select(t => t.TileObject).OrderBy(t => TioDungeons.Instance.OccupiedTiles.IndexOf(t)));
+		Assert.Contains(TioDungeons.Instance.MapManager.CurrentTile.TileObject, TioDungeons.Instance.OccupiedTiles);
 
 		GameHost.Console("changeTileset CAVE");
 		Assert.Equal(TileSetType.CAVE, TioDungeons.Instance.GetTileType());
