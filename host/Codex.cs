@@ -12,6 +12,12 @@ public static partial class GameHost
 		var listener = (SearchFieldListener)Add(codex.gameObject, typeof(SearchFieldListener));
 		listener.Field = codex.SearchFieldText;
 		listener.Codex = codex;
+		// The party selection inside the screen before a dungeon, shown by its Embark.
+		Obj("PrepareForDungeonScreen/PartySelectScreen", null, typeof(NewMissionPartySelectScreen)).SetActive(false);
+		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint", null, typeof(UiHintObject), typeof(UnityEngine.UI.LayoutElement));
+		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint/Icon", null, typeof(UnityEngine.UI.Image));
+		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint/Text", null, typeof(TMPro.TextMeshProUGUI));
+		Obj("PrepareForDungeonScreen/PartySelectScreen/ContinueButton", null, typeof(UnityEngine.UI.Button));
 	}
 }
 

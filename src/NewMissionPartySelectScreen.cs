@@ -356,9 +356,29 @@ public class NewMissionPartySelectScreen : InputHandlerBase
     }
 
 
+    /// <summary>
+    /// Each member takes the combat position the formation gives them, then the party sets out for the quest.
+    /// </summary>
     public void OnPartySelectedContinue()
     {
-
+        foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
+        {
+            for (int i = 0; i < GridPositions.GetLength(0); ++i)
+            {
+                for (int j = 0; j < GridPositions.GetLength(1); ++j)
+                {
+                    if (GridPositions[i, j] == member.UNIQUE_ID)
+                    {
+                        // The party's own { column, row } of the member.
+                        int[] pos = PartyManager.Instance.GetCombatPos(member.UNIQUE_ID);
+                        pos[0] = i;
+                        pos[1] = j;
+                    }
+                }
+            }
+        }
+        GameSceneManager.Instance.LoadDungeon(PrepareForDungeonScreen.QuestNodeName);
+        Destroy(PrepareForDungeonScreen.gameObject);
     }
 
 }

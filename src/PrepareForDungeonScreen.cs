@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The screen before a dungeon: the party is picked for the quest named by QuestNodeName, then the
-/// party sets out. QuestNodeName and AllowExit are set by whoever starts the flow; without
+/// The screen before a dungeon: Embark opens the party selection for the quest named by
+/// QuestNodeName, from which the party sets out. QuestNodeName and AllowExit are set by whoever starts the flow; without
 /// AllowExit the screen cannot be closed. A name that is no quest is a scripted event played on
 /// the region's outdoor tileset.
 /// </summary>
@@ -15,6 +15,9 @@ public class PrepareForDungeonScreen : MonoBehaviour
     [SerializeField]
     private GameObject ExitButton;
 
+    [SerializeField]
+    private NewMissionPartySelectScreen PartySelectScreen;
+
     void OnEnable()
     {
         if (ExitButton != null)
@@ -23,9 +26,12 @@ public class PrepareForDungeonScreen : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Opens the party selection; its Continue sets out with the party chosen.
+    /// </summary>
     public void OnEmbarkPressed()
     {
-        EnterDungeon();
+        PartySelectScreen.gameObject.SetActive(true);
     }
 
     /// <summary>
