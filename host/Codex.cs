@@ -12,6 +12,7 @@ public static partial class GameHost
 		var listener = (SearchFieldListener)Add(codex.gameObject, typeof(SearchFieldListener));
 		listener.Field = codex.SearchFieldText;
 		listener.Codex = codex;
+		Obj("Codex/CloseButton", null, typeof(UnityEngine.UI.Button));
 		// The party selection inside the screen before a dungeon, shown by its Embark.
 		Obj("PrepareForDungeonScreen/PartySelectScreen", null, typeof(NewMissionPartySelectScreen)).SetActive(false);
 		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint", null, typeof(UiHintObject), typeof(UnityEngine.UI.LayoutElement));
