@@ -9,27 +9,12 @@ public static partial class GameHost
 		// The codex screen that CodexDatabase.ShowCodex puts up, its search field calling OnSearchFieldTextChange.
 		var codex = Prefab("Prefabs/UI/Codex/Codex.prefab", "prefabs", null, typeof(CodexManager)).GetComponent<CodexManager>();
 		codex.SearchFieldText = Obj("Codex/SearchFieldText", null, typeof(TMPro.TMP_InputField)).GetComponent<TMPro.TMP_InputField>();
-		var listener = (SearchFieldListener)Add(codex.gameObject, typeof(SearchFieldListener));
-		listener.Field = codex.SearchFieldText;
-		listener.Codex = codex;
-		Obj("Codex/CloseButton", null, typeof(UnityEngine.UI.Button));
+		codex.SearchFieldText.onValueChanged.AddPersistentListener(codex, "OnSearchFieldTextChange");
 		// The party selection inside the screen before a dungeon, shown by its Embark.
 		Obj("PrepareForDungeonScreen/PartySelectScreen", null, typeof(NewMissionPartySelectScreen)).SetActive(false);
 		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint", null, typeof(UiHintObject), typeof(UnityEngine.UI.LayoutElement));
 		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint/Icon", null, typeof(UnityEngine.UI.Image));
 		Obj("PrepareForDungeonScreen/PartySelectScreen/TopHint/Text", null, typeof(TMPro.TextMeshProUGUI));
-		Obj("PrepareForDungeonScreen/PartySelectScreen/ContinueButton", null, typeof(UnityEngine.UI.Button));
 	}
 }
 
-/// <summary>The search field's listener as the codex prefab's inspector holds it: every copy's field calls its own codex.</summary>
-public class SearchFieldListener : MonoBehaviour
-{
-	public TMPro.TMP_InputField Field;
-	public CodexManager Codex;
-
-	void Awake()
-	{
-		Field.onValueChanged.AddListener(text => Codex.OnSearchFieldTextChange());
-	}
-}

@@ -47,6 +47,8 @@ public static partial class GameHost
 		(typeof(CampingScreen), "MediumLengthButton", "OnMediumBtnClicked", null),
 		(typeof(CampingScreen), "LongLengthButton", "OnLongBtnClicked", null),
 		(typeof(CampingScreen), "BeginCampButton", "OnBeginCampButton", null),
+		(typeof(NewMissionPartySelectScreen), "ContinueButton", "OnPartySelectedContinue", "Continue"),
+		(typeof(CodexManager), "CloseButton", "OnClose", "Close"),
 		(typeof(OptionsScreen), "ApplyButton", "OnApply", "Apply"),
 		(typeof(OptionsScreen), "CloseButton", "OnClose", "Close"),
 		(typeof(TextSelector), "LeftButton", "OnLeftPress", "<"),
