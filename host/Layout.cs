@@ -1,9 +1,67 @@
+// The layout parts of the scenes, prefabs and stages that the code finds (issue 17): the boot scene's disclaimer, the HUD
+// bar, the dialogue, shrine and camping parts, the guild screens' prefabs and the stage props.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class GameHost
 {
 	static void LayoutParts(string where)
 	{
+		if (where == "BootFlow") BootLayout();
+		else if (where == "Prefabs") GuildScreens();
+	}
+
+	// The boot scene starts with the disclaimer shown; its text fades in until a key hides both.
+	static void BootLayout()
+	{
+		Obj("Loader/DisclaimerBackground", null, typeof(CanvasGroup));
+		Obj("Loader/DisclaimerText", null, typeof(CanvasGroup)).GetComponent<CanvasGroup>().alpha = 0f;
+		Obj("Loader/DisclaimerText/Text", null, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>().text = "Disclaimer";
+	}
+
+	// The guild management screens, one prefab each (the screens open each other through their prefab fields), with the
+	// parts their code takes for granted.
+	static void GuildScreens()
+	{
+		// A tooltip's owner is set by the code that shows it (ShowHideOnMouseOver).
+		LeftEmpty.Add("ShowHideOnMouseOverObjBase.MouseOverObject");
+		foreach (var screen in new[] { typeof(GuildManagementRoster), typeof(GuildManagementStorageScreen), typeof(GuildManagementCouncil),
+			typeof(GuildHistoryScreen), typeof(GuildManagementRosterDetails), typeof(GuildManagementRosterGear),
+			typeof(GuildManagementAbilityScreen), typeof(GuildMentorSelectorScreen), typeof(GuildMemberHistoryScreen) })
+		{
+			s_Screens[screen] = Template(screen.Name, screen);
+			Hints(screen.Name, screen);
+			if (typeof(BaseGuildManagementScreen).IsAssignableFrom(screen)) Hints(screen.Name + "/Tabs", typeof(TioTabs));
+		}
+		// The gear screen's four slots show what is worn (a click takes it off).
+		foreach (var slot in new[] { "CurHeadItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
+			Obj("GuildManagementRosterGear/" + slot, null, typeof(EquipScreenItemGraphic)).GetComponent<EquipScreenItemGraphic>().IsCurEquipment = true;
+		// The ability grid (sixteen icons) and the attribute column (eighteen rows), filled in order.
+		Obj("GuildManagementAbilityScreen/AbilityScrollRect", null, typeof(TioScrollRect));
+		for (int i = 0; i < 16; i++) Obj("GuildManagementAbilityScreen/AbilityScrollRect/Content/Ability" + i, null, typeof(AbilityIcon));
+		Obj("GuildManagementRosterDetails/AttributesScrollRect", null, typeof(TioScrollRect));
+		for (int i = 0; i < 18; i++) Obj("GuildManagementRosterDetails/AttributesScrollRect/Content/Attribute" + i, null, typeof(AttributeListItem));
+		// The council's seats and its pickers: the map to send the emissary to (one element per city) and a character's info.
+		foreach (var seat in new[] { "Battlemaster", "Emissary", "Spymaster" }) Obj("GuildManagementCouncil/" + seat, null, typeof(GuildCouncilUiComponent));
+		var council = Obj("GuildManagementCouncil").GetComponent<GuildManagementCouncil>();
+		council.MapPickerPrefab = Template("MapPicker", typeof(MapPicker));
+		foreach (var city in Cities) Obj("MapPicker/Map/" + city, null, typeof(MapPickerElement)).GetComponent<MapPickerElement>().ElementName = city;
+		council.CharacterInfoPrefab = Template("CharacterInfoPop", typeof(CharacterInfoPop));
+		Set(Obj("GuildHistoryScreen").GetComponent<GuildHistoryScreen>(), "HistoryMemberScreenObject", Obj("GuildMemberHistoryScreen"));
+		Set(Obj("GuildMemberHistoryScreen").GetComponent<GuildMemberHistoryScreen>(), "HistoryScreenObject", Obj("GuildHistoryScreen"));
+	}
+
+	// The controller hints a script shows (its UiHintObject fields), each with its icon and text.
+	static void Hints(string path, Type script)
+	{
+		Obj(path, null, script);
+		for (var t = script; t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (f.FieldType == typeof(UiHintObject))
+				{
+					Obj(path + "/" + f.Name, null, typeof(UiHintObject), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.LayoutElement));
+					Obj(path + "/" + f.Name + "/Text", null, typeof(TMPro.TextMeshProUGUI));
+				}
 	}
 }

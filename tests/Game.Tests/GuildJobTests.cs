@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -9,8 +8,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The guild management jobs (JOBS.md §3.4, G1-G14) on the booted world map. The guild screens sit behind the demo gate
-/// (WorldCanvasUi.ShowGuildManagement), so the tests open them as that code does; the screens' prefabs are built as their
-/// inspector would have them.
+/// (WorldCanvasUi.ShowGuildManagement), so the tests open them as that code does, on the host's prefabs.
 /// </summary>
 public class GuildJobTests
 {
@@ -21,8 +19,6 @@ public class GuildJobTests
 	{
 		Loader.Bundles.Clear();
 		StateManager.Instance.InitializeState();
-		s_Templates.Clear();
-		s_Wired.Clear();
 		var loader = GameHost.Boot(false);
 		PlayerLoop.RunFrames(200);
 		// The skip-prologue button (shown outside the demo) stays on the world map and recruits five members.
@@ -36,7 +32,6 @@ public class GuildJobTests
 	{
 		var canvas = Object.FindObjectOfType<WorldCanvasUi>();
 		var prefab = (GameObject)typeof(WorldCanvasUi).GetField("GuildManagementPrefab", All).GetValue(canvas);
-		Wire(prefab.GetComponent<GuildManagementUi>());
 		var ui = Object.Instantiate(prefab, canvas.transform).GetComponent<GuildManagementUi>();
 		PlayerLoop.RunFrame();
 		return ui;
@@ -63,135 +58,6 @@ public class GuildJobTests
 	static string Text(Component owner, string field)
 	{
 		return ((TMPro.TMP_Text)owner.GetType().GetField(field, All).GetValue(owner)).text;
-	}
-
-	// ---- the screens' prefabs as the inspector has them ----
-	// Prefab fields (owner.field) and the script their callers' GetComponent expects on the copy.
-	static readonly Dictionary<string, Type> PrefabScripts = new Dictionary<string, Type>
-	{
-		{ "GuildManagementUi.RosterScreenPrefab", typeof(GuildManagementRoster) },
-		{ "GuildManagementUi.GuildStorageScreenPrefab", typeof(GuildManagementStorageScreen) },
-		{ "GuildManagementUi.CouncilScreenPrefab", typeof(GuildManagementCouncil) },
-		{ "GuildManagementUi.HistoryScreenPrefab", typeof(GuildHistoryScreen) },
-		{ "GuildManagementRoster.RosterCardPrefab", typeof(GuildMemberRosterCard) },
-		{ "GuildManagementRoster.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
-		{ "GuildManagementRosterDetails.ListItemPrefab", typeof(SimpleListItem) },
-		{ "GuildManagementRosterDetails.MentorScreenPrefab", typeof(GuildMentorSelectorScreen) },
-		{ "GuildManagementRosterDetails.RosterAbilitiesScreenPrefab", typeof(GuildManagementAbilityScreen) },
-		{ "GuildManagementRosterDetails.RosterEquippmentScreenPrefab", typeof(GuildManagementRosterGear) },
-		{ "GuildManagementRosterGear.ListItemPrefab", typeof(EquipScreenItemGraphic) },
-		{ "GuildManagementRosterGear.RosterAbilityScreenPrefab", typeof(GuildManagementAbilityScreen) },
-		{ "GuildManagementRosterGear.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
-		{ "GuildManagementAbilityScreen.RosterDetailsScreenPrefab", typeof(GuildManagementRosterDetails) },
-		{ "GuildManagementAbilityScreen.RosterEquippmentScreenPrefab", typeof(GuildManagementRosterGear) },
-		{ "GuildManagementStorageScreen.ListItemPrefab", typeof(EquipScreenItemGraphic) },
-		{ "GuildMentorSelectorScreen.ListItemPrefab", typeof(GuildMentorMemberListItem) },
-		{ "GuildHistoryScreen.ListItemPrefab", typeof(GuildHistoryListItem) },
-		{ "GuildManagementCouncil.MapPickerPrefab", typeof(MapPicker) },
-		{ "GuildManagementCouncil.CharacterInfoPrefab", typeof(CharacterInfoPop) },
-		{ "GuildHistoryScreen.HistoryMemberScreenObject", typeof(GuildMemberHistoryScreen) },
-		{ "GuildMemberHistoryScreen.HistoryScreenObject", typeof(GuildHistoryScreen) },
-		{ "GuildMemberHistoryScreen.ListItemPrefab", typeof(GuildHistoryMemberListItem) },
-		{ "GuildMemberHistoryScreen.HistoryDetailItemPrefab", typeof(GuildMemberHistoryListItem) },
-	};
-
-	// Public fields that code sets (ShowHideOnMouseOver hands the tooltip the object it shows for).
-	static readonly HashSet<string> SetByCode = new HashSet<string> { "ShowHideOnMouseOverObjBase.MouseOverObject" };
-
-	// One prefab per script, so screens that open each other share them as assets do.
-	static readonly Dictionary<Type, GameObject> s_Templates = new Dictionary<Type, GameObject>();
-	static readonly HashSet<Component> s_Wired = new HashSet<Component>();
-
-	static GameObject Template(Type script)
-	{
-		GameObject go;
-		if (s_Templates.TryGetValue(script, out go)) return go;
-		s_Templates[script] = go = PlayerLoop.CreatePrefab(script.Name);
-		Wire((Component)go.AddComponent(script));
-		return go;
-	}
-
-	static GameObject Child(GameObject owner, string name)
-	{
-		var t = owner.transform.Find(name);
-		if (t != null) return t.gameObject;
-		var go = new GameObject(name);
-		go.transform.SetParent(owner.transform, false);
-		return go;
-	}
-
-	static Component Add(GameObject go, Type t)
-	{
-		var c = go.GetComponent(t) ?? go.AddComponent(t);
-		Wire(c);
-		return c;
-	}
-
-	/// <summary>Fills the empty inspector fields of a game script: a child of the field's name with the field's component,
-	/// a prefab field gets its screen, lists start empty; and the layout that the script's code takes for granted.</summary>
-	static void Wire(Component c)
-	{
-		if (!s_Wired.Add(c)) return;
-		for (var t = c.GetType(); t != null && t.Assembly == typeof(Loader).Assembly; t = t.BaseType)
-			foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly))
-			{
-				if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), false)) continue;
-				bool serialized = f.IsDefined(typeof(SerializeField), false);
-				var ft = f.FieldType;
-				Type script;
-				var set = f.GetValue(c) as GameObject;
-				// A prefab the boot made gets the script its callers expect, wired through.
-				if (set != null && PrefabScripts.TryGetValue(t.Name + "." + f.Name, out script)) Add(set, script);
-				var part = f.GetValue(c) as Component;
-				// A part of this object that was left half filled gets its own fields.
-				if (part != null && part.GetType().Assembly == typeof(Loader).Assembly && part.transform.IsChildOf(c.transform) && part != c) Wire(part);
-				if (f.GetValue(c) != null) continue;
-				// A public field of a game script's type without [SerializeField] is set by code, not in the inspector
-				// (the council screen's seat panels excepted).
-				if (!serialized && (!f.IsPublic || ft.Assembly == typeof(Loader).Assembly && t != typeof(GuildManagementCouncil)) || SetByCode.Contains(t.Name + "." + f.Name)) continue;
-				if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-				else if (f.Name.Contains("Prefab") || PrefabScripts.ContainsKey(t.Name + "." + f.Name))
-				{
-					var prefab = PrefabScripts.TryGetValue(t.Name + "." + f.Name, out script) ? Template(script) : PlayerLoop.CreatePrefab(f.Name);
-					f.SetValue(c, ft == typeof(GameObject) ? (object)prefab : prefab.GetComponent(ft));
-				}
-				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
-				else if (ft == typeof(Transform) || ft == typeof(RectTransform)) f.SetValue(c, Child(c.gameObject, f.Name).transform);
-				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Add(Child(c.gameObject, f.Name), ft));
-			}
-		var scroll = c as UnityEngine.UI.ScrollRect;
-		if (scroll != null && scroll.content == null) scroll.content = Child(c.gameObject, "Content").GetComponent<RectTransform>();
-		if (c is UiHintObject)
-		{
-			Add(c.gameObject, typeof(UnityEngine.UI.Image));
-			Add(c.gameObject, typeof(UnityEngine.UI.LayoutElement));
-			Add(Child(c.gameObject, "Text"), typeof(TMPro.TextMeshProUGUI));
-		}
-		var gear = c as GuildManagementRosterGear;
-		if (gear != null)
-			// The four slots show what is worn: a click on one takes it off.
-			foreach (var slot in new[] { "CurHeadItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
-				((EquipScreenItemGraphic)typeof(GuildManagementRosterGear).GetField(slot, All).GetValue(gear)).IsCurEquipment = true;
-		var abilities = c as GuildManagementAbilityScreen;
-		if (abilities != null)
-		{
-			// The ability grid: a fixed set of icons that the screen fills in order.
-			var grid = ((TioScrollRect)typeof(GuildManagementAbilityScreen).GetField("AbilityScrollRect", All).GetValue(abilities)).content.gameObject;
-			for (int i = grid.transform.childCount; i < 16; i++) Add(Child(grid, "Ability" + i), typeof(AbilityIcon));
-		}
-		var picker = c as MapPicker;
-		if (picker != null)
-			// The map to pick from: one element per city, named after it.
-			foreach (var city in RealmSimManager.Instance.GetCities())
-				((MapPickerElement)Add(Child(Child(c.gameObject, "Map"), city.CityName), typeof(MapPickerElement))).ElementName = city.CityName;
-		var details = c as GuildManagementRosterDetails;
-		if (details != null)
-		{
-			// The attribute column: eighteen rows, filled in a fixed order.
-			var rows = ((TioScrollRect)typeof(GuildManagementRosterDetails).GetField("AttributesScrollRect", All).GetValue(details)).content.gameObject;
-			for (int i = rows.transform.childCount; i < 18; i++) Add(Child(rows, "Attribute" + i), typeof(AttributeListItem));
-		}
 	}
 
 	// ---- G1 ----
