@@ -14,6 +14,8 @@ public class BootTests
 		Loader.Bundles.Clear();
 		StateManager.Instance.InitializeState();
 		GameHost.Boot(false);
+		// The first key hides the disclaimer; Enter starts a new game once it has faded and loading is done.
+		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));

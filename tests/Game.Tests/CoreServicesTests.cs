@@ -26,6 +26,7 @@ public class CoreServicesTests
     public void RegisteredInputReachesItsScreenUntilTheScreenIsDisabled()
     {
         GameHost.Boot(false);
+        Input.PressKey(KeyCode.Space);
         PlayerLoop.RunFrames(200);
         Input.PressKey(KeyCode.Return);
         Assert.True(PlayerLoop.RunUntil(() => GameObject.FindGameObjectWithTag("WorldMap") != null && TioInputManager.Instance.IsFullyLoaded, 3000));

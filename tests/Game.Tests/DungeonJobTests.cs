@@ -18,6 +18,7 @@ public class DungeonJobTests
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 		GameHost.Boot(allowConsole);
+		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));

@@ -50,6 +50,7 @@ The bandits have burned the mill.
 		Assert.True(PlayerLoop.RunUntil(() => Loader.Bundles.ContainsKey(BundleEnum.Global), 1000));
 		DialogueRunner runner = loader.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global).GetComponent<DialogueRunner>();
 		runner.sourceText = runner.sourceText.Concat(new[] { new TextAsset(yarn) { name = "QuestJobTests" } }).ToArray();
+		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		if (newGame)
 		{

@@ -639,6 +639,7 @@ public class RealmJobTests
 		StateManager.Instance.InitializeState();
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 		GameHost.Boot(true);
+		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
