@@ -9,7 +9,46 @@ public static partial class GameHost
 	static void LayoutParts(string where)
 	{
 		if (where == "BootFlow") BootLayout();
-		else if (where == "Prefabs") GuildScreens();
+		else if (where == "Prefabs") { GuildScreens(); PrefabLayout(); }
+		else if (where == "WorldMap") HudBar("Guild", SystemHudItem.HUD_GUILD);
+		else if (where == "Dungeon")
+		{
+			HudBar("Inventory", SystemHudItem.HUD_INVENTORY);
+			// The layer that in-dungeon messages (ConversationManager.ShowMessage) go under.
+			Obj("Canvas/DungeonMessages", "Dialogue");
+		}
+	}
+
+	// The HUD bar: a button per system screen, each with the highlight it shows while pointed at (its own click handler).
+	// The world map's bar starts with the guild (in the bar's first slot), the dungeon's with the party's inventory.
+	static void HudBar(string first, SystemHudItem firstId)
+	{
+		var bar = Obj("Canvas/SystemUi", null, typeof(CanvasGroup), typeof(SystemUi)).GetComponent<SystemUi>();
+		foreach (var (name, id) in new[] { (first, firstId), ("CharacterSheet", SystemHudItem.HUD_SHEET), ("Journal", SystemHudItem.HUD_JOURNAL),
+			("OptionsMenu", SystemHudItem.HUD_OPTIONS) })
+		{
+			Obj("Canvas/SystemUi/" + name, null, typeof(UnityEngine.UI.Image), typeof(SystemHudButton)).GetComponent<SystemHudButton>().mId = id;
+			Obj("Canvas/SystemUi/" + name + "/Selection", null, typeof(UnityEngine.UI.Image)).SetActive(false);
+		}
+		Set(bar, "Inventory", Obj("Canvas/SystemUi/" + first).GetComponent<SystemHudButton>());
+	}
+
+	// Parts of the prefabs made in Prefabs(): the speech bubble's panel, the shrine panel, the boss encounter's figures.
+	static void PrefabLayout()
+	{
+		Obj("DialogueUi/Panel", null, typeof(UnityEngine.UI.Image));
+		// The shrine panel fades as a group; its content holds the sacrifice grid, a slot per item offered.
+		var shrine = Obj("ShrineUi", null, typeof(CanvasGroup)).GetComponent<ShrineUi>();
+		Obj("ShrineUi/Content");
+		shrine.SacrificeContent = (RectTransform)Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent").transform;
+		for (int i = 0; i < 8; i++) Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent/Slot" + i);
+		shrine.ShrineItemPrefab = Template("ShrineItem", typeof(ItemOnObject));
+		Obj("ShrineItem/Icon", null, typeof(UnityEngine.UI.Image));
+		Obj("ShrineItem/Count", null, typeof(TMPro.TextMeshProUGUI));
+		// The boss encounter prefab took the boss figure's name: the figure is the one its health bar belongs to.
+		var boss = Obj("NecromancerBoss/HPOverlay").transform.parent.gameObject;
+		boss.GetComponent<BaseEnemyStageObject>().EnemyId = EnemyIds.DeathLord;
+		Obj("NecromancerBoss").GetComponent<NecromancerBossEncounter>().Characters = new[] { boss, Obj("SoulConjurer") };
 	}
 
 	// The boot scene starts with the disclaimer shown; its text fades in until a key hides both.
