@@ -10,6 +10,7 @@ public static partial class GameHost
 	{
 		if (where == "BootFlow") BootLayout();
 		else if (where == "Prefabs") { GuildScreens(); PrefabLayout(); }
+		else if (where.StartsWith("Stage:")) StageProps(where.Substring(6));
 		else if (where == "WorldMap") HudBar("Guild", SystemHudItem.HUD_GUILD);
 		else if (where == "Dungeon")
 		{
@@ -49,6 +50,12 @@ public static partial class GameHost
 		var boss = Obj("NecromancerBoss/HPOverlay").transform.parent.gameObject;
 		boss.GetComponent<BaseEnemyStageObject>().EnemyId = EnemyIds.DeathLord;
 		Obj("NecromancerBoss").GetComponent<NecromancerBossEncounter>().Characters = new[] { boss, Obj("SoulConjurer") };
+		// The party's figures: the leader's collision circle is what the stage props' triggers look for.
+		foreach (var name in new[] { "Pyrolancer", "Guardian", "Pugilist", "Grappler", "Stormcaller", "Valkyrie" })
+			Obj(name + "/Render/Collision", "Player", typeof(CircleCollider2D)).GetComponent<CircleCollider2D>().radius = 20f;
+		// The arrow the wall trap shoots (its animation ends in ArrowFromWallTrap.DestroyObject).
+		Prefab("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap.prefab", "dungeons", null, typeof(Animator));
+		Obj("ArrowFromWallTrap/Arrow", null, typeof(SpriteRenderer), typeof(ArrowFromWallTrap));
 	}
 
 	// The boot scene starts with the disclaimer shown; its text fades in until a key hides both.
@@ -102,5 +109,26 @@ public static partial class GameHost
 					Obj(path + "/" + f.Name, null, typeof(UiHintObject), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.LayoutElement));
 					Obj(path + "/" + f.Name + "/Text", null, typeof(TMPro.TextMeshProUGUI));
 				}
+	}
+
+	// The stage props, on the spot where the party appears (the stage's SpawnLocation), each with the trigger the leader's
+	// collision circle enters: a loot container, an object to inspect, a door out, a shrine (gone where the quest has
+	// none), a wall trap. The shrine and the trap stand only on the stages the tutorial's fight does not use, the demo's
+	// end (the leader in range) only on the hallway.
+	static void StageProps(string stage)
+	{
+		string scene = stage + "/Layout/Scene/";
+		foreach (var prop in new[] { "LootableObject", "InspectableObject" })
+			Obj(scene + prop, null, typeof(BoxCollider2D), typeof(Loader).Assembly.GetType(prop));
+		// No door: nothing in the data puts a lock on a tile (a door needs the tile's DoorLocks).
+		LeftEmpty.Add("Teleporter.Door");
+		Obj(scene + "Teleporter", null, typeof(BoxCollider2D), typeof(Teleporter));
+		if (stage != "sewer0_layout0_ThemeBasic")
+		{
+			Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
+			Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
+		}
+		if (stage == "LargeHallway") Obj(scene + "RangeOfLeaderCheck", null, typeof(RangeOfLeaderCheck));
+		foreach (var trigger in Obj(stage).GetComponentsInChildren<BoxCollider2D>()) if (trigger.name != "COMBAT_AREA") trigger.size = new Vector2(300, 300);
 	}
 }
