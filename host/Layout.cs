@@ -43,9 +43,12 @@ public static partial class GameHost
 		Obj("ShrineUi/Content");
 		shrine.SacrificeContent = (RectTransform)Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent").transform;
 		for (int i = 0; i < 8; i++) Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent/Slot" + i);
-		shrine.ShrineItemPrefab = Template("ShrineItem", typeof(ItemOnObject));
+		// An item offered: its icon, its count and the highlight a click puts on it (the one sacrificed).
+		shrine.ShrineItemPrefab = Template("ShrineItem", typeof(ItemOnObject), typeof(ClickHighlightItem));
+		shrine.ShrineItemPrefab.tag = "SacrificeItem";
 		Obj("ShrineItem/Icon", null, typeof(UnityEngine.UI.Image));
 		Obj("ShrineItem/Count", null, typeof(TMPro.TextMeshProUGUI));
+		Obj("ShrineItem/Highlight", null, typeof(UnityEngine.UI.Image)).SetActive(false);
 		// The boss encounter prefab took the boss figure's name: the figure is the one its health bar belongs to.
 		var boss = Obj("NecromancerBoss/HPOverlay").transform.parent.gameObject;
 		boss.GetComponent<BaseEnemyStageObject>().EnemyId = EnemyIds.DeathLord;

@@ -93,7 +93,7 @@ public class BossEncounter : MonoBehaviour
             enemy.StageObject.Cell = NpcCells[i];
             enemy.StageObject.Initialize();
             EventManager.Instance.TriggerOnEnterCombatCellEvent(NpcCells[i], enemy);
-            enemy.StageObject.SetFacing(t.GetComponent<BaseClass>().StageObject.IsFacingRight);
+            enemy.StageObject.SetFacing(t.GetComponent<BaseUnitStageObject>().IsFacingRight);
         }
 
         DestroyNPCObjects();

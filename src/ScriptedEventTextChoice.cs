@@ -244,8 +244,9 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
     public void OnPointerEnter(PointerEventData eventData)
     {
         LinkText.OnPointerEnter(eventData);
-        // Choices that are already selected, disabled or unaffordable do not take the highlight.
-        if (!Selected && IsEnabled && IsSelectable)
+        // Choices that are already selected, disabled or unaffordable do not take the highlight,
+        // nor do a shrine's, which no scripted scene panel holds.
+        if (!Selected && IsEnabled && IsSelectable && UiPanel != null)
         {
             UiPanel.SetHighlightedObject(this);
         }

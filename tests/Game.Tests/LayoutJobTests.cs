@@ -1,0 +1,97 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The parts the host's scenes and prefabs hold for the code to find (issue 17): the disclaimer, the console, the HUD
+/// bar, the speech bubble, the stage props with the shrine panel, the boss encounter; on the tutorial floor a new game
+/// starts in.
+/// </summary>
+public class LayoutJobTests
+{
+	static void BootToDungeon(bool allowConsole = false)
+	{
+		Loader.Bundles.Clear();
+		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
+		GameHost.Boot(allowConsole);
+		// The boot scene opens on the disclaimer (its text fading in); the first key hides it.
+		PlayerLoop.RunFrame();
+		Assert.Contains("Loader/DisclaimerText/Text: Disclaimer", GameHost.ScreenTexts());
+		Input.PressKey(KeyCode.Space);
+		PlayerLoop.RunFrames(200);
+		Assert.DoesNotContain("Loader/DisclaimerText/Text: Disclaimer", GameHost.ScreenTexts());
+		Input.PressKey(KeyCode.Return);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
+		PlayerLoop.RunFrames(120);
+	}
+
+	[Fact]
+	public void ConsoleLastsPastTheSceneLoadsAndAnswersOnlyWhileItsInputIsActive()
+	{
+		BootToDungeon(true);
+		Assert.Equal("Combat is now enabled", GameHost.Console("combatEnabled 1"));
+		Object.FindObjectOfType<ConsoleInitializer>().transform.Find("Input").gameObject.SetActive(false);
+		Assert.Null(GameHost.Console("combatEnabled 1"));
+	}
+
+	[Fact]
+	public void HudInventoryButtonOpensTheItemList()
+	{
+		BootToDungeon();
+		Assert.True(GameHost.Click("Canvas/SystemUi/Inventory"));
+		Assert.True(Object.FindObjectOfType<UseItemUi>().gameObject.activeInHierarchy);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ReactionBubbleAtAPartyPanelShowsItsLineOnTheAlternatePanel()
+	{
+		BootToDungeon();
+		var bubble = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"),
+			GameObject.FindGameObjectWithTag("Canvas").transform).GetComponent<DynamicDialogueUiPanel>();
+		var leader = PartyManager.Instance.GetLeader();
+		bubble.ForceCharacterTalking(Object.FindObjectOfType<PlayerTeamStatsUI>().GetPlayerStatsUI(leader).transform);
+		bubble.SetText("This sounds like a great idea.", 10f);
+		PlayerLoop.RunFrames(30);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith("Panel/AllText: This sounds like a great idea."));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void HallwayStageOpensTheQuestsShrineTakesAPickedSacrificeFiresItsTrapAndEndsTheDemo()
+	{
+		BootToDungeon();
+		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
+		TioDungeons.Instance.ShowParty("LargeHallway");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		Assert.NotNull(Object.FindObjectOfType<ArrowFromWallTrap>());
+
+		// The party's item of worth lies in the first sacrifice slot: picked, then offered.
+		var offered = GameObject.FindGameObjectsWithTag("SacrificeItem").Single();
+		Assert.Equal("tioHealthPotion", offered.GetComponent<ItemOnObject>().item.uniqueID);
+		Assert.True(GameHost.Click(GameHost.PathOf(offered.transform)));
+		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("SacrificeText")) + "/LinkText"));
+		PlayerLoop.RunFrames(10);
+		Assert.True(Object.FindObjectOfType<ShrineUi>().ShowingSacrificeResults);
+		// The leader in range of the hallway's end: the demo's end splash follows.
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DemoSplash>() != null, 900));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void BossEncounterPlacesTheBossAndItsConjurerAndTheirFightStartsWhenItsEventCloses()
+	{
+		BootToDungeon();
+		TioDungeons.Instance.ShowParty();
+		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance.READY_TO_TRANSITION_IN && TioDungeons.Instance.CurrentTile != null, 300));
+		var quest = QuestEngine.Instance.CurrentlyActiveQuest;
+		quest.Quest.BossEncounter = "NecromancerBoss.prefab";
+		BossManager.Instance.StartBossEncounter(quest);
+		PlayerLoop.RunFrames(30);
+		EventManager.Instance.TriggerScriptedSceneUiPanelClose();
+		Assert.True(PlayerLoop.RunUntil(() => CombatEngineTIO.Instance.IsCombatActive, 600));
+		Assert.Equal(new[] { typeof(NecromancerBoss), typeof(SoulConjurerEnemy) }, CombatEngineTIO.Instance.GetEnemies().Select(e => e.GetType()).ToArray());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
