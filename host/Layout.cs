@@ -1,5 +1,6 @@
 // The layout parts of the scenes, prefabs and stages that the code finds (issue 17): the boot scene's disclaimer, the HUD
-// bar, the dialogue, shrine and camping parts, the guild screens' prefabs and the stage props.
+// bar, the dungeon's message layer, the speech bubble, shrine and boss encounter parts, the guild screens' prefabs and the
+// stage props.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -34,10 +35,14 @@ public static partial class GameHost
 		Set(bar, "Inventory", Obj("Canvas/SystemUi/" + first).GetComponent<SystemHudButton>());
 	}
 
-	// Parts of the prefabs made in Prefabs(): the speech bubble's panel, the shrine panel, the boss encounter's figures.
+	// Parts of the prefabs made in Prefabs(): the speech bubble's panel, the scene message, the shrine panel, the boss
+	// encounter's figures, the party figures' collision circles and the wall trap's arrow.
 	static void PrefabLayout()
 	{
 		Obj("DialogueUi/Panel", null, typeof(UnityEngine.UI.Image));
+		// A message in the dungeon scene: its panel with the text and the (empty) choices below it.
+		Obj("InDungeonMessage/Panel/AllText", null, typeof(TMPro.TextMeshProUGUI));
+		Obj("InDungeonMessage/Panel/Choices");
 		// The shrine panel fades as a group; its content holds the sacrifice grid, a slot per item offered.
 		var shrine = Obj("ShrineUi", null, typeof(CanvasGroup)).GetComponent<ShrineUi>();
 		Obj("ShrineUi/Content");

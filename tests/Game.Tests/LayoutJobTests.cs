@@ -45,7 +45,7 @@ public class LayoutJobTests
 	}
 
 	[Fact]
-	public void ReactionBubbleAtAPartyPanelShowsItsLineOnTheAlternatePanel()
+	public void ReactionBubbleAtAPartyPanelAndASceneMessageShow()
 	{
 		BootToDungeon();
 		var bubble = Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"),
@@ -55,6 +55,8 @@ public class LayoutJobTests
 		bubble.SetText("This sounds like a great idea.", 10f);
 		PlayerLoop.RunFrames(30);
 		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith("Panel/AllText: This sounds like a great idea."));
+		// A message in the scene goes under the dungeon's Dialogue layer.
+		Assert.Equal("Dialogue", ConversationManager.Instance.ShowMessage("I need a key").transform.parent.tag);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
