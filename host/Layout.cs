@@ -1,9 +1,142 @@
+// The layout parts of the scenes, prefabs and stages that the code finds (issue 17): the boot scene's disclaimer, the HUD
+// bar, the dungeon's message layer, the speech bubble, shrine and boss encounter parts, the guild screens' prefabs and the
+// stage props.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class GameHost
 {
 	static void LayoutParts(string where)
 	{
+		if (where == "BootFlow") BootLayout();
+		else if (where == "Prefabs") { GuildScreens(); PrefabLayout(); }
+		else if (where.StartsWith("Stage:")) StageProps(where.Substring(6));
+		else if (where == "WorldMap") HudBar("Guild", SystemHudItem.HUD_GUILD);
+		else if (where == "Dungeon")
+		{
+			HudBar("Inventory", SystemHudItem.HUD_INVENTORY);
+			// The layer that in-dungeon messages (ConversationManager.ShowMessage) go under.
+			Obj("Canvas/DungeonMessages", "Dialogue");
+		}
+	}
+
+	// The HUD bar: a button per system screen, each with the highlight it shows while pointed at (its own click handler).
+	// The world map's bar starts with the guild (in the bar's first slot), the dungeon's with the party's inventory.
+	static void HudBar(string first, SystemHudItem firstId)
+	{
+		var bar = Obj("Canvas/SystemUi", null, typeof(CanvasGroup), typeof(SystemUi)).GetComponent<SystemUi>();
+		foreach (var (name, id) in new[] { (first, firstId), ("CharacterSheet", SystemHudItem.HUD_SHEET), ("Journal", SystemHudItem.HUD_JOURNAL),
+			("OptionsMenu", SystemHudItem.HUD_OPTIONS) })
+		{
+			Obj("Canvas/SystemUi/" + name, null, typeof(UnityEngine.UI.Image), typeof(SystemHudButton)).GetComponent<SystemHudButton>().mId = id;
+			Obj("Canvas/SystemUi/" + name + "/Selection", null, typeof(UnityEngine.UI.Image)).SetActive(false);
+		}
+		Set(bar, "Inventory", Obj("Canvas/SystemUi/" + first).GetComponent<SystemHudButton>());
+	}
+
+	// Parts of the prefabs made in Prefabs(): the speech bubble's panel, the scene message, the shrine panel, the boss
+	// encounter's figures, the party figures' collision circles and the wall trap's arrow.
+	static void PrefabLayout()
+	{
+		Obj("DialogueUi/Panel", null, typeof(UnityEngine.UI.Image));
+		// A message in the dungeon scene: its panel with the text and the (empty) choices below it.
+		Obj("InDungeonMessage/Panel/AllText", null, typeof(TMPro.TextMeshProUGUI));
+		Obj("InDungeonMessage/Panel/Choices");
+		// The shrine panel fades as a group; its content holds the sacrifice grid, a slot per item offered.
+		var shrine = Obj("ShrineUi", null, typeof(CanvasGroup)).GetComponent<ShrineUi>();
+		Obj("ShrineUi/Content");
+		shrine.SacrificeContent = (RectTransform)Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent").transform;
+		for (int i = 0; i < 8; i++) Obj("ShrineUi/Content/Sacrifice/Grid/SacrificeContent/Slot" + i);
+		// An item offered: its icon, its count and the highlight a click puts on it (the one sacrificed).
+		shrine.ShrineItemPrefab = Template("ShrineItem", typeof(ItemOnObject), typeof(ClickHighlightItem));
+		shrine.ShrineItemPrefab.tag = "SacrificeItem";
+		Obj("ShrineItem/Icon", null, typeof(UnityEngine.UI.Image));
+		Obj("ShrineItem/Count", null, typeof(TMPro.TextMeshProUGUI));
+		Obj("ShrineItem/Highlight", null, typeof(UnityEngine.UI.Image)).SetActive(false);
+		// The boss encounter prefab took the boss figure's name: the figure is the one its health bar belongs to.
+		var boss = Obj("NecromancerBoss/HPOverlay").transform.parent.gameObject;
+		boss.GetComponent<BaseEnemyStageObject>().EnemyId = EnemyIds.DeathLord;
+		Obj("NecromancerBoss").GetComponent<NecromancerBossEncounter>().Characters = new[] { boss, Obj("SoulConjurer") };
+		// The party's figures: the leader's collision circle is what the stage props' triggers look for.
+		foreach (var name in new[] { "Pyrolancer", "Guardian", "Pugilist", "Grappler", "Stormcaller", "Valkyrie" })
+			Obj(name + "/Render/Collision", "Player", typeof(CircleCollider2D)).GetComponent<CircleCollider2D>().radius = 20f;
+		// The arrow the wall trap shoots (its animation ends in ArrowFromWallTrap.DestroyObject).
+		Prefab("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap.prefab", "dungeons", null, typeof(Animator));
+		Obj("ArrowFromWallTrap/Arrow", null, typeof(SpriteRenderer), typeof(ArrowFromWallTrap));
+	}
+
+	// The boot scene starts with the disclaimer shown; its text fades in until a key hides both.
+	static void BootLayout()
+	{
+		Obj("Loader/DisclaimerBackground", null, typeof(CanvasGroup));
+		Obj("Loader/DisclaimerText", null, typeof(CanvasGroup)).GetComponent<CanvasGroup>().alpha = 0f;
+		Obj("Loader/DisclaimerText/Text", null, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>().text = "Disclaimer";
+	}
+
+	// The guild management screens, one prefab each (the screens open each other through their prefab fields), with the
+	// parts their code takes for granted.
+	static void GuildScreens()
+	{
+		// A tooltip's owner is set by the code that shows it (ShowHideOnMouseOver).
+		LeftEmpty.Add("ShowHideOnMouseOverObjBase.MouseOverObject");
+		foreach (var screen in new[] { typeof(GuildManagementRoster), typeof(GuildManagementStorageScreen), typeof(GuildManagementCouncil),
+			typeof(GuildHistoryScreen), typeof(GuildManagementRosterDetails), typeof(GuildManagementRosterGear),
+			typeof(GuildManagementAbilityScreen), typeof(GuildMentorSelectorScreen), typeof(GuildMemberHistoryScreen) })
+		{
+			s_Screens[screen] = Template(screen.Name, screen);
+			Hints(screen.Name, screen);
+			if (typeof(BaseGuildManagementScreen).IsAssignableFrom(screen)) Hints(screen.Name + "/Tabs", typeof(TioTabs));
+		}
+		// The gear screen's four slots show what is worn (a click takes it off).
+		foreach (var slot in new[] { "CurHeadItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
+			Obj("GuildManagementRosterGear/" + slot, null, typeof(EquipScreenItemGraphic)).GetComponent<EquipScreenItemGraphic>().IsCurEquipment = true;
+		// The ability grid (sixteen icons) and the attribute column (eighteen rows), filled in order.
+		Obj("GuildManagementAbilityScreen/AbilityScrollRect", null, typeof(TioScrollRect));
+		for (int i = 0; i < 16; i++) Obj("GuildManagementAbilityScreen/AbilityScrollRect/Content/Ability" + i, null, typeof(AbilityIcon));
+		Obj("GuildManagementRosterDetails/AttributesScrollRect", null, typeof(TioScrollRect));
+		for (int i = 0; i < 18; i++) Obj("GuildManagementRosterDetails/AttributesScrollRect/Content/Attribute" + i, null, typeof(AttributeListItem));
+		// The council's seats and its pickers: the map to send the emissary to (one element per city) and a character's info.
+		foreach (var seat in new[] { "Battlemaster", "Emissary", "Spymaster" }) Obj("GuildManagementCouncil/" + seat, null, typeof(GuildCouncilUiComponent));
+		var council = Obj("GuildManagementCouncil").GetComponent<GuildManagementCouncil>();
+		council.MapPickerPrefab = Template("MapPicker", typeof(MapPicker));
+		foreach (var city in Cities) Obj("MapPicker/Map/" + city, null, typeof(MapPickerElement)).GetComponent<MapPickerElement>().ElementName = city;
+		council.CharacterInfoPrefab = Template("CharacterInfoPop", typeof(CharacterInfoPop));
+		Set(Obj("GuildHistoryScreen").GetComponent<GuildHistoryScreen>(), "HistoryMemberScreenObject", Obj("GuildMemberHistoryScreen"));
+		Set(Obj("GuildMemberHistoryScreen").GetComponent<GuildMemberHistoryScreen>(), "HistoryScreenObject", Obj("GuildHistoryScreen"));
+	}
+
+	// The controller hints a script shows (its UiHintObject fields), each with its icon and text.
+	static void Hints(string path, Type script)
+	{
+		Obj(path, null, script);
+		for (var t = script; t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (f.FieldType == typeof(UiHintObject))
+				{
+					Obj(path + "/" + f.Name, null, typeof(UiHintObject), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.LayoutElement));
+					Obj(path + "/" + f.Name + "/Text", null, typeof(TMPro.TextMeshProUGUI));
+				}
+	}
+
+	// The stage props, on the spot where the party appears (the stage's SpawnLocation), each with the trigger the leader's
+	// collision circle enters: a loot container, an object to inspect, a door out, a shrine (gone where the quest has
+	// none), a wall trap. The shrine and the trap stand only on the stages the tutorial's fight does not use, the demo's
+	// end (the leader in range) only on the hallway.
+	static void StageProps(string stage)
+	{
+		string scene = stage + "/Layout/Scene/";
+		foreach (var prop in new[] { "LootableObject", "InspectableObject" })
+			Obj(scene + prop, null, typeof(BoxCollider2D), typeof(Loader).Assembly.GetType(prop));
+		// No door: nothing in the data puts a lock on a tile (a door needs the tile's DoorLocks).
+		LeftEmpty.Add("Teleporter.Door");
+		Obj(scene + "Teleporter", null, typeof(BoxCollider2D), typeof(Teleporter));
+		if (stage != "sewer0_layout0_ThemeBasic")
+		{
+			Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
+			Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
+		}
+		if (stage == "LargeHallway") Obj(scene + "RangeOfLeaderCheck", null, typeof(RangeOfLeaderCheck));
+		foreach (var trigger in Obj(stage).GetComponentsInChildren<BoxCollider2D>()) if (trigger.name != "COMBAT_AREA") trigger.size = new Vector2(300, 300);
 	}
 }
