@@ -3,6 +3,7 @@
 // key <KeyCode> [<KeyCode> ...] | click or point <object path>[#n] or <shown text> | console <command line> | frames N | screen | quit
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -56,6 +57,14 @@ public static class Program
 				case "click":
 				case "point":
 					if (!GameHost.Click(rest, word == "click")) System.Console.WriteLine("no active object at " + rest);
+					Frames(1);
+					break;
+				case "type":
+					// type <object path> <text>: the text typed into the input field at that path.
+					int gap = rest.IndexOf(' ');
+					var field = UnityEngine.Object.FindObjectsOfType<TMPro.TMP_InputField>().FirstOrDefault(f => GameHost.PathOf(f.transform) == (gap < 0 ? rest : rest.Substring(0, gap)));
+					if (field == null) System.Console.WriteLine("no input field at " + rest);
+					else field.text = gap < 0 ? "" : rest.Substring(gap + 1);
 					Frames(1);
 					break;
 				case "console":
