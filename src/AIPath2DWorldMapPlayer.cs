@@ -16,7 +16,10 @@ public class AIPath2DWorldMapPlayer : MonoBehaviour
     /// </summary>
     public Transform target;
 
-    public float speed = 40f;
+    /// <summary>
+    /// Map units a second: the base speed that RealmSimManager.SetPlayerMovementSpeed scales, for every trip.
+    /// </summary>
+    public float speed = 1800f;
 
     public bool canMove;
 
