@@ -334,8 +334,10 @@ public class RealmJobTests
 		Assert.Equal(cities.Count - 1, stenholm.DistanceBetweenCities.Count);
 		foreach (CityDetails other in cities.Where(c => c != stenholm))
 		{
-			float road = Vector3.Distance(stenholm.stageObject.transform.position, other.stageObject.transform.position);
-			Assert.Equal(road, stenholm.DistanceBetweenCitiesDictionary[other.CityName].Distance, 1);
+			// Along the roads: no shorter than the straight line, no longer than the road grid between the two.
+			Vector3 a = stenholm.stageObject.transform.position, b = other.stageObject.transform.position;
+			float road = stenholm.DistanceBetweenCitiesDictionary[other.CityName].Distance;
+			Assert.InRange(road, Vector3.Distance(a, b) - 0.1f, Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + 20f);
 			Assert.Equal(road, other.DistanceBetweenCitiesDictionary["Stenholm"].Distance, 1);
 		}
 		Assert.Equal(stenholm.DistanceBetweenCities.Select(d => d.Distance).OrderBy(d => d), stenholm.DistanceBetweenCities.Select(d => d.Distance));
