@@ -12,6 +12,7 @@ public static partial class GameHost
 	static void WorldParts(string where)
 	{
 		if (where == "Prefabs") WorldView("Global/WorldView");
+		if (where == "Dungeon") DungeonAmbience();
 	}
 
 	// The map view as the Global prefab holds it: the code switches it on on the map (WorldMapCanvasUi) and off in the
@@ -71,6 +72,47 @@ public static partial class GameHost
 			Set(realm, toggle, Obj(debug + "/" + toggle, null, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>());
 		foreach (var part in new[] { "/BattleLines", "/FactionLines" }) Obj(debug + part, null, typeof(UnityEngine.UI.Toggle));
 		foreach (var part in new[] { "/AdvanceDay", "/ResetYear", "/ClearLog", "/PrintCityDetails" }) Obj(debug + part, null, typeof(UnityEngine.UI.Button));
+		Weather(view + "/Weather");
+		// The sea's surface, its ripples scrolling.
+		Obj(view + "/Map/Water", null, typeof(SpriteRenderer), typeof(WaterEffectAnim)).GetComponent<SpriteRenderer>().material = new Material((Shader)null);
+	}
+
+	// The map's weather: clouds (with their shadows) drifting from spawn points along the top of the map, flocks of birds and
+	// a bank of fog, each with blank art.
+	static void Weather(string path)
+	{
+		var weather = Obj(path, null, typeof(WorldMapWeather)).GetComponent<WorldMapWeather>();
+		weather.CloudSpawnParent = Obj(path + "/CloudSpawns").transform;
+		foreach (float x in new[] { 1000f, 2500f, 4000f, 5500f }) Obj(path + "/CloudSpawns/Spawn" + x).transform.position = new Vector3(x, 700, 0);
+		weather.CloudContainer = Obj(path + "/Clouds").transform;
+		weather.Clouds = new[] { BlankSprite() };
+		weather.CloudShadowss = new[] { BlankSprite() };
+		weather.Fogs = new[] { BlankSprite() };
+		var cloud = Template("Cloud", typeof(SpriteRenderer), typeof(WorldMapCloud));
+		Set(cloud.GetComponent<WorldMapCloud>(), "Cloud", new[] { cloud.GetComponent<SpriteRenderer>() });
+		Set(cloud.GetComponent<WorldMapCloud>(), "Shadow", new[] { Obj("Cloud/Shadow", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>() });
+		weather.CloudPrefabs = new[] { cloud };
+		weather.BirdPrefabs = new[] { Template("Bird", typeof(Animator)) };
+		Obj("Bird/Sprite", null, typeof(SpriteRenderer));
+		var fog = Obj(path + "/Fog", null, typeof(WorldMapFog)).GetComponent<WorldMapFog>();
+		fog.RandomizeImages = true;
+		var banks = Obj(path + "/Fog/Bank", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		banks.material = new Material((Shader)null);
+		Set(fog, "Fog", new[] { banks });
+	}
+
+	static Sprite BlankSprite()
+	{
+		return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+	}
+
+	// The dungeon's ambience: a parallax backdrop, the reflecting water and the light props that the ambient light dims.
+	static void DungeonAmbience()
+	{
+		Obj("Backdrop", null, typeof(SpriteRenderer), typeof(ParallaxObject));
+		Obj("Reflection/WaterQuad", null, typeof(MeshRenderer), typeof(WaterQuad1));
+		Obj("Lighting/Props/Torch", null, typeof(SpriteRenderer), typeof(LightProp));
+		Obj("Lighting/Props/Glow", null, typeof(SpriteRenderer), typeof(LightPropUpdate));
 	}
 
 	// The grid starts a block in from the origin, which the realm's day count reads as "no position yet".

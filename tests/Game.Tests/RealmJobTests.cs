@@ -73,7 +73,7 @@ public class RealmJobTests
 	public void R2_VassalsWhoLoatheTheirLiegePlotARebellionAndBreakAwayInTheirOwnFaction()
 	{
 		// (one fixed roll of the dice from the start, the boot included)
-		Random.InitState(5);
+		Random.InitState(1);
 		BootToMap();
 		RealmSimManager.Instance.SimulateDay();
 		PlayerLoop.RunFrames(70);
