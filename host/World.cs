@@ -1,7 +1,5 @@
 // The world map's parts: the map view kept under Global (SystemsManager.WorldViewGameObject), which lasts across dungeons,
 // the map's travel graph (cities, the roads between neighbours, dungeon sites), its debug panel and its ambience.
-using System;
-using System.Linq;
 using UnityEngine;
 
 public static partial class GameHost
