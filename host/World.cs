@@ -68,7 +68,11 @@ public static partial class GameHost
 		realm.YearInfo = Obj(debug + "/YearInfo", null, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
 		foreach (var toggle in new[] { "CityNames", "CountyBorders", "CountyNames", "FarmsToggle" })
 			Set(realm, toggle, Obj(debug + "/" + toggle, null, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>());
-		foreach (var part in new[] { "/BattleLines", "/FactionLines" }) Obj(debug + part, null, typeof(UnityEngine.UI.Toggle));
+		foreach (var part in new[] { "BattleLines", "FactionLines" })
+		{
+			var toggle = Obj(debug + "/" + part, null, typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
+			toggle.onValueChanged.AddPersistentListener(realm.LogTextObject.GetComponent<WorldSimDebugInfo>(), "Toggle" + part + "ValueChanged", toggle);
+		}
 		foreach (var part in new[] { "/AdvanceDay", "/ResetYear", "/ClearLog", "/PrintCityDetails" }) Obj(debug + part, null, typeof(UnityEngine.UI.Button));
 		Weather(view + "/Weather");
 		// The sea's surface, its ripples scrolling.

@@ -19,21 +19,23 @@ namespace UnityEngine.Events
 		{
 			public Object target;
 			public string methodName;
+			public Object argument;
 		}
 
 		readonly List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		/// <summary>For the host, as the inspector's persistent listener: calls target's method (no argument, or the event's).</summary>
-		public void AddPersistentListener(Object target, string methodName)
+		/// <summary>For the host, as the inspector's persistent listener: calls target's method (no argument, the event's, or the
+		/// object argument set in the inspector).</summary>
+		public void AddPersistentListener(Object target, string methodName, Object argument = null)
 		{
-			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
 
 		// The persistent calls whose target still lives, before the listeners added from code, as Unity calls them.
 		protected void InvokePersistent(object arg)
 		{
 			foreach (var call in m_PersistentCalls.ToArray())
-				if (call.target) Messages.Call(call.target, call.methodName, arg);
+				if (call.target) Messages.Call(call.target, call.methodName, call.argument ?? arg);
 		}
 
 		// Removes the listeners added from code; persistent calls stay, as in Unity.
