@@ -11,13 +11,14 @@ public class EventManager : MonoBehaviour
 
     /// <summary>
     /// Lazily finds the manager in the scene. If none exists, it instantiates the Global prefab,
-    /// unless the game is shutting down; during shutdown this can return null.
+    /// unless the game is shutting down; during shutdown it keeps answering with the destroyed
+    /// manager, so handlers can still unsubscribe from it.
     /// </summary>
     public static EventManager Instance
     {
         get
         {
-            if (_instance == null)
+            if (_instance == null && (ReferenceEquals(_instance, null) || StateManager.Instance.CurrentGameState != GameState.ShuttingDown))
             {
                 _instance = FindObjectOfType(typeof(EventManager)) as EventManager;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
