@@ -256,11 +256,13 @@ public class PartyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Takes one of the item out of the packs; an emptied stack is removed.
+	/// Takes one of the item out of the packs (from the pack's own stack of it, when given another
+	/// copy such as the database's); an emptied stack is removed.
 	/// </summary>
 	public void RemoveItemFromInventory(Item item)
 	{
-		if (--item.itenCount <= 0)
+		item = mInventoryItems.Contains(item) ? item : mInventoryItems.Find(i => i.uniqueID == item.uniqueID);
+		if (item != null && --item.itenCount <= 0)
 		{
 			mInventoryItems.Remove(item);
 		}
@@ -342,10 +344,11 @@ public class PartyManager : MonoBehaviour
 
 	/// <summary>
 	/// Each member starts its dungeon stats afresh, counts the mission and grows closer to the
-	/// others.
+	/// others; the dungeon's objective tracker shows the quest.
 	/// </summary>
 	public void OnEnterDungeon()
 	{
+		GameObject.FindGameObjectWithTag("ObjectiveTracker").GetComponent<ObjectiveTrackerUi>().InitObjectiveTracker();
 		foreach (BaseClass member in mParty)
 		{
 			member.EnterDungeon();

@@ -2,10 +2,13 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Runs the resource nodes of the realm each simulated day. InitStage gathers the nodes the
-/// cities of the loaded world contest.
+/// cities of the loaded world contest; a city that contests none works the land around it, a node
+/// for each good it uses, yielding a little more a day than a large city uses.
 /// </summary>
 public class ResourceNodeManager
 {
+    private static readonly float[] HomeYields = { 1.25f, 1.1f, 0.6f, 0.3f };
+
     private List<ResourceNodeBase> mNodes = new List<ResourceNodeBase>();
 
     public void InitStage()
@@ -13,6 +16,10 @@ public class ResourceNodeManager
         mNodes.Clear();
         foreach (CityDetails city in RealmSimManager.Instance.GetCities())
         {
+            for (int i = city.ContestedResourceNodes.Count == 0 ? 0 : HomeYields.Length; i < HomeYields.Length; i++)
+            {
+                city.ContestedResourceNodes.Add(new ResourceNodeBase { Resource = ResourceId.FOOD + i, AmountPerDay = HomeYields[i], ControllingCity = city });
+            }
             for (int i = 0; i < city.ContestedResourceNodes.Count; i++)
             {
                 if (!mNodes.Contains(city.ContestedResourceNodes[i]))

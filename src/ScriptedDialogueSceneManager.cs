@@ -354,8 +354,9 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         ScriptedEventsRunPreviously.Add(eventObject.EventNameId);
         QuestAndDialogueLoader.Instance.PlayScriptedEvent(eventObject);
         IsEventRunning = true;
-        // Captured before switching to ScriptedEvent so that CloseScriptedUiPanel returns to it.
-        mPreviousState = StateManager.Instance.CurrentGameState;
+        // Captured before switching to ScriptedEvent so that CloseScriptedUiPanel returns to it; a
+        // dungeon's entry transition ends while the event runs, so it returns to the tile view.
+        mPreviousState = StateManager.Instance.CurrentGameState == GameState.InTransitionTonNewArea ? GameState.DungeonTileView : StateManager.Instance.CurrentGameState;
         StateManager.Instance.ChangeGameState(GameState.ScriptedEvent);
         yield return null;
     }

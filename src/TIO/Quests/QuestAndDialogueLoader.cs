@@ -315,7 +315,7 @@ namespace TIO.Quests
         [YarnCommand("RemoveItem")]
         public void RemoveItem(string uniqueName)
         {
-            Item item = GuildManager.Instance.GetItemFromGuildInventory(uniqueName);
+            Item item = GuildManager.Instance.ItemDataBase.getItemByName(uniqueName);
             if (item != null)
             {
                 GuildManager.Instance.RemoveItemFromGuildInventory(item);
