@@ -3069,6 +3069,11 @@ public class BaseClass
     /// </summary>
     public void ApplyInjuryToBodyPart(BodyPartLocationEnum part, bool force1TierIncrement)
     {
+        // Injuries turned off (console enableInjuries 0) leave the body as it is.
+        if (!ConsoleInitializer.InjuriesEnabled)
+        {
+            return;
+        }
         BodyPartInjuryTier previousInjury = mInjuries.ContainsKey(part) ? mInjuries[part] : null;
         mInjuries[part] = InjuriesManager.Instance.GetNewInjury(previousInjury, part, force1TierIncrement);
         mInjuryList.RemoveAll(inj => inj.Name == mInjuries[part].Name);

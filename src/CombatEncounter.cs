@@ -93,10 +93,15 @@ public class CombatEncounter : MonoBehaviour
 
     /// <summary>
     /// Starts the fight. playMusic switches to the encounter's music; ambushed lets the enemies
-    /// act first in the first round; useDeployment lets the player place the party first.
+    /// act first in the first round; useDeployment lets the player place the party first. With
+    /// combat turned off (console combatEnabled 0) no fight starts.
     /// </summary>
     public void ManuallyTriggerCombat(bool startOnLeft, bool playMusic, bool ambushed, bool useDeployment)
     {
+        if (!ConsoleInitializer.mIsCombatEnabled)
+        {
+            return;
+        }
         if (playMusic && mMusic != FModEvents.Count)
         {
             FModSounds.Instance.PlayMusic(mMusic);

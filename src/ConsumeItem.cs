@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// An inventory slot holding a consumable: clicking it asks the inventory's listeners to use the
-/// item, and ItemEffectsActivated spends one of the stack once its effects are applied.
+/// An inventory slot: clicking a consumable asks the inventory's listeners to use the item, and
+/// ItemEffectsActivated spends one of the stack once its effects are applied; clicking gear
+/// equips it from the packs, or unequips it from the character panel (EquipmentSystem).
 /// </summary>
 public class ConsumeItem : MonoBehaviour, IPointerClickHandler
 {
@@ -19,6 +20,14 @@ public class ConsumeItem : MonoBehaviour, IPointerClickHandler
 		if (item != null && item.IsConsumable)
 		{
 			Inventory.ConsumeItem(this);
+		}
+		else if (item != null && GetComponentInParent<EquipmentSystem>() != null)
+		{
+			Inventory.UnequipItem(item);
+		}
+		else if (item != null)
+		{
+			Inventory.EquipItem(item);
 		}
 	}
 

@@ -1,10 +1,14 @@
+using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Inside a city: the town square and its places (tavern, bounty board, merchant), one shown at a
 /// time. Entering the city fires its scripted-scene trigger (the tavern has no trigger countdown). The tavern lists the
-/// people of the city looking for work, the bounty board the city's notices.
+/// people of the city looking for work, each a button that offers them for hire, the bounty board the city's notices,
+/// the merchant a store slot for each item of the city's loadout (the one tagged with its culture, else "General").
 /// </summary>
 public class InTownHubScreen : MonoBehaviour
 {
@@ -62,6 +66,28 @@ public class InTownHubScreen : MonoBehaviour
             }
             TavernText.SetText(text);
         }
+        if (TavernPanel != null && City != null)
+        {
+            foreach (Transform entry in TavernPanel.transform)
+            {
+                Destroy(entry.gameObject);
+            }
+            foreach (BaseClass recruit in City.PotentialRecruits)
+            {
+                GameObject entry = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/TavernRecruit.prefab"), TavernPanel.transform);
+                entry.GetComponent<TextMeshProUGUI>().SetText(recruit.CharacterInfo.FirstLastName);
+                entry.GetComponent<Button>().onClick.AddListener(() => ShowRecruit(recruit));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Offers a recruit of the tavern for hire; hiring takes them out of the city's recruits.
+    /// </summary>
+    public void ShowRecruit(BaseClass recruit)
+    {
+        GameObject screen = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/RecruitPartyMemberScreen.prefab"), transform);
+        screen.GetComponent<RecruitPartyMemberScreen>().InitScreenForShow(recruit, false);
     }
 
     public void OnBountyButtonClicked()
@@ -81,6 +107,16 @@ public class InTownHubScreen : MonoBehaviour
     public void OnMerchantButtonClicked()
     {
         ShowPanel(MerchantPanel);
+        if (MerchantPanel != null && City != null && MerchantPanel.transform.childCount == 0)
+        {
+            IList<MerchantJsonObject> loadouts = DynamicDataManager.Instance.MerchantData;
+            MerchantJsonObject loadout = loadouts.FirstOrDefault(m => m.Tags.Contains(City.CultureName)) ?? loadouts.First(m => m.Tags.Contains("General"));
+            foreach (string itemId in loadout.Items)
+            {
+                GameObject slot = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/StoreSlot.prefab"), MerchantPanel.transform);
+                slot.GetComponent<ItemOnObject>().item = GuildManager.Instance.ItemDataBase.getItemByID(itemId);
+            }
+        }
     }
 
     public void OnLeaveCityPressed()

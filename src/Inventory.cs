@@ -37,6 +37,29 @@ public class Inventory : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Raised by a gear slot of the packs when it is clicked: the item is equipped if every
+	/// listener allows it.
+	/// </summary>
+	public static void EquipItem(Item item)
+	{
+		if (ItemEquip != null && (CanWeEquipItem == null || CanWeEquipItem(item)))
+		{
+			ItemEquip(item);
+		}
+	}
+
+	/// <summary>
+	/// Raised by a gear slot of the character panel when it is clicked.
+	/// </summary>
+	public static void UnequipItem(Item item)
+	{
+		if (UnEquipItem != null)
+		{
+			UnEquipItem(item);
+		}
+	}
+
+	/// <summary>
 	/// Shows the party's packs.
 	/// </summary>
 	public void openInventory()

@@ -4,7 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Offers one person to the guild: their portrait, name, class, age and asked salary. Hiring adds
 /// them to the roster at that salary; a person met in a scripted event (fromEvent) comes without
-/// a salary to haggle over and joins at what they ask.
+/// a salary to haggle over and joins at what they ask. One who has no salary yet asks the middle
+/// of the realm's salary tiers (recruitmentLogic). Hired from a town's tavern, they leave the
+/// city's recruits.
 /// </summary>
 public class RecruitPartyMemberScreen : MonoBehaviour
 {
@@ -24,10 +26,14 @@ public class RecruitPartyMemberScreen : MonoBehaviour
 
     public bool FromEvent { get; private set; }
 
+    public int Salary { get; private set; }
+
     public void InitScreenForShow(BaseClass character, bool fromEvent)
     {
         Character = character;
         FromEvent = fromEvent;
+        int[] tiers = DynamicDataManager.Instance.RecruitmentLogic.Salary;
+        Salary = character.CurrentSalary > 0 ? character.CurrentSalary : tiers[tiers.Length / 2];
         if (Portrait != null)
             Portrait.SetCharacter(character);
         if (NameText != null)
@@ -35,12 +41,18 @@ public class RecruitPartyMemberScreen : MonoBehaviour
         if (DetailsText != null)
             DetailsText.SetText(character.ClassNameDisplay + " - Age " + character.CharacterInfo.GetAge());
         if (SalaryText != null)
-            SalaryText.SetText(character.CurrentSalary + " " + Utility.CoinAbbrev);
+            SalaryText.SetText(Salary + " " + Utility.CoinAbbrev);
     }
 
     public void OnHirePressed()
     {
-        GuildManager.Instance.AddNewRecruit(Character, Character.CurrentSalary);
+        GuildManager.Instance.AddNewRecruit(Character, Salary);
+        InTownHubScreen town = GetComponentInParent<InTownHubScreen>();
+        if (town != null)
+        {
+            town.City.PotentialRecruits.Remove(Character);
+            town.OnTavernButtonClicked();
+        }
         Destroy(gameObject);
     }
 

@@ -165,13 +165,20 @@ namespace UnityEngine
 
 		// ---- destroying ----
 		internal static void ScheduleDestroy(Object obj, float t) { s_Destroys.Add((obj, Time.time + t)); }
+		// As in Unity, what is destroyed in a frame is gone after it: a Destroy issued during this pass (an OnDestroy's) is
+		// done in the same pass.
 		static void RunDestroys()
 		{
-			foreach (var d in s_Destroys.ToArray())
+			for (bool any = true; any; )
 			{
-				if (d.at > Time.time + 1e-6f) continue;
-				s_Destroys.Remove(d);
-				if (d.obj) d.obj.DestroyNow();
+				any = false;
+				foreach (var d in s_Destroys.ToArray())
+				{
+					if (d.at > Time.time + 1e-6f) continue;
+					s_Destroys.Remove(d);
+					any = true;
+					if (d.obj) d.obj.DestroyNow();
+				}
 			}
 		}
 
