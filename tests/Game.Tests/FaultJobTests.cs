@@ -266,4 +266,32 @@ tags: ScriptedEvent
 		}
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void F10_NpcEventFightsItsEnemyBesideANpcThatStaysOutOfTheFight()
+	{
+		Boot(@"title: FJ.Ambush
+tags: ScriptedEvent
+---
+<<set $EventTrigger to ""NONE"">>
+<<ShowParty Global(Clone)>>
+Chains rattle in the dark.
+-> Hold your torches high
+    <<AddNpc Global(Clone) Skeleton false>>
+    <<AddNpc Global(Clone) Skeleton true>>
+    A skeleton lurches out beside its chained twin.
+    -> Draw your weapons
+===
+", true);
+		PlayerLoop.RunFrames(120);
+		NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, "FJ.Ambush");
+		Assert.True(Shows("Hold your torches high"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(Shows("Draw your weapons"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
+		PlayerLoop.RunFrames(30);
+		Assert.Single(Object.FindObjectOfType<CombatEncounter>().mEnemies);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
