@@ -8,6 +8,9 @@ public static partial class GameHost
 
 	static void TownParts(string where)
 	{
+		// A start plays with the mouse until a controller button is pressed (the static lives on between boots here).
+		if (where == "BootFlow")
+			TioInputManager.UsingController = false;
 		if (where == "Prefabs")
 		{
 			s_ItemSlot = Template("ItemSlot", typeof(ItemOnObject), typeof(ConsumeItem), typeof(CanvasGroup));

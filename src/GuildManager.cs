@@ -486,7 +486,10 @@ public class GuildManager : MonoBehaviour
         else
         {
             Debug.Log("-Removing " + item.DisplayName + " from GUILD inventory");
-            if (--item.itenCount <= 0)
+            // A copy from the item database (Yarn RemoveItem, a quest's item) takes from the
+            // guild's own stack of it.
+            item = mGuildInventoryItems.Contains(item) ? item : GetItemFromGuildInventory(item.uniqueID);
+            if (item != null && --item.itenCount <= 0)
             {
                 mGuildInventoryItems.Remove(item);
             }

@@ -11,17 +11,26 @@ public class ReticleCursorInputModule : BaseInputModule
 {
     private PointerEventData mPointerData;
     private Vector3 mLastMousePosition;
+    private bool mReticleShown;
 
     public override void Process()
     {
+        bool controllerPressed = false;
         for (KeyCode key = KeyCode.JoystickButton0; key <= KeyCode.JoystickButton19; key++)
         {
-            TioInputManager.UsingController |= Input.GetKeyDown(key);
+            controllerPressed |= Input.GetKeyDown(key);
         }
-        if (Input.mousePosition != mLastMousePosition || Input.GetMouseButtonDown(0))
+        bool mouseUsed = Input.mousePosition != mLastMousePosition || Input.GetMouseButtonDown(0);
+        mLastMousePosition = Input.mousePosition;
+        if (controllerPressed != TioInputManager.UsingController && (controllerPressed || mouseUsed))
         {
-            TioInputManager.UsingController = false;
-            mLastMousePosition = Input.mousePosition;
+            TioInputManager.UsingController = controllerPressed;
+        }
+        // The scene's reticle is shown in controller play and hidden with the mouse.
+        if (mReticleShown != TioInputManager.UsingController)
+        {
+            mReticleShown = TioInputManager.UsingController;
+            TioInputManager.Instance.InitControllerCursor();
         }
 
         if (!TioInputManager.UsingController)
