@@ -2386,7 +2386,11 @@ public class BaseClass
                         _willKillPreKnockdown = true;
                     }
                     SetAnimBool("IsKnockedDown", IsGoodGuy && hpAfterAttack <= 0);
-                    ApplyRandomInjuryToBodyPart(false);
+                    // Combat injuries can be turned off (console enableInjuries 0).
+                    if (ConsoleInitializer.InjuriesEnabled)
+                    {
+                        ApplyRandomInjuryToBodyPart(false);
+                    }
                     if (IsGoodGuy)
                     {
                         //This character got knocked out
@@ -2433,7 +2437,7 @@ public class BaseClass
                 // For heroes who are not bandaged, a hit taking at least the configured fraction
                 // of max HP rolls once for an injury. It then rolls again to choose between a
                 // laceration and an ordinary injury.
-                if (!IsBandaged && hatePercent >= InjuriesManager.Instance.CritChanceToCauseInjury)
+                if (ConsoleInitializer.InjuriesEnabled && !IsBandaged && hatePercent >= InjuriesManager.Instance.CritChanceToCauseInjury)
                 {
                     if (UnityEngine.Random.Range(0f, 1f) <= InjuriesManager.Instance.ChanceToGetInjuryFromStrongHit)
                     {
@@ -3069,11 +3073,6 @@ public class BaseClass
     /// </summary>
     public void ApplyInjuryToBodyPart(BodyPartLocationEnum part, bool force1TierIncrement)
     {
-        // Injuries turned off (console enableInjuries 0) leave the body as it is.
-        if (!ConsoleInitializer.InjuriesEnabled)
-        {
-            return;
-        }
         BodyPartInjuryTier previousInjury = mInjuries.ContainsKey(part) ? mInjuries[part] : null;
         mInjuries[part] = InjuriesManager.Instance.GetNewInjury(previousInjury, part, force1TierIncrement);
         mInjuryList.RemoveAll(inj => inj.Name == mInjuries[part].Name);

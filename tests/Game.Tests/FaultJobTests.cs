@@ -75,6 +75,17 @@ public class FaultJobTests
 	}
 
 	[Fact]
+	public void F11_RestartDemoFromTheWorldMapUnsubscribesWithoutExceptions()
+	{
+		Boot("", false);
+		// What the demo's end screen (DemoSplash.OnRestart) and the exit menu's choice call.
+		Loader.Instance.RelaunchDemo();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<RestartFlow>() != null, 600));
+		Assert.Null(Object.FindObjectOfType<WorldMap>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void F2_DungeonLoadEventRemovesThePackPotionByNameAndTheInventoryKeyWorksAfterIt()
 	{
 		Boot(@"title: FJ.Toll
