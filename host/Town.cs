@@ -8,9 +8,13 @@ public static partial class GameHost
 
 	static void TownParts(string where)
 	{
-		// A start plays with the mouse until a controller button is pressed (the static lives on between boots here).
+		// A start plays with the mouse until a controller button is pressed, with combat and injuries on (these statics
+		// live on between boots here).
 		if (where == "BootFlow")
+		{
 			TioInputManager.UsingController = false;
+			ConsoleInitializer.mIsCombatEnabled = ConsoleInitializer.InjuriesEnabled = true;
+		}
 		if (where == "Prefabs")
 		{
 			s_ItemSlot = Template("ItemSlot", typeof(ItemOnObject), typeof(ConsumeItem), typeof(CanvasGroup));

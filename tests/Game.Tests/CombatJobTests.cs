@@ -12,7 +12,7 @@ using Xunit;
 public class CombatJobTests
 {
 	/// <summary>A new game booted to the first floor, then Yarn's &lt;&lt;StartCombat&gt;&gt; on the spot.</summary>
-	static CombatEngineTIO StartFight(bool deployment)
+	internal static CombatEngineTIO StartFight(bool deployment)
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);

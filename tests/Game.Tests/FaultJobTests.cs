@@ -2,7 +2,6 @@ using System.Linq;
 using TIO.Quests;
 using UnityEngine;
 using Xunit;
-using Yarn.Unity;
 
 /// <summary>
 /// The jobs of issue 19 that broke in the classes written since the first commit, each through the entry point the game
@@ -10,39 +9,6 @@ using Yarn.Unity;
 /// </summary>
 public class FaultJobTests
 {
-	// A new game (Enter) into the tutorial quest's first dungeon floor, the console allowed, the test's Yarn beside the data
-	// files; or the prologue skip to the world map with its guild.
-	static void Boot(string yarn, bool newGame)
-	{
-		Loader.Bundles.Clear();
-		StateManager.Instance.InitializeState();
-		Loader loader = GameHost.Boot(true);
-		Assert.True(PlayerLoop.RunUntil(() => Loader.Bundles.ContainsKey(BundleEnum.Global), 1000));
-		DialogueRunner runner = loader.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global).GetComponent<DialogueRunner>();
-		runner.sourceText = runner.sourceText.Concat(new[] { new TextAsset(yarn) { name = "FaultJobTests" } }).ToArray();
-		PlayerLoop.RunFrames(200);
-		if (newGame)
-		{
-			Input.PressKey(KeyCode.Return);
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		}
-		else
-		{
-			loader.SkipPrologueButton();
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GuildManager>() != null && GuildManager.Instance.GetRoster().Count == 5, 3000));
-		}
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-			if (f != null) return (T)f.GetValue(owner);
-		}
-		throw new System.MissingFieldException(name);
-	}
-
 	// Clicks this object (the n-th of those at its path).
 	static void ClickObject(GameObject go)
 	{
@@ -51,15 +17,10 @@ public class FaultJobTests
 		Assert.True(GameHost.Click(path + "#" + n));
 	}
 
-	static bool Shows(string text)
-	{
-		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
-	}
-
 	[Fact]
 	public void F1_RestartDemoFromTheDungeonUnsubscribesWithoutExceptionsAndStartsAFreshGame()
 	{
-		Boot("", true);
+		QuestJobTests.Boot("", true);
 		PlayerLoop.RunFrames(120);
 		Input.PressKey(KeyCode.Escape);
 		PlayerLoop.RunFrames(30);
@@ -77,7 +38,7 @@ public class FaultJobTests
 	[Fact]
 	public void F11_RestartDemoFromTheWorldMapUnsubscribesWithoutExceptions()
 	{
-		Boot("", false);
+		QuestJobTests.Boot("", false);
 		// What the demo's end screen (DemoSplash.OnRestart) and the exit menu's choice call.
 		Loader.Instance.RelaunchDemo();
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<RestartFlow>() != null, 600));
@@ -88,7 +49,7 @@ public class FaultJobTests
 	[Fact]
 	public void F2_DungeonLoadEventRemovesThePackPotionByNameAndTheInventoryKeyWorksAfterIt()
 	{
-		Boot(@"title: FJ.Toll
+		QuestJobTests.Boot(@"title: FJ.Toll
 tags: ScriptedEvent
 ---
 <<set $EventTrigger to ""ON_DUNGEON_LOAD"">>
@@ -97,7 +58,7 @@ A toll-keeper takes a potion for passage.
 -> Pay
 ===
 ", true);
-		Assert.True(Shows("Pay"));
+		Assert.True(QuestJobTests.Shows("Pay"));
 		Input.PressKey(KeyCode.Alpha1);
 		Assert.True(PlayerLoop.RunUntil(() => !ScriptedDialogueSceneManager.Instance.IsEventRunning, 600));
 		Assert.Empty(PartyManager.Instance.InventoryItems);
@@ -105,14 +66,14 @@ A toll-keeper takes a potion for passage.
 		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
 		Input.PressKey(KeyCode.I);
 		PlayerLoop.RunFrames(2);
-		Assert.True(Field<GameObject>(Object.FindObjectOfType<PlayerInventory>(), "useItemUi").activeSelf);
+		Assert.True(WorldJobTests.Field<GameObject>(Object.FindObjectOfType<PlayerInventory>(), "useItemUi").activeSelf);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void F3_OptionalObjectiveFromYarnIsShownAndStruckThroughWithoutTheConsole()
 	{
-		Boot(@"title: FJ.Lantern
+		QuestJobTests.Boot(@"title: FJ.Lantern
 tags: ScriptedEvent
 ---
 <<set $EventTrigger to ""NONE"">>
@@ -126,50 +87,41 @@ tags: ScriptedEvent
 ===
 ", true);
 		PlayerLoop.RunFrames(120);
-		DialogueRunner runner = Object.FindObjectOfType<DialogueRunner>();
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("FJ.Lantern");
-		Assert.True(Shows("Optional : Recover the lost lantern"));
-		Assert.True(PlayerLoop.RunUntil(() => !runner.isDialogueRunning, 600));
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("FJ.LanternFound");
-		Assert.True(Shows("<s>Optional : Recover the lost lantern</s>"));
+		QuestJobTests.PlayEvent("FJ.Lantern");
+		Assert.True(QuestJobTests.Shows("Optional : Recover the lost lantern"));
+		QuestJobTests.PlayEvent("FJ.LanternFound");
+		Assert.True(QuestJobTests.Shows("<s>Optional : Recover the lost lantern</s>"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void F4_ControllerButtonsAnswerAPopupAndTheMouseTakesOverAgain()
 	{
-		Boot("", true);
+		QuestJobTests.Boot("", true);
 		PlayerLoop.RunFrames(120);
 		Input.PressKey(KeyCode.Escape);
 		PlayerLoop.RunFrames(30);
-		try
-		{
-			Input.PressKey(KeyCode.JoystickButton2);
-			PlayerLoop.RunFrames(2);
-			Assert.True(TioInputManager.UsingController);
-			// Up twice from the bottom choice ("Quit To Desktop") to "Change Resolution", then the confirm button.
-			Input.PressKey(KeyCode.UpArrow);
-			PlayerLoop.RunFrames(2);
-			Input.PressKey(KeyCode.UpArrow);
-			PlayerLoop.RunFrames(2);
-			Input.PressKey(KeyCode.JoystickButton0);
-			Assert.True(Shows("Full Screen"));
+		Input.PressKey(KeyCode.JoystickButton2);
+		PlayerLoop.RunFrames(2);
+		Assert.True(TioInputManager.UsingController);
+		// Up twice from the bottom choice ("Quit To Desktop") to "Change Resolution", then the confirm button.
+		Input.PressKey(KeyCode.UpArrow);
+		PlayerLoop.RunFrames(2);
+		Input.PressKey(KeyCode.UpArrow);
+		PlayerLoop.RunFrames(2);
+		Input.PressKey(KeyCode.JoystickButton0);
+		Assert.True(QuestJobTests.Shows("Full Screen"));
 
-			Assert.True(GameHost.Click("Canvas/WorldInfo/Info"));
-			PlayerLoop.RunFrames(2);
-			Assert.False(TioInputManager.UsingController);
-		}
-		finally
-		{
-			TioInputManager.UsingController = false;
-		}
+		Assert.True(GameHost.Click("Canvas/WorldInfo/Info"));
+		PlayerLoop.RunFrames(2);
+		Assert.False(TioInputManager.UsingController);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void F5_CitiesWorkTheirLandSoTheRealmsStoresGrowOverAMonth()
 	{
-		Boot("", false);
+		QuestJobTests.Boot("", false);
 		var cities = RealmSimManager.Instance.GetCities();
 		System.Func<ResourceId, float> realm = id => cities.Sum(c => c.GetResource(id).ResourceCur);
 		var before = new[] { ResourceId.FOOD, ResourceId.WOOD, ResourceId.STONE, ResourceId.IRON }.ToDictionary(id => id, realm);
@@ -180,7 +132,7 @@ tags: ScriptedEvent
 	[Fact]
 	public void F6_TownStoreSellsTheCitysLoadoutAndTheTavernHiresARecruitAtTheirSalary()
 	{
-		Boot("", false);
+		QuestJobTests.Boot("", false);
 		CityDetails city = RealmSimManager.Instance.CitiesDictionary["Haestenhold"];
 		Assert.True(PlayerLoop.RunUntil(() => city.PotentialRecruits.Count > 0, 600));
 		WorldMapCanvasUi canvas = Object.FindObjectOfType<WorldMapCanvasUi>();
@@ -190,7 +142,7 @@ tags: ScriptedEvent
 
 		town.OnMerchantButtonClicked();
 		PlayerLoop.RunFrame();
-		PurchaseItem[] slots = Field<GameObject>(town, "MerchantPanel").GetComponentsInChildren<PurchaseItem>();
+		PurchaseItem[] slots = WorldJobTests.Field<GameObject>(town, "MerchantPanel").GetComponentsInChildren<PurchaseItem>();
 		Assert.Equal(new[] { "tioPitchFork", "tioSpear", "tioWornBoiledLeather", "tioHealthPotion", "tioBandage" }, slots.Select(s => s.item.uniqueID));
 		int gold = GuildManager.Instance.Gold;
 		ClickObject(slots[3].gameObject);
@@ -201,7 +153,7 @@ tags: ScriptedEvent
 		BaseClass recruit = city.PotentialRecruits[0];
 		Assert.True(GameHost.Click(recruit.CharacterInfo.FirstLastName));
 		RecruitPartyMemberScreen offer = Object.FindObjectOfType<RecruitPartyMemberScreen>();
-		Assert.Equal("20 " + Utility.CoinAbbrev, Field<TMPro.TextMeshProUGUI>(offer, "SalaryText").text);
+		Assert.Equal("20 " + Utility.CoinAbbrev, WorldJobTests.Field<TMPro.TextMeshProUGUI>(offer, "SalaryText").text);
 		offer.OnHirePressed();
 		PlayerLoop.RunFrame();
 		Assert.Contains(recruit, GuildManager.Instance.GetRoster());
@@ -213,7 +165,7 @@ tags: ScriptedEvent
 	[Fact]
 	public void F7_ClickingArmourInThePackEquipsItOnTheActiveMember()
 	{
-		Boot("", true);
+		QuestJobTests.Boot("", true);
 		PlayerLoop.RunFrames(120);
 		GuildManager.Instance.AddItemToGuildInventory(GuildManager.Instance.ItemDataBase.getItemByID("tioWornBoiledLeather"));
 		Inventory pack = Object.FindObjectOfType<PlayerInventory>().inventory.GetComponent<Inventory>();
@@ -230,58 +182,38 @@ tags: ScriptedEvent
 	[Fact]
 	public void F8_CombatDisabledLetsThePartyOntoTheBattleTileWithoutAFight()
 	{
-		Boot("", true);
+		QuestJobTests.Boot("", true);
 		PlayerLoop.RunFrames(120);
 		GameHost.Console("combatEnabled 0");
-		try
+		DungeonMapManager map = TioDungeons.Instance.MapManager;
+		foreach (int x in new[] { 2, 3 })
 		{
-			DungeonMapManager map = TioDungeons.Instance.MapManager;
-			foreach (int x in new[] { 2, 3 })
-			{
-				TioDungeons.Instance.SetHighlightedTile(map.GetMapTile(TioDungeons.Instance.GetTile(x, 1)));
-				Input.PressKey(KeyCode.Return);
-				PlayerLoop.RunFrames(400);
-			}
-			Assert.Equal(3, map.CurrentTile.TileObject.x);
-			Assert.NotEmpty(map.CurrentTile.TileObject.battleEncounter.enemyIds);
-			Assert.False(CombatEngineTIO.Instance.IsCombatActive);
+			ClickObject(map.GetMapTile(TioDungeons.Instance.GetTile(x, 1)).gameObject);
+			PlayerLoop.RunFrames(400);
 		}
-		finally
-		{
-			ConsoleInitializer.mIsCombatEnabled = true;
-		}
+		Assert.Equal(3, map.CurrentTile.TileObject.x);
+		Assert.NotEmpty(map.CurrentTile.TileObject.battleEncounter.enemyIds);
+		Assert.False(CombatEngineTIO.Instance.IsCombatActive);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void F9_InjuriesDisabledLeaveAKnockedDownHeroUninjured()
 	{
-		Boot("", true);
-		PlayerLoop.RunFrames(60);
-		Random.InitState(1);
-		QuestAndDialogueLoader.Instance.StartCombat("WeAmbushed");
-		QuestAndDialogueLoader.Instance.SkipDeployment();
-		Assert.True(PlayerLoop.RunUntil(() => CombatEngineTIO.Instance.IsCombatActive && CombatEngineTIO.Instance.CurrentCombatState == CombatState.CHOOSE_ACTION, 600));
+		CombatEngineTIO engine = CombatJobTests.StartFight(false);
 		GameHost.Console("enableInjuries 0");
-		try
-		{
-			BaseClass guardian = PartyManager.Instance.GetCurrentAliveParty().First(c => c.ClassName == "Guardian");
-			BaseEnemy skeleton = CombatEngineTIO.Instance.GetEnemies()[0];
-			guardian.TakeDamage(skeleton.GetSkills()[0], DamageType.SLASHING, 5000f, skeleton, false);
-			Assert.True(guardian.IsKnockedDown);
-			Assert.Empty(guardian.GetInjuries(false));
-		}
-		finally
-		{
-			ConsoleInitializer.InjuriesEnabled = true;
-		}
+		BaseClass guardian = PartyManager.Instance.GetCurrentAliveParty().First(c => c.ClassName == "Guardian");
+		BaseEnemy skeleton = engine.GetEnemies()[0];
+		guardian.TakeDamage(skeleton.GetSkills()[0], DamageType.SLASHING, 5000f, skeleton, false);
+		Assert.True(guardian.IsKnockedDown);
+		Assert.Empty(guardian.GetInjuries(false));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
 	public void F10_NpcEventFightsItsEnemyBesideANpcThatStaysOutOfTheFight()
 	{
-		Boot(@"title: FJ.Ambush
+		QuestJobTests.Boot(@"title: FJ.Ambush
 tags: ScriptedEvent
 ---
 <<set $EventTrigger to ""NONE"">>
@@ -296,9 +228,9 @@ Chains rattle in the dark.
 ", true);
 		PlayerLoop.RunFrames(120);
 		NpcEventManager.Instance.StartNpcEvent(QuestEngine.Instance.CurrentlyActiveQuest, "FJ.Ambush");
-		Assert.True(Shows("Hold your torches high"));
+		Assert.True(QuestJobTests.Shows("Hold your torches high"));
 		Input.PressKey(KeyCode.Alpha1);
-		Assert.True(Shows("Draw your weapons"));
+		Assert.True(QuestJobTests.Shows("Draw your weapons"));
 		Input.PressKey(KeyCode.Alpha1);
 		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
 		PlayerLoop.RunFrames(30);

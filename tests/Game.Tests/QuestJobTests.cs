@@ -42,7 +42,7 @@ The bandits have burned the mill.
 	// Boots as the host does, the test's Yarn text assigned to the DialogueRunner beside the data files, then either a new
 	// game (Enter; the console allowed) into the tutorial quest's first dungeon floor, or the prologue skip to the world map
 	// with its guild (the demo build hides that button; its handler is called).
-	static void Boot(string yarn, bool newGame)
+	internal static void Boot(string yarn, bool newGame)
 	{
 		Loader.Bundles.Clear();
 		StateManager.Instance.InitializeState();
@@ -90,14 +90,14 @@ The bandits have burned the mill.
 	}
 
 	// Runs frames until a text on the screen holds the given text.
-	static bool Shows(string text)
+	internal static bool Shows(string text)
 	{
 		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
 	}
 
 	// Shows a scripted event by name, as quests and the world do, and runs frames until its dialogue has ended (for events
 	// that end without a choice).
-	static void PlayEvent(string name)
+	internal static void PlayEvent(string name)
 	{
 		DialogueRunner runner = Object.FindObjectOfType<DialogueRunner>();
 		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent(name);
