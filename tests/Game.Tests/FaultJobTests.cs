@@ -1,5 +1,4 @@
 using System.Linq;
-using TIO.Quests;
 using UnityEngine;
 using Xunit;
 
