@@ -2386,7 +2386,11 @@ public class BaseClass
                         _willKillPreKnockdown = true;
                     }
                     SetAnimBool("IsKnockedDown", IsGoodGuy && hpAfterAttack <= 0);
-                    ApplyRandomInjuryToBodyPart(false);
+                    // Combat injuries can be turned off (console enableInjuries 0).
+                    if (ConsoleInitializer.InjuriesEnabled)
+                    {
+                        ApplyRandomInjuryToBodyPart(false);
+                    }
                     if (IsGoodGuy)
                     {
                         //This character got knocked out
@@ -2433,7 +2437,7 @@ public class BaseClass
                 // For heroes who are not bandaged, a hit taking at least the configured fraction
                 // of max HP rolls once for an injury. It then rolls again to choose between a
                 // laceration and an ordinary injury.
-                if (!IsBandaged && hatePercent >= InjuriesManager.Instance.CritChanceToCauseInjury)
+                if (ConsoleInitializer.InjuriesEnabled && !IsBandaged && hatePercent >= InjuriesManager.Instance.CritChanceToCauseInjury)
                 {
                     if (UnityEngine.Random.Range(0f, 1f) <= InjuriesManager.Instance.ChanceToGetInjuryFromStrongHit)
                     {

@@ -12,7 +12,7 @@ using Xunit;
 public class CombatJobTests
 {
 	/// <summary>A new game booted to the first floor, then Yarn's &lt;&lt;StartCombat&gt;&gt; on the spot.</summary>
-	static CombatEngineTIO StartFight(bool deployment)
+	internal static CombatEngineTIO StartFight(bool deployment)
 	{
 		WiringJobTests.NewGame();
 		// The quest's enemy group is drawn at random: a fixed seed draws the same fight each time.
