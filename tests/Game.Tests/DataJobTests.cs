@@ -5,11 +5,13 @@ using Xunit;
 /// <summary>
 /// The shipped data gives each job its input, reached by play from the start: the tutorial floor, back to the world map,
 /// the messenger's contract for the sunken vault, and the vault's floor: (1,1) entrance, (2,1) dialogue, (2,2) secret,
-/// (3,1) trap, (4,1) prisoner, (4,2) loot, (5,1) shrine, (6,1) boss, (7,1) stairs down.
+/// (3,1) trap, (4,1) loot, (4,2) prisoner, (5,1) shrine, (6,1) boss, (7,1) stairs down.
 /// </summary>
 public class DataJobTests
 {
-	static void NewGame()
+	// A new game to the tutorial floor, where the loose brick's note is found; the floor is then left as its exit and
+	// summary lead (the console ends it), back to the world map, where the messenger's contract is shown after the zoom.
+	static void ToTheMessenger()
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -19,19 +21,25 @@ public class DataJobTests
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
 		PlayerLoop.RunFrames(120);
-	}
-
-	// The tutorial floor is left as its exit and summary lead (the console ends it), and the world map loads again.
-	static void BackToTheWorldMap()
-	{
-		NewGame();
+		Walk(2, 1);
+		Walk(2, 2);
+		Choose(KeyCode.Alpha1);
 		GameHost.Console("DungeonComplete");
 		Object.FindObjectOfType<ExitDungeonUi>().OnExitClicked();
 		PlayerLoop.RunFrames(10);
 		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
 		summary.OnContinueButton();
 		summary.OnContinueButton();
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 600));
+		Assert.True(Shows("Mark it on the map"));
+	}
+
+	// The messenger's first choice takes the party straight into the vault.
+	static void IntoTheVault()
+	{
+		ToTheMessenger();
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance != null && Object.FindObjectsOfType<TioDungeonTile>().Length == 9, 3000));
+		PlayerLoop.RunFrames(200);
 	}
 
 	static bool Shows(string text)
@@ -39,52 +47,92 @@ public class DataJobTests
 		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
 	}
 
-	[Fact]
-	public void MessengerOffersTheVaultWhoseFloorHoldsEveryEventKind()
+	// The pointer clicks a map tile, then the frames for the party to walk there and the tile's event to open.
+	static void Walk(int x, int y)
 	{
-		BackToTheWorldMap();
-		Assert.True(Shows("Set out at once"));
-		Input.PressKey(KeyCode.Alpha1);
-		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance != null && Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(200);
-		foreach (var l in GameHost.ScreenTexts().Concat(GameHost.Status())) System.Console.WriteLine("SCREEN " + l);
-		foreach (var e in PlayerLoop.Exceptions) System.Console.WriteLine("EXC " + e);
-		Assert.Equal("Quest.SunkenVault", QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName);
-		foreach (var c in PartyManager.Instance.GetCurrentParty()) System.Console.WriteLine("TRAITS " + string.Join(",", CharacterTraitNames(c)));
-		foreach (var xy in new[] { (2, 1), (3, 1), (4, 1), (4, 2), (4, 1), (5, 1), (6, 1), (7, 1) })
-		{
-			ClickTile(xy.Item1, xy.Item2);
-			PlayerLoop.RunFrames(400);
-			System.Console.WriteLine("AT " + xy + " state " + StateManager.Instance.CurrentGameState);
-			foreach (var l in GameHost.ScreenTexts().Concat(GameHost.Status())) System.Console.WriteLine("SCREEN " + l);
-			Input.PressKey(KeyCode.Alpha1);
-			PlayerLoop.RunFrames(300);
-			System.Console.WriteLine("MID state " + StateManager.Instance.CurrentGameState);
-			foreach (var l in GameHost.ScreenTexts()) System.Console.WriteLine("SCREEN " + l);
-			Input.PressKey(xy == (4, 1) ? KeyCode.Alpha2 : KeyCode.Alpha1);
-			PlayerLoop.RunFrames(300);
-			System.Console.WriteLine("AFTER state " + StateManager.Instance.CurrentGameState);
-			foreach (var l in GameHost.ScreenTexts()) System.Console.WriteLine("SCREEN " + l);
-		}
-		foreach (var e in PlayerLoop.Exceptions) System.Console.WriteLine("EXC " + e);
-	}
-
-	static System.Collections.Generic.IEnumerable<string> CharacterTraitNames(BaseClass c)
-	{
-		foreach (CharacterTrait t in System.Enum.GetValues(typeof(CharacterTrait))) if (c.HasTrait(t)) yield return t.ToString();
-	}
-
-	static TioDungeonTile Tile(int x, int y)
-	{
-		return TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y));
-	}
-
-	static void ClickTile(int x, int y)
-	{
-		GameObject go = Tile(x, y).gameObject;
+		GameObject go = TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y)).gameObject;
 		string path = GameHost.PathOf(go.transform);
 		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
-		System.Console.WriteLine("CLICK " + path + "#" + n);
 		Assert.True(GameHost.Click(path + "#" + n));
+		PlayerLoop.RunFrames(400);
+	}
+
+	// Picks a choice with its number key and runs frames until the event has closed and the map is back.
+	static void Choose(KeyCode key)
+	{
+		Input.PressKey(key);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
+		PlayerLoop.RunFrames(300);
+	}
+
+	[Fact]
+	public void Q5_TheMessengersContractLeftOnTheMapExpiresWithItsEvent()
+	{
+		ToTheMessenger();
+		Input.PressKey(KeyCode.Alpha2);
+		PlayerLoop.RunFrames(60);
+		CachedQuest vault = GuildManager.Instance.GetActiveQuestByNodeName("Quest.SunkenVault");
+		Assert.Contains(GameObject.FindGameObjectWithTag("ActiveDungeons").GetComponentsInChildren<DungeonTravelDestinationObj>(), d => d.QuestNodeName == "Quest.SunkenVault");
+
+		for (int day = 0; day < 5; day++) WorldInfo.Instance.AdvanceDay();
+		Assert.True(Shows("The water has closed over the vault for good."));
+		Assert.True(vault.HasExpired);
+	}
+
+	[Fact]
+	public void X5_VaultsDialogueSecretAndTrapTilesPlayTheirEvents()
+	{
+		IntoTheVault();
+		Assert.Equal("Quest.SunkenVault", QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName);
+		Walk(2, 1);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith("AllText: Watch your step, the stones are slick."));
+
+		// The loose brick's text waits for the player's Continue.
+		Walk(2, 2);
+		PlayerLoop.RunFrames(300);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("A loose brick hides a small stash"));
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("TextChoice0/mText") && t.Contains("Continue"));
+		Choose(KeyCode.Alpha1);
+
+		Walk(2, 1);
+		BaseClass leader = PartyManager.Instance.GetLeader();
+		int hp = leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+		Walk(3, 1);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Darts hiss out of the walls."));
+		Choose(KeyCode.Alpha2);
+		Assert.Equal(hp - 30, leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
+	}
+
+	[Fact]
+	public void E7_TheBossTileStartsTheBossIntroAndTheStairsShowTheEndOfTheRoad()
+	{
+		IntoTheVault();
+		Walk(2, 1);
+		Walk(3, 1);
+		Choose(KeyCode.Alpha2);
+		Walk(4, 1);
+		Choose(KeyCode.Alpha1);
+		Walk(5, 1);
+		Choose(KeyCode.Alpha1);
+		Walk(6, 1);
+		Assert.True(Shows("You should not have come down here."));
+		Choose(KeyCode.Alpha1);
+
+		// The way down: the stairs show the hallway stage, where the leader's range check plays the end-of-demo line.
+		Walk(7, 1);
+		Assert.True(Shows("Stairs lead further down into the dark."));
+		Assert.NotNull(GameObject.Find("Floor/LargeHallway(Clone)"));
+		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.DEBUG_TRIGGER, PartyManager.Instance.GetLeader());
+		DynamicDialogueManager.Instance.PlayDialogue();
+		Assert.True(Shows("That is as far as the road goes, for now."));
+	}
+
+	[Fact]
+	public void T3_HubTownsGetTheRepeatableQuestAndTheBoardTheBounty()
+	{
+		ToTheMessenger();
+		Quest bandits = QuestEngine.Instance.GetRepeatableQuestByType(RepeatableQuestType.ClearBandits, RepeatableQuestVariant.Common);
+		Assert.Equal("Quest.ClearBandits", bandits.NodeName);
+		Assert.Contains(RealmSimManager.Instance.GetCities(), c => c.BountyBoardNotices.Any(b => b.NodeName == "Quest.WantedBlackTam"));
 	}
 }

@@ -56,6 +56,8 @@ public class WorldTests
     {
         PlayerLoop.Reset();
         PlayerLoop.Build(() => new GameObject("Global", typeof(WorldInfo)));
+        // A fresh catalogue, without the repeatable quest of the data that an earlier boot loaded.
+        typeof(QuestEngine).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Quest quest = new Quest();
         quest.NodeName = "Quest.WorldTestRepeatable";
         quest.MinDaysBeforeRepeat = 10;
