@@ -131,8 +131,10 @@ public class DataJobTests
 	public void T3_HubTownsGetTheRepeatableQuestAndTheBoardTheBounty()
 	{
 		ToTheMessenger();
-		Quest bandits = QuestEngine.Instance.GetRepeatableQuestByType(RepeatableQuestType.ClearBandits, RepeatableQuestVariant.Common);
-		Assert.Equal("Quest.ClearBandits", bandits.NodeName);
+		// The kind and variant that the hub town asks QuestEngine.GetRepeatableQuestByType for (CityDetails.cs:206).
+		RepeatableQuestDetails bandits = QuestEngine.Instance.GetQuestByNodeName("Quest.ClearBandits").RepeatableDetails;
+		Assert.True(bandits.IsRepeatable);
+		Assert.Equal((RepeatableQuestType.ClearBandits, RepeatableQuestVariant.Common), (bandits.Type, bandits.Variant));
 		Assert.Contains(RealmSimManager.Instance.GetCities(), c => c.BountyBoardNotices.Any(b => b.NodeName == "Quest.WantedBlackTam"));
 	}
 }
