@@ -17,6 +17,7 @@ public class DataJobTests
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 		GameHost.Boot(true);
+		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
