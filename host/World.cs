@@ -11,6 +11,8 @@ public static partial class GameHost
 	{
 		if (where == "Prefabs") WorldView("Global/WorldView");
 		if (where == "Dungeon") DungeonAmbience();
+		// The scene's event manager, which the camera asks for a running event during the map's scripted events.
+		if (where == "WorldMap") Obj("NpcEventManager", null, typeof(NpcEventManager));
 	}
 
 	// The map view as the Global prefab holds it: the code switches it on on the map (WorldMapCanvasUi) and off in the
