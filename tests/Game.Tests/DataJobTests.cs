@@ -13,15 +13,7 @@ public class DataJobTests
 	// summary lead (the console ends it), back to the world map, where the messenger's contract is shown after the zoom.
 	static void ToTheMessenger()
 	{
-		Loader.Bundles.Clear();
-		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(true);
-		Input.PressKey(KeyCode.Space);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
+		WiringJobTests.NewGame();
 		Walk(2, 1);
 		Walk(2, 2);
 		Choose(KeyCode.Alpha1);

@@ -14,15 +14,7 @@ public class DungeonJobTests
 	/// <summary>A new game as a new process starts it, booted to the first dungeon floor.</summary>
 	static void BootToDungeon(bool allowConsole = false)
 	{
-		Loader.Bundles.Clear();
-		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(allowConsole);
-		Input.PressKey(KeyCode.Space);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
+		WiringJobTests.NewGame(allowConsole);
 	}
 
 	static TioDungeonTile Tile(int x, int y)

@@ -630,15 +630,7 @@ public class RealmJobTests
 	// A new game as the player starts it (Enter), on the first dungeon floor, with the developer console allowed.
 	static void BootToDungeon()
 	{
-		Loader.Bundles.Clear();
-		StateManager.Instance.InitializeState();
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(true);
-		Input.PressKey(KeyCode.Space);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
+		WiringJobTests.NewGame();
 	}
 
 	// The pointer clicks a map tile of the floor.

@@ -9,12 +9,12 @@ using Xunit;
 public class WiringJobTests
 {
 	/// <summary>A new game as a new process starts it (with the developer console), booted to the first dungeon floor.</summary>
-	internal static void NewGame()
+	internal static void NewGame(bool allowConsole = true)
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(true);
+		GameHost.Boot(allowConsole);
 		Input.PressKey(KeyCode.Space);
 		PlayerLoop.RunFrames(200);
 		Input.PressKey(KeyCode.Return);
