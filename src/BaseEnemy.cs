@@ -227,12 +227,20 @@ public class BaseEnemy : BaseClass
 			BaseSkill fallback = GetSkillToUseByType(SkillTypeClassification.SPELL_DEBUFF);
 			if (fallback != null)
 			{
-				List<AiCombatDesire> request = new List<AiCombatDesire>();
-				request.Add(new AiCombatDesire(DesireTypeOf(fallback.CurrentSkillTypeClassification), fallback, 1f));
-				best = MostUseful(request);
+				best = ChooseCombatAction(fallback);
 			}
 		}
 		return best;
+	}
+
+	/// <summary>
+	/// The most useful option that uses skill (where to stand and what to hit), or null.
+	/// </summary>
+	public CellToConsider ChooseCombatAction(BaseSkill skill)
+	{
+		List<AiCombatDesire> request = new List<AiCombatDesire>();
+		request.Add(new AiCombatDesire(DesireTypeOf(skill.CurrentSkillTypeClassification), skill, 1f));
+		return MostUseful(request);
 	}
 
 	private CellToConsider MostUseful(List<AiCombatDesire> desires)

@@ -113,6 +113,12 @@ public class BossEncounter : MonoBehaviour
     /// </summary>
     private IEnumerator FindValidPositionsOnTile()
     {
+        // Entered from the map, the boss tile's stage comes with the intro's ShowParty; until then
+        // the current tile is the last tile's stage, taken down.
+        while (TioDungeons.Instance.CurrentTile == null)
+        {
+            yield return null;
+        }
         CombatEngineTIO.Instance.PositionCellGrid();
         CombatEngineTIO.Instance.CellGrid.Initialize();
         CombatEngineTIO.Instance.CellGrid.gameObject.SetActive(true);

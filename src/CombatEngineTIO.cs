@@ -9,7 +9,7 @@ using UnityEngine;
 /// ends its turn until one side is down. The engine also holds the queued ability, the combat
 /// state of the player's input, line of sight, the end-of-round blocks and the combat UI links.
 /// </summary>
-public class CombatEngineTIO : MonoBehaviour
+public class CombatEngineTIO : InputHandlerBase
 {
     /// <summary>
     /// One place in the turn order of the round.
@@ -126,10 +126,76 @@ public class CombatEngineTIO : MonoBehaviour
     private PlayerTeamStatsUI mEnemyTeamStats;
     private NaiveAiPlayer mAiPlayer = new NaiveAiPlayer();
     private Coroutine mExtraInfoRoutine;
+    private Cell mHoveredCell;
+
+    /// <summary>
+    /// The right-click chords of a developer build, while a fight runs.
+    /// </summary>
+    private static readonly TioInputAction[] DebugActions = { TioInputAction.DEBUG_GIVE_SPIRIT, TioInputAction.DEBUG_GIVE_FOCUS,
+        TioInputAction.DEBUG_KILL_UNIT, TioInputAction.DEBUG_GIVE_SPEED, TioInputAction.DEBUG_CHANGE_FACING_DIR, TioInputAction.DEBUG_MOVE_CHARACTER };
 
     void Awake()
     {
         _instance = this;
+    }
+
+    protected override void OnDisable()
+    {
+        // Inputs are registered only while a fight runs.
+        if (Inputs.Count > 0)
+        {
+            base.OnDisable();
+        }
+    }
+
+    private void OnMouseOverCombatCell(Cell cell)
+    {
+        mHoveredCell = cell;
+    }
+
+    /// <summary>
+    /// A debug chord acts on the fighter on the hovered cell, or else on the fighter whose turn
+    /// it is; the move chord puts the fighter whose turn it is on the hovered free cell.
+    /// </summary>
+    private bool HandleDebugInput(TioInputAction action, float inputValue)
+    {
+        Unit hovered = mHoveredCell != null ? CellGrid.GetUnitOfCell(mHoveredCell) : null;
+        BaseClass target = hovered != null ? hovered.CharacterClass : mCurrentCharacter;
+        if (inputValue == 0f || target == null || !IsCombatActive)
+        {
+            return false;
+        }
+        switch (action)
+        {
+            case TioInputAction.DEBUG_GIVE_SPIRIT:
+                target.ModifySpirit(100);
+                break;
+            case TioInputAction.DEBUG_GIVE_FOCUS:
+                target.ModifyFocus(100);
+                break;
+            case TioInputAction.DEBUG_KILL_UNIT:
+                target.TakeDamage(null, DamageType.CRUSHING, 100000f, null, false);
+                break;
+            case TioInputAction.DEBUG_GIVE_SPEED:
+                target.AddSubStatMod(CharacterEnums.CharacterSubStats.SPD, new StatMod(99, 10f));
+                break;
+            case TioInputAction.DEBUG_CHANGE_FACING_DIR:
+                target.StageObject.SetFacing(!target.StageObject.IsFacingRight);
+                break;
+            case TioInputAction.DEBUG_MOVE_CHARACTER:
+                if (mCurrentCharacter == null || mHoveredCell == null || mHoveredCell.IsTaken || !mHoveredCell.ValidHexInCombat)
+                {
+                    return false;
+                }
+                Unit unit = mCurrentCharacter.StageObject.CharacterUnit;
+                unit.Cell.IsTaken = false;
+                unit.Cell = mHoveredCell;
+                mHoveredCell.IsTaken = true;
+                unit.transform.position = mHoveredCell.transform.position;
+                break;
+        }
+        UpdatePlayerStatsUI(target);
+        return true;
     }
 
     #region Start of combat
@@ -191,7 +257,16 @@ public class CombatEngineTIO : MonoBehaviour
 
         IsCombatActive = true;
         StateManager.Instance.ChangeGameState(GameState.Combat);
+        GameSceneManager.Instance.CurrentWorldState = WorldState.COMBAT_VIEW;
         EventManager.Instance.TriggerCombatStart();
+        if (ConsoleInitializer.mAllowDebuggerConsole && Inputs.Count == 0)
+        {
+            foreach (TioInputAction action in DebugActions)
+            {
+                Inputs.Add(TioInputManager.Instance.RegisterInput(action, HandleDebugInput, this));
+            }
+            EventManager.Instance.OnMouseOverCombatCell += OnMouseOverCombatCell;
+        }
 
         foreach (BaseClass c in GetCharacters())
         {
@@ -429,6 +504,8 @@ public class CombatEngineTIO : MonoBehaviour
         foreach (TurnOrderEntry e in mTurnOrder)
         {
             e.character.StartNewCombatRound();
+            // The round's spirit shows on the panels.
+            UpdatePlayerStatsUI(e.character);
         }
         EventManager.Instance.TriggerStartOfNewRound();
         StartNextTurn();
@@ -1290,14 +1367,30 @@ public class CombatEngineTIO : MonoBehaviour
         {
             CellGrid.RemoveUnit(unit);
         }
+        // The turn-order strip empties.
+        mTurnOrder = new List<TurnOrderEntry>();
+        RefreshTurnOrderUi();
 
         StateManager.Instance.ChangeGameState(GameState.EndOfCombat);
+        GameSceneManager.Instance.CurrentWorldState = WorldState.DUNGEON;
+        RemoveRegisteredInputs();
+        EventManager.Instance.OnMouseOverCombatCell -= OnMouseOverCombatCell;
+        mHoveredCell = null;
         EventManager.Instance.TriggerCombatEnd(reason);
 
         if (reason == EndOfCombatReason.VICTORY && mEncounter != null)
         {
             GameObject ui = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dungeon/Combat/PostCombatUI.prefab"), CombatUi);
             ui.GetComponent<PostCombatUI>().SetEncounter(mEncounter);
+        }
+        // The party that ran is back on the tile; a beaten party's expedition is over.
+        else if (reason == EndOfCombatReason.RUN)
+        {
+            TioDungeons.Instance.ShowTileView();
+        }
+        else if (reason == EndOfCombatReason.DEFEAT)
+        {
+            ExitDungeonUi.SpawnExpeditionSummary();
         }
     }
 

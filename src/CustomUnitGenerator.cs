@@ -14,9 +14,10 @@ public class CustomUnitGenerator
     public static Vector3 PlayerPosOverride = Vector3.zero;
 
     /// <summary>
-    /// How far in from the grid's edge each side gathers, in cells.
+    /// How far in from the grid's edge each side gathers, in cells: the middle of the deployment
+    /// band (3 to 8 cells in), so that the whole party starts inside it.
     /// </summary>
-    private const float CELLS_FROM_EDGE = 3f;
+    private const float CELLS_FROM_EDGE = 5.5f;
 
     /// <summary>
     /// Members already placed for battle stay near where they stand; the others gather at the

@@ -10,7 +10,8 @@ using UnityEngine;
 public class NaiveAiPlayer
 {
     /// <summary>
-    /// Debug: every option the enemy weighed is logged before it acts.
+    /// Debug: the player picks the enemy's skill from a popup; the enemy picks where to stand and
+    /// whom to hit with it.
     /// </summary>
     public static bool DEBUG_PICK_ACTION_ON = false;
 
@@ -40,11 +41,26 @@ public class NaiveAiPlayer
         }
 
         Unit unit = enemy.StageObject.CharacterUnit;
-        CellToConsider choice = enemy.ChooseCombatAction();
-        if (DEBUG_PICK_ACTION_ON && choice != null)
+        CellToConsider choice = null;
+        if (DEBUG_PICK_ACTION_ON)
         {
-            Debug.Log(enemy.ClassName + " picks " + (choice.AbilityToConsider != null && choice.AbilityToConsider.CombatDesire != null && choice.AbilityToConsider.CombatDesire.Skill != null ? choice.AbilityToConsider.CombatDesire.Skill.IdName : "nothing")
-                + " from " + choice.Cell.name + " on " + (choice.TargettedCell != null ? choice.TargettedCell.name : "nothing") + " (usefulness " + choice.Usefullness + ")");
+            BaseSkill picked = null;
+            GenPop popup = PopupManager.Instance.SpawnGenPop(enemy.ClassName, "Pick the enemy's action");
+            foreach (BaseSkill s in enemy.GetSkills())
+            {
+                BaseSkill option = s;
+                popup.AddButton(option.Name, () => { picked = option; PopupManager.Instance.ShutdownCurrentPop(); });
+            }
+            popup.Show();
+            while (picked == null && engine.IsCombatActive)
+            {
+                yield return null;
+            }
+            choice = picked != null ? enemy.ChooseCombatAction(picked) : null;
+        }
+        else
+        {
+            choice = enemy.ChooseCombatAction();
         }
 
         Cell standOn = choice != null && choice.Cell != null ? choice.Cell : GetCellTowardParty(enemy, unit);

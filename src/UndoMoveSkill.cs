@@ -50,6 +50,8 @@ public class UndoMoveSkill : PlayerSkill {
 		yield return null;
 
 		user.StageObject.AttemptUndoMovement();
+		// Undone or not, the fighter chooses again.
+		if (CombatEngineTIO.Instance.QueuedAbility == this) CombatEngineTIO.Instance.CancelAbility();
 	}
 
 	/// <summary>
