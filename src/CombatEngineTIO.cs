@@ -257,7 +257,6 @@ public class CombatEngineTIO : InputHandlerBase
 
         IsCombatActive = true;
         StateManager.Instance.ChangeGameState(GameState.Combat);
-        GameSceneManager.Instance.CurrentWorldState = WorldState.COMBAT_VIEW;
         EventManager.Instance.TriggerCombatStart();
         if (ConsoleInitializer.mAllowDebuggerConsole && Inputs.Count == 0)
         {
@@ -1372,7 +1371,6 @@ public class CombatEngineTIO : InputHandlerBase
         RefreshTurnOrderUi();
 
         StateManager.Instance.ChangeGameState(GameState.EndOfCombat);
-        GameSceneManager.Instance.CurrentWorldState = WorldState.DUNGEON;
         RemoveRegisteredInputs();
         EventManager.Instance.OnMouseOverCombatCell -= OnMouseOverCombatCell;
         mHoveredCell = null;

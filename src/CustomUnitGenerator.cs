@@ -14,10 +14,11 @@ public class CustomUnitGenerator
     public static Vector3 PlayerPosOverride = Vector3.zero;
 
     /// <summary>
-    /// How far in from the grid's edge each side gathers, in cells: the middle of the deployment
-    /// band (3 to 8 cells in), so that the whole party starts inside it.
+    /// How far in from the grid's edge each side gathers, in cells; the party gathers further in,
+    /// inside its deployment band (more than 3 and less than 8 cells in).
     /// </summary>
-    private const float CELLS_FROM_EDGE = 5.5f;
+    private const float CELLS_FROM_EDGE = 3f;
+    private const float PARTY_CELLS_FROM_EDGE = 4.5f;
 
     /// <summary>
     /// Members already placed for battle stay near where they stand; the others gather at the
@@ -25,7 +26,7 @@ public class CustomUnitGenerator
     /// </summary>
     public static void PlaceParty(CellGrid grid, IList<BaseClass> party, bool startOnLeft)
     {
-        Vector3 gather = PlayerPosOverride != Vector3.zero ? PlayerPosOverride : GetSideSpot(startOnLeft);
+        Vector3 gather = PlayerPosOverride != Vector3.zero ? PlayerPosOverride : GetSideSpot(startOnLeft, PARTY_CELLS_FROM_EDGE);
         PlayerPosOverride = Vector3.zero;
 
         foreach (BaseClass member in party)
@@ -40,16 +41,16 @@ public class CustomUnitGenerator
     /// </summary>
     public static void PlaceEnemies(CellGrid grid, IList<BaseEnemy> enemies, bool partyOnLeft)
     {
-        Vector3 gather = GetSideSpot(!partyOnLeft);
+        Vector3 gather = GetSideSpot(!partyOnLeft, CELLS_FROM_EDGE);
         foreach (BaseEnemy enemy in enemies)
         {
             PlaceOnGrid(grid, enemy, gather, !partyOnLeft);
         }
     }
 
-    private static Vector3 GetSideSpot(bool left)
+    private static Vector3 GetSideSpot(bool left, float cellsFromEdge)
     {
-        float x = left ? CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * CELLS_FROM_EDGE : CellGrid.FarRightX - CellGrid.WIDTH_OF_CELL * CELLS_FROM_EDGE;
+        float x = left ? CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * cellsFromEdge : CellGrid.FarRightX - CellGrid.WIDTH_OF_CELL * cellsFromEdge;
         return new Vector3(x, (CellGrid.TopY + CellGrid.BottomY) * 0.5f, 0f);
     }
 
