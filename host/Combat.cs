@@ -14,5 +14,25 @@ public static partial class GameHost
 			Prefab("Prefabs/Combat/CharacterAbilities/Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect.prefab", "prefabs", null);
 			Obj("SoulConjurerHitEffect/Effect", null, typeof(SpriteRenderer), typeof(Animator), typeof(AbilityArtPrefabBase));
 		}
+		else if (where == "Stage:sewer0_layout0_ThemeBasic")
+		{
+			// The sewer stage's fight area holds a barrel that can be broken and a patch of mud, each over one grid cell,
+			// which claims it when the grid is laid under the stage.
+			var barrel = OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/Obstacles/Barrel", 0, 10, typeof(CombatGridObstacle)).GetComponent<CombatGridObstacle>();
+			barrel.IsTargettable = true;
+			barrel.Health = 100f;
+			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/GroundEffects/Mud", 4, 9, typeof(MudTile));
+		}
+	}
+
+	// A stage object with a 2D collider and an animator, over the cell at row r and column c of the grid that the stage's
+	// DungeonTile places (the odd rows shifted half a cell, as the host's grid is laid out).
+	static GameObject OnCell(string path, int r, int c, Type script)
+	{
+		var tile = Obj(path.Substring(0, path.IndexOf("/Scene/") + 6)).GetComponent<DungeonTile>();
+		var go = Obj(path, null, typeof(BoxCollider2D), typeof(Animator), script);
+		go.transform.localPosition = new Vector3(tile.CellGridX + c * CellGrid.WIDTH_OF_CELL + (r % 2 == 1 ? CellGrid.WIDTH_OF_CELL / 2f : 0f),
+			tile.CellGridY - r * CellGrid.WIDTH_OF_CELL * 2f / 3f, 0f);
+		return go;
 	}
 }

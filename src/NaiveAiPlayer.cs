@@ -97,9 +97,11 @@ public class NaiveAiPlayer
             yield break;
         }
 
-        // The target may have moved away or died while the enemy walked. (GetTargettableCells
-        // filters from the party's side and would drop every hero.)
-        if (choice.TargettedCell.GetDistance(unit.Cell) > skill.Range || (!skill.CanTargetEmptyCell && !choice.TargettedCell.IsTaken))
+        // The target may have moved away or died while the enemy walked, or a summon's free cell
+        // been taken. (GetTargettableCells filters from the party's side and would drop every hero.)
+        bool summon = skill.CurrentSkillTypeClassification == SkillTypeClassification.SUMMON_UNIT;
+        if (choice.TargettedCell.GetDistance(unit.Cell) > skill.Range
+            || (summon ? choice.TargettedCell.IsTaken : !skill.CanTargetEmptyCell && !choice.TargettedCell.IsTaken))
         {
             engine.GoToNextTurn();
             yield break;
