@@ -46,7 +46,8 @@ public class NaiveAiPlayer
         {
             BaseSkill picked = null;
             GenPop popup = PopupManager.Instance.SpawnGenPop(enemy.ClassName, "Pick the enemy's action");
-            foreach (BaseSkill s in enemy.GetSkills())
+            // The skills the enemy could weigh itself (not moving, guarding, waiting and the like).
+            foreach (BaseSkill s in enemy.GetSkills().FindAll(k => k.CurrentSkillTypeClassification != SkillTypeClassification.NONE && k.CurrentSkillTypeClassification != SkillTypeClassification.MOVE))
             {
                 BaseSkill option = s;
                 popup.AddButton(option.Name, () => { picked = option; PopupManager.Instance.ShutdownCurrentPop(); });

@@ -1,0 +1,198 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles as a player meets them (C): a new game, the map's tiles (2,1) and (3,1), the battle tile's two Skeletons on the
+/// sewer stage, fought with the skill bar and the grid to their end.
+/// </summary>
+public class BattleJobTests
+{
+	/// <summary>A new game walked to the battle tile; the fight waits in deployment.</summary>
+	static CombatEngineTIO ToBattleTile()
+	{
+		Loader.Bundles.Clear();
+		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
+		// The dungeon, its fights and their rolls are drawn at random: the seed of a fresh start plays the same game each time.
+		Random.InitState(0);
+		GameHost.Boot(true);
+		PlayerLoop.RunFrames(200);
+		Input.PressKey(KeyCode.Return);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
+		PlayerLoop.RunFrames(120);
+		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#1"));
+		PlayerLoop.RunFrames(300);
+		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#2"));
+		CombatEngineTIO engine = CombatEngineTIO.Instance;
+		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
+		PlayerLoop.RunFrames(2);
+		return engine;
+	}
+
+	/// <summary>The start key (E) ends deployment; the run goes on to the first hero ready for orders.</summary>
+	static void StartAndWaitForHero(CombatEngineTIO engine)
+	{
+		Input.PressKey(KeyCode.E);
+		WaitForHero(engine);
+	}
+
+	static void WaitForHero(CombatEngineTIO engine)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => !engine.IsCombatActive || engine.IsCurrentTurnAlly && engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 3000));
+		PlayerLoop.RunFrames(5);
+	}
+
+	static bool Click(string path)
+	{
+		bool clicked = GameHost.Click(path);
+		PlayerLoop.RunFrames(1);
+		return clicked;
+	}
+
+	static int Hp(BaseClass c)
+	{
+		return c.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+	}
+
+	[Fact]
+	public void B1_TheBattleTileIsFoughtToVictoryWithTheSkillBarAndTheLootKeyBringsTheMapBack()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		var heroes = PartyManager.Instance.GetCurrentAliveParty().ToList();
+		var skeletons = engine.GetEnemies().ToList();
+		Assert.Equal(new[] { "Skeleton", "Skeleton" }, skeletons.Select(s => s.ClassName).ToArray());
+		// The whole party stands in the deployment band; the stage's barrel and mud lie on the grid.
+		Assert.All(heroes, h => Assert.InRange(h.StageObject.Cell.transform.position.x, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 3 + 1, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 8 - 1));
+		Assert.NotNull(((MyHexagon)Object.FindObjectOfType<CombatGridObstacle>().GetHex()).Obstacle);
+		Assert.True(Object.FindObjectOfType<MudTile>().OurCell.ValidHexInCombat);
+		int heroesHp = heroes.Sum(Hp);
+		StartAndWaitForHero(engine);
+
+		// Each hero hits a Skeleton next to it with its first skill (the Pyrolancer's Fire Lance a magic hit), or walks
+		// toward the nearest one and guards.
+		while (engine.IsCombatActive && engine.NumRounds < 15)
+		{
+			Unit unit = engine.GetCurrentCharactersTurn().StageObject.CharacterUnit;
+			System.Func<Cell, Cell> skeletonBeside = c => c.GetNeighbours().FirstOrDefault(n => engine.CellGrid.GetUnitOfCell(n) != null && !engine.CellGrid.GetUnitOfCell(n).CharacterClass.IsGoodGuy);
+			if (skeletonBeside(unit.Cell) == null && unit.CanStillMove)
+			{
+				var free = unit.GetAvailableDestinations(engine.CellGrid.Cells, 2).Where(c => !c.IsTaken).ToList();
+				Cell to = free.FirstOrDefault(c => skeletonBeside(c) != null)
+					?? free.OrderBy(c => engine.GetEnemies().Min(e => c.GetDistance(e.StageObject.Cell))).FirstOrDefault();
+				if (to != null && Click(GameHost.PathOf(to.transform))) PlayerLoop.RunUntil(() => !unit.isMoving && unit.Cell == to, 300);
+				PlayerLoop.RunFrames(5);
+			}
+			Cell target = skeletonBeside(unit.Cell);
+			Assert.True(Click("Canvas/CombatUI/Skillbar/Ability" + (target != null ? 0 : 12)));
+			if (target != null) Assert.True(Click(GameHost.PathOf(target.transform)));
+			WaitForHero(engine);
+		}
+		Assert.All(skeletons, s => Assert.False(s.IsAlive));
+		Assert.True(heroes.Sum(Hp) < heroesHp);
+		Assert.NotNull(Object.FindObjectOfType<MagicHitEffect>());
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/TurnOrder/"));
+		Assert.Contains("Canvas/UiBlockerPrefab(Clone)/PostCombatUI(Clone)/VictoryText: Victory", GameHost.ScreenTexts());
+
+		// Loot All (E) takes the rewards and closes the screen; the tile view and the map are back.
+		Input.PressKey(KeyCode.E);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<PostCombatUI>() == null && StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B2_APartyBeatenToTheLastHeroEndsTheExpeditionWithItsSummary()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		StartAndWaitForHero(engine);
+		GameHost.Console("allowPlayerKnockdowns 0");
+		foreach (BaseClass hero in PartyManager.Instance.GetCurrentAliveParty().ToList())
+			hero.TakeDamage(engine.GetEnemies()[0].GetSkills()[0], DamageType.SLASHING, 5000f, engine.GetEnemies()[0], false);
+		GameHost.Console("allowPlayerKnockdowns 1");
+		// The fallen hero's turn ends (Guard); no one is left standing.
+		Assert.True(Click("Canvas/CombatUI/Skillbar/Ability12"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ExpeditionSummary>() != null, 300));
+		Assert.False(engine.IsCombatActive);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B3_FleeingBehindTheDemoGateTakesThePartyBackToTheTile()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		StartAndWaitForHero(engine);
+
+		engine.FleeFromCombat();
+		Assert.False(engine.IsCombatActive);
+		Assert.Null(Object.FindObjectOfType<PostCombatUI>());
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/TurnOrder/"));
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView && !engine.CellGrid.gameObject.activeSelf, 600));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B4_UndoMovementLeavesTheHeroChoosingItsActionAgain()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		StartAndWaitForHero(engine);
+		Unit unit = engine.GetCurrentCharactersTurn().StageObject.CharacterUnit;
+		Cell start = unit.Cell;
+		Assert.True(Click(GameHost.PathOf(start.GetCelInDirection(HexDirection.RIGHT).transform)));
+		Assert.True(PlayerLoop.RunUntil(() => unit.Cell != start && !unit.isMoving, 600));
+
+		Assert.True(Click("Canvas/CombatUI/Skillbar/Ability8"));
+		PlayerLoop.RunFrames(5);
+		Assert.Same(start, unit.Cell);
+		Assert.Equal(CombatState.CHOOSE_ACTION, engine.CurrentCombatState);
+		Assert.Null(engine.QueuedAbility);
+		Assert.IsType<CellGridStateUnitSelected>(engine.CellGrid.CellGridState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B5_ManualEnemyAiLetsThePlayerPickTheSkeletonsSkillFromAPopup()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		Assert.Equal("\n", GameHost.Console("ManualEnemyAi 1"));
+		StartAndWaitForHero(engine);
+		try
+		{
+			// The heroes guard until the first Skeleton's turn: its skills are offered.
+			while (engine.IsCurrentTurnAlly)
+			{
+				Assert.True(Click("Canvas/CombatUI/Skillbar/Ability12"));
+				Assert.True(PlayerLoop.RunUntil(() => !engine.IsCurrentTurnAlly || engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 600));
+				PlayerLoop.RunFrames(5);
+			}
+			BaseClass skeleton = engine.GetCurrentCharactersTurn();
+			Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Contains("Canvas/Popup(Clone)/mHeader: Skeleton"), 300));
+			// Rusty Blade: the Skeleton, too far to strike, closes in.
+			Assert.True(Click("Rusty Blade"));
+			Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 600));
+			Assert.Contains(skeleton, engine.MovedThisRound);
+		}
+		finally
+		{
+			NaiveAiPlayer.DEBUG_PICK_ACTION_ON = false;
+		}
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B6_RightClickWithEOnAHeroGivesItSpiritAndThePanelShowsIt()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		StartAndWaitForHero(engine);
+		BaseClass hero = engine.GetCurrentCharactersTurn();
+		hero.ModifySpirit(-50);
+		engine.UpdatePlayerStatsUI(hero);
+		int spirit = hero.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT);
+
+		UnityEngine.EventSystems.ExecuteEvents.Execute(hero.StageObject.Cell.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+		Input.PressKey(KeyCode.Mouse1);
+		Input.PressKey(KeyCode.E);
+		PlayerLoop.RunFrames(2);
+		Assert.True(hero.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT) > spirit);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
