@@ -195,4 +195,26 @@ public class BattleJobTests
 		Assert.True(hero.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT) > spirit);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
+
+	[Fact]
+	public void B7_TheCombatTutorialsAmbushStartsTheFightWithoutDeploymentAndShowsItsFirstStep()
+	{
+		Loader.Bundles.Clear();
+		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
+		Random.InitState(0);
+		GameHost.Boot(true);
+		PlayerLoop.RunFrames(200);
+		Input.PressKey(KeyCode.Return);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
+		PlayerLoop.RunFrames(120);
+
+		// As a tile's event would play it.
+		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("CombatTutorial.Ambush");
+		CombatEngineTIO engine = CombatEngineTIO.Instance;
+		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Contains("Canvas/Popup(Clone)/mText: Click a highlighted hex to move there."), 1200));
+		Assert.True(PlayerLoop.RunUntil(() => engine.IsCombatActive && engine.NumRounds == 1, 1200));
+		Assert.Null(Object.FindObjectOfType<DeploymentPhaseUI>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
 }
