@@ -8,8 +8,8 @@ using Xunit;
 /// </summary>
 public class BattleJobTests
 {
-	/// <summary>A new game walked to the battle tile; the fight waits in deployment.</summary>
-	static CombatEngineTIO ToBattleTile()
+	/// <summary>A new game booted to the first dungeon floor.</summary>
+	static void ToDungeon()
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
@@ -21,6 +21,12 @@ public class BattleJobTests
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
 		PlayerLoop.RunFrames(120);
+	}
+
+	/// <summary>A new game walked to the battle tile; the fight waits in deployment.</summary>
+	static CombatEngineTIO ToBattleTile()
+	{
+		ToDungeon();
 		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#1"));
 		PlayerLoop.RunFrames(300);
 		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#2"));
@@ -188,7 +194,8 @@ public class BattleJobTests
 		engine.UpdatePlayerStatsUI(hero);
 		int spirit = hero.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT);
 
-		UnityEngine.EventSystems.ExecuteEvents.Execute(hero.StageObject.Cell.gameObject, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+		// The pointer rests on the hero's cell; the right button goes down with E held.
+		Assert.True(GameHost.Click(GameHost.PathOf(hero.StageObject.Cell.transform), false));
 		Input.PressKey(KeyCode.Mouse1);
 		Input.PressKey(KeyCode.E);
 		PlayerLoop.RunFrames(2);
@@ -199,16 +206,7 @@ public class BattleJobTests
 	[Fact]
 	public void B7_TheCombatTutorialsAmbushStartsTheFightWithoutDeploymentAndShowsItsFirstStep()
 	{
-		Loader.Bundles.Clear();
-		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		Random.InitState(0);
-		GameHost.Boot(true);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
-
+		ToDungeon();
 		// As a tile's event would play it.
 		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("CombatTutorial.Ambush");
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
@@ -216,5 +214,8 @@ public class BattleJobTests
 		Assert.True(PlayerLoop.RunUntil(() => engine.IsCombatActive && engine.NumRounds == 1, 1200));
 		Assert.Null(Object.FindObjectOfType<DeploymentPhaseUI>());
 		Assert.Empty(PlayerLoop.Exceptions);
+		// Each tooltip shows once a run: the next test's game has not seen it.
+		((System.Collections.Generic.HashSet<TutorialToolTipType>)typeof(TutorialTooltip).GetField("ShownTooltips", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+			.GetValue(null)).Remove(TutorialToolTipType.MOVE_TO_SPOT_TUTORIAL);
 	}
 }
