@@ -137,10 +137,14 @@ public class BattleJobTests
 	}
 
 	[Fact]
-	public void B4_UndoMovementLeavesTheHeroChoosingItsActionAgain()
+	public void B4_RoundSpiritShowsOnThePanelsAndUndoMovementLeavesTheHeroChoosingItsActionAgain()
 	{
 		CombatEngineTIO engine = ToBattleTile();
+		var heroes = PartyManager.Instance.GetCurrentAliveParty().ToList();
+		heroes.ForEach(h => h.ModifySpirit(-50));
 		StartAndWaitForHero(engine);
+		// The spirit that the first round gives shows on every hero's panel.
+		Assert.All(heroes, h => Assert.Equal(h.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT).ToString(), engine.GetPlayerStatsUI(h).SpiritText.text));
 		Unit unit = engine.GetCurrentCharactersTurn().StageObject.CharacterUnit;
 		Cell start = unit.Cell;
 		Assert.True(Click(GameHost.PathOf(start.GetCelInDirection(HexDirection.RIGHT).transform)));
