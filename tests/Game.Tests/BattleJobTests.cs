@@ -11,16 +11,9 @@ public class BattleJobTests
 	/// <summary>A new game booted to the first dungeon floor.</summary>
 	static void ToDungeon()
 	{
-		Loader.Bundles.Clear();
-		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
 		// The dungeon, its fights and their rolls are drawn at random: the seed of a fresh start plays the same game each time.
 		Random.InitState(0);
-		GameHost.Boot(true);
-		PlayerLoop.RunFrames(200);
-		Input.PressKey(KeyCode.Return);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
-		PlayerLoop.RunFrames(120);
+		WiringJobTests.NewGame();
 	}
 
 	/// <summary>A new game walked to the battle tile; the fight waits in deployment.</summary>
