@@ -109,7 +109,28 @@ public class DataJobTests
 		Choose(KeyCode.Alpha1);
 		Walk(6, 1);
 		Assert.True(Shows("You should not have come down here."));
-		Choose(KeyCode.Alpha1);
+		Input.PressKey(KeyCode.Alpha1);
+		// The fight opens with the boss and its conjurer on their cells; the kill chord (right button with Z) fells them.
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
+		// The start key ends the deployment.
+		Input.PressKey(KeyCode.E);
+		PlayerLoop.RunFrames(300);
+		var bosses = Object.FindObjectsOfType<BaseEnemyStageObject>().Where(e => e.Cell != null).ToList();
+		Assert.Contains(bosses, e => e.EnemyId == EnemyIds.DeathLord);
+		foreach (var boss in bosses)
+		{
+			Assert.True(GameHost.Click(GameHost.PathOf(boss.Cell.transform), false));
+			Input.PressKey(KeyCode.Mouse1);
+			Input.PressKey(KeyCode.Z);
+			PlayerLoop.RunFrames(2);
+		}
+		// The hero whose turn it is waits, and the fight is over.
+		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability12"));
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.EndOfCombat, 1200));
+		PlayerLoop.RunFrames(300);
+		Input.PressKey(KeyCode.E);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
+		PlayerLoop.RunFrames(300);
 
 		// The way down: the stairs show the hallway stage, where the leader's range check plays the end-of-demo line.
 		Walk(7, 1);
