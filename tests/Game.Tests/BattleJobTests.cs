@@ -204,6 +204,7 @@ public class BattleJobTests
 	public void B7_TheCombatTutorialsAmbushStartsTheFightWithoutDeploymentAndShowsItsFirstStep()
 	{
 		ToDungeon();
+		ForgetTooltips();
 		// As a tile's event would play it.
 		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("CombatTutorial.Ambush");
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
@@ -211,8 +212,13 @@ public class BattleJobTests
 		Assert.True(PlayerLoop.RunUntil(() => engine.IsCombatActive && engine.NumRounds == 1, 1200));
 		Assert.Null(Object.FindObjectOfType<DeploymentPhaseUI>());
 		Assert.Empty(PlayerLoop.Exceptions);
-		// Each tooltip shows once a run: the next test's game has not seen it.
+		ForgetTooltips();
+	}
+
+	// Each tooltip shows once a run: a new process's game has seen none, whatever test ran before.
+	internal static void ForgetTooltips()
+	{
 		((System.Collections.Generic.HashSet<TutorialToolTipType>)typeof(TutorialTooltip).GetField("ShownTooltips", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-			.GetValue(null)).Remove(TutorialToolTipType.MOVE_TO_SPOT_TUTORIAL);
+			.GetValue(null)).Clear();
 	}
 }

@@ -395,6 +395,7 @@ public class CombatJobTests
 	public void C16_YarnStartTutorialShowsItsTooltipOnce()
 	{
 		StartFight(false);
+		BattleJobTests.ForgetTooltips();
 		QuestAndDialogueLoader.Instance.StartTutorial("MOVE_TO_SPOT_TUTORIAL");
 		PlayerLoop.RunFrames(2);
 		Assert.Contains("Canvas/Popup(Clone)/mHeader: Tutorial", GameHost.ScreenTexts());
