@@ -271,16 +271,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
     public void SetCombatPosition(BaseClass character, CombatPositionCol col, CombatPositionRow row)
     {
         // A character holds one cell: the one it leaves is freed.
-        for (int i = 0; i < GridPositions.GetLength(0); ++i)
-        {
-            for (int j = 0; j < GridPositions.GetLength(1); ++j)
-            {
-                if (GridPositions[i, j] == character.UNIQUE_ID)
-                {
-                    GridPositions[i, j] = ShortGuid.Empty;
-                }
-            }
-        }
+        FreeCombatPosition(character);
         GridPositions[(int)col, (int)row] = character.UNIQUE_ID;
     }
 
@@ -308,6 +299,11 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         }
         BuildList();
 
+        FreeCombatPosition(character);
+    }
+
+    private void FreeCombatPosition(BaseClass character)
+    {
         for (int i=0; i<GridPositions.GetLength(0); ++i)
         {
             for (int j=0; j<GridPositions.GetLength(1); ++j)

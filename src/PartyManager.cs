@@ -261,7 +261,7 @@ public class PartyManager : MonoBehaviour
 	/// </summary>
 	public void RemoveItemFromInventory(Item item)
 	{
-		item = mInventoryItems.Contains(item) ? item : mInventoryItems.Find(i => i.uniqueID == item.uniqueID);
+		item = mInventoryItems.Contains(item) ? item : GetItemFromInventory((ShortGuid)item.uniqueID);
 		if (item != null && --item.itenCount <= 0)
 		{
 			mInventoryItems.Remove(item);

@@ -16,9 +16,12 @@ public class ResourceNodeManager
         mNodes.Clear();
         foreach (CityDetails city in RealmSimManager.Instance.GetCities())
         {
-            for (int i = city.ContestedResourceNodes.Count == 0 ? 0 : HomeYields.Length; i < HomeYields.Length; i++)
+            if (city.ContestedResourceNodes.Count == 0)
             {
-                city.ContestedResourceNodes.Add(new ResourceNodeBase { Resource = ResourceId.FOOD + i, AmountPerDay = HomeYields[i], ControllingCity = city });
+                for (int i = 0; i < HomeYields.Length; i++)
+                {
+                    city.ContestedResourceNodes.Add(new ResourceNodeBase { Resource = ResourceId.FOOD + i, AmountPerDay = HomeYields[i], ControllingCity = city });
+                }
             }
             for (int i = 0; i < city.ContestedResourceNodes.Count; i++)
             {
