@@ -26,13 +26,12 @@ public static partial class GameHost
 	}
 
 	// A stage object with a 2D collider and an animator, over the cell at row r and column c of the grid that the stage's
-	// DungeonTile places (the odd rows shifted half a cell, as the host's grid is laid out).
+	// DungeonTile places.
 	static GameObject OnCell(string path, int r, int c, Type script)
 	{
 		var tile = Obj(path.Substring(0, path.IndexOf("/Scene/") + 6)).GetComponent<DungeonTile>();
 		var go = Obj(path, null, typeof(BoxCollider2D), typeof(Animator), script);
-		go.transform.localPosition = new Vector3(tile.CellGridX + c * CellGrid.WIDTH_OF_CELL + (r % 2 == 1 ? CellGrid.WIDTH_OF_CELL / 2f : 0f),
-			tile.CellGridY - r * CellGrid.WIDTH_OF_CELL * 2f / 3f, 0f);
+		go.transform.localPosition = new Vector3(tile.CellGridX, tile.CellGridY, 0f) + CellPosition(r, c);
 		return go;
 	}
 }

@@ -78,8 +78,6 @@ public static partial class GameHost
 	// parts their code takes for granted.
 	static void GuildScreens()
 	{
-		// A tooltip's owner is set by the code that shows it (ShowHideOnMouseOver).
-		LeftEmpty.Add("ShowHideOnMouseOverObjBase.MouseOverObject");
 		foreach (var screen in new[] { typeof(GuildManagementRoster), typeof(GuildManagementStorageScreen), typeof(GuildManagementCouncil),
 			typeof(GuildHistoryScreen), typeof(GuildManagementRosterDetails), typeof(GuildManagementRosterGear),
 			typeof(GuildManagementAbilityScreen), typeof(GuildMentorSelectorScreen), typeof(GuildMemberHistoryScreen) })
@@ -128,8 +126,6 @@ public static partial class GameHost
 		string scene = stage + "/Layout/Scene/";
 		foreach (var prop in new[] { "LootableObject", "InspectableObject" })
 			Obj(scene + prop, null, typeof(BoxCollider2D), typeof(Loader).Assembly.GetType(prop));
-		// No door: nothing in the data puts a lock on a tile (a door needs the tile's DoorLocks).
-		LeftEmpty.Add("Teleporter.Door");
 		Obj(scene + "Teleporter", null, typeof(BoxCollider2D), typeof(Teleporter));
 		if (stage != "sewer0_layout0_ThemeBasic")
 		{

@@ -105,11 +105,6 @@ public static partial class GameHost
 		Set(fog, "Fog", new[] { banks });
 	}
 
-	static Sprite BlankSprite()
-	{
-		return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-	}
-
 	// The dungeon's ambience: a parallax backdrop, the reflecting water and the light props that the ambient light dims.
 	static void DungeonAmbience()
 	{
