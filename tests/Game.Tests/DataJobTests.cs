@@ -23,7 +23,7 @@ public class DataJobTests
 		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
 		summary.OnContinueButton();
 		summary.OnContinueButton();
-		Assert.True(Shows("Mark it on the map"));
+		Assert.True(QuestJobTests.Shows("Mark it on the map"));
 	}
 
 	// The messenger's first choice takes the party straight into the vault.
@@ -35,18 +35,10 @@ public class DataJobTests
 		PlayerLoop.RunFrames(200);
 	}
 
-	static bool Shows(string text)
-	{
-		return PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains(text)), 600);
-	}
-
 	// The pointer clicks a map tile, then the frames for the party to walk there and the tile's event to open.
 	static void Walk(int x, int y)
 	{
-		GameObject go = TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y)).gameObject;
-		string path = GameHost.PathOf(go.transform);
-		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
-		Assert.True(GameHost.Click(path + "#" + n));
+		DungeonJobTests.ClickTile(x, y);
 		PlayerLoop.RunFrames(400);
 	}
 
@@ -68,7 +60,7 @@ public class DataJobTests
 		Assert.Contains(GameObject.FindGameObjectWithTag("ActiveDungeons").GetComponentsInChildren<DungeonTravelDestinationObj>(), d => d.QuestNodeName == "Quest.SunkenVault");
 
 		for (int day = 0; day < 5; day++) WorldInfo.Instance.AdvanceDay();
-		Assert.True(Shows("The water has closed over the vault for good."));
+		Assert.True(QuestJobTests.Shows("The water has closed over the vault for good."));
 		Assert.True(vault.HasExpired);
 	}
 
@@ -108,7 +100,7 @@ public class DataJobTests
 		Walk(5, 1);
 		Choose(KeyCode.Alpha1);
 		Walk(6, 1);
-		Assert.True(Shows("You should not have come down here."));
+		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);
 		// The fight opens with the boss and its conjurer on their cells; the kill chord (right button with Z) fells them.
 		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.Combat, 600));
@@ -134,11 +126,11 @@ public class DataJobTests
 
 		// The way down: the stairs show the hallway stage, where the leader's range check plays the end-of-demo line.
 		Walk(7, 1);
-		Assert.True(Shows("Stairs lead further down into the dark."));
+		Assert.True(QuestJobTests.Shows("Stairs lead further down into the dark."));
 		Assert.NotNull(GameObject.Find("Floor/LargeHallway(Clone)"));
 		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.DEBUG_TRIGGER, PartyManager.Instance.GetLeader());
 		DynamicDialogueManager.Instance.PlayDialogue();
-		Assert.True(Shows("That is as far as the road goes, for now."));
+		Assert.True(QuestJobTests.Shows("That is as far as the road goes, for now."));
 	}
 
 	[Fact]

@@ -23,9 +23,14 @@ public class DungeonJobTests
 	}
 
 	/// <summary>The pointer clicks a map tile (enter, down, up, click, then the mouse button is down: CONFIRM).</summary>
-	static void ClickTile(int x, int y)
+	internal static void ClickTile(int x, int y)
 	{
-		GameObject go = Tile(x, y).gameObject;
+		ClickObject(Tile(x, y).gameObject);
+	}
+
+	// Clicks this object (the n-th of those at its path).
+	internal static void ClickObject(GameObject go)
+	{
 		string path = GameHost.PathOf(go.transform);
 		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
 		Assert.True(GameHost.Click(path + "#" + n));

@@ -8,14 +8,6 @@ using Xunit;
 /// </summary>
 public class FaultJobTests
 {
-	// Clicks this object (the n-th of those at its path).
-	static void ClickObject(GameObject go)
-	{
-		string path = GameHost.PathOf(go.transform);
-		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
-		Assert.True(GameHost.Click(path + "#" + n));
-	}
-
 	[Fact]
 	public void F1_RestartDemoFromTheDungeonUnsubscribesWithoutExceptionsAndStartsAFreshGame()
 	{
@@ -144,7 +136,7 @@ tags: ScriptedEvent
 		PurchaseItem[] slots = WorldJobTests.Field<GameObject>(town, "MerchantPanel").GetComponentsInChildren<PurchaseItem>();
 		Assert.Equal(new[] { "tioPitchFork", "tioSpear", "tioWornBoiledLeather", "tioHealthPotion", "tioBandage" }, slots.Select(s => s.item.uniqueID));
 		int gold = GuildManager.Instance.Gold;
-		ClickObject(slots[3].gameObject);
+		DungeonJobTests.ClickObject(slots[3].gameObject);
 		Assert.Equal(gold - slots[3].item.GetCost(), GuildManager.Instance.Gold);
 		Assert.Contains(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "tioHealthPotion");
 
@@ -172,7 +164,7 @@ tags: ScriptedEvent
 		PlayerLoop.RunFrame();
 		ItemOnObject leather = pack.GetComponentsInChildren<ItemOnObject>().Single(s => s.item.uniqueID == "tioWornBoiledLeather");
 
-		ClickObject(leather.gameObject);
+		DungeonJobTests.ClickObject(leather.gameObject);
 		Assert.Equal("tioWornBoiledLeather", PartyManager.Instance.GetCurrentlyActiveCharacter().GetEquipedItem(ItemType.Armor).uniqueID);
 		Assert.DoesNotContain(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tioWornBoiledLeather");
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -187,7 +179,7 @@ tags: ScriptedEvent
 		DungeonMapManager map = TioDungeons.Instance.MapManager;
 		foreach (int x in new[] { 2, 3 })
 		{
-			ClickObject(map.GetMapTile(TioDungeons.Instance.GetTile(x, 1)).gameObject);
+			DungeonJobTests.ClickTile(x, 1);
 			PlayerLoop.RunFrames(400);
 		}
 		Assert.Equal(3, map.CurrentTile.TileObject.x);

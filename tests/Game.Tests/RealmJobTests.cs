@@ -489,9 +489,9 @@ public class RealmJobTests
 	{
 		BootToDungeon();
 		// The party walks onto the tutorial floor's battle tile.
-		ClickTile(2, 1);
+		DungeonJobTests.ClickTile(2, 1);
 		PlayerLoop.RunFrames(200);
-		ClickTile(3, 1);
+		DungeonJobTests.ClickTile(3, 1);
 		PlayerLoop.RunFrames(400);
 		Assert.True(CombatEngineTIO.Instance.IsCombatActive);
 		IList<BaseClass> party = PartyManager.Instance.GetCurrentParty();
@@ -631,15 +631,6 @@ public class RealmJobTests
 	static void BootToDungeon()
 	{
 		WiringJobTests.NewGame();
-	}
-
-	// The pointer clicks a map tile of the floor.
-	static void ClickTile(int x, int y)
-	{
-		GameObject go = TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y)).gameObject;
-		string path = GameHost.PathOf(go.transform);
-		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
-		Assert.True(GameHost.Click(path + "#" + n));
 	}
 
 	static bool MapReady()
