@@ -1,5 +1,5 @@
 // Stand-in for TextMeshPro's TMPro.TMP_Text (no engine here: no font or mesh; the text is parsed for its visible characters and
-// links, and sizes are estimated from the character count and fontSize).
+// links, and sizes and the characters' places are estimated from the character count and fontSize).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -141,6 +141,36 @@ namespace TMPro
 			m_TextInfo.linkInfo = links.ToArray();
 			m_TextInfo.linkCount = links.Count;
 			m_TextInfo.lineCount = Measure(WrapWidth()).lines;
+			m_TextInfo.characterInfo = Layout();
+		}
+
+		// Where each visible character lies in the rect: lines from the top left, each character one estimated advance
+		// wide, a line broken at a newline or where the next character passes the rect's width.
+		private TMP_CharacterInfo[] Layout()
+		{
+			var characters = new TMP_CharacterInfo[m_Parsed.Length];
+			Rect rect = rectTransform != null ? rectTransform.rect : new Rect(0f, 0f, 0f, 0f);
+			float width = WrapWidth(), advance = fontSize * CharWidth, height = fontSize * LineHeight;
+			int line = 0, column = 0;
+			for (int i = 0; i < m_Parsed.Length; i++)
+			{
+				if (m_Parsed[i] != '\n' && column > 0 && width > 0f && (column + 1) * advance > width)
+				{
+					line++;
+					column = 0;
+				}
+				float x = rect.xMin + margin.x + column * advance, top = rect.yMax - margin.y - line * height;
+				characters[i] = new TMP_CharacterInfo { character = m_Parsed[i], lineNumber = line,
+					bottomLeft = new Vector3(x, top - height, 0f), topRight = new Vector3(m_Parsed[i] == '\n' ? x : x + advance, top, 0f) };
+				if (m_Parsed[i] == '\n')
+				{
+					line++;
+					column = 0;
+				}
+				else
+					column++;
+			}
+			return characters;
 		}
 
 		// Width of the widest line, the number of lines and their height once wrapped to width (no wrapping when width <= 0).

@@ -1,4 +1,5 @@
-// Stand-in for TextMeshPro's TMPro.TMP_TextInfo (no engine here: no glyphs or meshes; the counts and links of the parsed text).
+// Stand-in for TextMeshPro's TMPro.TMP_TextInfo (no engine here: no glyphs or meshes; the counts, characters and links of the
+// parsed text).
 namespace TMPro
 {
 	public class TMP_TextInfo
@@ -6,6 +7,7 @@ namespace TMPro
 		public int characterCount;
 		public int lineCount;
 		public int linkCount;
+		public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
 		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
 	}
 }

@@ -254,6 +254,23 @@ public class RealmJobTests
 	}
 
 	[Fact]
+	public void R5b_TheDatasOldRulerDiesOfOldAgeInTheDailyTickWithinHisLastMonths()
+	{
+		BootToMap();
+		// Ashford's first ruler is eighty (houses.json), past any lifespan, so he has 10 to 119 days left.
+		RulerPerson ruler = SimHouseDataManager.Instance.Houses.Values.Single(h => h.HouseName == "Ashford").PersonInCharge;
+		Assert.Equal(80, ruler.Age);
+		List<object> deaths = new List<object>();
+		EventManager.Instance.OnWorldEventSent += (e, subject, details) => { if (e == WorldEvent.HouseRulerDied) deaths.Add(subject); };
+		Assert.True(PlayerLoop.RunUntil(() => { RealmSimManager.Instance.SimulateDay(); return !ruler.IsAlive; }, 120));
+		Assert.Equal(new object[] { ruler }, deaths);
+		Assert.Equal(CauseOfDeath.NATURAL_CAUSES, ruler.CauseOfDeath);
+		// The realm goes on after him.
+		for (int day = 0; day < 30; day++) { RealmSimManager.Instance.SimulateDay(); PlayerLoop.RunFrame(); }
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void R6_ACountyOfAnotherFaithTurnsToItsRulersFaithAndLikesItsOfficialReligion()
 	{
 		// (one fixed roll of the dice from the start, the boot included)
@@ -376,14 +393,16 @@ public class RealmJobTests
 		Assert.Contains("<link=Seaspring>Seaspring</link>", codex.SearchResultsText.text);
 		Assert.DoesNotContain("Caelum", codex.SearchResultsText.text);
 
-		// The entry: its whole text and a link for each date it was written on, then the text of one date.
-		codex.SetCurrentEntry("seaspring");
+		// A click on the topic's link reads the entry: its whole text and a link for each date it was written on.
+		Assert.True(GameHost.ClickLink("Seaspring"));
 		Assert.Equal("Seaspring", codex.TopicText.text);
 		Assert.Contains("The city of Seaspring is located in " + RealmSimManager.Instance.CitiesDictionary["Seaspring"].kingdom.Name, codex.EntryText.text);
 		Assert.EndsWith("A fire swept the docks.", codex.EntryText.text);
 		Assert.Contains("<link=" + founded + ">" + founded + "</link>", codex.EntryYearText.text);
 		Assert.EndsWith("<link=" + fire + ">" + fire + "</link>\n", codex.EntryYearText.text);
-		Assert.Equal("A fire swept the docks.", CodexDatabase.Instance.GetLinkInfo("Seaspring").GetText(fire));
+		// A click on a date's link reads the text of that date.
+		Assert.True(GameHost.ClickLink(fire));
+		Assert.Equal("A fire swept the docks.", codex.EntryText.text);
 
 		codex.OnClose();
 		PlayerLoop.RunFrame();
@@ -576,9 +595,9 @@ public class RealmJobTests
 	// ---- debug entry points ----
 
 	[Fact]
-	public void Debug_CalendarButtonsRealmLogAndMapToggles()
+	public void Debug_CalendarButtonsRealmLogOnTheConsoleAndMapToggles()
 	{
-		BootToMap();
+		BootToMap(true);
 		// The calendar's debug buttons: a day on, and back to the first day of 1200.
 		int day = WorldInfo.Instance.CurrentDaySinceStartOfTime;
 		WorldInfo.Instance.DebugAdvanceDay();
@@ -586,30 +605,25 @@ public class RealmJobTests
 		WorldInfo.Instance.DebugResetYear();
 		Assert.Equal(1200 * WorldInfo.DAYS_IN_YEAR, WorldInfo.Instance.CurrentDaySinceStartOfTime);
 
-		// The realm's debug log (a text of the debug panel): one line per city, newest on top, then cleared.
+		// The realm's debug log, in the map's debug panel that the realm hides at its start, answers the console: cleared,
+		// then one line per city, newest on top.
 		RealmSimManager realm = RealmSimManager.Instance;
-		realm.LogText = new GameObject("Log", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
-		realm.PrintCityDetails();
-		string[] lines = realm.LogText.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+		Assert.False(realm.LogTextObject.activeSelf);
+		Assert.Equal("", GameHost.Console("ClearLog"));
+		string[] lines = GameHost.Console("PrintCityDetails").Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal(realm.GetCities().Count, lines.Length);
+		Assert.StartsWith("Stenholm (", lines[0]);
 		CityDetails capital = realm.GetCities().Last(c => c.kingdom.Capital == c);
 		Assert.Contains(lines, l => l.StartsWith(capital.CityName + "[C] (" + capital.kingdom.Name + ") " + capital.Ruler.HouseName + "[L:None] : $ = "));
-		realm.ClearLog();
-		Assert.Equal("", realm.LogText.text);
 
-		// The map's debug toggles for battle and faction lines.
-		WorldSimDebugInfo panel = new GameObject("WorldSimDebug", typeof(WorldSimDebugInfo)).GetComponent<WorldSimDebugInfo>();
-		UnityEngine.UI.Toggle toggle = new GameObject("Toggle", typeof(UnityEngine.UI.Toggle)).GetComponent<UnityEngine.UI.Toggle>();
-		toggle.isOn = false;
-		panel.ToggleBattleLinesValueChanged(toggle);
-		panel.ToggleFactionLinesValueChanged(toggle);
-		Assert.False(RealmSimManager.DEBUG_DRAW_BATTLE_LINES);
-		Assert.False(RealmSimManager.DEBUG_DRAW_FACTION_LINES);
-		toggle.isOn = true;
-		panel.ToggleBattleLinesValueChanged(toggle);
-		panel.ToggleFactionLinesValueChanged(toggle);
-		Assert.True(RealmSimManager.DEBUG_DRAW_BATTLE_LINES);
-		Assert.True(RealmSimManager.DEBUG_DRAW_FACTION_LINES);
+		// The panel's toggles for battle and faction lines.
+		foreach (bool on in new[] { true, false, true })
+		{
+			realm.LogTextObject.transform.Find("BattleLines").GetComponent<UnityEngine.UI.Toggle>().isOn = on;
+			realm.LogTextObject.transform.Find("FactionLines").GetComponent<UnityEngine.UI.Toggle>().isOn = on;
+			Assert.Equal(on, RealmSimManager.DEBUG_DRAW_BATTLE_LINES);
+			Assert.Equal(on, RealmSimManager.DEBUG_DRAW_FACTION_LINES);
+		}
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -147,7 +147,9 @@ public class UiStandInTests
         Assert.Single(text.textInfo.linkInfo);
         Assert.Equal("Old Keep", text.textInfo.linkInfo[0].GetLinkText());
         Assert.Equal("1042", text.textInfo.linkInfo[0].GetLinkID());
-        Assert.Equal(-1, TMP_TextUtilities.FindIntersectingLink(text, Vector3.zero, null));
+        // Laid out in the 100-wide rect five characters a line: "See O" on the first line, the link's "ld Ke" on the second.
+        Assert.Equal(-1, TMP_TextUtilities.FindIntersectingLink(text, new Vector3(-45f, 45f, 0f), null));
+        Assert.Equal(0, TMP_TextUtilities.FindIntersectingLink(text, Vector3.zero, null));
 
         text.SetText("{0} of {1:00}, {2:1}%", 3f, 7.6f, 41.26f);
         Assert.Equal("3 of 08, 41.3%", text.text);
