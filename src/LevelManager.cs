@@ -98,10 +98,11 @@ public class LevelManager
     }
 
     /// <summary>
-    /// Returns the options of one level: the named quest level if one matches, else a random level
-    /// with the same tileset and event count as the quest, never quest. levels or the 1x1 level.
+    /// Returns the options of one level: the named quest level if one matches (for the first floor),
+    /// else a random level with the same tileset and event count as the quest, never quest. levels or
+    /// the 1x1 level.
     /// </summary>
-    public XmlElement FindLevel(TileSetType tileset)
+    public XmlElement FindLevel(TileSetType tileset, bool firstFloor)
     {
         List<LevelData> viableLevels = new List<LevelData>();
 
@@ -113,7 +114,7 @@ public class LevelManager
         }
         else
         {
-            if (LevelsDictionary.ContainsKey(QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName))
+            if (firstFloor && LevelsDictionary.ContainsKey(QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName))
             {
                 viableLevels.Add(LevelsDictionary[QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName]);
             }

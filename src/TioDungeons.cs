@@ -173,7 +173,7 @@ public class TioDungeons : InputHandlerBase
 
         tempFloor.mEndPoints = new List<TileObject>();
 
-        XmlElement level = LevelManager.Instance.FindLevel(tempFloor.mTileSetType);
+        XmlElement level = LevelManager.Instance.FindLevel(tempFloor.mTileSetType, mCurrentFloor == 0);
 
         List<TileObject> combatTiles = new List<TileObject>();
 
@@ -264,6 +264,9 @@ public class TioDungeons : InputHandlerBase
                     secret.SecretType = Utility.GetEnumFromString<SecretTypeEnum>(((XmlElement)node).Attributes["Type"].Value);
                     secret.DiscoveryDifficulty = int.Parse(((XmlElement)node).Attributes["DiscoveryDifficulty"].Value);
                     tempFloor.mTileGrid[x,y].secret = secret;
+                break;
+                case "StairsDown":
+                    tempFloor.mTileGrid[x,y].tileTypeClassification = TileTypeClassification.STAIRS_DOWN;
                 break;
             }
         }
@@ -720,8 +723,9 @@ public class TioDungeons : InputHandlerBase
     public void ChangeFloor(bool goingUp)
     {
         // The index moves before the floor is initialised, and nothing bounds it, so the caller
-        // must make sure the next floor exists in mFloorTiles.
-        mCurrentFloor += (goingUp ? 1 : -1);
+        // must make sure the next floor exists in mFloorTiles. Floors are generated below the
+        // ones before them, so going down takes the next index.
+        mCurrentFloor += (goingUp ? -1 : 1);
 
         ShutdownCurrentFloor();
 
@@ -907,9 +911,8 @@ public class TioDungeons : InputHandlerBase
         if(isNewDungeon)
         {          
             ScriptedDialogueSceneManager.Instance.TriggerScriptedScene("ON_DUNGEON_LOAD");
-
-            EventManager.Instance.TriggerEnterNewDungeonFloor(isNewDungeon);
         }
+        EventManager.Instance.TriggerEnterNewDungeonFloor(isNewDungeon);
 
         while(ScriptedDialogueSceneManager.Instance.IsEventRunning)
         {
@@ -1195,6 +1198,24 @@ public class TioDungeons : InputHandlerBase
         // This is cleared only after the tile's event has been started, which covers the 0.2 s
         // wait above.
         Instance.MapManager.IsCamAnimating = false;
+
+        // The stairs down are taken once the tile's event has closed and the map is back: the
+        // floor below is generated the first time and the party goes down to it.
+        if(tile.TileObject.tileTypeClassification == TileTypeClassification.STAIRS_DOWN)
+        {
+            while(!MapManager.IsIdle || !MapManager.ShowingMap)
+            {
+                yield return null;
+            }
+            EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.USED_STAIRS_DOWN, PartyManager.Instance.GetLeader());
+            int floor = mCurrentFloor;
+            if(floor == mFloorTiles.Count - 1)
+            {
+                GenerateFloor();
+                mCurrentFloor = floor;
+            }
+            ChangeFloor(false);
+        }
     }
 
     public void ShowParty()

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The shipped data gives each job its input, reached by play from the start: the tutorial floor, back to the world map,
 /// the messenger's contract for the sunken vault, and the vault's floor: (1,1) entrance, (2,1) dialogue, (2,2) secret,
-/// (3,1) trap, (4,1) loot, (4,2) prisoner, (5,1) shrine, (6,1) boss, (7,1) stairs down.
+/// (3,1) trap, (4,1) loot, (4,2) prisoner, (5,1) shrine, (6,1) boss, (7,1) stairs down to the sewer depths' floor.
 /// </summary>
 public class DataJobTests
 {
@@ -26,13 +26,16 @@ public class DataJobTests
 		Assert.True(QuestJobTests.Shows("Mark it on the map"));
 	}
 
-	// The messenger's first choice takes the party straight into the vault.
+	// The messenger's first choice takes the party straight into the vault, whose entrance event opens as it loads and
+	// sets the optional objective.
 	static void IntoTheVault()
 	{
 		ToTheMessenger();
 		Input.PressKey(KeyCode.Alpha1);
 		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance != null && Object.FindObjectsOfType<TioDungeonTile>().Length == 9, 3000));
-		PlayerLoop.RunFrames(200);
+		Assert.True(QuestJobTests.Shows("Cold water runs down the steps."));
+		Assert.True(QuestJobTests.Shows("Go down the steps"));
+		Choose(KeyCode.Alpha1);
 	}
 
 	// The pointer clicks a map tile, then the frames for the party to walk there and the tile's event to open.
@@ -69,6 +72,13 @@ public class DataJobTests
 	{
 		IntoTheVault();
 		Assert.Equal("Quest.SunkenVault", QuestEngine.Instance.CurrentlyActiveQuest.Quest.NodeName);
+		// After the event that opened on load, the tracker shows its optional objective and the inventory key opens the pack.
+		Assert.True(QuestJobTests.Shows("Optional : Free the prisoner"));
+		Input.PressKey(KeyCode.I);
+		PlayerLoop.RunFrames(2);
+		Assert.True(WorldJobTests.Field<GameObject>(Object.FindObjectOfType<PlayerInventory>(), "useItemUi").activeSelf);
+		Input.PressKey(KeyCode.I);
+		PlayerLoop.RunFrames(2);
 		Walk(2, 1);
 		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith("AllText: Watch your step, the stones are slick."));
 
@@ -89,16 +99,28 @@ public class DataJobTests
 	}
 
 	[Fact]
-	public void E7_TheBossTileStartsTheBossIntroAndTheStairsShowTheEndOfTheRoad()
+	public void E7_TheBossTileStartsTheBossIntroAndTheStairsLeadDownToTheSecondFloor()
 	{
 		IntoTheVault();
 		Walk(2, 1);
 		Walk(3, 1);
 		Choose(KeyCode.Alpha2);
+		// The chest's potion goes into the pack; leaving the prisoner strikes the optional objective through.
 		Walk(4, 1);
+		Assert.True(QuestJobTests.Shows("Received Health Potion"));
+		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("TextChoice0/mText") && t.Contains("Continue")), 600));
 		Choose(KeyCode.Alpha1);
+		Assert.Equal("Health Potion", PartyManager.Instance.InventoryItems.Single().itemName);
+		Walk(4, 2);
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(QuestJobTests.Shows("Leave her"));
+		Choose(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("<s>Optional : Free the prisoner</s>"));
+		Walk(4, 1);
+		// The potion left on the shrine's altar (Yarn RemoveItem by its name) is taken out of the pack.
 		Walk(5, 1);
-		Choose(KeyCode.Alpha1);
+		Choose(KeyCode.Alpha2);
+		Assert.Empty(PartyManager.Instance.InventoryItems);
 		Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);
@@ -131,6 +153,13 @@ public class DataJobTests
 		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.DEBUG_TRIGGER, PartyManager.Instance.GetLeader());
 		DynamicDialogueManager.Instance.PlayDialogue();
 		Assert.True(QuestJobTests.Shows("That is as far as the road goes, for now."));
+
+		// Continue: the party takes the stairs down and stands on the second floor's tiles.
+		Choose(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance.CurrentFloor == 1 && Object.FindObjectsOfType<TioDungeonTile>().Length == 3, 600));
+		Assert.Equal(TioDungeons.Instance.OccupiedTiles, Object.FindObjectsOfType<TioDungeonTile>().Select(t => t.TileObject).OrderBy(t => TioDungeons.Instance.OccupiedTiles.IndexOf(t)));
+		Assert.True(TioDungeons.Instance.MapManager.CurrentTile.TileObject.isEntrance);
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]

@@ -336,6 +336,8 @@ namespace TIO.Quests
             Item item = GuildManager.Instance.ItemDataBase.getItemByID(uniqueName);
             if (item != null)
             {
+                // One of the item: the database's own entry is the guild's stack and carries its count.
+                item.itenCount = 1;
                 GuildManager.Instance.AddItemToGuildInventory(item);
                 var uiPanel = GetCurrentScriptedSceneUiPanel();
                 if (uiPanel != null)
