@@ -40,7 +40,8 @@ public static partial class GameHost
 	static void PrefabLayout()
 	{
 		Obj("DialogueUi/Panel", null, typeof(UnityEngine.UI.Image));
-		// A message in the dungeon scene: its panel with the text and the (empty) choices below it.
+		// A message in the dungeon scene (shown at once, as a group): its panel with the text and the (empty) choices below it.
+		Obj("InDungeonMessage", null, typeof(CanvasGroup));
 		Obj("InDungeonMessage/Panel/AllText", null, typeof(TMPro.TextMeshProUGUI));
 		Obj("InDungeonMessage/Panel/Choices");
 		// The shrine panel fades as a group; its content holds the sacrifice grid, a slot per item offered.
@@ -117,22 +118,24 @@ public static partial class GameHost
 				}
 	}
 
-	// The stage props, on the spot where the party appears (the stage's SpawnLocation), each with the trigger the leader's
-	// collision circle enters: a loot container, an object to inspect, a door out, a shrine (gone where the quest has
-	// none), a wall trap. The shrine and the trap stand only on the stages the tutorial's fight does not use, the demo's
-	// end (the leader in range) only on the hallway.
+	// The stage props, each with the trigger the leader's collision circle enters. On the spot where the party appears (the
+	// stage's SpawnLocation): a shrine (gone where the quest has none) and a wall trap (only on the stages the tutorial's
+	// fight does not use), the demo's end (the leader in range) only on the hallway. A step apart to its right, where the
+	// leader walks to in the player's control (PlayerControl): a loot container, an object to inspect, a door out.
 	static void StageProps(string stage)
 	{
 		string scene = stage + "/Layout/Scene/";
-		foreach (var prop in new[] { "LootableObject", "InspectableObject" })
-			Obj(scene + prop, null, typeof(BoxCollider2D), typeof(Loader).Assembly.GetType(prop));
-		Obj(scene + "Teleporter", null, typeof(BoxCollider2D), typeof(Teleporter));
-		if (stage != "sewer0_layout0_ThemeBasic")
-		{
-			Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
-			Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
-		}
+		Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
+		if (stage != "sewer0_layout0_ThemeBasic") Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
 		if (stage == "LargeHallway") Obj(scene + "RangeOfLeaderCheck", null, typeof(RangeOfLeaderCheck));
 		foreach (var trigger in Obj(stage).GetComponentsInChildren<BoxCollider2D>()) if (trigger.name != "COMBAT_AREA") trigger.size = new Vector2(300, 300);
+		int x = 30;
+		foreach (var prop in new[] { typeof(LootableObject), typeof(InspectableObject), typeof(Teleporter) })
+		{
+			var go = Obj(scene + prop.Name, null, typeof(BoxCollider2D), prop);
+			go.transform.localPosition = new Vector3(x, 0f, 0f);
+			go.GetComponent<BoxCollider2D>().size = new Vector2(10, 300);
+			x += 50;
+		}
 	}
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Puts the party on the stage: makes the stage object of each living member from its class
-/// prefab when it has none, and lines the party up.
+/// prefab when it has none, and lines the party up. In the player's control it walks the party
+/// along the stage shown, so the leader reaches the stage's props.
 /// </summary>
 public class PlayerControl : MonoBehaviour
 {
@@ -10,6 +11,26 @@ public class PlayerControl : MonoBehaviour
     /// Space between party members standing in line.
     /// </summary>
     public float SpacingBetweenMembers = 50f;
+
+    /// <summary>
+    /// While the game is in the player's control with a stage shown, left and right (held) walk
+    /// every member that way at the leader's movement speed, facing it; the props' triggers answer
+    /// the leader's circle as it walks in and out of them.
+    /// </summary>
+    private void Update()
+    {
+        float move = TioInputManager.Instance.HandleInput(TioInputAction.MOVE_HORIZ);
+        if (move == 0f || StateManager.Instance.CurrentGameState != GameState.PlayerControl || TioDungeons.Instance == null || TioDungeons.Instance.CurrentTile == null)
+        {
+            return;
+        }
+        float step = move * PartyManager.Instance.GetLeader().StageObject.MovementSpeed * Time.deltaTime;
+        foreach (BaseClass member in PartyManager.Instance.GetCurrentAliveParty())
+        {
+            member.StageObject.transform.position += new Vector3(step, 0f, 0f);
+            member.StageObject.SetFacing(move > 0f);
+        }
+    }
 
     /// <summary>
     /// Makes the stage objects of the living party members that have none, under the floor.

@@ -171,7 +171,11 @@ public class Teleporter : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The door leads off the stage, back to the dungeon's tile map.
+    /// </summary>
     private void DoTeleport()
     {
+        TioDungeons.Instance.ShowTileView();
     }
 }

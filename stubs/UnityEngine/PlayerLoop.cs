@@ -28,6 +28,8 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			// What the host did between frames (typed lines, a test's calls) is a pass of its own: its destroys are done first.
+			RunDestroys();
 			Time.Advance();
 			SceneManager.Process();
 			Input.NextFrame();

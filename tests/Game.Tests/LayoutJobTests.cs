@@ -82,6 +82,41 @@ public class LayoutJobTests
 	}
 
 	[Fact]
+	public void ShrineLeftOnTheSewerStageGivesControlAndTheLeaderWalksToTheChestTheWallAndTheDoorOut()
+	{
+		BootToDungeon();
+		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
+		TioDungeons.Instance.ShowParty();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("ContinueText")) + "/LinkText"));
+		Assert.Equal(GameState.PlayerControl, StateManager.Instance.CurrentGameState);
+		string scene = GameHost.PathOf(TioDungeons.Instance.CurrentTile.transform);
+		Assert.True(GameHost.Click(scene + "/InspectableObject"));
+		Assert.True(QuestJobTests.Shows("I need to get closer to inspect that."));
+
+		// One step right reaches the chest, E opens it; five more the wall, five more the door back to the map.
+		Walk(1);
+		Input.PressKey(KeyCode.E);
+		PlayerLoop.RunFrames(5);
+		Assert.True(GameObject.Find("Party/lootSystem").activeSelf);
+		Walk(5);
+		Assert.True(GameHost.Click(scene + "/InspectableObject"));
+		PlayerLoop.RunFrames(5);
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.EndsWith("I need to get closer to inspect that."));
+		Walk(5);
+		Assert.Equal(GameState.DungeonTileView, StateManager.Instance.CurrentGameState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// The right key held for this many frames.
+	static void Walk(int frames)
+	{
+		for (int i = 0; i < frames; i++) { Input.PressKey(KeyCode.D); PlayerLoop.RunFrame(); }
+		PlayerLoop.RunFrames(2);
+	}
+
+	[Fact]
 	public void BossEncounterPlacesTheBossAndItsConjurerAndTheirFightStartsWhenItsEventCloses()
 	{
 		BootToDungeon();
