@@ -13,6 +13,19 @@ public static partial class GameHost
 			Obj("MagicImpact/Effect", null, typeof(SpriteRenderer), typeof(Animator), typeof(MagicHitEffect));
 			Prefab("Prefabs/Combat/CharacterAbilities/Enemies/SoulConjurer/Attack0/SoulConjurerHitEffect.prefab", "prefabs", null);
 			Obj("SoulConjurerHitEffect/Effect", null, typeof(SpriteRenderer), typeof(Animator), typeof(AbilityArtPrefabBase));
+			// The bowmen's figures loose an arrow from their attack clip (ShootArrowAnimHelper, beside the figure's animator);
+			// the arrow's flight lands the hit.
+			Prefab("Prefabs/Combat/Objects/ArrowProjectile.prefab", "prefabs", null, typeof(SpriteRenderer));
+			// A party panel's injury icons, one per body part, each with the tooltip listing the part's injuries.
+			var injuryTip = Template("InjuryTooltip", typeof(ShowHideOnMouseOverObjBase), typeof(InjuryTooltip));
+			foreach (var part in new[] { "Head", "Torso", "Arm", "Leg" })
+				Obj("TioPlayerStats/" + part + "Injury", null, typeof(UnityEngine.UI.Image), typeof(InjuryIconUI)).GetComponent<InjuryIconUI>().ObjectToShowHide = injuryTip;
+			foreach (var bowman in new[] { "SkeletonArcher", "OutlawMarksman" }) Obj(bowman + "/Render/character", null, typeof(ShootArrowAnimHelper));
+		}
+		else if (where == "Dungeon")
+		{
+			// The top UI layer that hover tooltips (an injury icon's) open on, as on the world map.
+			Obj("UiTop", "UiTop");
 		}
 		else if (where == "Stage:sewer0_layout0_ThemeBasic")
 		{
@@ -22,6 +35,11 @@ public static partial class GameHost
 			barrel.IsTargettable = true;
 			barrel.Health = 100f;
 			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/GroundEffects/Mud", 4, 9, typeof(MudTile));
+			// A fallen pillar that the stage's obstacle generator sets on the cell nearest to it, and a pickup lying on a cell.
+			var generator = Obj("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator", null, typeof(CustomObstacleGenerator)).GetComponent<CustomObstacleGenerator>();
+			generator.ObstaclesParent = Obj("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator/Obstacles").transform;
+			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator/Obstacles/Pillar", 1, 12, typeof(SpriteRenderer));
+			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/Collectables/Pickup", 3, 12, typeof(CombatGridCollectable));
 		}
 	}
 

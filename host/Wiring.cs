@@ -68,6 +68,8 @@ public static partial class GameHost
 		(typeof(ContractCompletedUI), "Exit", new[] { "OnExit" }),
 		// Every figure's attack and channel clips: the hit, then the end of the clip.
 		(typeof(CharacterAnimationHandler), "Attack0,Attack1,Attack2,Attack3,Attack4,Attack5,Attack6,Channel0,Channel1", new[] { "OnAttackHit", "OnAnimComplete" }),
+		// A bowman's attack clip looses the arrow, whose flight lands the hit, then ends.
+		(typeof(ShootArrowAnimHelper), "Attack0", new[] { "TriggerShootArrowAtTargetAnim", "OnAnimComplete" }),
 	};
 
 	// Wires what the scene or prefab being built made, as its inspector would (called by Done).

@@ -271,7 +271,7 @@ public class CameraAnimManager : InputHandlerBase
     private void LateUpdate()
     {
         if (Application.isEditor && !Application.isPlaying) { return; }
-        if (GetCamera() && GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+        if (GetCamera() && (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW))
         {
             CameraFocusObject focus = null;
             // The idle focus is never dequeued, so it keeps holding the camera until it is
@@ -363,7 +363,7 @@ public class CameraAnimManager : InputHandlerBase
                 pos.z = cameraPos.z;
                 cameraPos = Vector3.MoveTowards(cameraPos, pos, Time.deltaTime * 400.0f);
                 //Camera back on tile math
-                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+                if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW)
                 {
                     DungeonTile tile = TioDungeons.Instance.CurrentTile;
                     if (tile != null)
@@ -528,7 +528,7 @@ public class CameraAnimManager : InputHandlerBase
 
     IEnumerator _doShowHideUi(float alpha)
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW)
         {
             CanvasGroup[] groups = CombatEngineTIO.Instance.CanvasGroupsToShowHideWhenUiHidden;
             FloatTween t = new FloatTween();
@@ -558,7 +558,7 @@ public class CameraAnimManager : InputHandlerBase
     {
         // UI is shown only while combat is active in the dungeon; otherwise the panels keep their
         // current alpha.
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && CombatEngineTIO.Instance.IsCombatActive)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW && CombatEngineTIO.Instance.IsCombatActive)
         {
             CombatEngineTIO.Instance.CombatUi.gameObject.GetComponent<CanvasGroup>().alpha = 1;
             StartCoroutine(_doShowHideUi(1));

@@ -239,6 +239,11 @@ public class CombatEngineTIO : InputHandlerBase
 
         mParty = new List<BaseClass>(PartyManager.Instance.GetCurrentAliveParty());
         mEnemies = new List<BaseEnemy>(encounter.mEnemies);
+        // The stage's pickups lie on the cells under them.
+        foreach (CombatGridCollectable pickup in FindObjectsOfType<CombatGridCollectable>())
+        {
+            pickup.SetHex(CellGrid.GetClosestCellToPosition(pickup.transform.position) as MyHexagon);
+        }
 
         CustomUnitGenerator.PlaceParty(CellGrid, mParty, startOnLeft);
         if (!encounter.CustomEnemyPositions)
@@ -256,6 +261,8 @@ public class CombatEngineTIO : InputHandlerBase
         }
 
         IsCombatActive = true;
+        // The fight's view: the escape menu waits while an action plays out (SystemsManager.GetCanExitCleanly).
+        GameSceneManager.Instance.CurrentWorldState = WorldState.COMBAT_VIEW;
         StateManager.Instance.ChangeGameState(GameState.Combat);
         EventManager.Instance.TriggerCombatStart();
         if (ConsoleInitializer.mAllowDebuggerConsole && Inputs.Count == 0)
@@ -344,6 +351,11 @@ public class CombatEngineTIO : InputHandlerBase
     {
         DungeonTile tile = TioDungeons.Instance.CurrentTile;
         CellGrid.transform.position = tile.transform.position + new Vector3(tile.CellGridX, tile.CellGridY, 0f);
+        // The stage's obstacle generators put their obstacles on the grid laid under it.
+        foreach (CustomObstacleGenerator generator in tile.GetComponentsInChildren<CustomObstacleGenerator>())
+        {
+            generator.CellGrid = CellGrid;
+        }
     }
 
     /// <summary>
@@ -1332,6 +1344,7 @@ public class CombatEngineTIO : InputHandlerBase
             return;
         }
         IsCombatActive = false;
+        GameSceneManager.Instance.CurrentWorldState = WorldState.DUNGEON;
         StopAllCoroutines();
         mTurnChangeInProgress = false;
         SetQueuedAbility(null);

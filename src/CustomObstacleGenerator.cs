@@ -13,8 +13,8 @@ public class CustomObstacleGenerator : MonoBehaviour
 
 	public IEnumerator SpawnObstacles()
 	{
-		// Wait frame by frame until the grid has built its cells.
-		while (this.CellGrid.Cells == null)
+		// Wait frame by frame until the grid is laid under the stage and has built its cells.
+		while (this.CellGrid == null || this.CellGrid.Cells == null)
 		{
 			yield return 0;
 		}

@@ -478,7 +478,7 @@ public class GuildManager : MonoBehaviour
     /// <param name="item"></param>
     public void RemoveItemFromGuildInventory(Item item)
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW)
         {
             Debug.Log("-Removing " + item.DisplayName + " from PARTY inventory");
             PartyManager.Instance.RemoveItemFromInventory(item);
@@ -581,7 +581,7 @@ public class GuildManager : MonoBehaviour
     /// </summary>
     public void AddItemToGuildInventory(Item item, bool forceToGuildInv)
     {
-        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || MissionGearSelectScreen.IsUp)
+        if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON || GameSceneManager.Instance.CurrentWorldState == WorldState.COMBAT_VIEW || MissionGearSelectScreen.IsUp)
         {
             if (!forceToGuildInv)
             {

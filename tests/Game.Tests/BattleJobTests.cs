@@ -65,6 +65,12 @@ public class BattleJobTests
 		Assert.All(heroes, h => Assert.InRange(h.StageObject.Cell.transform.position.x, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 3 + 1, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 8 - 1));
 		Assert.NotNull(((MyHexagon)Object.FindObjectOfType<CombatGridObstacle>().GetHex()).Obstacle);
 		Assert.True(Object.FindObjectOfType<MudTile>().OurCell.ValidHexInCombat);
+		// The stage's obstacle generator set its pillar on the cell under it, which no one takes; its pickup lies on a cell.
+		Transform pillar = Object.FindObjectOfType<CustomObstacleGenerator>().ObstaclesParent.GetChild(0);
+		Cell pillarCell = engine.CellGrid.GetClosestCellToPosition(pillar.position);
+		Assert.True(pillarCell.IsTaken && pillarCell.transform.position.x == pillar.position.x);
+		Assert.DoesNotContain(engine.GetCharacters(), c => c.StageObject.Cell == pillarCell);
+		Assert.NotNull(Object.FindObjectOfType<CombatGridCollectable>().GetHex());
 		int heroesHp = heroes.Sum(Hp);
 		StartAndWaitForHero(engine);
 
@@ -205,8 +211,14 @@ public class BattleJobTests
 	{
 		ToDungeon();
 		ForgetTooltips();
-		// As a tile's event would play it.
-		ScriptedDialogueSceneManager.Instance.ShowScriptedEvent("CombatTutorial.Ambush");
+		// The tile beyond the loose brick (3,2) plays the ambush.
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#1"));
+		PlayerLoop.RunFrames(300);
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#5"));
+		PlayerLoop.RunFrames(300);
+		Input.PressKey(KeyCode.Alpha1);
+		PlayerLoop.RunFrames(200);
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#6"));
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
 		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Contains("Canvas/Popup(Clone)/mText: Click a highlighted hex to move there."), 1200));
 		Assert.True(PlayerLoop.RunUntil(() => engine.IsCombatActive && engine.NumRounds == 1, 1200));

@@ -197,6 +197,9 @@ public class CombatJobTests
 		Assert.Same(skeleton, engine.GetCurrentCharactersTurn());
 		// The Skeleton swings its Rusty Blade at the Guardian.
 		Assert.True(PlayerLoop.RunUntil(() => engine.QueuedAbility != null && engine.QueuedAbility.IdName == "RustyBlade", 300));
+		// In the fight's view the escape menu waits while the swing plays out.
+		Assert.Equal(WorldState.COMBAT_VIEW, GameSceneManager.Instance.CurrentWorldState);
+		Assert.False(SystemsManager.Instance.GetCanExitCleanly());
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 300));
 		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) < hp);
 		Assert.Empty(PlayerLoop.Exceptions);
