@@ -219,9 +219,14 @@ public class BattleJobTests
 		Input.PressKey(KeyCode.Alpha1);
 		PlayerLoop.RunFrames(200);
 		Assert.True(Click("MapGrid/MapTileNormal(Clone)#6"));
+		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.EndsWith("mText: <color=#E0DBCA>To arms!</color>")), 600));
+		PlayerLoop.RunFrames(60);
+		Input.PressKey(KeyCode.Alpha1);
+		// A Dreadknight falls on the party; on the first hero's turn the tile's scripted step points it to a cell.
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
 		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Contains("Canvas/Popup(Clone)/mText: Click a highlighted hex to move there."), 1200));
-		Assert.True(PlayerLoop.RunUntil(() => engine.IsCombatActive && engine.NumRounds == 1, 1200));
+		Assert.True(engine.IsCombatActive && engine.NumRounds == 1 && engine.IsForcedTutorialActive);
+		Assert.Equal("Dreadknight", engine.GetEnemies()[0].ClassName);
 		Assert.Null(Object.FindObjectOfType<DeploymentPhaseUI>());
 		Assert.Empty(PlayerLoop.Exceptions);
 		ForgetTooltips();
