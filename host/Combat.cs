@@ -20,14 +20,14 @@ public static partial class GameHost
 			var injuryTip = Template("InjuryTooltip", typeof(ShowHideOnMouseOverObjBase), typeof(InjuryTooltip));
 			foreach (var part in new[] { "Head", "Torso", "Arm", "Leg" })
 				Obj("TioPlayerStats/" + part + "Injury", null, typeof(UnityEngine.UI.Image), typeof(InjuryIconUI)).GetComponent<InjuryIconUI>().ObjectToShowHide = injuryTip;
-			// The combat tutorial's stage, a sewer layout that the tutorial's Yarn shows (no shrine or trap on it): its fight plays
+			// The combat tutorial's stage, a sewer layout that the tutorial's Yarn shows (no trap on it): its fight plays
 			// the tutorial's scripted steps on the party's turns.
 			Stage("Prefabs/Dungeons/Sewer/_SCENES/Layouts/Basic/CombatTutorial.prefab");
 			Obj("CombatTutorial/Layout/Scene").GetComponent<DungeonTile>().ForcedDialogueToPlayOnTurn = new[] { "CombatTutorial0" };
 			// The party gathers on the middle row's left, two cells right of where it appears; the ambusher stands far right.
 			Obj("CombatTutorial/Layout/Scene/SpawnLocation").transform.localPosition = new Vector3(0f, 720f, 0f) + CellPosition(2, 2);
 			Obj("CombatTutorial/Layout/Scene/SpawnLocation/NPC0").transform.localPosition = CellPosition(2, 12) - CellPosition(2, 2);
-			foreach (var prop in new[] { "ShrineVisualObject", "DungeonTrap" }) Obj("CombatTutorial/Layout/Scene/" + prop).SetActive(false);
+			Obj("CombatTutorial/Layout/Scene/DungeonTrap").SetActive(false);
 			foreach (var bowman in new[] { "SkeletonArcher", "OutlawMarksman" }) Obj(bowman + "/Render/character", null, typeof(ShootArrowAnimHelper));
 		}
 		else if (where == "Dungeon")

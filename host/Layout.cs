@@ -119,13 +119,13 @@ public static partial class GameHost
 	}
 
 	// The stage props, each with the trigger the leader's collision circle enters. On the spot where the party appears (the
-	// stage's SpawnLocation): a shrine (gone where the quest has none) and a wall trap (only on the stages the tutorial's
-	// fight does not use), the demo's end (the leader in range) only on the hallway. A step apart to its right, where the
+	// stage's SpawnLocation): a shrine only on the shrine's room (gone where the quest has none), a wall trap (only on the
+	// stages the tutorial's fight does not use), the demo's end (the leader in range) only on the hallway. A step apart to its right, where the
 	// leader walks to in the player's control (PlayerControl): a loot container, an object to inspect, a door out.
 	static void StageProps(string stage)
 	{
 		string scene = stage + "/Layout/Scene/";
-		Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
+		if (stage == "ShrineRoom") Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
 		if (stage != "sewer0_layout0_ThemeBasic") Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
 		if (stage == "LargeHallway") Obj(scene + "RangeOfLeaderCheck", null, typeof(RangeOfLeaderCheck));
 		foreach (var trigger in Obj(stage).GetComponentsInChildren<BoxCollider2D>()) if (trigger.name != "COMBAT_AREA") trigger.size = new Vector2(300, 300);

@@ -150,9 +150,8 @@ public class DataJobTests
 		Walk(7, 1);
 		Assert.True(QuestJobTests.Shows("Stairs lead further down into the dark."));
 		Assert.NotNull(GameObject.Find("Floor/LargeHallway(Clone)"));
-		EventManager.Instance.TriggerDynamicDialogueEvent(DialogueTriggerEnum.DEBUG_TRIGGER, PartyManager.Instance.GetLeader());
-		DynamicDialogueManager.Instance.PlayDialogue();
 		Assert.True(QuestJobTests.Shows("That is as far as the road goes, for now."));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DemoSplash>() != null, 900));
 
 		// Continue: the party takes the stairs down and stands on the second floor's tiles.
 		Choose(KeyCode.Alpha1);

@@ -61,11 +61,11 @@ public class LayoutJobTests
 	}
 
 	[Fact]
-	public void HallwayStageOpensTheQuestsShrineTakesAPickedSacrificeFiresItsTrapAndEndsTheDemo()
+	public void ShrineRoomOpensTheQuestsShrineTakesAPickedSacrificeAndFiresItsTrap()
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
-		TioDungeons.Instance.ShowParty("LargeHallway");
+		TioDungeons.Instance.ShowParty("ShrineRoom");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
 		Assert.NotNull(Object.FindObjectOfType<ArrowFromWallTrap>());
 
@@ -76,17 +76,15 @@ public class LayoutJobTests
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("SacrificeText")) + "/LinkText"));
 		PlayerLoop.RunFrames(10);
 		Assert.True(Object.FindObjectOfType<ShrineUi>().ShowingSacrificeResults);
-		// The leader in range of the hallway's end: the demo's end splash follows.
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DemoSplash>() != null, 900));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
-	public void ShrineLeftOnTheSewerStageGivesControlAndTheLeaderWalksToTheChestTheWallAndTheDoorOut()
+	public void ShrineLeftGivesControlAndTheLeaderWalksToTheChestTheWallAndTheDoorOut()
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
-		TioDungeons.Instance.ShowParty();
+		TioDungeons.Instance.ShowParty("ShrineRoom");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
 		PlayerLoop.RunFrames(30);
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("ContinueText")) + "/LinkText"));
