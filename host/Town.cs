@@ -25,9 +25,14 @@ public static partial class GameHost
 			Obj("StoreSlot/NumAvailableText", null, typeof(TMPro.TextMeshProUGUI));
 			Obj("StoreSlot/CostText", null, typeof(TMPro.TextMeshProUGUI));
 			Prefab("Prefabs/UI/WorldMap/TavernRecruit.prefab", "prefabs", null, typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button));
+			Prefab("Prefabs/UI/WorldMap/BountyNotice.prefab", "prefabs", null, typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button));
 		}
 		if (where == "Dungeon")
+		{
+			// The loot window is the inventory that LootableObject and PlayerInventory know by its tag.
+			Obj("Party/lootSystem", "LootOverlay");
 			foreach (var screen in new[] { "inventory", "characterSystem", "postCombatRewardsGameObject", "lootSystem" })
 				Set(Obj("Party/" + screen).GetComponent<Inventory>(), "prefabItem", s_ItemSlot);
+		}
 	}
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// An inventory slot: clicking a consumable asks the inventory's listeners to use the item, and
+/// An inventory slot: clicking one in the loot window (tagged LootOverlay) takes its item into the
+/// party's packs; clicking a consumable asks the inventory's listeners to use the item, and
 /// ItemEffectsActivated spends one of the stack once its effects are applied; clicking gear
 /// equips it from the packs, or unequips it from the character panel (EquipmentSystem).
 /// </summary>
@@ -17,7 +18,14 @@ public class ConsumeItem : MonoBehaviour, IPointerClickHandler
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		if (item != null && item.IsConsumable)
+		Inventory inventory = GetComponentInParent<Inventory>();
+		if (item != null && inventory != null && inventory.tag == "LootOverlay")
+		{
+			PartyManager.Instance.AddItemToInventory(item);
+			inventory.ItemsInInventory.Remove(item);
+			Destroy(gameObject);
+		}
+		else if (item != null && item.IsConsumable)
 		{
 			Inventory.ConsumeItem(this);
 		}

@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Inside a city: the town square and its places (tavern, bounty board, merchant), one shown at a
 /// time. Entering the city fires its scripted-scene trigger (the tavern has no trigger countdown). The tavern lists the
-/// people of the city looking for work, each a button that offers them for hire, the bounty board the city's notices,
-/// the merchant a store slot for each item of the city's loadout (the one tagged with its culture, else "General").
+/// people of the city looking for work, each a button that offers them for hire, the bounty board the city's notices, each
+/// a button that takes the bounty for the guild, the merchant a store slot for each item of the city's loadout (the one
+/// tagged with its culture, else "General").
 /// </summary>
 public class InTownHubScreen : MonoBehaviour
 {
@@ -101,6 +102,19 @@ public class InTownHubScreen : MonoBehaviour
                 text += bounty.Name + "\n";
             }
             BountyBoardText.SetText(text);
+        }
+        if (BountyBoardPanel != null && City != null)
+        {
+            foreach (Transform entry in BountyBoardPanel.transform)
+            {
+                Destroy(entry.gameObject);
+            }
+            foreach (BountyQuest bounty in City.BountyBoardNotices)
+            {
+                GameObject entry = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/BountyNotice.prefab"), BountyBoardPanel.transform);
+                entry.GetComponent<TextMeshProUGUI>().SetText(bounty.Name);
+                entry.GetComponent<Button>().onClick.AddListener(() => GuildManager.Instance.AddActiveBounty(bounty.ID));
+            }
         }
     }
 

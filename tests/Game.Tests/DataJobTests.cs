@@ -11,7 +11,7 @@ public class DataJobTests
 {
 	// A new game to the tutorial floor, where the loose brick's note is found; the floor is then left as its exit and
 	// summary lead (the console ends it), back to the world map, where the messenger's contract is shown after the zoom.
-	static void ToTheMessenger()
+	internal static void ToTheMessenger()
 	{
 		WiringJobTests.NewGame();
 		Walk(2, 1);

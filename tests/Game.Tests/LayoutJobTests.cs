@@ -107,6 +107,40 @@ public class LayoutJobTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	[Fact]
+	public void TheBountyTakenAtTheBoardPutsItsItemInTheVaultsChestAndAClickOnItTakesItIntoThePack()
+	{
+		// With the messenger waiting on the map, the city's board takes the bounty; setting out then leads into the vault.
+		DataJobTests.ToTheMessenger();
+		Object.FindObjectOfType<WorldMapCanvasUi>().ShowTownHubScreenUi("Haestenhold");
+		foreach (string label in new[] { "Enter City", "Bounty Board", "Wanted: Black Tam", "Leave City" })
+		{
+			Assert.True(GameHost.Click(label), label);
+			PlayerLoop.RunFrames(2);
+		}
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance != null && Object.FindObjectsOfType<TioDungeonTile>().Length == 9, 3000));
+		Assert.True(QuestJobTests.Shows("Go down the steps"));
+		Input.PressKey(KeyCode.Alpha1);
+		PlayerLoop.RunFrames(300);
+
+		// A stage picked anew (past the entrance, whose stage is shown) is the shrine's, whose chest holds the bounty's item; a
+		// click on its slot in the loot window puts it in the pack.
+		DungeonJobTests.ClickTile(2, 1);
+		PlayerLoop.RunFrames(400);
+		TioDungeons.Instance.ShowParty("ShrineRoom");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("ContinueText")) + "/LinkText"));
+		Walk(1);
+		Input.PressKey(KeyCode.E);
+		PlayerLoop.RunFrames(5);
+		Assert.True(GameHost.Click("Party/lootSystem/SlotContainer/ItemSlot(Clone)"));
+		Assert.Equal("Black Tam's Dagger", PartyManager.Instance.InventoryItems.Single().itemName);
+		Assert.Empty(GameObject.Find("Party/lootSystem").GetComponent<Inventory>().ItemsInInventory);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	// The right key held for this many frames.
 	static void Walk(int frames)
 	{
