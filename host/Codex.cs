@@ -38,14 +38,12 @@ public static partial class GameHost
 			{
 				var character = text.textInfo.characterInfo[link.linkTextfirstCharacterIndex];
 				Vector3 point = text.transform.TransformPoint((character.bottomLeft + character.topRight) / 2f);
-				string path = PathOf(text.transform);
-				path += "#" + UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => PathOf(t) == path).ToList().IndexOf(text.transform);
-				Click(path, false);
+				Click(text.gameObject, false);
 				Input.SetMousePosition(point);
 				PlayerLoop.RunFrame();
 				if (press)
 				{
-					Click(path);
+					Click(text.gameObject);
 					Input.SetMousePosition(point);
 				}
 				return true;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -69,16 +70,25 @@ public class InTownHubScreen : MonoBehaviour
         }
         if (TavernPanel != null && City != null)
         {
-            foreach (Transform entry in TavernPanel.transform)
-            {
-                Destroy(entry.gameObject);
-            }
-            foreach (BaseClass recruit in City.PotentialRecruits)
-            {
-                GameObject entry = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/TavernRecruit.prefab"), TavernPanel.transform);
-                entry.GetComponent<TextMeshProUGUI>().SetText(recruit.CharacterInfo.FirstLastName);
-                entry.GetComponent<Button>().onClick.AddListener(() => ShowRecruit(recruit));
-            }
+            ListButtons(TavernPanel, "Prefabs/UI/WorldMap/TavernRecruit.prefab", City.PotentialRecruits, recruit => recruit.CharacterInfo.FirstLastName, ShowRecruit);
+        }
+    }
+
+    /// <summary>
+    /// Empties the panel, then puts in it a button from the prefab for each entry, showing the entry's label and calling
+    /// onClick with it.
+    /// </summary>
+    private void ListButtons<T>(GameObject panel, string prefab, IEnumerable<T> entries, Func<T, string> label, Action<T> onClick)
+    {
+        foreach (Transform child in panel.transform)
+        {
+            Destroy(child.gameObject);
+        }
+        foreach (T item in entries)
+        {
+            GameObject entry = Instantiate(Loader.Instance.LoadAsset(prefab), panel.transform);
+            entry.GetComponent<TextMeshProUGUI>().SetText(label(item));
+            entry.GetComponent<Button>().onClick.AddListener(() => onClick(item));
         }
     }
 
@@ -105,16 +115,7 @@ public class InTownHubScreen : MonoBehaviour
         }
         if (BountyBoardPanel != null && City != null)
         {
-            foreach (Transform entry in BountyBoardPanel.transform)
-            {
-                Destroy(entry.gameObject);
-            }
-            foreach (BountyQuest bounty in City.BountyBoardNotices)
-            {
-                GameObject entry = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/WorldMap/BountyNotice.prefab"), BountyBoardPanel.transform);
-                entry.GetComponent<TextMeshProUGUI>().SetText(bounty.Name);
-                entry.GetComponent<Button>().onClick.AddListener(() => GuildManager.Instance.AddActiveBounty(bounty.ID));
-            }
+            ListButtons(BountyBoardPanel, "Prefabs/UI/WorldMap/BountyNotice.prefab", City.BountyBoardNotices, bounty => bounty.Name, bounty => GuildManager.Instance.AddActiveBounty(bounty.ID));
         }
     }
 

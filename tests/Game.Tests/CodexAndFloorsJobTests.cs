@@ -33,7 +33,7 @@ public class CodexAndFloorsJobTests
 		// Two heroes clicked join the party; the second is dropped on the formation's back top cell.
 		List<BaseClass> chosen = cards.Take(2).Select(c => c.Character).ToList();
 		foreach (GuildMemberRosterCard card in cards.Take(2))
-			Assert.True(GameHost.Click(GameHost.PathOf(card.transform) + "#" + Object.FindObjectsOfType<GuildMemberRosterCard>().ToList().IndexOf(card)));
+			Assert.True(GameHost.Click(card.gameObject));
 		Assert.Equal(chosen, PartyManager.Instance.GetCurrentParty());
 		select.SetCombatPosition(chosen[1], CombatPositionCol.BACK, CombatPositionRow.TOP);
 

@@ -28,12 +28,10 @@ public class DungeonJobTests
 		ClickObject(Tile(x, y).gameObject);
 	}
 
-	// Clicks this object (the n-th of those at its path).
+	// Clicks this object.
 	internal static void ClickObject(GameObject go)
 	{
-		string path = GameHost.PathOf(go.transform);
-		int n = Object.FindObjectsOfType<Transform>().Where(t => GameHost.PathOf(t) == path).Select(t => t.gameObject).ToList().IndexOf(go);
-		Assert.True(GameHost.Click(path + "#" + n));
+		Assert.True(GameHost.Click(go));
 	}
 
 	[Fact]

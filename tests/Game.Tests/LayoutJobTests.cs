@@ -65,15 +65,14 @@ public class LayoutJobTests
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
-		TioDungeons.Instance.ShowParty("ShrineRoom");
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		ShowShrineRoom();
 		Assert.NotNull(Object.FindObjectOfType<ArrowFromWallTrap>());
 
 		// The party's item of worth lies in the first sacrifice slot: picked, then offered.
 		var offered = GameObject.FindGameObjectsWithTag("SacrificeItem").Single();
 		Assert.Equal("tioHealthPotion", offered.GetComponent<ItemOnObject>().item.uniqueID);
 		Assert.True(GameHost.Click(GameHost.PathOf(offered.transform)));
-		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("SacrificeText")) + "/LinkText"));
+		ChooseAtShrine("SacrificeText");
 		PlayerLoop.RunFrames(10);
 		Assert.True(Object.FindObjectOfType<ShrineUi>().ShowingSacrificeResults);
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -84,10 +83,9 @@ public class LayoutJobTests
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
-		TioDungeons.Instance.ShowParty("ShrineRoom");
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		ShowShrineRoom();
 		PlayerLoop.RunFrames(30);
-		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("ContinueText")) + "/LinkText"));
+		ChooseAtShrine("ContinueText");
 		Assert.Equal(GameState.PlayerControl, StateManager.Instance.CurrentGameState);
 		string scene = GameHost.PathOf(TioDungeons.Instance.CurrentTile.transform);
 		Assert.True(GameHost.Click(scene + "/InspectableObject"));
@@ -128,10 +126,9 @@ public class LayoutJobTests
 		// click on its slot in the loot window puts it in the pack.
 		DungeonJobTests.ClickTile(2, 1);
 		PlayerLoop.RunFrames(400);
-		TioDungeons.Instance.ShowParty("ShrineRoom");
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		ShowShrineRoom();
 		PlayerLoop.RunFrames(30);
-		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find("ContinueText")) + "/LinkText"));
+		ChooseAtShrine("ContinueText");
 		Walk(1);
 		Input.PressKey(KeyCode.E);
 		PlayerLoop.RunFrames(5);
@@ -139,6 +136,19 @@ public class LayoutJobTests
 		Assert.Equal("Black Tam's Dagger", PartyManager.Instance.InventoryItems.Single().itemName);
 		Assert.Empty(GameObject.Find("Party/lootSystem").GetComponent<Inventory>().ItemsInInventory);
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// The shrine's room shown, until the quest's shrine opens its panel.
+	static void ShowShrineRoom()
+	{
+		TioDungeons.Instance.ShowParty("ShrineRoom");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+	}
+
+	// A click on one of the shrine panel's choices ("SacrificeText", "ContinueText").
+	static void ChooseAtShrine(string choice)
+	{
+		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find(choice)) + "/LinkText"));
 	}
 
 	// The right key held for this many frames.
