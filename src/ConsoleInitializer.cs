@@ -70,11 +70,6 @@ public class ConsoleInitializer : MonoBehaviour
 		cmdRepo.RegisterCommand("modifyHouseOwnerships", ModifyHouseOwnerships);
 		
 		cmdRepo.RegisterCommand("changeTileset", ModifyTileset);
-
-		// The realm's debug log (the world map's debug panel, hidden at the realm's start): cleared, or a line per city
-		// written to it, each answered with the log.
-		cmdRepo.RegisterCommand("ClearLog", args => { RealmSimManager.Instance.ClearLog(); return RealmSimManager.Instance.LogText.text; });
-		cmdRepo.RegisterCommand("PrintCityDetails", args => { RealmSimManager.Instance.PrintCityDetails(); return RealmSimManager.Instance.LogText.text; });
 	}
 
 	private string SetMusicEnabled(params string[] args)

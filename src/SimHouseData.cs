@@ -16,9 +16,6 @@ public class SimHouseData
 
 	public string CodexEntry;
 
-	// The age in years of the house's first ruler; none given (0), he is 16 to 32.
-	public int RulerAge;
-
 	/// <summary>
 	/// Colors and Palette are separate fields; neither is derived from the other here.
 	/// </summary>

@@ -530,7 +530,7 @@ class SimHouseDataManager : MonoBehaviour
     {
         // The generated leader is male and aged 16 to 32; the spouse is aged 16 to 22. Each is
         // linked to the other as spouse.
-        house.SetPersonInCharge(PopulationManager.Instance.CreateNewMemberOfHouse(house, string.Empty, string.Empty, SexEnum.MALE, ShortGuid.Empty, ShortGuid.Empty, Mathf.Max(house.Data.RulerAge, UnityEngine.Random.Range(16, 33))));
+        house.SetPersonInCharge(PopulationManager.Instance.CreateNewMemberOfHouse(house, string.Empty, string.Empty, SexEnum.MALE, ShortGuid.Empty, ShortGuid.Empty, UnityEngine.Random.Range(16, 33)));
         PersonData spouse = PopulationManager.Instance.CreateNewMemberOfHouse(house, "girl" + UnityEngine.Random.Range(0, 50000), "girlLastN" + UnityEngine.Random.Range(0, 50000), SexEnum.FEMALE, ShortGuid.Empty, ShortGuid.Empty, UnityEngine.Random.Range(16, 23));
         house.PersonInCharge.Spouse = spouse;
         spouse.Spouse = house.PersonInCharge;

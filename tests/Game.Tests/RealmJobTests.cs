@@ -6,8 +6,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The realm simulation (JOBS.md §3.9, R1-R8), the codex (K1) and the developer console with its debug entry points (§3.14),
-/// each through the entry point the game uses.
+/// The realm simulation's daily tick (wars, plots, opinions, heirs, faith, trade, the road cache), the codex and the
+/// developer console with the map's debug panel, each through the entry point the game uses.
 /// </summary>
 public class RealmJobTests
 {
@@ -250,23 +250,6 @@ public class RealmJobTests
 		Assert.Same(heir, PopulationManager.Instance.DeadPeople[heir.UniqueId]);
 		Assert.False(PopulationManager.Instance.AlivePeople.ContainsKey(heir.UniqueId));
 		Assert.Equal(new object[] { heir }, deaths);
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
-	public void R5b_TheDatasOldRulerDiesOfOldAgeInTheDailyTickWithinHisLastMonths()
-	{
-		BootToMap();
-		// Ashford's first ruler is eighty (houses.json), past any lifespan, so he has 10 to 119 days left.
-		RulerPerson ruler = SimHouseDataManager.Instance.Houses.Values.Single(h => h.HouseName == "Ashford").PersonInCharge;
-		Assert.Equal(80, ruler.Age);
-		List<object> deaths = new List<object>();
-		EventManager.Instance.OnWorldEventSent += (e, subject, details) => { if (e == WorldEvent.HouseRulerDied) deaths.Add(subject); };
-		Assert.True(PlayerLoop.RunUntil(() => { RealmSimManager.Instance.SimulateDay(); return !ruler.IsAlive; }, 120));
-		Assert.Equal(new object[] { ruler }, deaths);
-		Assert.Equal(CauseOfDeath.NATURAL_CAUSES, ruler.CauseOfDeath);
-		// The realm goes on after him.
-		for (int day = 0; day < 30; day++) { RealmSimManager.Instance.SimulateDay(); PlayerLoop.RunFrame(); }
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -595,34 +578,40 @@ public class RealmJobTests
 	// ---- debug entry points ----
 
 	[Fact]
-	public void Debug_CalendarButtonsRealmLogOnTheConsoleAndMapToggles()
+	public void Debug_CalendarAndRealmLogButtonsAndMapToggles()
 	{
-		BootToMap(true);
-		// The calendar's debug buttons: a day on, and back to the first day of 1200.
-		int day = WorldInfo.Instance.CurrentDaySinceStartOfTime;
-		WorldInfo.Instance.DebugAdvanceDay();
-		Assert.Equal(day + 1, WorldInfo.Instance.CurrentDaySinceStartOfTime);
-		WorldInfo.Instance.DebugResetYear();
-		Assert.Equal(1200 * WorldInfo.DAYS_IN_YEAR, WorldInfo.Instance.CurrentDaySinceStartOfTime);
-
-		// The realm's debug log, in the map's debug panel that the realm hides at its start, answers the console: cleared,
-		// then one line per city, newest on top.
+		BootToMap();
+		// The map's debug panel, which the realm hides at its start, shown.
 		RealmSimManager realm = RealmSimManager.Instance;
 		Assert.False(realm.LogTextObject.activeSelf);
-		Assert.Equal("", GameHost.Console("ClearLog"));
-		string[] lines = GameHost.Console("PrintCityDetails").Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+		realm.LogTextObject.SetActive(true);
+
+		// The calendar's debug buttons: a day on, and back to the first day of 1200.
+		int day = WorldInfo.Instance.CurrentDaySinceStartOfTime;
+		Assert.True(GameHost.Click("Advance Day"));
+		Assert.Equal(day + 1, WorldInfo.Instance.CurrentDaySinceStartOfTime);
+		Assert.True(GameHost.Click("Reset Year"));
+		Assert.Equal(1200 * WorldInfo.DAYS_IN_YEAR, WorldInfo.Instance.CurrentDaySinceStartOfTime);
+
+		// The realm's debug log: cleared, then one line per city, newest on top.
+		Assert.True(GameHost.Click("Clear Log"));
+		Assert.Equal("", realm.LogText.text);
+		Assert.True(GameHost.Click("Print City Details"));
+		string[] lines = realm.LogText.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 		Assert.Equal(realm.GetCities().Count, lines.Length);
 		Assert.StartsWith("Stenholm (", lines[0]);
 		CityDetails capital = realm.GetCities().Last(c => c.kingdom.Capital == c);
 		Assert.Contains(lines, l => l.StartsWith(capital.CityName + "[C] (" + capital.kingdom.Name + ") " + capital.Ruler.HouseName + "[L:None] : $ = "));
 
-		// The panel's toggles for battle and faction lines.
-		foreach (bool on in new[] { true, false, true })
+		// The panel's toggles for battle and faction lines, each clicked off and on again.
+		UnityEngine.UI.Toggle battle = realm.LogTextObject.transform.Find("BattleLines").GetComponent<UnityEngine.UI.Toggle>();
+		UnityEngine.UI.Toggle faction = realm.LogTextObject.transform.Find("FactionLines").GetComponent<UnityEngine.UI.Toggle>();
+		for (int i = 0; i < 2; i++)
 		{
-			realm.LogTextObject.transform.Find("BattleLines").GetComponent<UnityEngine.UI.Toggle>().isOn = on;
-			realm.LogTextObject.transform.Find("FactionLines").GetComponent<UnityEngine.UI.Toggle>().isOn = on;
-			Assert.Equal(on, RealmSimManager.DEBUG_DRAW_BATTLE_LINES);
-			Assert.Equal(on, RealmSimManager.DEBUG_DRAW_FACTION_LINES);
+			Assert.True(GameHost.Click(battle.gameObject));
+			Assert.True(GameHost.Click(faction.gameObject));
+			Assert.Equal(battle.isOn, RealmSimManager.DEBUG_DRAW_BATTLE_LINES);
+			Assert.Equal(faction.isOn, RealmSimManager.DEBUG_DRAW_FACTION_LINES);
 		}
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
