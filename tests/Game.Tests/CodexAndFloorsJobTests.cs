@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The mission party (JOBS.md X11): chosen and placed on the screen before a dungeon, the dungeon starting with it.</summary>
+/// <summary>The mission party: chosen and placed on the screen before a dungeon, the dungeon starting with it.</summary>
 public class CodexAndFloorsJobTests
 {
 	[Fact]
@@ -23,7 +23,7 @@ public class CodexAndFloorsJobTests
 		PlayerLoop.RunFrame();
 
 		// Embark opens the party selection: the roster as cards, nobody chosen yet.
-		Object.FindObjectOfType<PrepareForDungeonScreen>().OnEmbarkPressed();
+		Assert.True(GameHost.Click("Embark"));
 		PlayerLoop.RunFrame();
 		NewMissionPartySelectScreen select = Object.FindObjectOfType<NewMissionPartySelectScreen>();
 		List<GuildMemberRosterCard> cards = Object.FindObjectsOfType<GuildMemberRosterCard>().ToList();
@@ -38,7 +38,7 @@ public class CodexAndFloorsJobTests
 		select.SetCombatPosition(chosen[1], CombatPositionCol.BACK, CombatPositionRow.TOP);
 
 		// Continue: the party takes its places from the formation and the quest's dungeon starts with just them.
-		select.OnPartySelectedContinue();
+		Assert.True(GameHost.Click("Continue"));
 		Assert.Equal(new[] { (int)CombatPositionCol.BACK, (int)CombatPositionRow.TOP }, chosen[1].CombatPos);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
 		Assert.Null(Object.FindObjectOfType<PrepareForDungeonScreen>());

@@ -18,11 +18,10 @@ public class DataJobTests
 		Walk(2, 2);
 		Choose(KeyCode.Alpha1);
 		GameHost.Console("DungeonComplete");
-		Object.FindObjectOfType<ExitDungeonUi>().OnExitClicked();
+		Assert.True(GameHost.Click("Exit Dungeon"));
 		PlayerLoop.RunFrames(10);
-		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
-		summary.OnContinueButton();
-		summary.OnContinueButton();
+		Assert.True(GameHost.Click("Continue"));
+		Assert.True(GameHost.Click("Continue"));
 		Assert.True(QuestJobTests.Shows("Mark it on the map"));
 	}
 

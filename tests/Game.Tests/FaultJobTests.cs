@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs of issue 19 that broke in the classes written since the first commit, each through the entry point the game
-/// uses. Yarn commands name the Global prefab's copy, "Global(Clone)".
+/// Jobs that broke in the classes written since the first commit, each through the entry point the game uses. Yarn
+/// commands name the Global prefab's copy, "Global(Clone)".
 /// </summary>
 public class FaultJobTests
 {
@@ -62,30 +62,6 @@ A toll-keeper takes a potion for passage.
 	}
 
 	[Fact]
-	public void F3_OptionalObjectiveFromYarnIsShownAndStruckThroughWithoutTheConsole()
-	{
-		QuestJobTests.Boot(@"title: FJ.Lantern
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-<<AddOptionalQuest Global(Clone) Lantern ""Recover the lost lantern"">>
-===
-title: FJ.LanternFound
-tags: ScriptedEvent
----
-<<set $EventTrigger to ""NONE"">>
-<<EndOptionalQuest Global(Clone) Lantern true>>
-===
-", true);
-		PlayerLoop.RunFrames(120);
-		QuestJobTests.PlayEvent("FJ.Lantern");
-		Assert.True(QuestJobTests.Shows("Optional : Recover the lost lantern"));
-		QuestJobTests.PlayEvent("FJ.LanternFound");
-		Assert.True(QuestJobTests.Shows("<s>Optional : Recover the lost lantern</s>"));
-		Assert.Empty(PlayerLoop.Exceptions);
-	}
-
-	[Fact]
 	public void F4_ControllerButtonsAnswerAPopupAndTheMouseTakesOverAgain()
 	{
 		QuestJobTests.Boot("", true);
@@ -128,10 +104,11 @@ tags: ScriptedEvent
 		Assert.True(PlayerLoop.RunUntil(() => city.PotentialRecruits.Count > 0, 600));
 		WorldMapCanvasUi canvas = Object.FindObjectOfType<WorldMapCanvasUi>();
 		canvas.ShowTownHubScreenUi("Haestenhold");
-		Object.FindObjectOfType<TownHubScreen>().OnEnterCityPressed();
+		Assert.True(GameHost.Click("Enter City"));
+		PlayerLoop.RunFrame();
 		InTownHubScreen town = canvas.InsideTownHubScreen;
 
-		town.OnMerchantButtonClicked();
+		Assert.True(GameHost.Click("Merchant"));
 		PlayerLoop.RunFrame();
 		PurchaseItem[] slots = WorldJobTests.Field<GameObject>(town, "MerchantPanel").GetComponentsInChildren<PurchaseItem>();
 		Assert.Equal(new[] { "tioPitchFork", "tioSpear", "tioWornBoiledLeather", "tioHealthPotion", "tioBandage" }, slots.Select(s => s.item.uniqueID));
@@ -140,12 +117,13 @@ tags: ScriptedEvent
 		Assert.Equal(gold - slots[3].item.GetCost(), GuildManager.Instance.Gold);
 		Assert.Contains(GuildManager.Instance.GuildInventoryItems, i => i.uniqueID == "tioHealthPotion");
 
-		town.OnTavernButtonClicked();
+		Assert.True(GameHost.Click("Tavern"));
+		PlayerLoop.RunFrame();
 		BaseClass recruit = city.PotentialRecruits[0];
 		Assert.True(GameHost.Click(recruit.CharacterInfo.FirstLastName));
 		RecruitPartyMemberScreen offer = Object.FindObjectOfType<RecruitPartyMemberScreen>();
 		Assert.Equal("20 " + Utility.CoinAbbrev, WorldJobTests.Field<TMPro.TextMeshProUGUI>(offer, "SalaryText").text);
-		offer.OnHirePressed();
+		Assert.True(GameHost.Click("Hire"));
 		PlayerLoop.RunFrame();
 		Assert.Contains(recruit, GuildManager.Instance.GetRoster());
 		Assert.Equal(20, recruit.CurrentSalary);

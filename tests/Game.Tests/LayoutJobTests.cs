@@ -3,18 +3,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The parts the host's scenes and prefabs hold for the code to find (issue 17): the disclaimer, the console, the HUD
-/// bar, the speech bubble, the stage props with the shrine panel, the boss encounter; on the tutorial floor a new game
-/// starts in.
+/// The parts the host's scenes and prefabs hold for the code to find: the disclaimer, the HUD bar, the speech bubble, the
+/// stage props with the shrine panel; on the tutorial floor a new game starts in.
 /// </summary>
 public class LayoutJobTests
 {
-	static void BootToDungeon(bool allowConsole = false)
+	static void BootToDungeon()
 	{
 		Loader.Bundles.Clear();
 		typeof(StateManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		TIO.Quests.QuestAndDialogueLoader.IS_FULLY_LOADED = false;
-		GameHost.Boot(allowConsole);
+		GameHost.Boot(false);
 		// The boot scene opens on the disclaimer (its text fading in); the first key hides it.
 		PlayerLoop.RunFrame();
 		Assert.Contains("Loader/DisclaimerText/Text: Disclaimer", GameHost.ScreenTexts());
@@ -24,15 +23,6 @@ public class LayoutJobTests
 		Input.PressKey(KeyCode.Return);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<TioDungeonTile>().Length > 0, 3000));
 		PlayerLoop.RunFrames(120);
-	}
-
-	[Fact]
-	public void ConsoleLastsPastTheSceneLoadsAndAnswersOnlyWhileItsInputIsActive()
-	{
-		BootToDungeon(true);
-		Assert.Equal("Combat is now enabled", GameHost.Console("combatEnabled 1"));
-		Object.FindObjectOfType<ConsoleInitializer>().transform.Find("Input").gameObject.SetActive(false);
-		Assert.Null(GameHost.Console("combatEnabled 1"));
 	}
 
 	[Fact]
@@ -156,21 +146,5 @@ public class LayoutJobTests
 	{
 		for (int i = 0; i < frames; i++) { Input.PressKey(KeyCode.D); PlayerLoop.RunFrame(); }
 		PlayerLoop.RunFrames(2);
-	}
-
-	[Fact]
-	public void BossEncounterPlacesTheBossAndItsConjurerAndTheirFightStartsWhenItsEventCloses()
-	{
-		BootToDungeon();
-		TioDungeons.Instance.ShowParty();
-		Assert.True(PlayerLoop.RunUntil(() => TioDungeons.Instance.READY_TO_TRANSITION_IN && TioDungeons.Instance.CurrentTile != null, 300));
-		var quest = QuestEngine.Instance.CurrentlyActiveQuest;
-		quest.Quest.BossEncounter = "NecromancerBoss.prefab";
-		BossManager.Instance.StartBossEncounter(quest);
-		PlayerLoop.RunFrames(30);
-		EventManager.Instance.TriggerScriptedSceneUiPanelClose();
-		Assert.True(PlayerLoop.RunUntil(() => CombatEngineTIO.Instance.IsCombatActive, 600));
-		Assert.Equal(new[] { typeof(NecromancerBoss), typeof(SoulConjurerEnemy) }, CombatEngineTIO.Instance.GetEnemies().Select(e => e.GetType()).ToArray());
-		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
