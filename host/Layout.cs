@@ -1,4 +1,4 @@
-// The layout parts of the scenes, prefabs and stages that the code finds (issue 17): the boot scene's disclaimer, the HUD
+// The layout parts of the scenes, prefabs and stages that the code finds: the boot scene's disclaimer, the HUD
 // bar, the dungeon's message layer, the speech bubble, shrine and boss encounter parts, the guild screens' prefabs and the
 // stage props.
 using System;

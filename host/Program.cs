@@ -1,6 +1,6 @@
 // The start: does Unity's part for the game's scripts (see README.md).
 // dotnet run --project host [--frames N] [--console]; typed lines on standard input are the player's hands:
-// key <KeyCode> [<KeyCode> ...] | click or point <object path>[#n], <shown text> or <shown link> | console <command line> | frames N | screen | quit
+// key <KeyCode> [<KeyCode> ...] | click or point <object path>[#n], <shown text> or <shown link> | type <object path> <text> | console <command line> | frames N | screen | quit
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,7 +79,7 @@ public static class Program
 					foreach (var text in GameHost.Status()) System.Console.WriteLine("  " + text);
 					break;
 				default:
-					System.Console.WriteLine("lines: key <KeyCode> [<KeyCode> ...] | click or point <object path>[#n], <shown text> or <shown link> | console <command line> | frames N | screen | quit");
+					System.Console.WriteLine("lines: key <KeyCode> [<KeyCode> ...] | click or point <object path>[#n], <shown text> or <shown link> | type <object path> <text> | console <command line> | frames N | screen | quit");
 					break;
 			}
 		}

@@ -7,10 +7,6 @@ using UnityEngine;
 
 public static partial class GameHost
 {
-	static void WiringParts(string where)
-	{
-	}
-
 	// Buttons, one line per button: the script, its field or child (made if missing; "field/child" for a child of a field's
 	// object) that is the button, the script's handler that the button's persistent listener calls, and the label shown on it.
 	static readonly (Type owner, string button, string handler, string label)[] Buttons =

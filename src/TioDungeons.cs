@@ -906,8 +906,9 @@ public class TioDungeons : InputHandlerBase
         yield return null;
 
 
-        // Only a brand new dungeon plays the load scene and raises the new-floor event. The fight
-        // for START_WITH_FIGHT waits until every scripted event has ended.
+        // Only a brand new dungeon plays the load scene; every floor raises the new-floor event,
+        // which says whether the dungeon is new. The fight for START_WITH_FIGHT waits until every
+        // scripted event has ended.
         if(isNewDungeon)
         {          
             ScriptedDialogueSceneManager.Instance.TriggerScriptedScene("ON_DUNGEON_LOAD");

@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The guild management jobs (JOBS.md §3.4, G1-G14) on the booted world map. The guild screens sit behind the demo gate
+/// The guild management jobs on the booted world map. The guild screens sit behind the demo gate
 /// (WorldCanvasUi.ShowGuildManagement), so the tests open them as that code does, on the host's prefabs.
 /// </summary>
 public class GuildJobTests

@@ -6,7 +6,7 @@ using Xunit;
 using Yarn.Unity;
 
 /// <summary>
-/// The quest, bounty, dialogue and scripted-event jobs (JOBS.md §3.5-3.6), each through the entry point the game uses.
+/// The quest, bounty, dialogue and scripted-event jobs, each through the entry point the game uses.
 /// Yarn commands name the object that carries QuestAndDialogueLoader: the Global prefab's copy, "Global(Clone)".
 /// </summary>
 public class QuestJobTests
