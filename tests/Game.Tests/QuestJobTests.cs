@@ -170,11 +170,11 @@ tags: Quest
 		SystemsManager.Instance.ShowHideQuestJournal();
 		Assert.Null(GameObject.FindGameObjectWithTag("QuestLogUi"));
 
-		QuestLogUi journal = OpenJournal();
+		OpenJournal();
 		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(": The Old Mill | Expiring in 3 days"));
 		Assert.True(GameHost.Click(GameHost.PathOf(JournalTitle("Quest.QJMill").transform)));
 		Assert.Contains(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/QuestLog(Clone)/JournalEntry/Text:") && t.Contains("[XP: 150, Gold: 0]"));
-		journal.OnAcceptClicked();
+		Assert.True(GameHost.Click("Accept Quest"));
 
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.QJMill"));
 		Assert.False(GuildManager.Instance.HasPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID));
