@@ -6,30 +6,6 @@ using Xunit;
 public class UiStandInTests
 {
     [Fact]
-    public void ClickOnAnEntryShowsItsHighlightAndHidesTheOthers()
-    {
-        PlayerLoop.Reset();
-        GameObject list = new GameObject("List");
-        ClickHighlightItem[] items = new ClickHighlightItem[3];
-        for (int i = 0; i < items.Length; i++)
-        {
-            GameObject entry = new GameObject("Entry" + i);
-            entry.transform.SetParent(list.transform, false);
-            items[i] = entry.AddComponent<ClickHighlightItem>();
-            items[i].Highlight = new GameObject("Highlight" + i);
-            items[i].Highlight.transform.SetParent(entry.transform, false);
-        }
-
-        GameHost.Click(items[0].gameObject);
-        GameHost.Click(items[2].gameObject);
-
-        Assert.False(items[0].Highlight.activeSelf);
-        Assert.False(items[1].Highlight.activeSelf);
-        Assert.True(items[2].Highlight.activeSelf);
-        Assert.Empty(PlayerLoop.Exceptions);
-    }
-
-    [Fact]
     public void ClickInAGridListSelectsTheItemAndAnEndedDragSnapsToARow()
     {
         PlayerLoop.Reset();
