@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Lets the player change a guild member's portrait: the face type and the colour palette, shown
-/// on the screen's portrait as they change.
+/// on the screen's portrait as they change. It takes the input over the screen it opened from, and
+/// Cancel closes it, as the other screens put over a guild screen do.
 /// </summary>
-public class CharacterCustomizerScreen : MonoBehaviour
+public class CharacterCustomizerScreen : InputHandlerBase
 {
     [SerializeField]
     private TioPortraits Portrait;
@@ -47,6 +48,18 @@ public class CharacterCustomizerScreen : MonoBehaviour
     {
         Character.CurrentPaletteIndex = Mathf.Max(0, Character.CurrentPaletteIndex - 1);
         RefreshPortrait();
+    }
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        AddCloseOnCancel();
+        HasSoloFocus = true;
+    }
+
+    protected override void OnCloseButton()
+    {
+        OnClose();
     }
 
     public void OnClose()

@@ -68,9 +68,13 @@ public class CodexDatabase
         }
     }
 
+    /// <summary>
+    /// Puts up the codex screen, or gives the one already open: one codex at a time.
+    /// </summary>
     public GameObject ShowCodex()
     {
-        return Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Codex/Codex.prefab"), GameObject.Find("Canvas").transform);
+        CodexManager open = Object.FindObjectOfType<CodexManager>();
+        return open != null ? open.gameObject : Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Codex/Codex.prefab"), GameObject.Find("Canvas").transform);
     }
 
     public TextLinkInfoDetails GetLinkInfo(string word)

@@ -55,6 +55,13 @@ public class GuildJobTests
 		PlayerLoop.RunFrames(2);
 	}
 
+	// Clicks the button that shows this label among the screen's objects, as the player does.
+	static void ClickLabel(Component screen, string label)
+	{
+		Assert.True(GameHost.Click(screen.GetComponentsInChildren<TMPro.TMP_Text>().First(t => t.text == label).gameObject));
+		PlayerLoop.RunFrame();
+	}
+
 	static string Text(Component owner, string field)
 	{
 		return ((TMPro.TMP_Text)owner.GetType().GetField(field, All).GetValue(owner)).text;
@@ -238,8 +245,7 @@ public class GuildJobTests
 		details.OnShowMentorshipScreen();
 		PlayerLoop.RunFrame();
 		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(Shown<GuildMentorSelectorScreen>(), "CharacterNameText"));
-		Shown<GuildMentorSelectorScreen>().OnEndMentorshipButton();
-		PlayerLoop.RunFrame();
+		ClickLabel(Shown<GuildMentorSelectorScreen>(), "End Mentorship");
 		Assert.True(GameHost.Click("Yes"));
 		PlayerLoop.RunFrame();
 		Assert.False(student.HasMentor);
@@ -261,16 +267,13 @@ public class GuildJobTests
 	{
 		BootToWorldMap();
 		HireFirstCouncil();
-		var ui = OpenGuildManagement();
-		ui.OnCouncil();
-		PlayerLoop.RunFrame();
+		ClickLabel(OpenGuildManagement(), "Council");
 		var council = Shown<GuildManagementCouncil>();
 		var emissary = GuildManager.Instance.GuildCouncil.Emissary;
 		Assert.Equal(emissary.FirstLastName, council.Emissary.NameText.text);
 		Assert.False(council.NoEmissary.activeSelf);
 
-		council.OnEmissaryTask2();
-		PlayerLoop.RunFrame();
+		ClickLabel(council, "Work with a City");
 		Click(Shown<MapPicker>().GetComponentsInChildren<MapPickerElement>().First(e => e.ElementName == "Seaspring"));
 		PlayerLoop.RunFrame();
 		Assert.Null(Shown<MapPicker>());
@@ -383,6 +386,63 @@ public class GuildJobTests
 		// The last face is as far as it goes.
 		customizer.OnNextFace();
 		Assert.Equal(faces - 1, member.PortraitFaceTypeIndex);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G14 ----
+	[Fact]
+	public void G14_SideButtonsSwitchTheViewsAndTheDetailsEditButtonOpensTheCustomiserThatItsButtonsAndEscapeClose()
+	{
+		BootToWorldMap();
+		var ui = OpenGuildManagement();
+		ClickLabel(ui, "Storage");
+		Assert.NotNull(Shown<GuildManagementStorageScreen>());
+		ClickLabel(ui, "Council");
+		Assert.NotNull(Shown<GuildManagementCouncil>());
+		ClickLabel(ui, "History");
+		Assert.NotNull(Shown<GuildHistoryScreen>());
+		ClickLabel(ui, "Roster");
+		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
+		PlayerLoop.RunFrame();
+		var details = Shown<GuildManagementRosterDetails>();
+
+		ClickLabel(details, "Edit");
+		var member = Shown<CharacterCustomizerScreen>().Character;
+		member.PortraitFaceTypeIndex = 0;
+		ClickLabel(Shown<CharacterCustomizerScreen>(), ">");
+		Assert.Equal(1, member.PortraitFaceTypeIndex);
+		ClickLabel(Shown<CharacterCustomizerScreen>(), "Close");
+		Assert.Null(Shown<CharacterCustomizerScreen>());
+		// Escape closes the customiser before the details screen under it.
+		ClickLabel(details, "Edit");
+		Press(KeyCode.Escape);
+		Assert.Null(Shown<CharacterCustomizerScreen>());
+		Assert.NotNull(Shown<GuildManagementRosterDetails>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// ---- G15 ----
+	[Fact]
+	public void G15_StorageChangesItsFilterInControllerPlay()
+	{
+		BootToWorldMap();
+		ClickLabel(OpenGuildManagement(), "Storage");
+		// A controller button switches to controller play; the right trigger goes to the next filter.
+		Press(KeyCode.JoystickButton3);
+		Assert.True(TioInputManager.UsingController);
+		Press(KeyCode.PageDown);
+		Assert.Equal("Armor", Text(Shown<GuildManagementStorageScreen>(), "FilterName"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// The codex key while the codex is open leaves the one codex up.
+	[Fact]
+	public void TheCodexKeyPressedTwiceShowsOneCodex()
+	{
+		BootToWorldMap();
+		Press(KeyCode.K);
+		Press(KeyCode.K);
+		Assert.Single(Object.FindObjectsOfType<CodexManager>());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
