@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class UiStandInTests
+public class GridListTests
 {
     [Fact]
     public void ClickInAGridListSelectsTheItemAndAnEndedDragSnapsToARow()
