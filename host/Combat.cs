@@ -47,7 +47,7 @@ public static partial class GameHost
 			var generator = Obj("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator", null, typeof(CustomObstacleGenerator)).GetComponent<CustomObstacleGenerator>();
 			generator.ObstaclesParent = Obj("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator/Obstacles").transform;
 			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/ObstacleGenerator/Obstacles/Pillar", 1, 12, typeof(SpriteRenderer));
-			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/Collectables/Pickup", 3, 12, typeof(CombatGridCollectable));
+			OnCell("sewer0_layout0_ThemeBasic/Layout/Scene/Collectables/Pickup", 1, 8, typeof(CombatGridCollectable));
 		}
 	}
 

@@ -243,12 +243,37 @@ public class BaseEnemy : BaseClass
 		return MostUseful(request);
 	}
 
+	/// <summary>
+	/// The skills this turn's own choice weighs (DoCombatAi's desires), each once.
+	/// </summary>
+	public List<BaseSkill> GetChoosableSkills()
+	{
+		List<BaseSkill> skills = new List<BaseSkill>();
+		foreach (AiCombatDesire wanted in DoCombatAi())
+		{
+			BaseSkill skill = SkillOf(wanted);
+			if (skill != null && !skills.Contains(skill))
+			{
+				skills.Add(skill);
+			}
+		}
+		return skills;
+	}
+
+	/// <summary>
+	/// The desire's own skill, or the ready skill of its type.
+	/// </summary>
+	private BaseSkill SkillOf(AiCombatDesire wanted)
+	{
+		return wanted.Skill != null ? wanted.Skill : GetSkillToUseByType(ClassificationOf(wanted.Type));
+	}
+
 	private CellToConsider MostUseful(List<AiCombatDesire> desires)
 	{
 		CellToConsider best = null;
 		foreach (AiCombatDesire wanted in desires)
 		{
-			BaseSkill skill = wanted.Skill != null ? wanted.Skill : GetSkillToUseByType(ClassificationOf(wanted.Type));
+			BaseSkill skill = SkillOf(wanted);
 			if (skill == null)
 			{
 				continue;

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -94,12 +95,13 @@ public class CombatEncounter : MonoBehaviour
     /// <summary>
     /// Starts the fight. playMusic switches to the encounter's music; ambushed lets the enemies
     /// act first in the first round; useDeployment lets the player place the party first. With
-    /// combat turned off (console combatEnabled 0) no fight starts.
+    /// combat turned off (console combatEnabled 0) no fight starts (SkipFight).
     /// </summary>
     public void ManuallyTriggerCombat(bool startOnLeft, bool playMusic, bool ambushed, bool useDeployment)
     {
         if (!ConsoleInitializer.mIsCombatEnabled)
         {
+            StartCoroutine(SkipFight());
             return;
         }
         if (playMusic && mMusic != FModEvents.Count)
@@ -112,6 +114,24 @@ public class CombatEncounter : MonoBehaviour
         }
         EventManager.Instance.OnCombatEnd += OnCombatEnd;
         CombatEngineTIO.Instance.StartCombat(this, startOnLeft, useDeployment);
+    }
+
+    /// <summary>
+    /// Once the stage has come up, its enemies go and the tile view comes back, as after a fight
+    /// the party ran from; the tile keeps its battle.
+    /// </summary>
+    private IEnumerator SkipFight()
+    {
+        while (TIO.Quests.QuestAndDialogueLoader.Instance.WaitOnAnimToFinish)
+        {
+            yield return null;
+        }
+        foreach (BaseEnemy enemy in mEnemies)
+        {
+            enemy.DestroyStageObject();
+        }
+        TioDungeons.Instance.ShowTileView();
+        Destroy(gameObject);
     }
 
     private void OnCombatEnd(EndOfCombatReason reason)

@@ -22,11 +22,14 @@ public class CustomUnitGenerator
 
     /// <summary>
     /// Members already placed for battle stay near where they stand; the others gather at the
-    /// override spot or CELLS_FROM_EDGE cells in from their side.
+    /// override spot or PARTY_CELLS_FROM_EDGE cells in from their side, never nearer their edge
+    /// than that, so that they start inside the deployment band.
     /// </summary>
     public static void PlaceParty(CellGrid grid, IList<BaseClass> party, bool startOnLeft)
     {
-        Vector3 gather = PlayerPosOverride != Vector3.zero ? PlayerPosOverride : GetSideSpot(startOnLeft, PARTY_CELLS_FROM_EDGE);
+        Vector3 side = GetSideSpot(startOnLeft, PARTY_CELLS_FROM_EDGE);
+        Vector3 gather = PlayerPosOverride != Vector3.zero ? PlayerPosOverride : side;
+        gather.x = startOnLeft ? Mathf.Max(gather.x, side.x) : Mathf.Min(gather.x, side.x);
         PlayerPosOverride = Vector3.zero;
 
         foreach (BaseClass member in party)

@@ -42,12 +42,13 @@ public class NaiveAiPlayer
 
         Unit unit = enemy.StageObject.CharacterUnit;
         CellToConsider choice = null;
-        if (DEBUG_PICK_ACTION_ON)
+        // The skills the enemy's own choice would weigh this turn; with none it makes that choice.
+        List<BaseSkill> options = DEBUG_PICK_ACTION_ON ? enemy.GetChoosableSkills() : new List<BaseSkill>();
+        if (options.Count > 0)
         {
             BaseSkill picked = null;
             GenPop popup = PopupManager.Instance.SpawnGenPop(enemy.ClassName, "Pick the enemy's action");
-            // The skills the enemy could weigh itself (not moving, guarding, waiting and the like).
-            foreach (BaseSkill s in enemy.GetSkills().FindAll(k => k.CurrentSkillTypeClassification != SkillTypeClassification.NONE && k.CurrentSkillTypeClassification != SkillTypeClassification.MOVE))
+            foreach (BaseSkill s in options)
             {
                 BaseSkill option = s;
                 popup.AddButton(option.Name, () => { picked = option; PopupManager.Instance.ShutdownCurrentPop(); });
