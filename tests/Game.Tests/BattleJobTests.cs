@@ -70,7 +70,10 @@ public class BattleJobTests
 		Cell pillarCell = engine.CellGrid.GetClosestCellToPosition(pillar.position);
 		Assert.True(pillarCell.IsTaken && pillarCell.transform.position.x == pillar.position.x);
 		Assert.DoesNotContain(engine.GetCharacters(), c => c.StageObject.Cell == pillarCell);
-		Assert.NotNull(Object.FindObjectOfType<CombatGridCollectable>().GetHex());
+		// The pickup lies on a cell no fighter starts on.
+		Cell pickupCell = Object.FindObjectOfType<CombatGridCollectable>().GetHex();
+		Assert.NotNull(pickupCell);
+		Assert.DoesNotContain(engine.GetCharacters(), c => c.StageObject.Cell == pickupCell);
 		int heroesHp = heroes.Sum(Hp);
 		StartAndWaitForHero(engine);
 
@@ -230,6 +233,133 @@ public class BattleJobTests
 		Assert.Null(Object.FindObjectOfType<DeploymentPhaseUI>());
 		Assert.Empty(PlayerLoop.Exceptions);
 		ForgetTooltips();
+	}
+
+	[Fact]
+	public void B8_WithCombatOffTheBattleTilesStageGivesWayToTheMapAndThePartyWalksOn()
+	{
+		ToDungeon();
+		GameHost.Console("combatEnabled 0");
+		DungeonMapManager map = TioDungeons.Instance.MapManager;
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#1"));
+		PlayerLoop.RunFrames(300);
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#2"));
+		Assert.True(PlayerLoop.RunUntil(() => !map.ShowingMap, 300));
+		// The stage comes up without a fight, then the map comes back and the next tile can be walked to.
+		Assert.True(PlayerLoop.RunUntil(() => map.ShowingMap && map.IsReadyToMove, 900));
+		Assert.Empty(Object.FindObjectsOfType<BaseEnemyStageObject>());
+		Assert.True(Click("MapGrid/MapTileNormal(Clone)#3"));
+		Assert.True(PlayerLoop.RunUntil(() => map.CurrentTile.TileObject.x == 4, 600));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B9_ManualEnemyAiOffersTheSoulConjurerRaiseTheDeadOnlyOnceItHoldsAFragment()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		GameHost.Console("ManualEnemyAi 1");
+		GameHost.Console("addEnemy SoulConjurer");
+		SoulConjurerEnemy conjurer = (SoulConjurerEnemy)engine.GetEnemies().Last();
+		StartAndWaitForHero(engine);
+		try
+		{
+			string[] choices;
+			while ((choices = ChoicesOf(engine, "SoulConjurer")).Length > 0 && conjurer.NumFragments == 0 && engine.NumRounds < 8)
+			{
+				Assert.Equal(new[] { "Soul Reave" }, choices);
+				Assert.True(Click("Soul Reave"));
+				Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != conjurer, 600));
+			}
+			Assert.Equal(new[] { "Raise the Dead", "Soul Reave" }, choices);
+			Assert.True(Click("Raise the Dead"));
+			Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != conjurer, 600));
+			Assert.Equal(4, engine.GetEnemies().Count);
+		}
+		finally
+		{
+			NaiveAiPlayer.DEBUG_PICK_ACTION_ON = false;
+		}
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	// Heroes guard and other enemies take the first skill offered until the popup is the named enemy's: the skills it offers.
+	static string[] ChoicesOf(CombatEngineTIO engine, string enemy)
+	{
+		const string header = "Canvas/Popup(Clone)/mHeader: ", choice = "Canvas/Popup(Clone)/mChoicesRect/PopupButton(Clone)/Text: ";
+		for (int i = 0; i < 40; i++)
+		{
+			Assert.True(PlayerLoop.RunUntil(() => engine.IsCurrentTurnAlly && engine.CurrentCombatState == CombatState.CHOOSE_ACTION || GameHost.ScreenTexts().Any(t => t.StartsWith(header)), 1200));
+			PlayerLoop.RunFrames(5);
+			var texts = GameHost.ScreenTexts();
+			string[] choices = texts.Where(t => t.StartsWith(choice)).Select(t => t.Substring(choice.Length)).ToArray();
+			if (texts.Contains(header + enemy)) return choices;
+			Assert.True(Click(choices.Length > 0 ? choices[0] : "Canvas/CombatUI/Skillbar/Ability12"));
+			PlayerLoop.RunFrames(5);
+		}
+		return new string[0];
+	}
+
+	[Fact]
+	public void B10_TheScreensGridLineNamesOnlyTheLivingFighters()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		StartAndWaitForHero(engine);
+		BaseClass guardian = PartyManager.Instance.GetCurrentAliveParty().First(h => h.ClassName == "Guardian");
+		GameHost.Console("allowPlayerKnockdowns 0");
+		guardian.TakeDamage(engine.GetEnemies()[0].GetSkills()[0], DamageType.SLASHING, 5000f, engine.GetEnemies()[0], false);
+		GameHost.Console("allowPlayerKnockdowns 1");
+		PlayerLoop.RunFrames(60);
+		string grid = GameHost.Status().Single(l => l.StartsWith("grid: "));
+		Assert.DoesNotContain("Guardian", grid);
+		Assert.Contains("Pugilist Cell_", grid);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B11_ASkeletonBruteRaisedIntoTheFightStandsOnTheGrid()
+	{
+		CombatEngineTIO engine = ToBattleTile();
+		GameHost.Console("addEnemy SkeletonBrute");
+		Assert.Equal("SkeletonBrute", engine.GetEnemies().Last().ClassName);
+		Assert.True(engine.GetEnemies().Last().StageObject.Cell.IsTaken);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void B12_TheVaultsBossFightDeploysThePartyInItsBandAndEveryEnemyTurnEnds()
+	{
+		DataJobTests.IntoTheVault();
+		DataJobTests.Walk(2, 1);
+		DataJobTests.Walk(3, 1);
+		DataJobTests.Choose(KeyCode.Alpha2);
+		DataJobTests.Walk(4, 1);
+		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("TextChoice0/mText") && t.Contains("Continue")), 600));
+		DataJobTests.Choose(KeyCode.Alpha1);
+		DataJobTests.Walk(5, 1);
+		DataJobTests.Choose(KeyCode.Alpha2);
+		DataJobTests.Walk(6, 1);
+		Assert.True(QuestJobTests.Shows("You should not have come down here."));
+		Input.PressKey(KeyCode.Alpha1);
+		CombatEngineTIO engine = CombatEngineTIO.Instance;
+		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
+		PlayerLoop.RunFrames(2);
+		// Every hero stands in the deployment band; the Pyrolancer is picked up and put down two cells further in.
+		var heroes = PartyManager.Instance.GetCurrentAliveParty().ToList();
+		Assert.All(heroes, h => Assert.InRange(h.StageObject.Cell.transform.position.x, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 3 + 1, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 8 - 1));
+		BaseClass pyrolancer = heroes.First(h => h.ClassName == "Pyrolancer");
+		Cell to = pyrolancer.StageObject.Cell.GetCelInDirection(HexDirection.RIGHT).GetCelInDirection(HexDirection.RIGHT);
+		Assert.True(Click(GameHost.PathOf(pyrolancer.StageObject.Cell.transform)));
+		Assert.True(Click(GameHost.PathOf(to.transform)));
+		Assert.Same(to, pyrolancer.StageObject.Cell);
+		// The heroes guard for two rounds: the Death Lord's and the Soul Conjurer's turns each end.
+		StartAndWaitForHero(engine);
+		while (engine.NumRounds < 3)
+		{
+			Assert.True(Click("Canvas/CombatUI/Skillbar/Ability12"));
+			WaitForHero(engine);
+		}
+		Assert.True(engine.IsCombatActive);
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	// Each tooltip shows once a run: a new process's game has seen none, whatever test ran before.

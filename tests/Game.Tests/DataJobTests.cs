@@ -28,7 +28,7 @@ public class DataJobTests
 
 	// The messenger's first choice takes the party straight into the vault, whose entrance event opens as it loads and
 	// sets the optional objective.
-	static void IntoTheVault()
+	internal static void IntoTheVault()
 	{
 		ToTheMessenger();
 		Input.PressKey(KeyCode.Alpha1);
@@ -39,14 +39,14 @@ public class DataJobTests
 	}
 
 	// The pointer clicks a map tile, then the frames for the party to walk there and the tile's event to open.
-	static void Walk(int x, int y)
+	internal static void Walk(int x, int y)
 	{
 		DungeonJobTests.ClickTile(x, y);
 		PlayerLoop.RunFrames(400);
 	}
 
 	// Picks a choice with its number key and runs frames until the event has closed and the map is back.
-	static void Choose(KeyCode key)
+	internal static void Choose(KeyCode key)
 	{
 		Input.PressKey(key);
 		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
