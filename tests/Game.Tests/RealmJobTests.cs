@@ -320,35 +320,44 @@ public class RealmJobTests
 	{
 		// The cache as a former run left it, but without Stenholm: neither its line nor any distance to it.
 		string cache = System.IO.Path.Combine(Application.streamingAssetsPath, "Data", "WorldSim", "cityDistancesPreCalculatedDontModify.json");
-		List<string> lines = System.IO.File.ReadAllLines(cache).Where(l => !l.StartsWith("Stenholm|"))
-			.Select(l => string.Join(",", l.Split(',').Where(d => !d.StartsWith("Stenholm:")))).ToList();
-		System.IO.File.WriteAllLines(cache, lines);
-
-		BootToMap();
-		// The world map searched a path from Stenholm to every other city over the map's travel nodes, nearest first.
-		IList<CityDetails> cities = RealmSimManager.Instance.GetCities();
-		CityDetails stenholm = RealmSimManager.Instance.CitiesDictionary["Stenholm"];
-		Assert.True(PlayerLoop.RunUntil(() => stenholm.DistanceBetweenCities.Count >= cities.Count - 1 && !stenholm.IsSearchingForCityDistances, 600));
-		PlayerLoop.RunFrames(5);
-		Assert.All(cities, c => Assert.DoesNotContain(c.DistanceBetweenCities, d => d.City == c));
-		Assert.Equal(cities.Count - 1, stenholm.DistanceBetweenCities.Count);
-		foreach (CityDetails other in cities.Where(c => c != stenholm))
+		string[] shipped = System.IO.File.ReadAllLines(cache);
+		try
 		{
-			// Along the roads: no shorter than the straight line, no longer than the road grid between the two.
-			Vector3 a = stenholm.stageObject.transform.position, b = other.stageObject.transform.position;
-			float road = stenholm.DistanceBetweenCitiesDictionary[other.CityName].Distance;
-			Assert.InRange(road, Vector3.Distance(a, b) - 0.1f, Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + 20f);
-			Assert.Equal(road, other.DistanceBetweenCitiesDictionary["Stenholm"].Distance, 1);
-		}
-		Assert.Equal(stenholm.DistanceBetweenCities.Select(d => d.Distance).OrderBy(d => d), stenholm.DistanceBetweenCities.Select(d => d.Distance));
-		// The search set the other nodes aside and put them back.
-		Assert.All(cities, c => Assert.Same(stenholm.stageObject.transform.parent, c.stageObject.transform.parent));
+			List<string> lines = shipped.Where(l => !l.StartsWith("Stenholm|"))
+				.Select(l => string.Join(",", l.Split(',').Where(d => !d.StartsWith("Stenholm:")))).ToList();
+			System.IO.File.WriteAllLines(cache, lines);
 
-		// The cache is written back whole, Stenholm's line included.
-		string line = System.IO.File.ReadAllLines(cache).Single(l => l.StartsWith("Stenholm|"));
-		Assert.Equal(string.Concat(stenholm.DistanceBetweenCities.Select(d => d.City.CityName + ":" + d.Distance + ",")), line.Substring("Stenholm|".Length));
-		Assert.Equal(cities.Count, System.IO.File.ReadAllLines(cache).Length);
-		Assert.Empty(PlayerLoop.Exceptions);
+			BootToMap();
+			// The world map searched a path from Stenholm to every other city over the map's travel nodes, nearest first.
+			IList<CityDetails> cities = RealmSimManager.Instance.GetCities();
+			CityDetails stenholm = RealmSimManager.Instance.CitiesDictionary["Stenholm"];
+			Assert.True(PlayerLoop.RunUntil(() => stenholm.DistanceBetweenCities.Count >= cities.Count - 1 && !stenholm.IsSearchingForCityDistances, 600));
+			PlayerLoop.RunFrames(5);
+			Assert.All(cities, c => Assert.DoesNotContain(c.DistanceBetweenCities, d => d.City == c));
+			Assert.Equal(cities.Count - 1, stenholm.DistanceBetweenCities.Count);
+			foreach (CityDetails other in cities.Where(c => c != stenholm))
+			{
+				// Along the roads: no shorter than the straight line, no longer than the road grid between the two.
+				Vector3 a = stenholm.stageObject.transform.position, b = other.stageObject.transform.position;
+				float road = stenholm.DistanceBetweenCitiesDictionary[other.CityName].Distance;
+				Assert.InRange(road, Vector3.Distance(a, b) - 0.1f, Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y) + 20f);
+				Assert.Equal(road, other.DistanceBetweenCitiesDictionary["Stenholm"].Distance, 1);
+			}
+			Assert.Equal(stenholm.DistanceBetweenCities.Select(d => d.Distance).OrderBy(d => d), stenholm.DistanceBetweenCities.Select(d => d.Distance));
+			// The search set the other nodes aside and put them back.
+			Assert.All(cities, c => Assert.Same(stenholm.stageObject.transform.parent, c.stageObject.transform.parent));
+
+			// The cache is written back whole, Stenholm's line included.
+			string line = System.IO.File.ReadAllLines(cache).Single(l => l.StartsWith("Stenholm|"));
+			Assert.Equal(string.Concat(stenholm.DistanceBetweenCities.Select(d => d.City.CityName + ":" + d.Distance + ",")), line.Substring("Stenholm|".Length));
+			Assert.Equal(cities.Count, System.IO.File.ReadAllLines(cache).Length);
+			Assert.Empty(PlayerLoop.Exceptions);
+		}
+		finally
+		{
+			// The shipped cache is put back for the next run.
+			System.IO.File.WriteAllLines(cache, shipped);
+		}
 	}
 
 	// ---- codex ----
