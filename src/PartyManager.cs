@@ -359,27 +359,14 @@ public class PartyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The members leave the dungeon; shrine effects and the camp spot last only while in it.
+	/// The members leave the dungeon; shrine effects and the camp spot last only while in it, and what
+	/// is left in the pack goes back to the guild's storage.
 	/// </summary>
 	public void OnExitDungeon()
 	{
 		foreach (BaseClass member in mParty)
 		{
 			member.ExitDungeon();
-		}
-		ActiveShrineEffects.Clear();
-		CanWeRest = false;
-	}
-
-	/// <summary>
-	/// Before the expedition summary: each member's last mission day is today, and what is left in
-	/// the packs goes back to the guild's storage.
-	/// </summary>
-	public void PrepareForEndOfDungeon()
-	{
-		foreach (BaseClass member in mParty)
-		{
-			member.LastDayOfMission = WorldInfo.Instance.CurrentDaySinceStartOfTime;
 		}
 		foreach (Item item in mInventoryItems)
 		{
@@ -391,6 +378,19 @@ public class PartyManager : MonoBehaviour
 			}
 		}
 		mInventoryItems.Clear();
+		ActiveShrineEffects.Clear();
+		CanWeRest = false;
+	}
+
+	/// <summary>
+	/// Before the expedition summary: each member's last mission day is today.
+	/// </summary>
+	public void PrepareForEndOfDungeon()
+	{
+		foreach (BaseClass member in mParty)
+		{
+			member.LastDayOfMission = WorldInfo.Instance.CurrentDaySinceStartOfTime;
+		}
 	}
 	#endregion
 }

@@ -258,7 +258,11 @@ public class TioInputManager : MonoBehaviour
         }
 
         ReticleVisible = vis;
-        ControllerCursor.GetComponent<Image>().enabled = ReticleVisible;
+        // Between scenes (a screen closed as the scene unloads) there is no reticle to show or hide.
+        if (ControllerCursor != null)
+        {
+            ControllerCursor.GetComponent<Image>().enabled = ReticleVisible;
+        }
 
         // The input module is looked up only when visibility changes and the module has not been
         // cached yet. IsFullyLoaded reports whether that lookup has succeeded.
