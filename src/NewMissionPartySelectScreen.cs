@@ -364,10 +364,15 @@ public class NewMissionPartySelectScreen : InputHandlerBase
 
 
     /// <summary>
-    /// Each member takes the combat position the formation gives them, then the party sets out for the quest.
+    /// Each member takes the combat position the formation gives them, then the party sets out for the quest. With
+    /// nobody picked (the help text is showing) there is no party to set out.
     /// </summary>
     public void OnPartySelectedContinue()
     {
+        if (mPartyCards.Count == 0)
+        {
+            return;
+        }
         foreach (BaseClass member in PartyManager.Instance.GetCurrentParty())
         {
             for (int i = 0; i < GridPositions.GetLength(0); ++i)
