@@ -176,11 +176,15 @@ public class BasicEvent : MonoBehaviour
     
     /// <summary>
     /// Subscribes to the dialogue close event before the coroutines start, so the close is always
-    /// caught. The party's speed is zeroed to stop walking animations during the scene.
+    /// caught; an event whose dialogue has already closed (it only showed the party) leaves the
+    /// next event's close alone. The party's speed is zeroed to stop walking animations during the scene.
     /// </summary>
     public void StartEncounter(CachedQuest quest)
     {
-        EventManager.Instance.OnScriptedSceneUiPanelClose += DialogueClosed;
+        if (ScriptedDialogueSceneManager.Instance.IsEventRunning)
+        {
+            EventManager.Instance.OnScriptedSceneUiPanelClose += DialogueClosed;
+        }
         var currentParty = PartyManager.Instance.GetCurrentAliveParty();
         for (int i = 0; i < currentParty.Count; i++)
         {
