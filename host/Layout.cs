@@ -60,8 +60,15 @@ public static partial class GameHost
 		boss.GetComponent<BaseEnemyStageObject>().EnemyId = EnemyIds.DeathLord;
 		Obj("NecromancerBoss").GetComponent<NecromancerBossEncounter>().Characters = new[] { boss, Obj("SoulConjurer") };
 		// The party's figures: the leader's collision circle is what the stage props' triggers look for.
+		// It is also the Player that a pickup finds (PickUpItem), with the pack it puts its item into: a PlayerInventory that takes
+		// no input of its own (switched off, so the party's own one alone answers the pack's events).
 		foreach (var name in new[] { "Pyrolancer", "Guardian", "Pugilist", "Grappler", "Stormcaller", "Valkyrie" })
+		{
 			Obj(name + "/Render/Collision", "Player", typeof(CircleCollider2D)).GetComponent<CircleCollider2D>().radius = 20f;
+			var pack = (PlayerInventory)Add(Obj(name + "/Render/Collision"), typeof(PlayerInventory));
+			pack.enabled = false;
+			pack.inventory = Obj(name + "/Render/Collision/inventory", null, typeof(Inventory));
+		}
 		// The arrow the wall trap shoots (its animation ends in ArrowFromWallTrap.DestroyObject).
 		Prefab("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap.prefab", "dungeons", null, typeof(Animator));
 		Obj("ArrowFromWallTrap/Arrow", null, typeof(SpriteRenderer), typeof(ArrowFromWallTrap));
@@ -126,6 +133,8 @@ public static partial class GameHost
 	{
 		string scene = stage + "/Layout/Scene/";
 		if (stage == "ShrineRoom") Obj(scene + "ShrineVisualObject", null, typeof(BoxCollider2D), typeof(ShrineVisualObject));
+		// A ring lying where the leader stands in the shrine's room, taken with E.
+		if (stage == "ShrineRoom") Obj(scene + "PickUpItem", null, typeof(PickUpItem)).GetComponent<PickUpItem>().item = new Item("tiogemRing");
 		if (stage != "sewer0_layout0_ThemeBasic") Obj(scene + "DungeonTrap", null, typeof(BoxCollider2D), typeof(DungeonTrap));
 		if (stage == "LargeHallway") Obj(scene + "RangeOfLeaderCheck", null, typeof(RangeOfLeaderCheck));
 		foreach (var trigger in Obj(stage).GetComponentsInChildren<BoxCollider2D>()) if (trigger.name != "COMBAT_AREA") trigger.size = new Vector2(300, 300);
@@ -133,6 +142,7 @@ public static partial class GameHost
 		foreach (var prop in new[] { typeof(LootableObject), typeof(InspectableObject), typeof(Teleporter) })
 		{
 			var go = Obj(scene + prop.Name, null, typeof(BoxCollider2D), prop);
+			if (prop == typeof(InspectableObject)) Set(go.GetComponent(prop), "ScriptedEventToPlayOnInspection", "SE.InspectWall");
 			go.transform.localPosition = new Vector3(x, 0f, 0f);
 			go.GetComponent<BoxCollider2D>().size = new Vector2(10, 300);
 			x += 50;

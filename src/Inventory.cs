@@ -128,13 +128,13 @@ public class Inventory : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds count of the item from the item database in a new slot.
+	/// Adds count of the item from the item database to the party's pack, which the panel lists as it opens.
 	/// </summary>
 	public void addItemToInventory(ShortGuid id, int count)
 	{
 		Item item = GuildManager.Instance.ItemDataBase.getItemByGUID(id);
 		item.itenCount = count;
-		AddSlot(item);
+		PartyManager.Instance.AddItemToInventory(item);
 	}
 
 	/// <summary>
