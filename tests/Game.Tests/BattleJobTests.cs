@@ -36,7 +36,7 @@ public class BattleJobTests
 		WaitForHero(engine);
 	}
 
-	static void WaitForHero(CombatEngineTIO engine)
+	internal static void WaitForHero(CombatEngineTIO engine)
 	{
 		Assert.True(PlayerLoop.RunUntil(() => !engine.IsCombatActive || engine.IsCurrentTurnAlly && engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 3000));
 		PlayerLoop.RunFrames(5);

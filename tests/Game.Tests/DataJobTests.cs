@@ -28,7 +28,7 @@ public class DataJobTests
 
 	// The messenger's first choice takes the party straight into the vault, whose entrance event opens as it loads and
 	// sets the optional objective.
-	static void IntoTheVault()
+	internal static void IntoTheVault()
 	{
 		ToTheMessenger();
 		Input.PressKey(KeyCode.Alpha1);
@@ -39,14 +39,14 @@ public class DataJobTests
 	}
 
 	// The pointer clicks a map tile, then the frames for the party to walk there and the tile's event to open.
-	static void Walk(int x, int y)
+	internal static void Walk(int x, int y)
 	{
 		DungeonJobTests.ClickTile(x, y);
 		PlayerLoop.RunFrames(400);
 	}
 
 	// Picks a choice with its number key and runs frames until the event has closed and the map is back.
-	static void Choose(KeyCode key)
+	internal static void Choose(KeyCode key)
 	{
 		Input.PressKey(key);
 		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
@@ -94,7 +94,10 @@ public class DataJobTests
 		int hp = leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
 		Walk(3, 1);
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Darts hiss out of the walls."));
-		Choose(KeyCode.Alpha2);
+		Input.PressKey(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("You run through the hail of darts."));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Choose(KeyCode.Alpha1);
 		Assert.Equal(hp - 30, leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
 	}
 
@@ -104,7 +107,9 @@ public class DataJobTests
 		IntoTheVault();
 		Walk(2, 1);
 		Walk(3, 1);
-		Choose(KeyCode.Alpha2);
+		Input.PressKey(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Choose(KeyCode.Alpha1);
 		// The chest's potion goes into the pack; leaving the prisoner strikes the optional objective through.
 		Walk(4, 1);
 		Assert.True(QuestJobTests.Shows("Received Health Potion"));
@@ -117,10 +122,14 @@ public class DataJobTests
 		Choose(KeyCode.Alpha2);
 		Assert.True(QuestJobTests.Shows("<s>Optional : Free the prisoner</s>"));
 		Walk(4, 1);
-		// The potion left on the shrine's altar (Yarn RemoveItem by its name) is taken out of the pack.
+		// The shrine's own panel is the one screen; its Exit gives control, and the door past the props leads back to the map.
 		Walk(5, 1);
-		Choose(KeyCode.Alpha2);
-		Assert.Empty(PartyManager.Instance.InventoryItems);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		Assert.Null(Object.FindObjectOfType<ScriptedSceneUiPanel>());
+		LayoutJobTests.ChooseAtShrine("ContinueText");
+		LayoutJobTests.Walk(20);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView && Object.FindObjectOfType<ShrineUi>() == null, 600));
+		PlayerLoop.RunFrames(300);
 		Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);

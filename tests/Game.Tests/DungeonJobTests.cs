@@ -28,6 +28,19 @@ public class DungeonJobTests
 		ClickObject(Tile(x, y).gameObject);
 	}
 
+	// From (2,1) onto the battle tile, whose fight starts with the start key after deployment; the run goes on to the first
+	// hero ready for orders.
+	static CombatEngineTIO FightOnTheBattleTile()
+	{
+		ClickTile(3, 1);
+		CombatEngineTIO engine = CombatEngineTIO.Instance;
+		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
+		PlayerLoop.RunFrames(2);
+		Input.PressKey(KeyCode.E);
+		BattleJobTests.WaitForHero(engine);
+		return engine;
+	}
+
 	// Clicks this object.
 	internal static void ClickObject(GameObject go)
 	{
@@ -211,6 +224,132 @@ public class DungeonJobTests
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 600));
 		Assert.Null(Object.FindObjectOfType<TioDungeons>());
 		Assert.Equal(WorldState.WORLD_MAP, GameSceneManager.Instance.CurrentWorldState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X15_TheGoalTilesEventBringsTheExitAndTheSummarysSecondPageListsTheObjectiveAndThePack()
+	{
+		BootToDungeon(allowConsole: true);
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(300);
+		// The battle tile's Skeletons fall to the kill chord (right button with Z on their cells); the loot key brings the map.
+		CombatEngineTIO engine = FightOnTheBattleTile();
+		foreach (BaseEnemy enemy in engine.GetEnemies().ToList())
+		{
+			GameHost.Click(enemy.StageObject.Cell.gameObject, false);
+			Input.PressKey(KeyCode.Mouse1);
+			Input.PressKey(KeyCode.Z);
+			PlayerLoop.RunFrames(2);
+		}
+		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability12"));
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.EndOfCombat, 1200));
+		PlayerLoop.RunFrames(300);
+		Input.PressKey(KeyCode.E);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
+		PlayerLoop.RunFrames(300);
+		foreach (int x in new[] { 4, 5 })
+		{
+			ClickTile(x, 1);
+			PlayerLoop.RunFrames(400);
+		}
+		// The goal's event: its Continue marks the objective done and brings the exit.
+		Assert.True(QuestJobTests.Shows("The old sewers are quiet again."));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Assert.False(Object.FindObjectOfType<ExitDungeonUi>().ExitButton.gameObject.activeSelf);
+		DataJobTests.Choose(KeyCode.Alpha1);
+		Assert.True(GameHost.Click("Exit Dungeon"));
+		PlayerLoop.RunFrames(30);
+		ExpeditionSummary summary = Object.FindObjectOfType<ExpeditionSummary>();
+		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("PartyListScreen/Tsr/Content/RosterCardPrefab(Clone)/Name: Euric Redwater"));
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.Contains("ObjectiveListScreen"));
+
+		// The second page: the objective the goal marked done and the pack's potion.
+		Assert.True(GameHost.Click("Continue"));
+		PlayerLoop.RunFrames(10);
+		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith("ObjectiveListScreen/ObjectiveList/Content/ObjectivePrefab(Clone)/Details: Success"));
+		Assert.Equal("tioHealthPotion", summary.GetComponentsInChildren<InvItemGraphic>().First().item.uniqueID);
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.Contains("PartyListScreen"));
+		Assert.True(GameHost.Click("Continue"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<WorldMap>() != null, 1200));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X16_ContinueOnThePartySelectionWithNobodyPickedDoesNothing()
+	{
+		QuestJobTests.Boot("", false);
+		GuildManager.Instance.AddActiveQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.TutorialQuest").ID);
+		SystemsManager.Instance.StartEnterDungeonScreenFlow("Quest.TutorialQuest", true);
+		PlayerLoop.RunFrame();
+		Assert.True(GameHost.Click("Embark"));
+		PlayerLoop.RunFrame();
+		Assert.True(GameHost.Click("Continue"));
+		PlayerLoop.RunFrames(120);
+		Assert.NotNull(Object.FindObjectOfType<NewMissionPartySelectScreen>());
+		Assert.Null(Object.FindObjectOfType<TioDungeons>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X17_TheTrapsDisarmChoiceShowsItsOutcomeInTheTrapsOwnEventNotTheNext()
+	{
+		DataJobTests.IntoTheVault();
+		DataJobTests.Walk(2, 1);
+		DataJobTests.Walk(3, 1);
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(QuestJobTests.Shows("The mechanism clicks and the darts stay in the walls."));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		DataJobTests.Choose(KeyCode.Alpha1);
+		DataJobTests.Walk(4, 1);
+		Assert.True(QuestJobTests.Shows("A chest sits half sunk in the silt."));
+		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.Contains("lost"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void X18_AfterTheShrineEPicksUpTheRingAtTheLeadersFeetAndTheInspectedWallPlaysItsEvent()
+	{
+		BootToDungeon();
+		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
+		LayoutJobTests.ShowShrineRoom();
+		PlayerLoop.RunFrames(30);
+		LayoutJobTests.ChooseAtShrine("ContinueText");
+		Input.PressKey(KeyCode.E);
+		PlayerLoop.RunFrames(2);
+		Assert.Contains(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tiogemRing");
+
+		LayoutJobTests.Walk(6);
+		Assert.True(GameHost.Click(GameHost.PathOf(TioDungeons.Instance.CurrentTile.transform) + "/InspectableObject"));
+		Assert.True(QuestJobTests.Shows("Someone has scratched a tally into the stones"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void C13_TheLooseBricksBandageIsUsedOnAHeroInTheFightWithUseItem()
+	{
+		BootToDungeon();
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(300);
+		ClickTile(2, 2);
+		Assert.True(QuestJobTests.Shows("Received Bandage"));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		DataJobTests.Choose(KeyCode.Alpha1);
+		ClickTile(2, 1);
+		PlayerLoop.RunFrames(300);
+		CombatEngineTIO engine = FightOnTheBattleTile();
+		BaseClass hero = engine.GetCurrentCharactersTurn();
+
+		// Use Item, the bandage's slot, then the hero's own cell.
+		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability10"));
+		PlayerLoop.RunFrames(2);
+		int slot = Object.FindObjectOfType<UseItemUi>().ItemsInInventory.FindIndex(i => i.uniqueID == "tioBandage");
+		Assert.True(GameHost.Click("Party/useItemUi/ItemsScrollRect/Content/Slot" + slot));
+		PlayerLoop.RunFrames(2);
+		Assert.True(GameHost.Click(hero.StageObject.Cell.gameObject));
+		PlayerLoop.RunFrames(5);
+		Assert.True(hero.IsBandaged);
+		Assert.DoesNotContain(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tioBandage");
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -139,20 +139,20 @@ public class LayoutJobTests
 	}
 
 	// The shrine's room shown, until the quest's shrine opens its panel.
-	static void ShowShrineRoom()
+	internal static void ShowShrineRoom()
 	{
 		TioDungeons.Instance.ShowParty("ShrineRoom");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
 	}
 
 	// A click on one of the shrine panel's choices ("SacrificeText", "ContinueText").
-	static void ChooseAtShrine(string choice)
+	internal static void ChooseAtShrine(string choice)
 	{
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find(choice)) + "/LinkText"));
 	}
 
 	// The right key held for this many frames.
-	static void Walk(int frames)
+	internal static void Walk(int frames)
 	{
 		for (int i = 0; i < frames; i++) { Input.PressKey(KeyCode.D); PlayerLoop.RunFrame(); }
 		PlayerLoop.RunFrames(2);
