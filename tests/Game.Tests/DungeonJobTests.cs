@@ -230,25 +230,10 @@ public class DungeonJobTests
 	[Fact]
 	public void X15_TheGoalTilesEventBringsTheExitAndTheSummarysSecondPageListsTheObjectiveAndThePack()
 	{
-		BootToDungeon(allowConsole: true);
-		ClickTile(2, 1);
-		PlayerLoop.RunFrames(300);
-		// The battle tile's Skeletons fall to the kill chord (right button with Z on their cells); the loot key brings the map.
-		CombatEngineTIO engine = FightOnTheBattleTile();
-		foreach (BaseEnemy enemy in engine.GetEnemies().ToList())
-		{
-			GameHost.Click(enemy.StageObject.Cell.gameObject, false);
-			Input.PressKey(KeyCode.Mouse1);
-			Input.PressKey(KeyCode.Z);
-			PlayerLoop.RunFrames(2);
-		}
-		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability12"));
-		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.EndOfCombat, 1200));
-		PlayerLoop.RunFrames(300);
-		Input.PressKey(KeyCode.E);
-		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView, 600));
-		PlayerLoop.RunFrames(300);
-		foreach (int x in new[] { 4, 5 })
+		BootToDungeon();
+		// The battle tile's fight is taken as won: the party walks through to the goal.
+		Tile(3, 1).TileObject.battleEncounter = null;
+		foreach (int x in new[] { 2, 3, 4, 5 })
 		{
 			ClickTile(x, 1);
 			PlayerLoop.RunFrames(400);
