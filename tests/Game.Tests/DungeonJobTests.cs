@@ -293,7 +293,7 @@ public class DungeonJobTests
 	}
 
 	[Fact]
-	public void X18_AfterTheShrineEPicksUpTheRingAtTheLeadersFeetAndTheInspectedWallPlaysItsEvent()
+	public void X18_AfterTheShrineEPicksUpTheRingAtTheLeadersFeet()
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
@@ -303,10 +303,6 @@ public class DungeonJobTests
 		Input.PressKey(KeyCode.E);
 		PlayerLoop.RunFrames(2);
 		Assert.Contains(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tiogemRing");
-
-		LayoutJobTests.Walk(6);
-		Assert.True(GameHost.Click(GameHost.PathOf(TioDungeons.Instance.CurrentTile.transform) + "/InspectableObject"));
-		Assert.True(QuestJobTests.Shows("Someone has scratched a tally into the stones"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -100,6 +100,11 @@ public class LayoutJobTests
 		Assert.True(GameHost.Click(scene + "/InspectableObject"));
 		PlayerLoop.RunFrames(5);
 		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.EndsWith("I need to get closer to inspect that."));
+		// In range, the wall plays its event; its choice gives control back.
+		Assert.True(QuestJobTests.Shows("Someone has scratched a tally into the stones"));
+		Assert.True(QuestJobTests.Shows("Leave it be</color>"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.PlayerControl, 600));
 		Walk(5);
 		Assert.Equal(GameState.DungeonTileView, StateManager.Instance.CurrentGameState);
 		Assert.Empty(PlayerLoop.Exceptions);
