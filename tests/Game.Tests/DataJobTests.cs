@@ -93,7 +93,10 @@ public class DataJobTests
 		int hp = leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
 		Walk(3, 1);
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Darts hiss out of the walls."));
-		Choose(KeyCode.Alpha2);
+		Input.PressKey(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("You run through the hail of darts."));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Choose(KeyCode.Alpha1);
 		Assert.Equal(hp - 30, leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
 	}
 
@@ -103,7 +106,9 @@ public class DataJobTests
 		IntoTheVault();
 		Walk(2, 1);
 		Walk(3, 1);
-		Choose(KeyCode.Alpha2);
+		Input.PressKey(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Choose(KeyCode.Alpha1);
 		// The chest's potion goes into the pack; leaving the prisoner strikes the optional objective through.
 		Walk(4, 1);
 		Assert.True(QuestJobTests.Shows("Received Health Potion"));
@@ -116,10 +121,14 @@ public class DataJobTests
 		Choose(KeyCode.Alpha2);
 		Assert.True(QuestJobTests.Shows("<s>Optional : Free the prisoner</s>"));
 		Walk(4, 1);
-		// The potion left on the shrine's altar (Yarn RemoveItem by its name) is taken out of the pack.
+		// The shrine's own panel is the one screen; its Exit gives control, and the door past the props leads back to the map.
 		Walk(5, 1);
-		Choose(KeyCode.Alpha2);
-		Assert.Empty(PartyManager.Instance.InventoryItems);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		Assert.Null(Object.FindObjectOfType<ScriptedSceneUiPanel>());
+		LayoutJobTests.ChooseAtShrine("ContinueText");
+		LayoutJobTests.Walk(20);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView && Object.FindObjectOfType<ShrineUi>() == null, 600));
+		PlayerLoop.RunFrames(300);
 		Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);

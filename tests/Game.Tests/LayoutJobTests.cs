@@ -90,6 +90,11 @@ public class LayoutJobTests
 		Assert.True(GameHost.Click(scene + "/InspectableObject"));
 		PlayerLoop.RunFrames(5);
 		Assert.DoesNotContain(GameHost.ScreenTexts(), t => t.EndsWith("I need to get closer to inspect that."));
+		// In range, the wall plays its event; its choice gives control back.
+		Assert.True(QuestJobTests.Shows("Someone has scratched a tally into the stones"));
+		Assert.True(QuestJobTests.Shows("Leave it be</color>"));
+		Input.PressKey(KeyCode.Alpha1);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.PlayerControl, 600));
 		Walk(5);
 		Assert.Equal(GameState.DungeonTileView, StateManager.Instance.CurrentGameState);
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -129,20 +134,20 @@ public class LayoutJobTests
 	}
 
 	// The shrine's room shown, until the quest's shrine opens its panel.
-	static void ShowShrineRoom()
+	internal static void ShowShrineRoom()
 	{
 		TioDungeons.Instance.ShowParty("ShrineRoom");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
 	}
 
 	// A click on one of the shrine panel's choices ("SacrificeText", "ContinueText").
-	static void ChooseAtShrine(string choice)
+	internal static void ChooseAtShrine(string choice)
 	{
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<ShrineUi>().ChoicesPanel.Find(choice)) + "/LinkText"));
 	}
 
 	// The right key held for this many frames.
-	static void Walk(int frames)
+	internal static void Walk(int frames)
 	{
 		for (int i = 0; i < frames; i++) { Input.PressKey(KeyCode.D); PlayerLoop.RunFrame(); }
 		PlayerLoop.RunFrames(2);
