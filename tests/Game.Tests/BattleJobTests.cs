@@ -329,14 +329,8 @@ public class BattleJobTests
 	public void B12_TheVaultsBossFightDeploysThePartyInItsBandAndEveryEnemyTurnEnds()
 	{
 		DataJobTests.IntoTheVault();
-		DataJobTests.Walk(2, 1);
-		DataJobTests.Walk(3, 1);
-		DataJobTests.Choose(KeyCode.Alpha2);
-		DataJobTests.Walk(4, 1);
-		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("TextChoice0/mText") && t.Contains("Continue")), 600));
-		DataJobTests.Choose(KeyCode.Alpha1);
-		DataJobTests.Walk(5, 1);
-		DataJobTests.Choose(KeyCode.Alpha2);
+		DataJobTests.PastTheTrapToTheChest();
+		DataJobTests.ThroughTheShrine();
 		DataJobTests.Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);

@@ -44,6 +44,33 @@ public class DataJobTests
 		PlayerLoop.RunFrames(400);
 	}
 
+	// The trap run through and its Continue, then the chest, whose potion goes into the pack.
+	internal static void PastTheTrapToTheChest()
+	{
+		Walk(2, 1);
+		Walk(3, 1);
+		Input.PressKey(KeyCode.Alpha2);
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Choose(KeyCode.Alpha1);
+		Walk(4, 1);
+		Assert.True(QuestJobTests.Shows("Received Health Potion"));
+		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("TextChoice0/mText") && t.Contains("Continue")), 600));
+		Choose(KeyCode.Alpha1);
+		Assert.Equal("Health Potion", PartyManager.Instance.InventoryItems.Single().itemName);
+	}
+
+	// The shrine's own panel is the one screen; its Exit gives control, and the door past the props leads back to the map.
+	internal static void ThroughTheShrine()
+	{
+		Walk(5, 1);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
+		Assert.Null(Object.FindObjectOfType<ScriptedSceneUiPanel>());
+		LayoutJobTests.ChooseAtShrine("ContinueText");
+		LayoutJobTests.Walk(20);
+		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView && Object.FindObjectOfType<ShrineUi>() == null, 600));
+		PlayerLoop.RunFrames(300);
+	}
+
 	// Picks a choice with its number key and runs frames until the event has closed and the map is back.
 	internal static void Choose(KeyCode key)
 	{
@@ -104,31 +131,15 @@ public class DataJobTests
 	public void E7_TheBossTileStartsTheBossIntroAndTheStairsLeadDownToTheSecondFloor()
 	{
 		IntoTheVault();
-		Walk(2, 1);
-		Walk(3, 1);
-		Input.PressKey(KeyCode.Alpha2);
-		Assert.True(QuestJobTests.Shows("Continue</color>"));
-		Choose(KeyCode.Alpha1);
-		// The chest's potion goes into the pack; leaving the prisoner strikes the optional objective through.
-		Walk(4, 1);
-		Assert.True(QuestJobTests.Shows("Received Health Potion"));
-		Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Any(t => t.Contains("TextChoice0/mText") && t.Contains("Continue")), 600));
-		Choose(KeyCode.Alpha1);
-		Assert.Equal("Health Potion", PartyManager.Instance.InventoryItems.Single().itemName);
+		PastTheTrapToTheChest();
+		// Leaving the prisoner strikes the optional objective through.
 		Walk(4, 2);
 		Input.PressKey(KeyCode.Alpha1);
 		Assert.True(QuestJobTests.Shows("Leave her"));
 		Choose(KeyCode.Alpha2);
 		Assert.True(QuestJobTests.Shows("<s>Optional : Free the prisoner</s>"));
 		Walk(4, 1);
-		// The shrine's own panel is the one screen; its Exit gives control, and the door past the props leads back to the map.
-		Walk(5, 1);
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ShrineUi>() != null, 300));
-		Assert.Null(Object.FindObjectOfType<ScriptedSceneUiPanel>());
-		LayoutJobTests.ChooseAtShrine("ContinueText");
-		LayoutJobTests.Walk(20);
-		Assert.True(PlayerLoop.RunUntil(() => StateManager.Instance.CurrentGameState == GameState.DungeonTileView && Object.FindObjectOfType<ShrineUi>() == null, 600));
-		PlayerLoop.RunFrames(300);
+		ThroughTheShrine();
 		Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);
