@@ -23,6 +23,12 @@ public class BattleJobTests
 		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#1"));
 		PlayerLoop.RunFrames(300);
 		Assert.True(GameHost.Click("MapGrid/MapTileNormal(Clone)#2"));
+		return InDeployment();
+	}
+
+	/// <summary>The fight that is starting, once it waits in deployment.</summary>
+	internal static CombatEngineTIO InDeployment()
+	{
 		CombatEngineTIO engine = CombatEngineTIO.Instance;
 		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
 		PlayerLoop.RunFrames(2);
@@ -30,13 +36,13 @@ public class BattleJobTests
 	}
 
 	/// <summary>The start key (E) ends deployment; the run goes on to the first hero ready for orders.</summary>
-	static void StartAndWaitForHero(CombatEngineTIO engine)
+	internal static void StartAndWaitForHero(CombatEngineTIO engine)
 	{
 		Input.PressKey(KeyCode.E);
 		WaitForHero(engine);
 	}
 
-	internal static void WaitForHero(CombatEngineTIO engine)
+	static void WaitForHero(CombatEngineTIO engine)
 	{
 		Assert.True(PlayerLoop.RunUntil(() => !engine.IsCombatActive || engine.IsCurrentTurnAlly && engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 3000));
 		PlayerLoop.RunFrames(5);
@@ -334,9 +340,7 @@ public class BattleJobTests
 		DataJobTests.Walk(6, 1);
 		Assert.True(QuestJobTests.Shows("You should not have come down here."));
 		Input.PressKey(KeyCode.Alpha1);
-		CombatEngineTIO engine = CombatEngineTIO.Instance;
-		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
-		PlayerLoop.RunFrames(2);
+		CombatEngineTIO engine = InDeployment();
 		// Every hero stands in the deployment band; the Pyrolancer is picked up and put down two cells further in.
 		var heroes = PartyManager.Instance.GetCurrentAliveParty().ToList();
 		Assert.All(heroes, h => Assert.InRange(h.StageObject.Cell.transform.position.x, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 3 + 1, CellGrid.FarLeftX + CellGrid.WIDTH_OF_CELL * 8 - 1));

@@ -33,11 +33,8 @@ public class DungeonJobTests
 	static CombatEngineTIO FightOnTheBattleTile()
 	{
 		ClickTile(3, 1);
-		CombatEngineTIO engine = CombatEngineTIO.Instance;
-		Assert.True(PlayerLoop.RunUntil(() => engine.CellGrid.CellGridState is CellGridStateDeploymentPhase, 600));
-		PlayerLoop.RunFrames(2);
-		Input.PressKey(KeyCode.E);
-		BattleJobTests.WaitForHero(engine);
+		CombatEngineTIO engine = BattleJobTests.InDeployment();
+		BattleJobTests.StartAndWaitForHero(engine);
 		return engine;
 	}
 
