@@ -41,11 +41,7 @@ public static partial class GameHost
 				Click(text.gameObject, false);
 				Input.SetMousePosition(point);
 				PlayerLoop.RunFrame();
-				if (press)
-				{
-					Click(text.gameObject);
-					Input.SetMousePosition(point);
-				}
+				if (press) Press(text.gameObject);
 				return true;
 			}
 		return false;

@@ -70,8 +70,8 @@ public static partial class GameHost
 			pack.inventory = Obj(name + "/Render/Collision/inventory", null, typeof(Inventory));
 		}
 		// The arrow the wall trap shoots (its animation ends in ArrowFromWallTrap.DestroyObject).
-		Prefab("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap.prefab", "dungeons", null, typeof(Animator));
-		Obj("ArrowFromWallTrap/Arrow", null, typeof(SpriteRenderer), typeof(ArrowFromWallTrap));
+		Prefab("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap.prefab", "dungeons", null);
+		Obj("ArrowFromWallTrap/Arrow", null, typeof(SpriteRenderer), typeof(Animator), typeof(ArrowFromWallTrap));
 	}
 
 	// The boot scene starts with the disclaimer shown; its text fades in until a key hides both.
@@ -94,6 +94,11 @@ public static partial class GameHost
 			Hints(screen.Name, screen);
 			if (typeof(BaseGuildManagementScreen).IsAssignableFrom(screen)) Hints(screen.Name + "/Tabs", typeof(TioTabs));
 		}
+		// The storage's filter tabs, in the order its code selects them, each with the mark it shows while selected.
+		foreach (var tab in new[] { "Weapons", "Armor", "Accessories", "Consumables", "Other" })
+			Obj("GuildManagementStorageScreen/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image));
+		// The details screen's fixed action button (Mentorship, wired in Wiring), an item of its buttons list.
+		Obj("GuildManagementRosterDetails/ButtonsScrollRect/Content/MentorshipButton", null, typeof(GridListItem));
 		// The gear screen's four slots show what is worn (a click takes it off).
 		foreach (var slot in new[] { "CurHeadItem", "CurArmorItem", "CurWeaponItem", "CurOtherItem" })
 			Obj("GuildManagementRosterGear/" + slot, null, typeof(EquipScreenItemGraphic)).GetComponent<EquipScreenItemGraphic>().IsCurEquipment = true;

@@ -8,7 +8,7 @@ using UnityEngine;
 public static partial class GameHost
 {
 	// Buttons, one line per button: the script, its field or child (made if missing; "field/child" for a child of a field's
-	// object) that is the button, the script's handler that the button's persistent listener calls, and the label shown on it.
+	// object; "" for the script's own object) that is the button, the script's handler that the button's persistent listener calls, and the label shown on it.
 	static readonly (Type owner, string button, string handler, string label)[] Buttons =
 	{
 		(typeof(Loader), "PressAnyKeyText/WishlistButton", "OnWishlist", "Wishlist"),
@@ -36,6 +36,7 @@ public static partial class GameHost
 		(typeof(RecruitPartyMemberScreen), "DeclineButton", "OnDeclinePressed", "Decline"),
 		(typeof(QuestLogUi), "JournalEntry/Accept", "OnAcceptClicked", "Accept Quest"),
 		(typeof(QuestLogUi), "JournalEntry/Destination", "OnDestinationButtonClicked", "Set Destination"),
+		(typeof(QuestLogUi), "Sorting", "ChangeSort", null),
 		(typeof(QuestTitleUI), "TurnInButton", "OnTurnInPressed", "Turn In"),
 		(typeof(PreCampingScreen), "ConfirmText", "OnConfirm", null),
 		(typeof(PreCampingScreen), "CancelText", "OnCancel", null),
@@ -43,6 +44,11 @@ public static partial class GameHost
 		(typeof(CampingScreen), "MediumLengthButton", "OnMediumBtnClicked", null),
 		(typeof(CampingScreen), "LongLengthButton", "OnLongBtnClicked", null),
 		(typeof(CampingScreen), "BeginCampButton", "OnBeginCampButton", null),
+		(typeof(CampingScreen), "IncenseButton", "IncenseClick", "Incense"),
+		(typeof(CampingScreen), "AddTimeButton", "AddTime", "+"),
+		(typeof(CampingScreen), "RemoveTimeButton", "RemoveTime", "-"),
+		(typeof(PlayerStatsCampingUI), "", "OnWatchSelected", null),
+		(typeof(CampingIncenseSelectionPop), "CloseButton", "OnCloseSelected", "Close"),
 		(typeof(NewMissionPartySelectScreen), "ContinueButton", "OnPartySelectedContinue", "Continue"),
 		(typeof(CodexManager), "CloseButton", "OnClose", "Close"),
 		(typeof(WorldInfo), "WorldView/DebugInfo/AdvanceDay", "DebugAdvanceDay", "Advance Day"),
@@ -60,6 +66,12 @@ public static partial class GameHost
 		(typeof(GuildManagementUi), "UpgradesButton", "OnUpgrades", "Upgrades"),
 		(typeof(GuildManagementUi), "HistoryButton", "OnHistory", "History"),
 		(typeof(GuildMemberRosterCard), "EditButton", "OnEditButton", "Edit"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Weapons", "OnFilterWeapons", "Weapons"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Armor", "OnFilterArmor", "Armor"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Accessories", "OnFilterAccessories", "Accessories"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Consumables", "OnFilterConsumables", "Consumables"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Other", "OnFilterOther", "Other"),
+		(typeof(GuildManagementRosterDetails), "ButtonsScrollRect/Content/MentorshipButton", "OnShowMentorshipScreen", "Mentorship"),
 		(typeof(GuildManagementCouncil), "Battlemaster/TaskButton1", "OnBattlemasterTask1", "Teach"),
 		(typeof(GuildManagementCouncil), "Battlemaster/TaskButton2", "OnBattlemasterTask2", "Discipline"),
 		(typeof(GuildManagementCouncil), "Emissary/TaskButton1", "OnEmissaryTask1", "Work with a House"),
@@ -90,6 +102,8 @@ public static partial class GameHost
 		(typeof(CharacterAnimationHandler), "Attack0,Attack1,Attack2,Attack3,Attack4,Attack5,Attack6,Channel0,Channel1", new[] { "OnAttackHit", "OnAnimComplete" }),
 		// A bowman's attack clip looses the arrow, whose flight lands the hit, then ends.
 		(typeof(ShootArrowAnimHelper), "Attack0", new[] { "TriggerShootArrowAtTargetAnim", "OnAnimComplete" }),
+		// The wall trap's arrow flies as it appears (its default state) and hits at the clip's end.
+		(typeof(ArrowFromWallTrap), Animator.EntryState, new[] { "DestroyObject" }),
 	};
 
 	// Wires what the scene or prefab being built made, as its inspector would (called by Done).
@@ -101,7 +115,7 @@ public static partial class GameHost
 			{
 				var path = b.button.Split('/');
 				var value = c.GetType().GetField(path[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c);
-				var go = value is Component ? ((Component)value).gameObject : value as GameObject ?? Child(c.gameObject, path[0]);
+				var go = value is Component ? ((Component)value).gameObject : value as GameObject ?? (path[0] == "" ? c.gameObject : Child(c.gameObject, path[0]));
 				foreach (var name in path.Skip(1)) go = Child(go, name);
 				(go.GetComponent<UnityEngine.UI.Button>() ?? go.AddComponent<UnityEngine.UI.Button>()).onClick.AddPersistentListener(c, b.handler);
 				if (b.label != null) Child(go, "Text").AddComponent<TMPro.TextMeshProUGUI>().text = b.label;

@@ -4,20 +4,19 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// An item slot on the gear, storage and use-item screens. Pointing at it shows the item on its
-/// Screen, clicking selects it (equipping it unless it is the current equipment).
+/// An item slot on the gear, storage and use-item screens, and an item of their scroll lists. Pointing
+/// at it shows the item on its Screen; selecting it (a click, or CONFIRM on the list's selection)
+/// hands the item to the Screen (equipping it unless it is the current equipment).
 /// </summary>
-public class EquipScreenItemGraphic : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+public class EquipScreenItemGraphic : GridListItem
 {
 	public IEquipmentItemSelectable Screen;
 	/// <summary>
 	/// Set on the slot showing what is already equipped; selecting it does not equip.
 	/// </summary>
 	public bool IsCurEquipment;
-	public bool IsHighlighted { get; private set; }
 
 	[SerializeField] Image Art;
-	[SerializeField] GameObject Highlight;
 	[SerializeField] TextMeshProUGUI CountText;
 
 	private Item mItem;
@@ -36,32 +35,27 @@ public class EquipScreenItemGraphic : MonoBehaviour, IPointerEnterHandler, IPoin
 		CountText.SetText(item.maxStack > 1 ? item.itenCount.ToString() : string.Empty);
 	}
 
-	public void SetHighlight(bool visible)
+	public override void OnPointerEnter(PointerEventData eventData)
 	{
-		IsHighlighted = visible;
-		Highlight.SetActive(visible);
-	}
-
-	public void OnPointerEnter(PointerEventData eventData)
-	{
-		SetHighlight(true);
+		base.OnPointerEnter(eventData);
 		if (Screen != null && mItem != null)
 		{
 			Screen.MouseOver(mItem);
 		}
 	}
 
-	public void OnPointerExit(PointerEventData eventData)
+	public override void OnPointerExit(PointerEventData eventData)
 	{
-		SetHighlight(false);
+		base.OnPointerExit(eventData);
 		if (Screen != null && mItem != null)
 		{
 			Screen.MouseExit(mItem);
 		}
 	}
 
-	public void OnPointerClick(PointerEventData eventData)
+	public override void OnSelect()
 	{
+		base.OnSelect();
 		if (Screen != null && mItem != null)
 		{
 			Screen.ItemSelected(mItem, !IsCurEquipment);

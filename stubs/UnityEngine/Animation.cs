@@ -38,6 +38,10 @@ namespace UnityEngine
 		/// each method is sent to the scripts on this object, ClipEventStep (0.25 s) apart (e.g. a hit mid-clip, then its end).</summary>
 		public void AddClipEvents(string stateOrTrigger, params string[] methods) { m_ClipEvents[stateOrTrigger] = methods; }
 
+		/// <summary>The default state, whose clip plays when the animator's object becomes active.</summary>
+		public const string EntryState = "Entry";
+		internal void Enter() { StartClip(EntryState); }
+
 		// Starts the clip's events unless that clip is still playing or the animator is off.
 		void StartClip(string name)
 		{

@@ -149,6 +149,7 @@ namespace UnityEngine
 			if (!root && !go.activeSelf) return;
 			foreach (var c in go.m_Components.ToArray())
 			{
+				if (c is Animator && !deactivate && go.activeInHierarchy) ((Animator)c).Enter();
 				var mb = c as MonoBehaviour;
 				if (mb == null || mb.m_Destroyed) continue;
 				if (deactivate) { Disable(mb); StopAll(mb); }

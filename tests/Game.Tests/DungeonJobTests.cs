@@ -22,7 +22,7 @@ public class DungeonJobTests
 		return TioDungeons.Instance.MapManager.GetMapTile(TioDungeons.Instance.GetTile(x, y));
 	}
 
-	/// <summary>The pointer clicks a map tile (enter, down, up, click, then the mouse button is down: CONFIRM).</summary>
+	/// <summary>The pointer clicks a map tile (enter, the mouse button down for a frame: CONFIRM, then down, up, click).</summary>
 	internal static void ClickTile(int x, int y)
 	{
 		ClickObject(Tile(x, y).gameObject);
@@ -346,21 +346,36 @@ public class DungeonJobTests
 		// Behind the demo gate: what the camp key opens.
 		RestingManager.Instance.ShowPreCampingPopup();
 		PlayerLoop.RunFrames(2);
-		Object.FindObjectOfType<PreCampingScreen>().OnConfirm();
+		Assert.True(GameHost.Click("Confirm"));
 		PlayerLoop.RunFrames(3);
 		Assert.Null(Object.FindObjectOfType<PreCampingScreen>());
 		Assert.Equal(GameState.RestingInDungeon, StateManager.Instance.CurrentGameState);
 		CampingScreen camp = Object.FindObjectOfType<CampingScreen>();
+		string at = GameHost.PathOf(camp.transform) + "/";
 
-		camp.OnWatchSelected(party[0]);
+		// The first portrait's hero keeps watch.
+		Assert.True(GameHost.Click(at + "Portraits/Portrait0"));
+		Assert.Same(party[0], camp.Lookout0);
 		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Chance of Disruption: 8% (Lookouts: 1/2)"));
-		// Fairy Blood (3 hours): medium healing for everyone, focus for those who are not on watch.
-		Assert.True(camp.ChooseIncense(RestingManager.Instance.AllIncense.Single(i => i.Name == "Fairy Blood")));
-		camp.OnBeginCampButton();
+		// An hour more, then one less: the lit pips of the time meter.
+		System.Func<int> lit = () => camp.GetComponentsInChildren<UnityEngine.UI.Image>().Count(p => p.name.StartsWith("Pip") && p.color == Color.white);
+		Assert.True(GameHost.Click("+"));
+		Assert.Equal(4, lit());
+		Assert.True(GameHost.Click("-"));
+		Assert.Equal(3, lit());
+		// The incense opens its popup; Fairy Blood (3 hours: medium healing for everyone, focus for those not on watch) is
+		// checked there, and the popup's Close closes it.
+		Assert.True(GameHost.Click("Incense"));
+		Assert.True(GameHost.Click("Fairy Blood"));
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("/Name: Fairy Blood " + Utility.CheckMarkIcon));
+		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<CampingIncenseSelectionPop>().transform) + "/CloseButton"));
+		PlayerLoop.RunFrame();
+		Assert.Null(Object.FindObjectOfType<CampingIncenseSelectionPop>());
+		Assert.True(GameHost.Click(at + "BeginCampButton"));
 		PlayerLoop.RunFrames(300);
 
 		Assert.Equal(System.Math.Min(hp + 60, party[1].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP)), party[1].GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
-		camp.OnBeginCampButton();
+		Assert.True(GameHost.Click(at + "BeginCampButton"));
 		PlayerLoop.RunFrames(2);
 		Assert.Null(Object.FindObjectOfType<CampingScreen>());
 		Assert.Empty(PlayerLoop.Exceptions);

@@ -125,8 +125,8 @@ public class GuildJobTests
 		OpenGuildManagement();
 		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
 		PlayerLoop.RunFrame();
-		Shown<GuildManagementRosterDetails>().GoToGearScreen();
-		PlayerLoop.RunFrame();
+		// The next tab (the right trigger) goes from the details to the gear.
+		Press(KeyCode.PageDown);
 		var gear = Shown<GuildManagementRosterGear>();
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementRosterGear).GetField("RosterCard", All).GetValue(gear)).Character;
 
@@ -139,6 +139,12 @@ public class GuildJobTests
 
 		Click(slot);
 		Assert.Null(member.GetEquipedItem(ItemType.Weapon));
+
+		// In controller play a move keeps the focus in the list and CONFIRM equips the list's selection (the item clicked).
+		Press(KeyCode.JoystickButton3);
+		Press(KeyCode.D);
+		Press(KeyCode.Return);
+		Assert.Same(spear, member.GetEquipedItem(ItemType.Weapon));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -150,8 +156,9 @@ public class GuildJobTests
 		OpenGuildManagement();
 		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
 		PlayerLoop.RunFrame();
-		Shown<GuildManagementRosterDetails>().GoToAbilityScreen();
-		PlayerLoop.RunFrame();
+		// Two tabs on: the gear, then the abilities.
+		Press(KeyCode.PageDown);
+		Press(KeyCode.PageDown);
 		var screen = Shown<GuildManagementAbilityScreen>();
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementAbilityScreen).GetField("RosterCard", All).GetValue(screen)).Character;
 
@@ -172,19 +179,16 @@ public class GuildJobTests
 	{
 		BootToWorldMap();
 		var ui = OpenGuildManagement();
-		ui.OnStorage();
-		PlayerLoop.RunFrame();
+		ClickLabel(ui, "Storage");
 		var storage = Shown<GuildManagementStorageScreen>();
 		Func<string[]> listed = () => storage.GetComponentsInChildren<EquipScreenItemGraphic>()
 			.Where(g => g.transform.parent.name == "Content").Select(g => (Item)g.GetType().GetField("mItem", All).GetValue(g))
 			.Where(i => i != null).Select(i => i.uniqueID).OrderBy(i => i).ToArray();
 
-		storage.OnFilterArmor();
-		PlayerLoop.RunFrame();
+		ClickLabel(storage, "Armor");
 		Assert.Equal(new[] { "tioReinforcedCuirass", "tioWornBoiledLeather" }, listed());
 		Assert.Equal("Armor", Text(storage, "FilterName"));
-		storage.OnFilterConsumables();
-		PlayerLoop.RunFrame();
+		ClickLabel(storage, "Consumables");
 		Assert.Equal(new[] { "tioBandage", "tioGold", "tioHealthPotion" }, listed());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
@@ -232,8 +236,7 @@ public class GuildJobTests
 		PlayerLoop.RunFrame();
 		var details = Shown<GuildManagementRosterDetails>();
 
-		details.OnShowMentorshipScreen();
-		PlayerLoop.RunFrame();
+		ClickLabel(details, "Mentorship");
 		var selector = Shown<GuildMentorSelectorScreen>();
 		Click(selector.GetComponentsInChildren<GuildMentorMemberListItem>().First(i => Text(i, "Name") == mentor.CharacterInfo.FirstLastName));
 		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(selector, "CharacterNameText"));
@@ -242,8 +245,7 @@ public class GuildJobTests
 		Assert.Same(mentor, GuildManager.Instance.ActiveMentorshipsStudent[student.UNIQUE_ID].Mentor);
 
 		// With a mentor, the screen shows the current one and offers to end it.
-		details.OnShowMentorshipScreen();
-		PlayerLoop.RunFrame();
+		ClickLabel(details, "Mentorship");
 		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(Shown<GuildMentorSelectorScreen>(), "CharacterNameText"));
 		ClickLabel(Shown<GuildMentorSelectorScreen>(), "End Mentorship");
 		Assert.True(GameHost.Click("Yes"));

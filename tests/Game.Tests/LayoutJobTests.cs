@@ -55,8 +55,12 @@ public class LayoutJobTests
 	{
 		BootToDungeon();
 		QuestEngine.Instance.CurrentlyActiveQuest.Quest.Shrine = "ShrineOfOfferings";
+		var leader = PartyManager.Instance.GetLeader();
+		int hp = leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
 		ShowShrineRoom();
-		Assert.NotNull(Object.FindObjectOfType<ArrowFromWallTrap>());
+		// The trap's arrow hits the leader at the end of its flight (10 piercing, less the leader's defence) and is gone.
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ArrowFromWallTrap>() == null, 60));
+		Assert.InRange(hp - leader.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP), 1, 10);
 
 		// The party's item of worth lies in the first sacrifice slot: picked, then offered.
 		var offered = GameObject.FindGameObjectsWithTag("SacrificeItem").Single();

@@ -163,16 +163,34 @@ tags: Quest
 	}
 
 	[Fact]
-	public void Q3_JournalListsAPendingQuestShowsItAndAcceptsIt()
+	public void Q3_JournalListsPendingQuestsSortsThemShowsOneAndAcceptsIt()
 	{
-		BootToWorldMap(MillQuest);
+		BootToWorldMap(MillQuest + @"title: Quest.QJWell
+tags: Quest
+---
+<<set $QuestName to ""The Dry Well"">>
+<<set $Expiration to 9>>
+===
+");
+		// The well's quest comes a day before the mill's.
+		GuildManager.Instance.AddPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJWell").ID);
+		RealmSimManager.Instance.SimulateDay();
 		GuildManager.Instance.AddPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID);
 		SystemsManager.Instance.ShowHideQuestJournal();
 		Assert.Null(GameObject.FindGameObjectWithTag("QuestLogUi"));
 
 		OpenJournal();
 		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(": The Old Mill | Expiring in 3 days"));
-		Assert.True(GameHost.Click(GameHost.PathOf(JournalTitle("Quest.QJMill").transform)));
+		// Sorting cycles the pending quests' order: the oldest first, then by proximity, by expiry, and the newest first.
+		System.Func<bool> millFirst = () => JournalTitle("Quest.QJMill").transform.localPosition.y > JournalTitle("Quest.QJWell").transform.localPosition.y;
+		foreach (string sort in new[] { "Oldest", "Proximity", "Expiring", "Newest" })
+		{
+			Assert.True(GameHost.Click("Canvas/QuestLog(Clone)/Sorting"));
+			Assert.Contains("Canvas/QuestLog(Clone)/Sorting: Sort By: " + sort, GameHost.ScreenTexts());
+			if (sort == "Oldest") Assert.False(millFirst());
+		}
+		Assert.True(millFirst());
+		Assert.True(GameHost.Click(JournalTitle("Quest.QJMill").gameObject));
 		Assert.Contains(GameHost.ScreenTexts(), t => t.StartsWith("Canvas/QuestLog(Clone)/JournalEntry/Text:") && t.Contains("[XP: 150, Gold: 0]"));
 		Assert.True(GameHost.Click("Accept Quest"));
 
