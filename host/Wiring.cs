@@ -8,7 +8,8 @@ using UnityEngine;
 public static partial class GameHost
 {
 	// Buttons, one line per button: the script, its field or child (made if missing; "field/child" for a child of a field's
-	// object; "" for the script's own object) that is the button, the script's handler that the button's persistent listener calls, and the label shown on it.
+	// object; "" for the script's own object) that is the button, the script's handler that the button's persistent listener
+	// calls, and the label shown on it.
 	static readonly (Type owner, string button, string handler, string label)[] Buttons =
 	{
 		(typeof(Loader), "PressAnyKeyText/WishlistButton", "OnWishlist", "Wishlist"),
