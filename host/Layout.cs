@@ -97,6 +97,10 @@ public static partial class GameHost
 		// The storage's filter tabs, in the order its code selects them, each with the mark it shows while selected.
 		foreach (var tab in new[] { "Weapons", "Armor", "Accessories", "Consumables", "Other" })
 			Obj("GuildManagementStorageScreen/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image));
+		// The roster pages' tabs, in the order of their SetTabSelected; each page's other two are wired in Wiring.
+		foreach (var page in new[] { "GuildManagementRosterDetails", "GuildManagementRosterGear", "GuildManagementAbilityScreen" })
+			foreach (var tab in new[] { "Details", "Gear", "Abilities" })
+				Obj(page + "/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image)).transform.parent.gameObject.AddComponent<UnityEngine.UI.Button>();
 		// The details screen's fixed action button (Mentorship, wired in Wiring), an item of its buttons list.
 		Obj("GuildManagementRosterDetails/ButtonsScrollRect/Content/MentorshipButton", null, typeof(GridListItem));
 		// The gear screen's four slots show what is worn (a click takes it off).

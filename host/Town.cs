@@ -26,15 +26,6 @@ public static partial class GameHost
 			Obj("StoreSlot/CostText", null, typeof(TMPro.TextMeshProUGUI));
 			Prefab("Prefabs/UI/WorldMap/TavernRecruit.prefab", "prefabs", null, typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button));
 			Prefab("Prefabs/UI/WorldMap/BountyNotice.prefab", "prefabs", null, typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button));
-			// The guild storage's and the gear screen's items lie in a grid inside the list's viewport, which the controller's
-			// focus scrolls by rows.
-			foreach (var screen in new[] { "GuildManagementStorageScreen", "GuildManagementRosterGear" })
-			{
-				var list = (TioScrollRect)Add(Obj(screen + "/ItemsScrollRect"), typeof(TioScrollRect));
-				list.viewport = (RectTransform)list.transform;
-				list.viewport.sizeDelta = new Vector2(800, 600);
-				Add(list.content.gameObject, typeof(UnityEngine.UI.GridLayoutGroup));
-			}
 		}
 		if (where == "Dungeon")
 		{

@@ -422,13 +422,13 @@ public class CampingScreen : InputHandlerBase
 	{
 		// Upper bound is the number of pips in the bar, lower bound in RemoveTime is 2.
 		CurTimeLength = Mathf.Min(TimePips.Count, CurTimeLength + 1);
-		UpdateTimePips();
+		UpdateIncenseTimeText();
 	}
 
 	public void RemoveTime()
 	{
 		CurTimeLength = Mathf.Max(2, CurTimeLength - 1);
-		UpdateTimePips();
+		UpdateIncenseTimeText();
 	}
 
 	// Update number of pips active in the bar

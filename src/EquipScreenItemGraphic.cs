@@ -5,8 +5,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// An item slot on the gear, storage and use-item screens, and an item of their scroll lists. Pointing
-/// at it shows the item on its Screen; selecting it (a click, or CONFIRM on the list's selection)
-/// hands the item to the Screen (equipping it unless it is the current equipment).
+/// at it (or the controller's focus) shows the item on its Screen; a click, or with a controller
+/// CONFIRM on the list's selection, hands the item to the Screen (equipping it unless it is the
+/// current equipment).
 /// </summary>
 public class EquipScreenItemGraphic : GridListItem
 {
@@ -53,9 +54,53 @@ public class EquipScreenItemGraphic : GridListItem
 		}
 	}
 
+	/// <summary>
+	/// The controller's focus shows the item on the Screen and makes it the list's selection, which
+	/// CONFIRM selects.
+	/// </summary>
+	public override void SetHighlight(bool visible, bool updateFocusPos)
+	{
+		base.SetHighlight(visible, updateFocusPos);
+		if (visible && TioInputManager.UsingController)
+		{
+			TioScrollRect scrollRect = GetComponentInParent<TioScrollRect>();
+			if (scrollRect != null && scrollRect.CurrentSelection != this)
+			{
+				scrollRect.SetCurSelection(this);
+			}
+			if (Screen != null && mItem != null)
+			{
+				Screen.MouseOver(mItem);
+			}
+		}
+	}
+
+	/// <summary>
+	/// With the mouse the click hands the item over (its press, a CONFIRM, does not).
+	/// </summary>
+	public override void OnPointerClick(PointerEventData eventData)
+	{
+		base.OnPointerClick(eventData);
+		if (!TioInputManager.UsingController)
+		{
+			HandOver();
+		}
+	}
+
+	/// <summary>
+	/// With a controller CONFIRM on the list's selection hands the item over.
+	/// </summary>
 	public override void OnSelect()
 	{
 		base.OnSelect();
+		if (TioInputManager.UsingController)
+		{
+			HandOver();
+		}
+	}
+
+	private void HandOver()
+	{
 		if (Screen != null && mItem != null)
 		{
 			Screen.ItemSelected(mItem, !IsCurEquipment);

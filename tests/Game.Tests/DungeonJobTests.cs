@@ -371,8 +371,19 @@ public class DungeonJobTests
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<CampingIncenseSelectionPop>().transform) + "/CloseButton"));
 		PlayerLoop.RunFrame();
 		Assert.Null(Object.FindObjectOfType<CampingIncenseSelectionPop>());
+		// Three hours spent of three; an hour less overspends them and Begin is off until the hour comes back.
+		Assert.True(GameHost.Click("-"));
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Unspent Time: <color=red>-1</color>"));
+		Assert.False(camp.BeginCampButton.interactable);
+		Assert.True(GameHost.Click("+"));
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Unspent Time: 0"));
 		Assert.True(GameHost.Click(at + "BeginCampButton"));
 		PlayerLoop.RunFrames(300);
+		// The quest's camping event stays until its Continue.
+		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("HeaderText: A Quiet Night"));
+		Assert.True(QuestJobTests.Shows("Continue</color>"));
+		Assert.True(GameHost.Click(GameHost.PathOf(GameObject.Find("TextChoice0").transform) + "/LinkText"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ScriptedSceneUiPanel>() == null, 600));
 
 		Assert.Equal(System.Math.Min(hp + 60, party[1].GetMaxSubStat(CharacterEnums.CharacterSubStats.HP)), party[1].GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
 		Assert.True(GameHost.Click(at + "BeginCampButton"));

@@ -42,11 +42,10 @@ public class GuildJobTests
 		return Object.FindObjectsOfType<T>().FirstOrDefault(s => s.gameObject.activeInHierarchy);
 	}
 
+	// The host's click: the mouse's press (a CONFIRM) in one frame, then the click on the object.
 	static void Click(Component target)
 	{
-		var data = new PointerEventData(EventSystem.current) { pointerEnter = target.gameObject, pointerPress = target.gameObject };
-		ExecuteEvents.ExecuteHierarchy(target.gameObject, data, ExecuteEvents.pointerEnterHandler);
-		ExecuteEvents.ExecuteHierarchy(target.gameObject, data, ExecuteEvents.pointerClickHandler);
+		Assert.True(GameHost.Click(target.gameObject));
 	}
 
 	static void Press(KeyCode key)
@@ -125,26 +124,33 @@ public class GuildJobTests
 		OpenGuildManagement();
 		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
 		PlayerLoop.RunFrame();
-		// The next tab (the right trigger) goes from the details to the gear.
-		Press(KeyCode.PageDown);
+		ClickLabel(Shown<GuildManagementRosterDetails>(), "Gear");
 		var gear = Shown<GuildManagementRosterGear>();
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementRosterGear).GetField("RosterCard", All).GetValue(gear)).Character;
+		var listed = gear.GetComponentsInChildren<EquipScreenItemGraphic>().Where(g => g.transform.parent.name == "Content").ToArray();
+		Func<EquipScreenItemGraphic, Item> itemOf = g => (Item)g.GetType().GetField("mItem", All).GetValue(g);
 
+		// In controller play the focus moves down the list, shows its item, and CONFIRM wears it.
+		Press(KeyCode.JoystickButton3);
+		Press(KeyCode.S);
+		Press(KeyCode.S);
+		Press(KeyCode.Return);
+		var list = (TioScrollRect)typeof(GuildManagementRosterGear).GetField("ItemsScrollRect", All).GetValue(gear);
+		Item focused = itemOf((EquipScreenItemGraphic)list.CurrentHighlight);
+		Assert.NotSame(itemOf(listed[0]), focused);
+		Assert.Same(focused, member.GetEquipedItem(focused.itemType));
+		Assert.Equal(focused.ItemNameWithColors, Text(gear, "EquippedItemName"));
+
+		// With the mouse a click wears the item; a click on its slot takes it off, and it stays off through the next click
+		// (whose press is a CONFIRM).
 		var spear = GuildManager.Instance.GuildInventoryItems.First(i => i.uniqueID == "tioSpear");
-		var listed = gear.GetComponentsInChildren<EquipScreenItemGraphic>().First(g => g.transform.parent.name == "Content" && g.GetType().GetField("mItem", All).GetValue(g) == spear);
-		Click(listed);
+		Click(listed.First(g => itemOf(g) == spear));
 		Assert.Same(spear, member.GetEquipedItem(ItemType.Weapon));
 		var slot = (EquipScreenItemGraphic)typeof(GuildManagementRosterGear).GetField("CurWeaponItem", All).GetValue(gear);
-		Assert.Same(spear, slot.GetType().GetField("mItem", All).GetValue(slot));
-
+		Assert.Same(spear, itemOf(slot));
 		Click(slot);
+		Click(listed.Last());
 		Assert.Null(member.GetEquipedItem(ItemType.Weapon));
-
-		// In controller play a move keeps the focus in the list and CONFIRM equips the list's selection (the item clicked).
-		Press(KeyCode.JoystickButton3);
-		Press(KeyCode.D);
-		Press(KeyCode.Return);
-		Assert.Same(spear, member.GetEquipedItem(ItemType.Weapon));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -156,9 +162,7 @@ public class GuildJobTests
 		OpenGuildManagement();
 		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
 		PlayerLoop.RunFrame();
-		// Two tabs on: the gear, then the abilities.
-		Press(KeyCode.PageDown);
-		Press(KeyCode.PageDown);
+		ClickLabel(Shown<GuildManagementRosterDetails>(), "Abilities");
 		var screen = Shown<GuildManagementAbilityScreen>();
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementAbilityScreen).GetField("RosterCard", All).GetValue(screen)).Character;
 
@@ -170,6 +174,9 @@ public class GuildJobTests
 		Click(icons[1]);
 		var tip = (AbilityToolTipUi)typeof(GuildManagementAbilityScreen).GetField("CurrentSkillUi", All).GetValue(screen);
 		Assert.Equal(skills[1].Name, tip.NameText.text);
+		// In controller play the focus moves through the grid.
+		Press(KeyCode.JoystickButton3);
+		Press(KeyCode.S);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -228,21 +235,28 @@ public class GuildJobTests
 		BootToWorldMap();
 		OpenGuildManagement();
 		var cards = Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>();
-		BaseClass student = cards[0].Character, mentor = cards[1].Character;
+		BaseClass student = cards[0].Character;
 		// A mentor must be older than 28 and at least level 5.
-		mentor.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * 120;
-		if (mentor.CurrentCharacterLevel < 5) typeof(BaseClass).GetField("mCurrentLevel", All).SetValue(mentor, 5);
+		foreach (var card in cards.Skip(1).Take(2))
+		{
+			card.Character.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * 120;
+			if (card.Character.CurrentCharacterLevel < 5) typeof(BaseClass).GetField("mCurrentLevel", All).SetValue(card.Character, 5);
+		}
 		Click(cards[0]);
 		PlayerLoop.RunFrame();
 		var details = Shown<GuildManagementRosterDetails>();
 
+		// In controller play a move down the list shows the second row's member, and CONFIRM makes them the mentor.
 		ClickLabel(details, "Mentorship");
 		var selector = Shown<GuildMentorSelectorScreen>();
-		Click(selector.GetComponentsInChildren<GuildMentorMemberListItem>().First(i => Text(i, "Name") == mentor.CharacterInfo.FirstLastName));
-		Assert.Equal(mentor.CharacterInfo.FirstLastName, Text(selector, "CharacterNameText"));
+		string second = Text(selector.GetComponentsInChildren<GuildMentorMemberListItem>()[1], "Name");
+		Press(KeyCode.JoystickButton3);
+		Press(KeyCode.S);
+		Assert.Equal(second, Text(selector, "CharacterNameText"));
 		Press(KeyCode.Return);
 		Assert.Null(Shown<GuildMentorSelectorScreen>());
-		Assert.Same(mentor, GuildManager.Instance.ActiveMentorshipsStudent[student.UNIQUE_ID].Mentor);
+		var mentor = GuildManager.Instance.ActiveMentorshipsStudent[student.UNIQUE_ID].Mentor;
+		Assert.Equal(second, mentor.CharacterInfo.FirstLastName);
 
 		// With a mentor, the screen shows the current one and offers to end it.
 		ClickLabel(details, "Mentorship");
