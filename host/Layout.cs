@@ -94,13 +94,17 @@ public static partial class GameHost
 			Hints(screen.Name, screen);
 			if (typeof(BaseGuildManagementScreen).IsAssignableFrom(screen)) Hints(screen.Name + "/Tabs", typeof(TioTabs));
 		}
-		// The storage's filter tabs, in the order its code selects them, each with the mark it shows while selected.
-		foreach (var tab in new[] { "Weapons", "Armor", "Accessories", "Consumables", "Other" })
-			Obj("GuildManagementStorageScreen/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image));
-		// The roster pages' tabs, in the order of their SetTabSelected; each page's other two are wired in Wiring.
-		foreach (var page in new[] { "GuildManagementRosterDetails", "GuildManagementRosterGear", "GuildManagementAbilityScreen" })
-			foreach (var tab in new[] { "Details", "Gear", "Abilities" })
-				Obj(page + "/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image)).transform.parent.gameObject.AddComponent<UnityEngine.UI.Button>();
+		// The tabs of the storage (its filters) and of the roster pages (Details, Gear, Abilities), in the order their code selects
+		// them, each a button with the mark it shows while selected; Wiring wires those that change the filter or the page.
+		var filters = new[] { "Weapons", "Armor", "Accessories", "Consumables", "Other" };
+		var pages = new[] { "Details", "Gear", "Abilities" };
+		foreach (var (screen, tabs) in new[] { ("GuildManagementStorageScreen", filters), ("GuildManagementRosterDetails", pages),
+			("GuildManagementRosterGear", pages), ("GuildManagementAbilityScreen", pages) })
+			foreach (var tab in tabs)
+			{
+				Obj(screen + "/Tabs/" + tab, null, typeof(UnityEngine.UI.Button));
+				Obj(screen + "/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image));
+			}
 		// The details screen's fixed action button (Mentorship, wired in Wiring), an item of its buttons list.
 		Obj("GuildManagementRosterDetails/ButtonsScrollRect/Content/MentorshipButton", null, typeof(GridListItem));
 		// The gear screen's four slots show what is worn (a click takes it off).
