@@ -95,7 +95,7 @@ public static partial class GameHost
 			if (typeof(BaseGuildManagementScreen).IsAssignableFrom(screen)) Hints(screen.Name + "/Tabs", typeof(TioTabs));
 		}
 		// The tabs of the storage (its filters) and of the roster pages (Details, Gear, Abilities), in the order their code selects
-		// them, each a button with the mark it shows while selected; Wiring wires those that change the filter or the page.
+		// them, each a button with its name and the mark it shows while selected; Wiring wires those that change the filter or the page.
 		var filters = new[] { "Weapons", "Armor", "Accessories", "Consumables", "Other" };
 		var pages = new[] { "Details", "Gear", "Abilities" };
 		foreach (var (screen, tabs) in new[] { ("GuildManagementStorageScreen", filters), ("GuildManagementRosterDetails", pages),
@@ -104,6 +104,7 @@ public static partial class GameHost
 			{
 				Obj(screen + "/Tabs/" + tab, null, typeof(UnityEngine.UI.Button));
 				Obj(screen + "/Tabs/" + tab + "/Selected", null, typeof(UnityEngine.UI.Image));
+				Obj(screen + "/Tabs/" + tab + "/Text", null, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>().text = tab;
 			}
 		// The details screen's fixed action button (Mentorship, wired in Wiring), an item of its buttons list.
 		Obj("GuildManagementRosterDetails/ButtonsScrollRect/Content/MentorshipButton", null, typeof(GridListItem));

@@ -9,7 +9,7 @@ public static partial class GameHost
 {
 	// Buttons, one line per button: the script, its field or child (made if missing; "field/child" for a child of a field's
 	// object; "" for the script's own object) that is the button, the script's handler that the button's persistent listener
-	// calls, and the label shown on it.
+	// calls, and the label shown on it (none where the layout names the button, as the tabs).
 	static readonly (Type owner, string button, string handler, string label)[] Buttons =
 	{
 		(typeof(Loader), "PressAnyKeyText/WishlistButton", "OnWishlist", "Wishlist"),
@@ -67,17 +67,17 @@ public static partial class GameHost
 		(typeof(GuildManagementUi), "UpgradesButton", "OnUpgrades", "Upgrades"),
 		(typeof(GuildManagementUi), "HistoryButton", "OnHistory", "History"),
 		(typeof(GuildMemberRosterCard), "EditButton", "OnEditButton", "Edit"),
-		(typeof(GuildManagementStorageScreen), "Tabs/Weapons", "OnFilterWeapons", "Weapons"),
-		(typeof(GuildManagementStorageScreen), "Tabs/Armor", "OnFilterArmor", "Armor"),
-		(typeof(GuildManagementStorageScreen), "Tabs/Accessories", "OnFilterAccessories", "Accessories"),
-		(typeof(GuildManagementStorageScreen), "Tabs/Consumables", "OnFilterConsumables", "Consumables"),
-		(typeof(GuildManagementStorageScreen), "Tabs/Other", "OnFilterOther", "Other"),
-		(typeof(GuildManagementRosterDetails), "Tabs/Gear", "GoToGearScreen", "Gear"),
-		(typeof(GuildManagementRosterDetails), "Tabs/Abilities", "GoToAbilityScreen", "Abilities"),
-		(typeof(GuildManagementRosterGear), "Tabs/Details", "GoToDetailsScreen", "Details"),
-		(typeof(GuildManagementRosterGear), "Tabs/Abilities", "GoToAbilityScreen", "Abilities"),
-		(typeof(GuildManagementAbilityScreen), "Tabs/Details", "GoToDetailsScreen", "Details"),
-		(typeof(GuildManagementAbilityScreen), "Tabs/Gear", "GoToGearScreen", "Gear"),
+		(typeof(GuildManagementStorageScreen), "Tabs/Weapons", "OnFilterWeapons", null),
+		(typeof(GuildManagementStorageScreen), "Tabs/Armor", "OnFilterArmor", null),
+		(typeof(GuildManagementStorageScreen), "Tabs/Accessories", "OnFilterAccessories", null),
+		(typeof(GuildManagementStorageScreen), "Tabs/Consumables", "OnFilterConsumables", null),
+		(typeof(GuildManagementStorageScreen), "Tabs/Other", "OnFilterOther", null),
+		(typeof(GuildManagementRosterDetails), "Tabs/Gear", "GoToGearScreen", null),
+		(typeof(GuildManagementRosterDetails), "Tabs/Abilities", "GoToAbilityScreen", null),
+		(typeof(GuildManagementRosterGear), "Tabs/Details", "GoToDetailsScreen", null),
+		(typeof(GuildManagementRosterGear), "Tabs/Abilities", "GoToAbilityScreen", null),
+		(typeof(GuildManagementAbilityScreen), "Tabs/Details", "GoToDetailsScreen", null),
+		(typeof(GuildManagementAbilityScreen), "Tabs/Gear", "GoToGearScreen", null),
 		(typeof(GuildManagementRosterDetails), "ButtonsScrollRect/Content/MentorshipButton", "OnShowMentorshipScreen", "Mentorship"),
 		(typeof(GuildManagementCouncil), "Battlemaster/TaskButton1", "OnBattlemasterTask1", "Teach"),
 		(typeof(GuildManagementCouncil), "Battlemaster/TaskButton2", "OnBattlemasterTask2", "Discipline"),

@@ -113,6 +113,10 @@ public class DataJobTests
 		PlayerLoop.RunFrames(300);
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("A loose brick hides a small stash"));
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("TextChoice0/mText") && t.Contains("Continue"));
+		// The panel stacks its texts and choice itself: the first at the top, each next one below the one before, clear of it.
+		var items = Object.FindObjectOfType<ScriptedSceneUiPanel>().GetComponentsInChildren<ScriptedEventTextBase>();
+		Assert.Equal(Vector2.zero, items[0].RT.anchoredPosition);
+		Assert.True(items.Length > 2 && items.Zip(items.Skip(1), (above, below) => below.RT.anchoredPosition.y <= above.RT.anchoredPosition.y - above.GetHeight()).All(b => b));
 		Choose(KeyCode.Alpha1);
 
 		Walk(2, 1);

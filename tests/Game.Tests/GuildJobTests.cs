@@ -65,6 +65,13 @@ public class GuildJobTests
 		return ((TMPro.TMP_Text)owner.GetType().GetField(field, All).GetValue(owner)).text;
 	}
 
+	// The names that a roster page's tabs show, each page's own among them.
+	static readonly string[] Pages = { "Details", "Gear", "Abilities" };
+	static string[] TabNames(Component page)
+	{
+		return page.transform.Find("Tabs").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToArray();
+	}
+
 	// ---- G1 ----
 	[Fact]
 	public void G1_GuildManagementOpensOnRosterSwitchesTabsAndCloses()
@@ -123,8 +130,10 @@ public class GuildJobTests
 		OpenGuildManagement();
 		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
 		PlayerLoop.RunFrame();
+		Assert.Equal(Pages, TabNames(Shown<GuildManagementRosterDetails>()));
 		ClickLabel(Shown<GuildManagementRosterDetails>(), "Gear");
 		var gear = Shown<GuildManagementRosterGear>();
+		Assert.Equal(Pages, TabNames(gear));
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementRosterGear).GetField("RosterCard", All).GetValue(gear)).Character;
 		var listed = gear.GetComponentsInChildren<EquipScreenItemGraphic>().Where(g => g.transform.parent.name == "Content").ToArray();
 		Func<EquipScreenItemGraphic, Item> itemOf = g => (Item)g.GetType().GetField("mItem", All).GetValue(g);
@@ -163,6 +172,7 @@ public class GuildJobTests
 		PlayerLoop.RunFrame();
 		ClickLabel(Shown<GuildManagementRosterDetails>(), "Abilities");
 		var screen = Shown<GuildManagementAbilityScreen>();
+		Assert.Equal(Pages, TabNames(screen));
 		var member = ((GuildMemberRosterCard)typeof(GuildManagementAbilityScreen).GetField("RosterCard", All).GetValue(screen)).Character;
 
 		var skills = member.GetSkills().Where(k => k.GetIconSprite() != null).ToList();
