@@ -79,6 +79,8 @@ public class AbilityAegis : PlayerSkill
             Reset();
         }
         SystemsManager.Instance.DelaySkillCall(this, "DoAnimation");
+        EventManager.Instance.OnStartCombatTurnEvent -= CheckForTargets;
+        EventManager.Instance.OnCombatEnd -= EndOfCombat;
         EventManager.Instance.OnStartCombatTurnEvent += CheckForTargets;
         EventManager.Instance.OnCombatEnd += EndOfCombat;
     }
