@@ -99,8 +99,14 @@ public class AbilityArrowShot : BaseSkill
 
     protected override void DealDamage(float attackStrength)
     {
-        // Expects a unit on the targeted cell. GetUnitOfCell returning null throws here.
-        BaseClass opponent = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted).CharacterClass;
+        // With no unit on the targeted cell, only obstacles on it take damage.
+        var unitOnCell = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(mLastCellTargetted);
+        if (unitOnCell == null)
+        {
+            DealDamageToObstacles(mLastCellTargetted as MyHexagon);
+            return;
+        }
+        BaseClass opponent = unitOnCell.CharacterClass;
         if (!CheckForBlockOrDodge(opponent))
         {
 
