@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 
 
@@ -128,7 +129,8 @@ public class AbilityBackstabberVanish : BaseSkill
 
                     if(destination == null)
                     {
-                        OldCell = neighbours[0];
+                        var validNeighbours = neighbours.Where(x => x.ValidHexInCombat).ToList();
+                        OldCell = validNeighbours[Random.Range(0, validNeighbours.Count)];
                     }
                 }
             }
