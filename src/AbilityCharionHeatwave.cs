@@ -42,9 +42,17 @@ public class AbilityCharionHeatwave : BaseSkill
 
         // The direction is stored as an int and cast back to HexDirection when used.
         heatwaveDir = (cell.transform.position.x > user.StageObject.Cell.transform.position.x) ? (int)HexDirection.RIGHT : (int)HexDirection.LEFT;
-        // Three chained GetCelInDirection calls; a null at the grid edge would throw before the
-        // move begins.
-        heatwaveDestination = user.StageObject.Cell.GetCelInDirection((HexDirection)heatwaveDir).GetCelInDirection((HexDirection)heatwaveDir).GetCelInDirection((HexDirection)heatwaveDir);
+        // Steps up to three cells in the chosen direction, stopping early at the grid edge.
+        heatwaveDestination = user.StageObject.Cell;
+        for (int i = 0; i < 3 && heatwaveDestination.GetCelInDirection((HexDirection)heatwaveDir) != null; i++)
+        {
+            heatwaveDestination = heatwaveDestination.GetCelInDirection((HexDirection)heatwaveDir);
+        }
+        // At the grid edge there is no cell to move to, so nothing subscribes.
+        if (heatwaveDestination == user.StageObject.Cell)
+        {
+            return;
+        }
         // Subscribed before the move starts, so every cell entered during the move raises this
         // handler.
         EventManager.Instance.OnEnterCombatCellEvent += new EventManager.EnterCombatCell(this.Instance_OnEnterCombatCellEvent);
