@@ -20,7 +20,7 @@ public class AbilityEnforcerRepel : BaseSkill
         mDefaultTargetEnemy = true;
 
         mDamageType = DamageType.SLASHING;
-        mDamageStrength = 0.25f;
+        mDamageStrength = 1f;
 
         mDamageOnKnockbackCollision = false;
 
