@@ -145,8 +145,11 @@ public class AbilityLightningRod : PlayerSkill
             Debug.Log("Static Charge full blast Proc!");
             FModSounds.Instance.PlayOneShot(FModEvents.StormcallerStaticChargeFullBlast, mLastTarget.transform.position);
             EventManager.Instance.OnBaseClassTakeDamageEvent -= IncreaseStack;
-            GameObject gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Stormcaller/StaticCharge/staticChargeProc.prefab"), mMarkedCharacter.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
-            gameObject.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
+            if (mMarkedCharacter != null && mMarkedCharacter.StageObject != null)
+            {
+                GameObject gameObject = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Stormcaller/StaticCharge/staticChargeProc.prefab"), mMarkedCharacter.StageObject.GetCenterOfCharacterWorldPos(), Quaternion.identity);
+                gameObject.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
+            }
         }
         else
         {
