@@ -52,7 +52,8 @@ public class AbilityRainfall : PlayerSkill
 
     private void OnCombatEnd(EndOfCombatReason r)
     {
-        RemoveListeners();
+        EventManager.Instance.RemoveEndOfTurnCombatListener(EndOfTurn);
+        EventManager.Instance.OnCombatEnd -= OnCombatEnd;
     }
 
     private void RemoveListeners()
