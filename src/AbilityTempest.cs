@@ -47,11 +47,17 @@ public class AbilityTempest : PlayerSkill
         {
             FModSounds.Instance.PlayOneShot(FModEvents.StormcallerTempestStrike);
             Cell cell = null;
-            // The loop retries until it finds an active cell, so it never ends if the target has
-            // no active adjacent cell.
-            while (cell == null || !cell.gameObject.activeInHierarchy)
+            // The loop retries until it finds an active cell; the strike is skipped if there is
+            // no active cell to land on.
+            bool hasActiveCell = (mNumCasts == 1) ? (mLastCellTargetted != null && mLastCellTargetted.gameObject.activeInHierarchy) : (mLastCellTargetted != null && mLastCellTargetted.GetNeighbours().Exists(n => n != null && n.ValidHexInCombat && n.gameObject.activeInHierarchy));
+            while (hasActiveCell && (cell == null || !cell.gameObject.activeInHierarchy))
             {
                 cell = ((mNumCasts == 1) ? mLastCellTargetted : CombatEngineTIO.Instance.CellGrid.GetRandomAdjacentCell(mLastCellTargetted));
+            }
+            if (!hasActiveCell)
+            {
+                yield return new WaitForSeconds(0.35f);
+                continue;
             }
             GameObject effect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Stormcaller/Tempest/tempest.prefab"), cell.transform.position, Quaternion.identity);
             effect.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;
