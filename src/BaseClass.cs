@@ -1661,7 +1661,7 @@ public class BaseClass
 
         #region Start Turn Injury Logic
         // Injury effects for turn start are fetched once and reused below for movement.
-        List<InjuryEffectReasonObject> reasonns = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[] { InjuryEffectEnum.AlwaysInDownedState, InjuryEffectEnum.DisableMovementAbilities}, this);
+        List<InjuryEffectReasonObject> reasonns = InjuriesManager.Instance.HandleLogic(new InjuryEffectEnum[] { InjuryEffectEnum.AlwaysInDownedState, InjuryEffectEnum.DisableMovementAbilities, InjuryEffectEnum.DisableMovementChance}, this);
 
         InjuryEffectReasonObject neverConscious = reasonns.Find(e => e.InjuryEffect.TypeEnum == InjuryEffectEnum.AlwaysInDownedState);
         // An injury that always keeps the character downed ends the turn early and raises a
@@ -1754,7 +1754,7 @@ public class BaseClass
         {
             if(UnityEngine.Random.Range(0f, 1f) <= neverMoveChance[i].InjuryEffect.Amount)
             {
-                disableMovement = false;
+                disableMovement = true;
                 break;
             }
         }
@@ -2083,6 +2083,7 @@ public class BaseClass
         obj.didWeCrit = didWeCrit;
         obj.resistType = resistType;
         obj.debuffThatHurtUs = debuff;
+        obj.damageFromStartOfTurn = damageFromStartOfTurn;
         obj.showTakeDamageAnim = showTakeDamageAnim;
         DealDamage(obj);
         return obj;
@@ -3131,7 +3132,10 @@ public class BaseClass
     {
         for (int i = 0; i < mInjuryList.Count; i++)
         {
-            mInjuryList[i].BeginTreatment();
+            if (mInjuryList[i].TypeEnum == part)
+            {
+                mInjuryList[i].BeginTreatment();
+            }
         }
     }
 
