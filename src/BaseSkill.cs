@@ -689,9 +689,8 @@ public class BaseSkill
         }
         if (costsFocus)
         {
-            // mFocusCost is deducted here, not GetFocusCost(), so injury increases are not charged
-            // in this path.
-            user.ModifyFocus(-mFocusCost);
+            // GetFocusCost() is deducted here, so injury increases are charged in this path.
+            user.ModifyFocus(-GetFocusCost());
         }
         // Attacks of opportunity skip the camera pan and skill sounds.
         if (!ATTACK_OF_OPPORTUNITY_IN_PROGRESS)
@@ -819,10 +818,10 @@ public class BaseSkill
         {
             PlayHitLandedSound();
         }
-        // A frozen target is always reported as blocked, even when the roll said hit, and the hit
-        // sound may already have played above. didWeBlockOrDodge stays as rolled, so damage still
+        // A frozen target is reported as blocked only when the roll said evade; a hit on a frozen
+        // target is handled as a normal hit. didWeBlockOrDodge stays as rolled, so damage still
         // depends on that roll.
-        if(character.HasDebuff(ResistType.FREEZE))
+        if(character.HasDebuff(ResistType.FREEZE) && didWeBlockOrDodge)
         {
             FModSounds.Instance.PlayOneShot(FModEvents.BlockThud);
             CombatEngineTIO.Instance.GenerateFocusAndSpirit(character, FocusSpiritChangeAction.DODGE_ATTACK);
