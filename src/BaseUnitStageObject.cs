@@ -692,15 +692,23 @@ public class BaseUnitStageObject : BaseUnit
             outliner.SetColor(color);
         }
 
+        if (mFlashRoutine != null)
+        {
+            StopCoroutine(mFlashRoutine);
+            mFlashRoutine = null;
+            mOutlineFlashing = false;
+        }
+
         // The mOutlineFlashing check stops a second flash coroutine from starting while one is
         // already running.
         if (visible && flash && !mOutlineFlashing)
         {
-            StartCoroutine(FlashOutline(color));
+            mFlashRoutine = StartCoroutine(FlashOutline(color));
         }
     }
 
     private bool mOutlineFlashing;
+    private Coroutine mFlashRoutine;
 
     private IEnumerator FlashOutline(Color color)
     {
