@@ -213,9 +213,9 @@ public class BasicEvent : MonoBehaviour
                 Vector3 partyLeaderPos = PartyManager.Instance.GetLeader().StageObject.transform.position;
                 float enemyPos = partyLeaderPos.x;
 
-                // Takes the first NPC that still exists. It is assumed to have an enemy component;
+                // Takes the first NPC that still exists and is in combat. It is assumed to have an enemy component;
                 // without one, the GetComponent call would return null.
-                GameObject firstActiveEnemy = NPCs.Find((d) => d != null);
+                GameObject firstActiveEnemy = NPCs.Find((d) => d != null && !NPCIndexesNotInCombat.Contains(NPCs.IndexOf(d)));
 
                 if (firstActiveEnemy != null)
                 {
