@@ -116,13 +116,12 @@ public class BattleObject : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                         CityDetails city = null;
                         float militaryDiff = 0;
 
-                        // militaryDiff starts at 0 and only moves down, so a holding is chosen
-                        // only if its military is negative, and then the most negative one. With
-                        // all values at zero or above, city stays null and the last-city branch
-                        // runs.
+                        // The remaining holding with the highest military is chosen, skipping the
+                        // captured city. With no other holding, city stays null and the last-city
+                        // branch runs.
                         for (int i = 0; i < BattleArea.Data.Ruler.Holdings.Count; i++)
                         {
-                            if (militaryDiff > BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur)
+                            if (BattleArea.Data.Ruler.Holdings[i] != BattleArea.Data && (city == null || militaryDiff < BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur))
                             {
                                 militaryDiff = BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur;
                                 city = BattleArea.Data.Ruler.Holdings[i];
@@ -132,11 +131,11 @@ public class BattleObject : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                         if(city != null)
                         {
                             BattleArea.Data.Ruler.SetSeat(city);
-                            // The new seat is removed from holdings after SetSeat, and the
-                            // captured city is handed to the attacker without being removed from
-                            // the old ruler's holdings.
+                            // The new seat leaves the holdings (a seat is kept apart from them);
+                            // the captured city is handed to the attacker.
                             BattleArea.Data.Ruler.RemoveHolding(city);
                             BattleArea.Data.Ruler = AttackingHouseLeader;
+                            AttackingHouseLeader.AddHolding(BattleArea.Data);
                         }
                         else
                         {                           
