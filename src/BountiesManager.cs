@@ -67,6 +67,7 @@ public class BountiesManager
         bounyt.BountyCreator = nameOfCreator;
         bounyt.BountyDescription = description;
         bounyt.Severity = severity;
+        bounyt.Source = source;
 
 
         int amount = 0;
