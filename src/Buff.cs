@@ -204,6 +204,11 @@ public class BuffOvershield : BuffBase
             {
                 mDescription = "Pool of temporary HP. " + TempHp + " remaining";
 
+                if (ConditionEffectOnPlayer != null)
+                {
+                    UnityEngine.Object.Destroy(ConditionEffectOnPlayer);
+                }
+
                 ConditionEffectOnPlayer = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset(ConditionEffectOnPlayerToLoadLoc), Vector3.zero, Quaternion.identity);
                 ConditionEffectOnPlayer.transform.SetParent(mCharacter.StageObject.GetHeadOfCharacter(), false);
 
