@@ -321,12 +321,15 @@ public class CameraAnimManager : InputHandlerBase
                             cameraPos = Vector3.MoveTowards(cameraPos, centeredPos, Time.deltaTime * 50.0f);
                         }
 
-                        // Within one unit the camera snaps to the target and sets focusLength to
-                        // 0, so a plain pan ends once it arrives.
+                        // Within one unit the camera snaps to the target; until then focusLength
+                        // does not count down, so the hold time starts once it arrives.
                         if (Vector2.Distance(cameraPos, centeredPos) < 1.0f)
                         {
                             cameraPos = centeredPos;
-                            focus.focusLength = 0;
+                        }
+                        else
+                        {
+                            focus.focusLength += Time.deltaTime;
                         }
                     }
 

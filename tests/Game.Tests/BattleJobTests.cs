@@ -186,7 +186,7 @@ public class BattleJobTests
 			Assert.True(PlayerLoop.RunUntil(() => GameHost.ScreenTexts().Contains("Canvas/Popup(Clone)/mHeader: Skeleton"), 300));
 			// Rusty Blade: the Skeleton, too far to strike, closes in.
 			Assert.True(Click("Rusty Blade"));
-			Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 600));
+			Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() != skeleton, 1200));
 			Assert.Contains(skeleton, engine.MovedThisRound);
 		}
 		finally
