@@ -58,7 +58,7 @@ public class CameraEffects : MonoBehaviour
             IsZoomedIn = true;
             SystemsManager.Instance.SetTimeScale(1);
             FocusOnPos = focusOnPos;
-            OldCamPos = FocusOnPos;
+            OldCamPos = Camera.main.transform.position;
             CachedZoomOutValue = Camera.main.orthographicSize;
             // The zoomed view shows half the height; from size 540 it goes to 270.
             ZoomedInValue = CachedZoomOutValue * .5f;
@@ -163,9 +163,8 @@ public class CameraEffects : MonoBehaviour
                     }
                 }
                 blur.focalSize -= 3 * Time.deltaTime;
-                // Also needs the vignette to reach 0.4, so without doVignette the vignette must
-                // already be at 0.4 or the loop never reaches the hold step.
-                if (blur.focalSize <= 0 && vignette.intensity >= .4f)
+                // With doVignette it also needs the vignette to reach 0.4 before the hold step.
+                if (blur.focalSize <= 0 && (!doVignette || vignette.intensity >= .4f))
                 {
                     blur.focalSize = 0;
                     increaseBlur = false;
@@ -194,8 +193,8 @@ public class CameraEffects : MonoBehaviour
                     blur.focalSize = 1.2f;
                 }
             }
-            // The blur turns off only when fully sharp and with no vignette left.
-            if (blur.focalSize >= 1.2f && vignette.intensity == 0)
+            // The blur turns off only when fully sharp and, with doVignette, with no vignette left.
+            if (blur.focalSize >= 1.2f && (!doVignette || vignette.intensity == 0))
             {
                 blur.enabled = false;
             }
@@ -207,6 +206,7 @@ public class CameraEffects : MonoBehaviour
         }
     }
     FloatTween BlurTween = new FloatTween();
+    int blurRun;
     public bool AreWeDoingEffect()
     {
         return BlurTween.State == TweenState.Running;
@@ -251,6 +251,7 @@ public class CameraEffects : MonoBehaviour
 
     IEnumerator _doBlurring(float target)
     {
+        int run = ++blurRun;
         // Stops any running blur so the new one starts from the current focal size.
         if (BlurTween.State == TweenState.Running)
         {
@@ -268,7 +269,7 @@ public class CameraEffects : MonoBehaviour
             yield return null;
         }
         // Only a full unblur to 1.2 disables the component and raises the unblur event.
-        if (target == 1.2f && blur != null)
+        if (target == 1.2f && blur != null && run == blurRun)
         {
             blur.enabled = false;
             EventManager.Instance.TriggerScreenUnBlur();
