@@ -86,6 +86,7 @@ using I2.Loc;
 			base.OnEnable();
 			Inputs.Add(TioInputManager.Instance.RegisterInput(TioInputAction.MOVE_VERT, HandleInput, this));
 			Inputs.Add(TioInputManager.Instance.RegisterInput(TioInputAction.CONFIRM, HandleInput, this));
+			Inputs.Add(TioInputManager.Instance.RegisterInput(TioInputAction.CANCEL, HandleInput, this));
 
 			Inputs.Add(TioInputManager.Instance.RegisterInput(TioInputAction.PREV_TAB, HandleInput, this));
 			Inputs.Add(TioInputManager.Instance.RegisterInput(TioInputAction.NEXT_TAB, HandleInput, this));
@@ -155,6 +156,13 @@ using I2.Loc;
 						break;
 					case TioInputAction.MOVE_VERT:
 						result = true;
+						break;
+					case TioInputAction.CANCEL:
+						if (inputValue != 0)
+						{
+							OnCloseSelected();
+							result = true;
+						}
 						break;
 				}
 			}

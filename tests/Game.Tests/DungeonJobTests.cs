@@ -371,6 +371,11 @@ public class DungeonJobTests
 		Assert.True(GameHost.Click(GameHost.PathOf(Object.FindObjectOfType<CampingIncenseSelectionPop>().transform) + "/CloseButton"));
 		PlayerLoop.RunFrame();
 		Assert.Null(Object.FindObjectOfType<CampingIncenseSelectionPop>());
+		// Opened again, it closes on CANCEL too.
+		Assert.True(GameHost.Click("Incense"));
+		Input.PressKey(KeyCode.Escape);
+		PlayerLoop.RunFrames(2);
+		Assert.Null(Object.FindObjectOfType<CampingIncenseSelectionPop>());
 		// Three hours spent of three; an hour less overspends them and Begin is off until the hour comes back.
 		Assert.True(GameHost.Click("-"));
 		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Unspent Time: <color=red>-1</color>"));
