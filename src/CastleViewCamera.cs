@@ -34,6 +34,11 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 				// Moved first, then clamped.
 				component.transform.Translate(x, y, 0f);
 
+				Canvas canvas = GetComponentInParent<Canvas>();
+				float scale = canvas != null ? canvas.scaleFactor : 1f;
+				float maxY = Mathf.Max(0f, CAMERA_Y_MAX - Screen.height / scale);
+				float minX = Mathf.Min(0f, Screen.width / scale - CAMERA_X_MAX);
+
 				//bounds
 				if (component.anchoredPosition.y < 0f)
 				{
@@ -41,9 +46,9 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 					// height of 1080, y ranges from 0 to 58.
 					component.anchoredPosition = new Vector3(component.anchoredPosition.x, 0f, 0f);
 				}
-				else if (component.anchoredPosition.y + (float)(Screen.height) > CAMERA_Y_MAX)
+				else if (component.anchoredPosition.y > maxY)
 				{
-					component.anchoredPosition = new Vector3(component.anchoredPosition.x, CAMERA_Y_MAX - Screen.height, 0f);
+					component.anchoredPosition = new Vector3(component.anchoredPosition.x, maxY, 0f);
 				}
 
 				if (component.anchoredPosition.x > 0f)
@@ -52,9 +57,9 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 					// can only be 0.
 					component.anchoredPosition = new Vector3(0f, component.anchoredPosition.y, 0f);
 				}
-				else if (component.anchoredPosition.x - (float)(Screen.width) < -CAMERA_X_MAX)
+				else if (component.anchoredPosition.x < minX)
 				{
-					component.anchoredPosition = new Vector3(-CAMERA_X_MAX + Screen.width, component.anchoredPosition.y, 0f);
+					component.anchoredPosition = new Vector3(minX, component.anchoredPosition.y, 0f);
 				}
 			}
 		}

@@ -3,6 +3,8 @@ namespace UnityEngine
 {
 	public class Canvas : Behaviour
 	{
+		public float scaleFactor { get; set; } = 1f;
+
 		// Unity brings every canvas's layout up to date before it is read; here that is the layout pass of each canvas.
 		public static void ForceUpdateCanvases()
 		{
