@@ -100,6 +100,7 @@ internal class CellGridStateUnitSelected : CellGridState
 	public void _CheckForAttackableTargets()
 	{
 		BaseSkill baseSkill = this._unit.CharacterClass.GetSkills()[0];
+		this.AttackableCells.Clear();
 		foreach (BaseEnemy baseEnemy in CombatEngineTIO.Instance.GetEnemies())
 		{
 			if (baseEnemy.StageObject.Cell.GetDistance(this._unitCell) <= baseSkill.Range)
