@@ -117,6 +117,10 @@ public class CinematicDialogueUiPanel : ScriptedSceneUiPanel
                 SpeakerNameRight.SetText(name);
                 NameBackgroundRight.sizeDelta = new Vector2(SpeakerNameRight.preferredWidth + 60.0f, NameBackgroundRight.sizeDelta.y);
                 Portrait = PortraitRight;
+                if (dynamicSprite != null)
+                {
+                    PortraitRight.sprite = dynamicSprite;
+                }
             }
         }
         else
