@@ -9,6 +9,7 @@ public class CombatGridCollectable : TioStageObject
     public FModEvents OnCollectSound = FModEvents.Count;
     public CombatGridCollectable.OnEnterObstacleCellCallback OnEnterCellCallback;
     private MyHexagon Hex;
+    private bool Consumed;
     public BaseClass SelfDestructOnPlayerDeath;
     public int SelfDestructInNumRounds = -1;
 
@@ -33,7 +34,7 @@ public class CombatGridCollectable : TioStageObject
     private void Instance_OnEnterCombatCellEvent(Cell cell, BaseClass obj)
     {
         // Without a callback, stepping on the cell does nothing, not even the sound.
-        if ((this.Hex == cell) && (this.OnEnterCellCallback != null))
+        if (!this.Consumed && (this.Hex == cell) && (this.OnEnterCellCallback != null))
         {
             this.Consume(true);
             this.OnEnterCellCallback(cell, obj, this);
@@ -92,6 +93,7 @@ public class CombatGridCollectable : TioStageObject
     /// </summary>
     private void Consume(bool wasCollected)
     {
+        this.Consumed = true;
         if (wasCollected)
         {
             FModSounds.Instance.PlayOneShot(this.OnCollectSound);
