@@ -124,10 +124,13 @@ public class CombatGridObstacle : TioStageObject
         if (this.Health <= 0f)
         {
             FModSounds.Instance.PlayOneShot(this.DestructionSound);
-            this.Hex.IsTaken = false;
-            this.Hex.ForceUntargettable = false;
-            this.Hex.Obstacle = null;
-            this.Hex = null;
+            if (this.Hex != null)
+            {
+                this.Hex.IsTaken = false;
+                this.Hex.ForceUntargettable = false;
+                this.Hex.Obstacle = null;
+                this.Hex = null;
+            }
             Animator component = base.GetComponent<Animator>();
             if (component == null)
             {
