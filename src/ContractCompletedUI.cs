@@ -151,9 +151,6 @@ public class ContractCompletedUI : InputHandlerBase
             ScrollRect.SetCurSelection();
         }
 
-        // This adds to the quest's own reward list, so calling SetQuest again adds another entry.
-        CachedQuest.Rewards.Items.Add("320gold");
-
         // Add all rewards gained
         foreach (var item in this.CachedQuest.Rewards.Items)
         {

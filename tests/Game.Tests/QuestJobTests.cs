@@ -199,7 +199,7 @@ tags: Quest
 	}
 
 	[Fact]
-	public void Q4_TurnInPlaysTheTurnInEventThenTheMissionCompleteScreenPays()
+	public void Q4_TurnInPlaysTheTurnInEventThenTheMissionCompleteScreenPaysOnlyTheQuestsRewards()
 	{
 		BootToWorldMap(MillQuest.Replace("<<set $ExpirationEvent", "<<set $QuestTurnInEventNode to \"QJ.MillThanks\">>\n<<set $ExpirationEvent") + @"title: QJ.MillThanks
 tags: ScriptedEvent
@@ -223,7 +223,7 @@ The miller thanks you with a purse of coin.
 
 		Assert.Equal(QuestState.CLOSED, mill.CurrentQuestState);
 		Assert.True(Shows("The Old Mill <sprite name=\"difficultySkull\">"));
-		Assert.True(GuildManager.Instance.Gold > gold);
+		Assert.Equal(gold, GuildManager.Instance.Gold);
 	}
 
 	[Fact]
