@@ -46,7 +46,7 @@ public class DebuffPoison : DebuffBase
 
         var con = character.GetCoreStat(CharacterStats.CON);
         con.StatMods.Remove(statMod);
-        statMod = new StatMod(mRoundsToLast, Mathf.Min(3, ((mCurrentRound + 1)) * -1));
+        statMod = new StatMod(mRoundsToLast, Mathf.Min(3, (mCurrentRound + 1)) * -1);
         con.StatMods.Add(statMod);
         character.RecalculateMaxHP();
 
