@@ -45,7 +45,7 @@ internal class DijkstraPathfinding : IPathfinding
         finalPath.Add(destinationNode);
 
         T node = destinationNode;
-        while (!path[node].Equals(originNode))
+        while (!node.Equals(originNode) && !path[node].Equals(originNode))
         {
             T nextNode = path[node];
             finalPath.Add(nextNode);
