@@ -1030,14 +1030,19 @@ public class DungeonMapManager
             }
 
             // The current tile starts its scale-out once every remaining tween has started. If no
-            // visible tile lies within four units, the loop never runs and the current tile never
-            // animates out.
+            // visible tile lies within four units, the loop never runs and the current tile
+            // animates out after it.
             if(totalRunning == tweens.Count && showCurTileAnimOut) {
                 showCurTileAnimOut = false;
                 SystemsManager.Instance.StartChildCoroutine(ShowCurTileAnimOut());
             }
 
             yield return null;
+        }
+
+        if (showCurTileAnimOut)
+        {
+            SystemsManager.Instance.StartChildCoroutine(ShowCurTileAnimOut());
         }
 
         TilesAnimating = false;
