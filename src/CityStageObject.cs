@@ -25,6 +25,7 @@ public class CityStageObject : TravelDestinationObj
 
     int indexOfHouseToCheckAgainst;
     List<Transform> mOldParents = new List<Transform>();
+    TravelDestinationObj[] mOldDestinations = new TravelDestinationObj[0];
 
     /// <summary>
     /// The city record is keyed by this object's name and may not exist yet at Awake, so this waits
@@ -210,9 +211,9 @@ public class CityStageObject : TravelDestinationObj
 
 
             // Every destination's parent is stored in FindObjectsOfType order, including this one,
-            // and the handlers later restore by that same index, so the set and order of
-            // destinations must not change before pathfinding completes.
+            // and the handlers later restore by that same index into the recorded array.
             mOldParents = new List<Transform>();
+            mOldDestinations = otherDestinations;
             Transform disabledNodes = GameObject.Find("DisabledNodes").transform;
             for (int i = 0; i < otherDestinations.Length; i++)
             {
@@ -252,7 +253,7 @@ public class CityStageObject : TravelDestinationObj
     //after the current path goes to the cit, then this is called with the OnPathFindingComplete event
     private void TravelBySeaGo()
     {
-        TravelDestinationObj[] otherDestinations = FindObjectsOfType<TravelDestinationObj>();
+        TravelDestinationObj[] otherDestinations = mOldDestinations;
         for (int i = 0; i < otherDestinations.Length; i++)
         {
             if (otherDestinations[i] != this)
@@ -268,7 +269,7 @@ public class CityStageObject : TravelDestinationObj
 
     private void ShowPop()
     {
-        TravelDestinationObj[] otherDestinations = FindObjectsOfType<TravelDestinationObj>();
+        TravelDestinationObj[] otherDestinations = mOldDestinations;
         for (int i = 0; i < otherDestinations.Length; i++)
         {
             if(otherDestinations[i] != this)

@@ -84,6 +84,7 @@ public class DungeonTravelDestinationObj : TravelDestinationObj
     }
     
     List<Transform> oldParent = new List<Transform>();
+    TravelDestinationObj[] oldDestinations = new TravelDestinationObj[0];
     public override void OnPointerClick(PointerEventData eventData)
     {
         if (CanClickToTravelTo && !mMap.IsTraveling)
@@ -95,6 +96,7 @@ public class DungeonTravelDestinationObj : TravelDestinationObj
             // Rebuild Graph versus this node
             TravelDestinationObj[] destinations = FindObjectsOfType<TravelDestinationObj>();
             oldParent = new List<Transform>();
+            oldDestinations = destinations;
             Transform disabledNodes = GameObject.Find("DisabledNodes").transform;
             for (int i = 0; i < destinations.Length; ++i)
             {
@@ -120,13 +122,12 @@ public class DungeonTravelDestinationObj : TravelDestinationObj
         EventManager.Instance.OnPathfindingComplete -= FinishedSearchingPath;
 
         // Restore the original parents of the other nodes
-        TravelDestinationObj[] destinations = FindObjectsOfType<TravelDestinationObj>();
+        TravelDestinationObj[] destinations = oldDestinations;
         for (int i = 0; i < destinations.Length; ++i)
         {
             if (destinations[i] != this)
             {
-                // Restores by index, which holds only if FindObjectsOfType returns the same set in
-                // the same order as at click time.
+                // Restores by index into the set and order recorded at click time.
                 destinations[i].transform.SetParent(oldParent[i], true);
             }
         }

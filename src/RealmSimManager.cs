@@ -49,6 +49,7 @@ public class RealmSimManager : MonoBehaviour
 	public Toggle FarmsToggle;
 
 	List<Transform> oldParent = new List<Transform>();
+	TravelDestinationObj[] oldNodes = new TravelDestinationObj[0];
 	public float lastSimAdvance;
 	public bool AutoSim;
 
@@ -648,6 +649,7 @@ public class RealmSimManager : MonoBehaviour
 			// Parents are recorded in FindObjectsOfType order. Every node except the two endpoints
 			// is moved under DisabledNodes for the duration of the search.
 			oldParent = new List<Transform>();
+			oldNodes = allNodes;
 			for (int j = 0; j < allNodes.Length; j++)
 			{
 				oldParent.Add(allNodes[j].transform.parent);
@@ -680,9 +682,8 @@ public class RealmSimManager : MonoBehaviour
 			distance += Vector3.Distance(path[i], path[i + 1]);
 		}
 
-		TravelDestinationObj[] allNodes = UnityEngine.Object.FindObjectsOfType<TravelDestinationObj>();
-		// Parents are restored by index. This relies on FindObjectsOfType returning the nodes in
-		// the same order as when they were recorded.
+		TravelDestinationObj[] allNodes = oldNodes;
+		// Parents are restored by index into the nodes recorded with them.
 		for (int j = 0; j < allNodes.Length; j++)
 		{
 			if (allNodes[j] != this)
