@@ -145,8 +145,8 @@ public class DynamicDialogueManager : MonoBehaviour
                     .Find(d => d.UniqueName == forcedDialogueOnTile);
                 if (forcedDialog != null)
                 {
-                    // The trigger becomes NONE so that the duplicate check and the prepared list
-                    // use the NONE bucket, where the forced line was found.
+                    // The trigger becomes NONE so that the catalyst is handled under the NONE
+                    // bucket, where the forced line was found.
                     trigger = DialogueTriggerEnum.NONE;
                     catalystDialogues = new List<DynamicDialogueObjectCatalyst>();
                     catalystDialogues.Add(forcedDialog);
@@ -592,8 +592,8 @@ public class DynamicDialogueManager : MonoBehaviour
                         }
                     }
                 }
-                // At least two candidates must remain after the filter.
-                if (aliveFriendlies2.Count <= 1) //Need more than just the target themselves.
+                // At least one candidate other than the target must remain after the filter.
+                if (aliveFriendlies2.All(f => f.UNIQUE_ID == character.UNIQUE_ID)) //Need more than just the target themselves.
                 {
                     isStillValid = false;
                     break;
@@ -717,9 +717,9 @@ public class DynamicDialogueManager : MonoBehaviour
             if (randDialogueObj == null)
             {
                 Debug.LogWarning("Tried to find a dialogue of trigger type [" + trigger.ToString() + "] but they were all used up! This might be ok though or we need to add more cases for this type of dialogue");
-                // This returns rather than continuing, so if pass 0 finds nothing, pass 1 never
+                // This moves on to the next pass, so if pass 0 finds nothing, pass 1 still
                 // runs.
-                return;
+                continue;
             }
             DynamicDialogueObjectPrepared preparedDialogueObj = new DynamicDialogueObjectPrepared(randDialogueObj);
             bool stillValid = HandleStoringRequiredPartyMakeup(preparedDialogueObj, character);
@@ -737,9 +737,9 @@ public class DynamicDialogueManager : MonoBehaviour
                         {
                             string type = preparedDialogueObj.AdditionalData.Substring(startIndex, endIndex - startIndex).Split('=')[1];
                             EnemyGroupClassification enumType = Utility.GetEnumFromString<EnemyGroupClassification>(type);
-                            // This overwrites the party makeup result. The character must be a
+                            // This combines with the party makeup result. The character must be a
                             // BaseEnemy here, because the cast yields null for any other class.
-                            stillValid = ((character as BaseEnemy).GroupClassifications.Contains(enumType));
+                            stillValid = stillValid && ((character as BaseEnemy).GroupClassifications.Contains(enumType));
                         }
                     }
                     #endregion
@@ -757,9 +757,10 @@ public class DynamicDialogueManager : MonoBehaviour
         List<DynamicDialogueObjectCatalyst> dialoguesNoDuplicates = new List<DynamicDialogueObjectCatalyst>();
         for (int i = 0; i < dialogues.Count; i++)
         {
-            // A catalyst whose ID is already prepared for this trigger is skipped, so the same
+            // A catalyst whose ID is already prepared for its firing trigger is skipped, so the same
             // line is not prepared twice while it waits.
-            if (mDialoguesPrepared[trigger].Find(d => d.ID == dialogues[i].ID) == null)
+            DialogueTriggerEnum preparedKey = dialogues[i].FiringTrigger != DialogueTriggerEnum.COUNT ? dialogues[i].FiringTrigger : trigger;
+            if (mDialoguesPrepared[preparedKey].Find(d => d.ID == dialogues[i].ID) == null)
             {
                 if (dialogues[i].FireInstantly == onlyFireInstantlyDialogues)
                 {
