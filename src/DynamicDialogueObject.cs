@@ -88,6 +88,7 @@ public class DynamicDialogueObject
 
         PartyMakeupReq = dialogueObj.PartyMakeupReq;
         Tooltip = dialogueObj.Tooltip;
+        UniqueName = dialogueObj.UniqueName;
     }
 
     /// <summary>
