@@ -68,6 +68,7 @@ public class EnemyStatsUI : PlayerStatsUI, IBeginDragHandler, IDragHandler, IEnd
         while (Group.alpha < 1)
         {
             Group.alpha += 0.1f * Time.deltaTime;
+            yield return null;
         }
     }
 
