@@ -46,7 +46,7 @@ internal class GreedyBestFirstSearch : IPathfinding
         finalPath.Add(destinationNode);
 
         T node = destinationNode;
-        while (!path[node].Equals(originNode))
+        while (!node.Equals(originNode) && !path[node].Equals(originNode))
         {
             T nextNode = path[node];
             finalPath.Add(nextNode);
