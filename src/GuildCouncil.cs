@@ -390,24 +390,27 @@ public class GuildCouncil
 
     public void LoadData(ES2Reader reader)
     {
-        // All three seats are given new objects before the flags are read. A seat saved as empty
-        // therefore loads as a default object rather than null.
-        Battlemaster = new GuildCouncilBattlemaster();
-        Emissary = new GuildCouncilEmissary();
-        Spymaster = new GuildCouncilSpymaster();
+        // All three seats are cleared before the flags are read. A seat saved as empty
+        // therefore loads as null.
+        Battlemaster = null;
+        Emissary = null;
+        Spymaster = null;
 
         if (reader.Read<bool>())
         {
+            Battlemaster = new GuildCouncilBattlemaster();
             Battlemaster.LoadData(reader);
         }
 
         if (reader.Read<bool>())
         {
+            Emissary = new GuildCouncilEmissary();
             Emissary.LoadData(reader);
         }
 
         if (reader.Read<bool>())
         {
+            Spymaster = new GuildCouncilSpymaster();
             Spymaster.LoadData(reader);
         }
 

@@ -834,13 +834,13 @@ public class GuildManager : MonoBehaviour
             if (quest.CityAssociatedWithQuest != null)
             {
                 // The base gain of 1 is scaled by the emissary's bonus. Example: a bonus of 0.25
-                // gives 1.25 reputation. This reads GuildCouncil.Emissary without a null check.
-                quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Reputation = 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
+                // gives 1.25 reputation; with no emissary the bonus is 0.
+                quest.CityAssociatedWithQuest.CitizenReputationOfGuild.Reputation = 1f * (1.0f + (GuildCouncil.Emissary != null ? GuildCouncil.Emissary.FactionRepGainBonus : 0f));
             }
 
             if (quest.HouseAssociatedWithQuest != null)
             {
-                quest.HouseAssociatedWithQuest.GuildReputation.Reputation = 1f * (1.0f + GuildCouncil.Emissary.FactionRepGainBonus);
+                quest.HouseAssociatedWithQuest.GuildReputation.Reputation = 1f * (1.0f + (GuildCouncil.Emissary != null ? GuildCouncil.Emissary.FactionRepGainBonus : 0f));
             }
 
             CurrentMonthlyData.TotalAttemptedQuests++;
