@@ -94,12 +94,13 @@ public class GuildCouncilSpymaster : GuildCouncilMemberBase
 				HouseInfiltratedA = null;
 				HouseInfiltratedB = null;
 			}
-			// The intel branch does not clear HouseWorkingAgainst, so the task info keeps naming
+			// The intel branch clears HouseWorkingAgainst, so the task info stops naming
 			// that house after it returns.
 			if (HouseWorkingAgainst != null)
 			{
 				float num3 = 50f + SpymasterSkill * 0.45f;
 				text = ((!((float)UnityEngine.Random.Range(0, 100) <= num3)) ? ("Your Master Of Intrigue was unable to uncover anything being plotted by House " + HouseWorkingAgainst.HouseName) : ("Your Master Of Intrigue has a returned with a detailed report on House " + HouseWorkingAgainst.HouseName));
+				HouseWorkingAgainst = null;
 			}
 			NotificationEvent notificationEvent = new NotificationEvent(NotificationType.GuildEvent, WorldInfo.Instance.CurrentDaySinceStartOfTime, text);
 			NotificationManager.Instance.AddNotification(notificationEvent);
