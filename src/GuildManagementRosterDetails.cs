@@ -157,11 +157,6 @@ public class GuildManagementRosterDetails : BaseGuildManagementScreen
             ButtonsScrollRect.SetCurSelection();
         }
 
-        CurrentCharacter.ApplyRandomInjuryToBodyPart(true);
-        CurrentCharacter.ApplyRandomInjuryToBodyPart(true);
-        CurrentCharacter.ApplyRandomInjuryToBodyPart(true);
-        CurrentCharacter.ApplyRandomInjuryToBodyPart(true);
-
         foreach (BodyPartInjuryTier injury in CurrentCharacter.GetInjuries(false))
         {
             SimpleListItem component = Instantiate(ListItemPrefab, AilmentsScrollRect.content).GetComponent<SimpleListItem>();

@@ -128,9 +128,13 @@ public class GuildJobTests
 	{
 		BootToWorldMap();
 		OpenGuildManagement();
-		Click(Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0]);
+		var card = Shown<GuildManagementRoster>().GetComponentsInChildren<GuildMemberRosterCard>()[0];
+		int injuries = card.Character.GetInjuries(false).Count;
+		Click(card);
 		PlayerLoop.RunFrame();
 		Assert.Equal(Pages, TabNames(Shown<GuildManagementRosterDetails>()));
+		// The details page lists the member's injuries and gives none.
+		Assert.Equal(injuries, card.Character.GetInjuries(false).Count);
 		ClickLabel(Shown<GuildManagementRosterDetails>(), "Gear");
 		var gear = Shown<GuildManagementRosterGear>();
 		Assert.Equal(Pages, TabNames(gear));
