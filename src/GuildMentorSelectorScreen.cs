@@ -189,7 +189,7 @@ public class GuildMentorSelectorScreen : InputHandlerBase {
                     }
                     break;
                 case TioInputAction.CONFIRM:
-                    if (inputValue != 0.0f) {
+                    if (inputValue != 0.0f && SelectedCharacter != null) {
                         // SelectedCharacter is set by highlighting a row; if the list is empty it
                         // stays null.
                         GuildManager.Instance.AddMentorship(SelectedCharacter, CurrentCharacter);
