@@ -104,7 +104,7 @@ public class AbilityGuardianAngel : PlayerSkill
             EventManager.Instance.TriggerOnExitCombatCellEvent(mLastTarget.Cell, mLastTarget.CharacterClass);
             // The destination is computed again here, so if positions have changed since the first
             // pass the ally may land somewhere other than the shown wings.
-            Cell re = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy);
+            Cell re = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy) ?? mLastTarget.Cell;
             mLastTarget.transform.position = re.transform.position;
             // The old cell is freed before the new one is claimed, and the exit and enter cell
             // events bracket the move.
@@ -119,7 +119,7 @@ public class AbilityGuardianAngel : PlayerSkill
     private IEnumerator DelaySecondWings()
     {
         yield return new WaitForSeconds(0.3f);
-        Cell cell = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy);
+        Cell cell = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy) ?? mLastTarget.Cell;
         GameObject effect = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/Combat/CharacterAbilities/Valkyrie/GuardianAngelWings/GuardianAngelWings.prefab"), cell.transform.position + new Vector3(0, -65), Quaternion.identity);
         effect.transform.localScale = new Vector3 (-1f, 1f, 1f);
         effect.transform.GetChild(0).GetComponent<AbilityArtPrefabBase>().Skill = this;

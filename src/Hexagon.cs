@@ -256,13 +256,19 @@ public abstract class Hexagon : Cell
             // neighbour. That list is shuffled, so the chosen cell can differ between calls.
             if (furthestNeighbors.Count == 0)
             {
+                bool moved = false;
                 for (int i = 0; i < myNeighbors.Count; i++)
                 {
                     if (myNeighbors[i].ValidHexInCombat)
                     {
                         myNeighbors = myNeighbors[i].GetNeighbours(true);
+                        moved = true;
                         break;
                     }
+                }
+                if (!moved)
+                {
+                    break;
                 }
             }
         }
