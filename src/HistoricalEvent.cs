@@ -30,8 +30,7 @@ public class HistoricalEvent
     public HistoricalImportance Importance;
 
     /// <summary>
-    /// The importance argument is never stored, so Importance keeps its default value on every
-    /// constructor.
+    /// Every constructor stores the importance argument in Importance.
     /// </summary>
     public HistoricalEvent(HistoricalImportance importance, int year, int month, int day, string city, string description)
     {
@@ -41,6 +40,7 @@ public class HistoricalEvent
         this.Month = month;
         this.Day = day;
         this.City = city;
+        this.Importance = importance;
     }
 
     public HistoricalEvent(HistoricalImportance importance, int year, string city, string description)
@@ -53,6 +53,7 @@ public class HistoricalEvent
         this.Month = -1;
         this.Day = -1;
         this.City = city;
+        this.Importance = importance;
     }   
     
     public HistoricalEvent(HistoricalImportance importance, int year, string description)
@@ -64,6 +65,7 @@ public class HistoricalEvent
         this.Day = -1;
         // Events with no city get an empty string rather than null.
         this.City = string.Empty;
+        this.Importance = importance;
     }
 
 
