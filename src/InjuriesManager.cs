@@ -115,14 +115,15 @@ internal class InjuriesManager : MonoBehaviour
 					BodyPartInjuryTierJsonObject bodyPartInjuryTierJsonObject = JsonConvert.DeserializeObject<BodyPartInjuryTierJsonObject>(dataFromFiles[j]);
 					if (bodyPartInjuryTierJsonObject != null)
 					{
-						// Laceration and Complication apply to every body category, so the same
-						// object is re-keyed six times, once per BodyPartCategoryEnum value 0..5.
-						// Because it is one shared instance, the TypeEnum, InjuryLabel and
-						// CategoryEnum left on it are those from the last pass.
+						// Laceration and Complication apply to every body category, so a copy of
+						// the parsed object is keyed six times, once per BodyPartCategoryEnum value 0..5.
+						// Each copy keeps its own TypeEnum, InjuryLabel and CategoryEnum.
 						if (bodyPartInjuryTierJsonObject.Name == "Laceration" || bodyPartInjuryTierJsonObject.Name == "Complication")
 						{
+							BodyPartInjuryTierJsonObject sourceInjury = bodyPartInjuryTierJsonObject;
 							for (int k = 0; k < 6; k++)
 							{
+								bodyPartInjuryTierJsonObject = new BodyPartInjuryTierJsonObject(sourceInjury);
 								bodyPartInjuryTierJsonObject.TypeEnum = Utility.GetEnumFromString<BodyPartLocationEnum>(((BodyPartCategoryEnum)k).ToString() + bodyPartInjuryTierJsonObject.Name);
 								if (!this.Injuries.ContainsKey(bodyPartInjuryTierJsonObject.TypeEnum))
 								{
