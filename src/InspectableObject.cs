@@ -18,7 +18,7 @@ internal class InspectableObject : MonoBehaviour, IPointerClickHandler, IPointer
 
     public void Awake()
     {
-        this.InspectIcon.SetActive(true);
+        this.InspectIcon.SetActive(false);
     }
 
     private void Update()
@@ -52,7 +52,7 @@ internal class InspectableObject : MonoBehaviour, IPointerClickHandler, IPointer
         {
             this.mIsInRange = false;
             this.mInspectingActive = false;
-            this.InspectIcon.SetActive(true);
+            this.InspectIcon.SetActive(false);
         }
     }
 
@@ -62,7 +62,7 @@ internal class InspectableObject : MonoBehaviour, IPointerClickHandler, IPointer
         // ignored.
         this.mHasPlayedBefore = true;
         this.mInspectingActive = false;
-        this.InspectIcon.SetActive(true);
+        this.InspectIcon.SetActive(false);
         if (this.MessageUiObject != null)
         {
             this.MessageUiObject.Shutdown();
@@ -126,7 +126,7 @@ internal class InspectableObject : MonoBehaviour, IPointerClickHandler, IPointer
         // tested here.
         if (((this.PlayOnce && !this.mHasPlayedBefore) || !this.PlayOnce) && !this.mIsInRange)
         {
-            this.InspectIcon.SetActive(true);
+            this.InspectIcon.SetActive(false);
         }
     }
 }
