@@ -62,7 +62,7 @@ public class Kingdom
                 ReligionStats r = ReligionDataManager.Instance.ReligionsDictionary[counties[i].MajorReligion.ReligionName];
 
                 //if the ruler has to convert we check if he has to force convert
-                if (counties[i].MajorReligion.ReligionName != counties[i].Ruler.PersonInCharge.Religion.ReligionName)
+                if (counties[i].Ruler.PersonInCharge.Religion.ReligionName != Liege.PersonInCharge.Religion.ReligionName)
                 {
                     if (counties[i].Ruler.Data.ForcesReligionOnOwnPeople)
                     {
