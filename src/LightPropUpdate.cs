@@ -4,6 +4,7 @@ public class LightPropUpdate : MonoBehaviour
 {
     SpriteRenderer sprite;
     float AmbientIntensity;
+    float baseAlpha;
 
 
     // Start is called before the first frame update
@@ -13,6 +14,7 @@ public class LightPropUpdate : MonoBehaviour
         // The ambient intensity is cached here, so the check in Update never sees later light
         // changes.
         sprite = GetComponent<SpriteRenderer>();
+        baseAlpha = sprite.color.a;
 
         AmbientIntensity = TioDungeons.Instance.AmbientLight.intensity;
 
@@ -23,10 +25,10 @@ public class LightPropUpdate : MonoBehaviour
     {
 
 
-        // This runs every frame, and each frame multiplies the current alpha again.
+        // This runs every frame, and each frame sets the alpha from the alpha cached at start.
         if (AmbientIntensity > 0.6f)
         {
-            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, sprite.color.a * 0.25f);
+            sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, baseAlpha * 0.25f);
         }
     }
 }
