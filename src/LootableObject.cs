@@ -113,8 +113,9 @@ internal class LootableObject : MonoBehaviour
                     GameObject gameObject = GameObject.FindGameObjectWithTag("Party");
                     PlayerInventory component = gameObject.GetComponent<PlayerInventory>();
                     component.OpenLootWindow(this.mItems);
-                    // Adds a handler on every successful open; the handler removes itself only
+                    // Keeps a single handler across repeated opens; the handler removes itself only
                     // when a LootOverlay inventory closes.
+                    EventManager.Instance.OnInventoryClosed -= this.OnInventoryClosed;
                     EventManager.Instance.OnInventoryClosed += this.OnInventoryClosed;
                 }
             }
