@@ -186,6 +186,12 @@ public class MatureCharion : BaseEnemy
 	{
 		var resultsToPick = new List<AiCombatDesire>();
 
+		if (ForceVolatile)
+		{
+			resultsToPick.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, Utility.GetValue<string, BaseSkill>(SkillsByName, "MatureCharionVolatile", null), 1f));
+			return resultsToPick;
+		}
+
 		// Blaze is offered on about 35% of turns (0..34); the fire claw is always offered.
 		if (UnityEngine.Random.Range(0, 100) < 35)
 		{
