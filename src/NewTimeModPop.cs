@@ -25,7 +25,7 @@ public class NewTimeModPop : InputHandlerBase
                 // Keyboard or mouse confirm is ignored here; those users click the button itself.
                 if (TioInputManager.UsingController && inputValue != 0)
                 {
-                    ConfirmButton.OnPointerClick(null);
+                    ConfirmButton.OnSubmit(null);
                     return true;
                 }
                 break;

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
 	{
 		public class ButtonClickedEvent : UnityEvent
 		{
@@ -29,6 +29,11 @@ namespace UnityEngine.UI
 		{
 			if (eventData.button != PointerEventData.InputButton.Left)
 				return;
+			Press();
+		}
+
+		public virtual void OnSubmit(BaseEventData eventData)
+		{
 			Press();
 		}
 	}
