@@ -189,6 +189,7 @@ public class PlayerTeamStatsUI : MonoBehaviour
         }
 
         this.mPlayerStats.Remove(playerStat);
+        this.mPlayerStats = this.mPlayerStats.OrderBy(o => o.CurrentSlotIndex).ToList();
         Destroy(playerStat.gameObject);
 
         float curTime = 0;
@@ -208,8 +209,9 @@ public class PlayerTeamStatsUI : MonoBehaviour
             for (int i = 0; i < mPlayerStats.Count; i++)
             {
                 // Each bar is lerped from its current y toward its slot position, reaching it
-                // exactly once curPercent hits 1 after 0.75s. CurrentSlotIndex is not updated
+                // exactly once curPercent hits 1 after 0.75s. CurrentSlotIndex is set to match
                 // here.
+                mPlayerStats[i].CurrentSlotIndex = i;
                 mPlayerStats[i].transform.localPosition = new Vector3(mPlayerStats[i].transform.localPosition.x, Mathf.Lerp(this.mPlayerStats[i].transform.localPosition.y, -PLAYER_STAT_BOX_SIZE * i, curPercent), mPlayerStats[i].transform.localPosition.z);
             }
 
