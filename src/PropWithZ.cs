@@ -67,8 +67,8 @@ public class PropWithZ : MonoBehaviour
         float offset = OFFSET_VALUE + ((bottom == null) ? 0 : bottom.localPosition.y);
         // With local y 100, no bottom and additionalZ 0, the result is (50 + 150) * 0.5 = 100.
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, (transform.localPosition.y * 0.5f + offset)*0.5f + additionalZ * 50);
-        // The world z assigned here overrides the local z above and leaves out the bottom offset.
-        transform.position = new Vector3(transform.position.x, transform.position.y, (transform.localPosition.y * 0.5f + OFFSET_VALUE)*0.5f + additionalZ * 50);
+        // The world z assigned here overrides the local z above and includes the bottom offset.
+        transform.position = new Vector3(transform.position.x, transform.position.y, (transform.localPosition.y * 0.5f + offset)*0.5f + additionalZ * 50);
     }        
 
     private void Update()
