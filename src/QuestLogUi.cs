@@ -142,10 +142,9 @@ public class QuestLogUi : MonoBehaviour
         if (mCurSelectedQuest != null)
         {
             //Pending quests can be accepted
-            if (GuildManager.Instance.HasPendingQuest(curQuest.Quest.ID))
-                mAcceptButton.gameObject.SetActive(true);
-            else
-                mDestinationButton.gameObject.SetActive(true);
+            bool isPending = GuildManager.Instance.HasPendingQuest(curQuest.Quest.ID);
+            mAcceptButton.gameObject.SetActive(isPending);
+            mDestinationButton.gameObject.SetActive(!isPending);
 
 
             //Set the description for the currently selected quest

@@ -196,6 +196,11 @@ tags: Quest
 
 		Assert.True(GuildManager.Instance.IsQuestActive("Quest.QJMill"));
 		Assert.False(GuildManager.Instance.HasPendingQuest(QuestEngine.Instance.GetQuestByNodeName("Quest.QJMill").ID));
+		// Shown after a pending quest, the accepted one offers no Accept.
+		PlayerLoop.RunFrame();
+		Assert.True(GameHost.Click(JournalTitle("Quest.QJWell").gameObject));
+		Assert.True(GameHost.Click(JournalTitle("Quest.QJMill").gameObject));
+		Assert.False(GameHost.Click("Accept Quest"));
 	}
 
 	[Fact]
