@@ -486,13 +486,13 @@ public class RealmSimManager : MonoBehaviour
 		PC = new PortCity();
 		PC.Destinations.Add(Cities.Find(f => f.CityName == "Seaspring"));
 		PC.Destinations.Add(Cities.Find(f => f.CityName == "TestTown60"));
-		PC.Destinations.Add(Cities.Find(f => f.CityName == "TestTown5"));
+		PC.Destinations.Add(Cities.Find(f => f.CityName == "TestTown1"));
 		CitiesDictionary["Raynhelheim"].Port = PC;
 
 		PC = new PortCity();
-		PC.Destinations.Add(Cities.Find(f => f.CityName == "Raynelheim"));
+		PC.Destinations.Add(Cities.Find(f => f.CityName == "Raynhelheim"));
 		PC.Destinations.Add(Cities.Find(f => f.CityName == "TestTown60"));
-		PC.Destinations.Add(Cities.Find(f => f.CityName == "Raynelheim"));
+		PC.Destinations.Add(Cities.Find(f => f.CityName == "TestTown1"));
 		CitiesDictionary["Seaspring"].Port = PC;
 
 		// Every county other than the capital becomes a vassal of the capital's ruler in one
@@ -787,7 +787,7 @@ public class RealmSimManager : MonoBehaviour
 	/// </summary>
 	public float GetDistanceToCity(Vector3 pos, CityDetails city)
 	{
-		WorldMap worldMap = GameObject.Find("Map").GetComponent<WorldMap>();
+		WorldMap worldMap = GameObject.Find("Map")?.GetComponent<WorldMap>();
 		if (worldMap == null)
 		{
 			Debug.LogWarning("Tried to find the closest city when we're not on the world map so the data isnt available");
@@ -808,24 +808,21 @@ public class RealmSimManager : MonoBehaviour
 		float closestDistance = 999999;
 		CityDetails closestCity = null;
 
-		WorldMap worldMap = GameObject.Find("Map").GetComponent<WorldMap>();
+		WorldMap worldMap = GameObject.Find("Map")?.GetComponent<WorldMap>();
 		if (worldMap == null)
 		{
 			Debug.LogWarning("Tried to find the closest city when we're not on the world map so the data isnt available");
 		}
 		else
 		{
-			IList<TravelDestinationObj> cityNodes = worldMap.CityNodes.Values.ToList();
+			IList<KeyValuePair<string, TravelDestinationObj>> cityNodes = worldMap.CityNodes.ToList();
 			for (int i = 0; i < cityNodes.Count; i++)
 			{
-				float distance = Vector3.Distance(pos, cityNodes[i].transform.position);
+				float distance = Vector3.Distance(pos, cityNodes[i].Value.transform.position);
 				if (distance < closestDistance)
 				{
 					closestDistance = distance;
-					if (i < Cities.Count)
-					{
-						closestCity = Cities[i];
-					}
+					closestCity = GetCityDetails(cityNodes[i].Key);
 				}
 			}
 		}
