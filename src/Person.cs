@@ -356,7 +356,10 @@ public class PopulationManager : MonoBehaviour
 
             if (depth == 0 && c != ' ')
             {
-                objects.Add(sb.ToString());
+                if (c == '}')
+                {
+                    objects.Add(sb.ToString());
+                }
                 sb = new StringBuilder();
             }
         }

@@ -89,11 +89,13 @@ class ReligionDataManager : MonoBehaviour
             sb.Append(c);
 
             // An object is closed whenever depth returns to 0; other characters between objects,
-            // such as commas or line breaks, are emitted as entries of their own and then fail to
-            // deserialize, which the null check skips.
+            // such as commas or line breaks, are discarded.
             if (depth == 0 && c != ' ')
             {
-                objects.Add(sb.ToString());
+                if (c == '}')
+                {
+                    objects.Add(sb.ToString());
+                }
                 sb = new StringBuilder();
             }
         }

@@ -449,11 +449,13 @@ class SimHouseDataManager : MonoBehaviour
                 levelCounter--;
             }
             jsonString.Append(x);
-            // Text between objects, such as newlines or commas, also reaches depth zero and
-            // becomes its own chunk; the null check after deserializing skips those.
+            // Text between objects, such as newlines, commas or array brackets, is discarded.
             if (levelCounter == 0 && x != ' ')
             {
-                jsonObjects.Add(jsonString.ToString());
+                if (x == '}')
+                {
+                    jsonObjects.Add(jsonString.ToString());
+                }
                 jsonString = new StringBuilder();
             }
         }
