@@ -114,12 +114,12 @@ public class ResourceTracker
     }
 
     /// <summary>
-    /// The setter already raises OnValueChanged, so listeners get the change twice here.
+    /// The backing field is set directly, so listeners get the change once here.
     /// </summary>
     public bool AddResource(float amount)
     {
         var old = ResourceCur;
-        ResourceCur = UnityEngine.Mathf.Min(ResourceMax, ResourceCur + amount);
+        CurrentAmount = UnityEngine.Mathf.Min(ResourceMax, ResourceCur + amount);
         if (OnValueChanged != null)
             OnValueChanged(ResourceId, old, ResourceCur);
         return ResourceMax == ResourceCur;
@@ -128,7 +128,7 @@ public class ResourceTracker
     public bool RemoveResource(float amount)
     {
         var old = ResourceCur;
-        ResourceCur = UnityEngine.Mathf.Max(0, ResourceCur - amount);
+        CurrentAmount = UnityEngine.Mathf.Max(0, ResourceCur - amount);
         if (OnValueChanged != null)
             OnValueChanged(ResourceId, old, ResourceCur);
         return ResourceCur == 0;
