@@ -137,9 +137,12 @@ public class RestingManager : MonoBehaviour {
             ScriptedDialogueSceneManager.Instance.ShowScriptedEvent(QuestEngine.Instance.CurrentlyActiveQuest.Quest.CampingEvents[TioDungeons.Instance.CurrentCampingIndex++]);
         } else {
             for(int i = 0; i < tags.Length; ++i) {
-                // Throws KeyNotFoundException for a tag with no registered events. An event listed
+                // A tag with no registered events adds nothing. An event listed
                 // under several requested tags appears once per tag, which raises its odds.
-                possibleEvents.AddRange(CampingEvents[tags[i]]);
+                List<CampingEvent> tagged;
+                if (CampingEvents.TryGetValue(tags[i], out tagged)) {
+                    possibleEvents.AddRange(tagged);
+                }
             }
 
             // With no tags or no matches, nothing is played.
