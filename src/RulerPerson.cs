@@ -125,6 +125,7 @@ public class RulerPerson : PersonData
     {
         Debug.Log("A character was killed, cause of death : " + cause.ToString());
         CauseOfDeath = cause;
+        EventManager.Instance.OnEndOfMonth -= OnEndOfMonth;
         PopulationManager.Instance.KillPerson(UniqueId);
         EventManager.Instance.TriggerWorldEventSent(WorldEvent.HouseRulerDied, this, CauseOfDeath);
     }
