@@ -128,8 +128,8 @@ public class RulerPersonStats
         //randomize persons traits
         for (int i = 0; i < traitsToHave; i++)
         {
-            // The same trait can be drawn twice; the dictionary write below keeps one entry but
-            // its mods are added again.
+            // The same trait can be drawn twice; a repeat draw is skipped below so its mods are
+            // added only once.
             RulerTraits trait = traitsInCategory[UnityEngine.Random.Range(0, traitsInCategory.Count)];
 
             // Despite the name, this stays true only when the person holds none of the trait's
@@ -144,7 +144,7 @@ public class RulerPersonStats
                 }
             }
 
-            if (haveAllConflictingTraits)
+            if (haveAllConflictingTraits && !_Traits.ContainsKey(trait.Type))
             {
                 this.AttributeMods.AddRange(trait.AttributeMods);
                 _Traits[trait.Type] = trait;
