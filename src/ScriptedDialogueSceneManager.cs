@@ -154,9 +154,10 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             mScriptedScenes[ScriptedEventTriggers[i]] = new List<ScriptedEventObject>();
         }
 
-        // ENTER_TAVERN and NONE get no countdown entry, so TriggerScriptedScene with either throws
+        // NONE gets no countdown entry, so TriggerScriptedScene with it throws
         // KeyNotFoundException.
         TriggerEventDaysRemaining[ENTER_TOWN_HUB] = new TriggerEventDaysRemainingObj(0, 5, 30);
+        TriggerEventDaysRemaining[ENTER_TAVERN] = new TriggerEventDaysRemainingObj(0, 0, 0);
         TriggerEventDaysRemaining[TRAVELING_ON_WORLD_MAP] = new TriggerEventDaysRemainingObj(0, 5, 30);
         TriggerEventDaysRemaining[ON_WORLD_MAP_LOAD] = new TriggerEventDaysRemainingObj(0, 0, 0);
         TriggerEventDaysRemaining[ON_DUNGEON_LOAD] = new TriggerEventDaysRemainingObj(0, 0, 0);
@@ -600,7 +601,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
             if (trigger == "IsDead" ||
           trigger == "TakeDamage")
             {
-                if (!CombatEngineTIO.Instance.IsCombatActive && targetCharacter.CharacterClass.CanBleed)
+                if (!CombatEngineTIO.Instance.IsCombatActive && targetCharacter.CharacterClass != null && targetCharacter.CharacterClass.CanBleed)
                 {
                     var blood = GlobalPrefabs.Instance.CreateRandomBlood(BLOOD_EFFECT.MEDIUM_AMOUNT, targetCharacter.GetCenterOfCharacter().position + Utility.RandomPointInBox(new UnityEngine.Vector2(5, 5)), -1);
                     blood.transform.SetParent(transform);
