@@ -19,7 +19,7 @@ public class ScriptedEventObject
         IsConversation = isConversation;
         QuestToCheckFor = checkForActiveQuest;
         TriggerMetaData = triggerMetaData;
-        ReactionsEnabled = true;
+        ReactionsEnabled = reactionsEnabled;
         RandomChanceToTrigger = randomChanceToTrigger;
         IsEnabled = isEnabled;
 
