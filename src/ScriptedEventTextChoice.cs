@@ -88,13 +88,13 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
                 TioDungeons.Instance.MapManager.DungeonTime.AdvanceTimeByAmount(mTimeCost);
             }
             // A focus cost marks a dodge choice. Disarm is checked only when there is no focus
-            // cost, and it runs unless the difficulty is 0, which includes the untagged default of
-            // -1.
+            // cost, and it runs only for a positive difficulty, so the untagged default of -1 is
+            // skipped.
             if (mFocusCost != 0f)
             {
                 QuestAndDialogueLoader.Instance.TrapManager.PrepareToDodgeTrap(mFocusCost, mStatReq, mDodgeTrapDifficulty);
             }
-            else if (mDisarmDifficulty != 0)
+            else if (mDisarmDifficulty > 0)
             {
                 QuestAndDialogueLoader.Instance.TrapManager.PrepareToDisarmTrap(mStatReq, mDisarmDifficulty);
             }
