@@ -287,8 +287,13 @@ public class ScriptedSceneUiPanel : InputHandlerBase
     {
         string _color = Globals.GlobalStyles.LightBlueColor.ToString("X");
         text = Globals.GlobalStyles.ColoredTextWithTags(text, Globals.GlobalStyles.MainColorInt);
-        text = text.Replace("**", "<color=#" + _color + ">");
-        text = text.Replace("**", "</color>");
+        bool _open = true;
+        int _idx;
+        while ((_idx = text.IndexOf("**")) != -1)
+        {
+            text = text.Remove(_idx, 2).Insert(_idx, _open ? "<color=#" + _color + ">" : "</color>");
+            _open = !_open;
+        }
 
         return text;
     }
