@@ -285,9 +285,10 @@ class SimHouseDataManager : MonoBehaviour
                             mod.CurrentValue = generalOpinion;
 
                             HouseRep[seat.kingdom.counties[j].Ruler.UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.TraitGeneralOpinion);
-                            // The HouseRep modifier is re-added without copying generalOpinion
-                            // into it, unlike the county reputation above.
-                            HouseRep[seat.kingdom.counties[j].Ruler.UNIQUE_ID][house.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.TraitGeneralOpinion);
+                            // The HouseRep modifier is re-added with generalOpinion copied into
+                            // it, like the county reputation above.
+                            OpinionModifier houseMod = HouseRep[seat.kingdom.counties[j].Ruler.UNIQUE_ID][house.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.TraitGeneralOpinion);
+                            houseMod.CurrentValue = generalOpinion;
                         }
                     }
                     for (int j = 0; j < seat.kingdom.Neighbors.Count; j++)
@@ -307,7 +308,8 @@ class SimHouseDataManager : MonoBehaviour
                             mod.CurrentValue = generalOpinion;
 
                             HouseRep[seat.kingdom.Neighbors[j].counties[k].Ruler.UNIQUE_ID][house.UNIQUE_ID].RemoveOpinionsByType(OpinionModifierEnum.TraitGeneralOpinion);
-                            HouseRep[seat.kingdom.Neighbors[j].counties[k].Ruler.UNIQUE_ID][house.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.TraitGeneralOpinion);
+                            OpinionModifier houseMod = HouseRep[seat.kingdom.Neighbors[j].counties[k].Ruler.UNIQUE_ID][house.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.TraitGeneralOpinion);
+                            houseMod.CurrentValue = generalOpinion;
                         }
                     }
                 }
@@ -477,12 +479,12 @@ class SimHouseDataManager : MonoBehaviour
                     simHouseData.Banner = simHouseData.HouseName.ToLowerInvariant().Trim();
                 }
 
-                // The palette is two pixels wide and reads Colors[0] and Colors[1], so a Colors
-                // array holding a single entry throws here.
+                // The palette is two pixels wide and reads Colors[0] and Colors[1]; a Colors
+                // array holding a single entry uses Colors[0] for both pixels.
                 if (simHouseData.Colors != null && simHouseData.Colors.Length > 0) {
                     simHouseData.Palette = new Texture2D(2, 1);
                     simHouseData.Palette.SetPixel(0, 0, Utility.HexToColor(simHouseData.Colors[0]));
-                    simHouseData.Palette.SetPixel(1, 0, Utility.HexToColor(simHouseData.Colors[1]));
+                    simHouseData.Palette.SetPixel(1, 0, Utility.HexToColor(simHouseData.Colors[simHouseData.Colors.Length > 1 ? 1 : 0]));
                 }
 
                 house.SetData(simHouseData);
