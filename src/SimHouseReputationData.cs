@@ -82,7 +82,8 @@ public class SimHouseReputationData
             // modifier from being skipped.
             if (OpinionMods[i].UpdateLogic())
             {
-                switch (OpinionMods[i].Data.Type)
+                OpinionModifier expired = OpinionMods[i];
+                switch (expired.Data.Type)
                 {
                     // Governance and diplomacy opinions renew themselves when they expire. The new
                     // value is Them's ruler's stat divided by the new modifier's starting value,
@@ -101,7 +102,8 @@ public class SimHouseReputationData
                         }
                 }
 
-                OpinionMods.RemoveAt(i--);
+                OpinionMods.Remove(expired);
+                i--;
             }
         }
     }
