@@ -485,7 +485,7 @@ public class SimRulingHouse
                     case ClaimToLandType.RESOURCES:
                         if (claimToLand.ClaimedArea.Ruler.Faction != Faction &&
                            !PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Sickly) &&
-                           WorldInfo.Instance.CurrentDaySinceStartOfTime > SimHouseDataManager.Instance.NextDayOfReligiousWarAllowed &&
+                           WorldInfo.Instance.CurrentDaySinceStartOfTime > SimHouseDataManager.Instance.NextDayOfEconomicWarAllowed &&
                            CanWeGoToWarWithHouse(claimToLand.ClaimedArea.Ruler))
                         {
                             // They are eligible
@@ -580,7 +580,7 @@ public class SimRulingHouse
         {
             if (Random.Range(0, 100) > 85)
             {
-                yield return null;
+                yield break;
             }
         }
 
@@ -955,7 +955,7 @@ public class SimRulingHouse
             Holdings[i].Military.RemoveResource(amountLost / Holdings.Count);
         }
 
-        continueSendingTroops = GetMilitaryStrength() < PercentToStopSendingTroopsToBattle();
+        continueSendingTroops = GetMilitaryStrength() > PercentToStopSendingTroopsToBattle();
 
         return continueSendingTroops;
     }
