@@ -109,6 +109,8 @@ public class SkillbarBase : InputHandlerBase
                 else
                 {
                     Image ability = gameObject.transform.Find("Ability" + i).gameObject.GetComponent<Image>();
+                    ability.overrideSprite = null;
+                    ability.color = new Color(1f, 1f, 1f, 1f);
                     skillUI.SetToolTipItemInfo(null);
                     skillUI.SetUsable(false);
                 }
