@@ -243,9 +243,9 @@ public class SkillbarUI : SkillbarBase
                 TioInputManager.Instance.SetReticleVisible(false);
                 SkillUI skillUI = null;
                 // Moving up from the bottom row goes to a fixed top-row slot. With no focus (-1),
-                // the switch leaves CurIndex at -1 and Find("Ability-1") follows. Top-row slots
+                // nothing happens. Top-row slots
                 // are not checked for being locked.
-                if (CurIndex < 7)
+                if (CurIndex >= 0 && CurIndex < 7)
                 {
                     HideHighlight();
                     switch (CurIndex)
@@ -284,7 +284,7 @@ public class SkillbarUI : SkillbarBase
                     switch (CurIndex)
                     {
 	                    // Moving down from the top row maps to a bottom slot. 13 has no case, so
-	                    // suiDown stays null and the IsLocked call below is reached with null.
+	                    // suiDown stays null and focus stays where it was.
 	                    case 7:
 		                    suiDown = GetSkill(1);
 		                    break;
@@ -307,7 +307,7 @@ public class SkillbarUI : SkillbarBase
 
                     // A locked target tries the left neighbour, then the right one. Only slots 0
                     // to 6 are allowed; if neither works, focus stays where it was.
-                    if (suiDown.IsLocked())
+                    if (suiDown != null && suiDown.IsLocked())
                     {
                         int lockedSkill = suiDown.AbilityIndex;
                         // This fetch runs before the lockedSkill - 1 < 0 test, so slot 0 being
