@@ -103,7 +103,7 @@ public class SystemUi : InputHandlerBase
 		case TioInputAction.CONFIRM:
 			// Only acts while controller focus is on a button; a click with null event data stands
 			// in for a real pointer.
-			if (TioInputManager.Instance.ReticleVisible && inputValue != 0 && CurButton != -1)
+			if (!TioInputManager.Instance.ReticleVisible && inputValue != 0 && CurButton != -1)
 			{
 				Buttons[CurButton].OnPointerClick(null);
 			}
@@ -116,7 +116,7 @@ public class SystemUi : InputHandlerBase
 			break;
 		case TioInputAction.MOVE_HORIZ:
 		case TioInputAction.HORIZ:
-			if (TioInputManager.Instance.ReticleVisible && CurButton != -1)
+			if (!TioInputManager.Instance.ReticleVisible && CurButton != -1)
 			{
 				if (inputValue < 0)
 				{
