@@ -1573,7 +1573,7 @@ namespace TIO.Quests
         IEnumerator InitWhenReady() {
             IS_FULLY_LOADED = false;
             // Dynamically load scripts waiting for the dialogue runner to be initialized
-            while(Dialogue.dialogue.program == null && !DynamicDataManager.Instance.FinishedLoading) {
+            while(Dialogue.dialogue.program == null) {
                 yield return null;
             }
 
