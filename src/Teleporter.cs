@@ -83,7 +83,7 @@ public class Teleporter : MonoBehaviour
             {
                 this.Icon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, num2);
             }
-            else
+            else if (this.LockIcon != null)
             {
                 this.LockIcon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, num2);
             }
