@@ -240,11 +240,10 @@ public class TioDungeons : InputHandlerBase
                     tempFloor.mTileGrid[x,y].LockedDirection = Utility.GetEnumFromString<Directions>(((XmlElement)node).Attributes["Locked"].Value);
                 break;
                 case "Combat":
-                    // The tile is added to the combat pool before the null check, so a null entry
-                    // can still be drawn below and throw when its encounter is assigned.
-                    combatTiles.Add(tempFloor.mTileGrid[x,y]);
+                    // Only a tile that exists in the grid is added to the combat pool.
                     if(tempFloor.mTileGrid.GetValue(x,y) != null)
                     {
+                        combatTiles.Add(tempFloor.mTileGrid[x,y]);
                         tempFloor.mTileGrid[x,y].isPotentialBattleEncounter = true;
                     }
                 break;
@@ -253,6 +252,8 @@ public class TioDungeons : InputHandlerBase
                     string difficulty = ((XmlElement)node).Attributes["Difficulty"].Value;
 
                     TrapObject trap = TIO.Quests.QuestAndDialogueLoader.Instance.TrapManager.GetTrap(trapType, int.Parse(difficulty));
+                    if (trap == null)
+                        break;
                     tempFloor.mTileGrid[x,y].trap = trap;
                     // The trap's node name becomes the tile's scripted event, so a trap tile
                     // follows the scripted-event path in _newTileExplored.
@@ -284,10 +285,8 @@ public class TioDungeons : InputHandlerBase
             int randomIndex = UnityEngine.Random.Range(0, combatTiles.Count);
             TileObject tile = combatTiles[randomIndex];
             tile.battleEncounter = new BattleEncounter();
-            // This reads CurrentlyActiveQuest without a null check, unlike the floor name and
-            // tileset logic above, so it needs an active quest whenever the level has combat
-            // tiles.
-            tile.battleEncounter.enemyIds = CombatEncounterManager.Instance.GetEncounter(QuestEngine.Instance.CurrentlyActiveQuest.Quest.EnemyCategoryGroup).enemies;
+            // With no active quest, the encounter is drawn from every grouping.
+            tile.battleEncounter.enemyIds = CombatEncounterManager.Instance.GetEncounter(quest == null ? null : quest.Quest.EnemyCategoryGroup).enemies;
             combatTiles.RemoveAt(randomIndex);
         }
 
