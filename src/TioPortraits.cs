@@ -25,8 +25,8 @@ public class TioPortraits : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows a single sprite on the base layer and hides all others; layers stay disabled until
-    /// re-enabled elsewhere, as SetCharacter does not turn them back on.
+    /// Shows a single sprite on the base layer and hides all others; SetCharacter turns them
+    /// back on when a hero is shown.
     /// </summary>
     public void SetImage(Sprite image)
     {
@@ -84,6 +84,16 @@ public class TioPortraits : MonoBehaviour
             // The face type picks the sprite set; each layer's customization value indexes into
             // that layer's list.
             PortraitDataObject portraits = DynamicDataManager.Instance.PortraitCustomizationImages[character.PortraitFaceTypeIndex];
+
+            Aging.enabled = true;
+            Eyes.enabled = true;
+            Scars.enabled = true;
+            Tattoos.enabled = true;
+            Eyebrows.enabled = true;
+            Hair.enabled = true;
+            Apparel.enabled = true;
+            Headwear.enabled = true;
+            FacialHair.enabled = true;
 
             Base.overrideSprite = portraits.Images[PortraitLayerEnum.Base][character.PortraitCustomizations[PortraitLayerEnum.Base]];
             Aging.overrideSprite = portraits.Images[PortraitLayerEnum.Aging][character.PortraitCustomizations[PortraitLayerEnum.Aging]];
