@@ -113,8 +113,10 @@ public class TioScrollRect : UnityEngine.UI.ScrollRect
 	public void FocusOnPosition(Vector2 pos)
 	{
         // Recursive scrolling: each call moves one row toward pos until it lies between the
-        // viewport top and one row above its bottom. This assumes Grid is set, otherwise
-        // ForceScrollRect does nothing and this recurses forever.
+        // viewport top and one row above its bottom. Without a Grid, ForceScrollRect does
+        // nothing, so no scrolling is attempted.
+        if (Grid == null)
+            return;
         if (pos.y + content.anchoredPosition.y > 0)
         {
             ForceScrollRect(-1);
