@@ -77,7 +77,9 @@ public class TilePathObject
         // Every blocked path gets the same trap node. TryMoveToMapTile starts it when the party
         // tries to cross the path.
         if(Blocked) {
-            ScriptedEvent = QuestAndDialogueLoader.Instance.TrapManager.GetTrap(TrapType.BlockedPath, 0).TrapNodeName;
+            TrapObject trap = QuestAndDialogueLoader.Instance.TrapManager.GetTrap(TrapType.BlockedPath, 0);
+            if (trap != null)
+                ScriptedEvent = trap.TrapNodeName;
         }
 
         Show(true);

@@ -306,7 +306,10 @@ public class TrapManager
                 }
             }
         }
-        // Picks uniformly among the remaining traps.
+        // Picks uniformly among the remaining traps, or returns null when none remain.
+        if (traps.Count == 0) {
+            return null;
+        }
         return traps [UnityEngine.Random.Range (0, traps.Count)];
     }
 }
