@@ -135,6 +135,7 @@ public class TravelDestinationObj : TravelPathNode
     /// </summary>
     private void OnDisable()
     {
+        IsAnimating = false;
         DestroyOverheadText();
     }
 
