@@ -330,7 +330,7 @@ public abstract class Unit : TioStageObject
         }
 
         if (null != UnitMoved) {
-            UnitMoved(this, new MovementEventArgs(Cell, destinationCell, path));
+            UnitMoved(this, new MovementEventArgs(startingCell, destinationCell, path));
         }
     }
 
