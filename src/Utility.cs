@@ -291,6 +291,10 @@ public static class Utility
                             text = text.Remove(start, replacements[i].Length);
                             text = text.Insert(start, characterReplaceWith.CharacterInfo.FirstName);
                         }
+                        else
+                        {
+                            text = text.Remove(start, replacements[i].Length);
+                        }
                     }
                 }
                 else
