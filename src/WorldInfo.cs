@@ -95,12 +95,12 @@ public class WorldInfo : MonoBehaviour
         int ageYears = CurrentYear - year;
         int ageMonths = CurrentMonth - month;
         int ageDays = CurrentDay - day;
-        // Counts this year's birthday once month and day are reached; an exact same date counts as
+        // Takes a year off while this year's birthday is not yet reached; an exact same date counts as
         // reached.
-        if (ageMonths > 0 || (ageMonths == 0 && ageDays >= 0))
+        if (ageMonths < 0 || (ageMonths == 0 && ageDays < 0))
         {
-            //they've celebrated it, so add one extra year
-            ageYears++;
+            //they haven't celebrated it yet, so take one year off
+            ageYears--;
         }
         return ageYears;
     }
