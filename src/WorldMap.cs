@@ -168,7 +168,7 @@ public class WorldMap : InputHandlerBase
 
         GameObject activeDungeons = GameObject.FindGameObjectWithTag("ActiveDungeons");
         // Moves every active dungeon back into the inactive pool; SetParent shrinks childCount.
-        for(int i=0; i < activeDungeons.transform.childCount; i++)
+        for(int i = activeDungeons.transform.childCount - 1; i >= 0; i--)
         {
             Transform child = activeDungeons.transform.GetChild(i);
             child.SetParent(mInactiveDungeons.transform);
