@@ -128,7 +128,7 @@ public class WorldMapWeather : MonoBehaviour
      else
      {
       scale = new Vector3(-1, 1, 1);
-      ShadowOffset = new Vector3(-speed, OffSetSpeed, 0);
+      ShadowOffset = new Vector3(speed, OffSetSpeed, 0);
      }
 
 
