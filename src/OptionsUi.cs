@@ -1,53 +1,37 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
-public enum OptionsEnumBtns
+using UnityEngine.UI;
+
+
+public class OptionsUi : MonoBehaviour
 {
-    RESUME_BTN,
-    EXIT_TO_DESKTOP_BTN,
-    KEYBOARD_BINDINGS
-}
-
-/// <summary>
-/// Each button reports hover to the OptionsUi on its direct parent, passing its enum value as the
-/// highlight index.
-/// </summary>
-class OptionsButton : MonoBehaviour, IPointerEnterHandler, IPointerClickHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
-{
-    public OptionsEnumBtns index = OptionsEnumBtns.RESUME_BTN;
-
-    public void OnPointerEnter(PointerEventData eventData)
-    {
-        // The enum's integer value is used as the index, so the enum order must match the order
-        // OptionsUi expects.
-        transform.parent.GetComponent<OptionsUi>().HiliteIndex((int)index);
-    }
-    public void OnPointerDown(PointerEventData eventData)
-    {
-
-    }
-    public void OnPointerUp(PointerEventData eventData)
-    {
-
-    }
-
-    public void OnPointerClick(PointerEventData eventData)
-    {
-        switch (index)
-        {
-            case OptionsEnumBtns.RESUME_BTN:
-                SystemsManager.Instance.ShowHideOptions();
-                break;
-            case OptionsEnumBtns.EXIT_TO_DESKTOP_BTN:
-                GameSceneManager.Instance.QuitGame();
-                break;
-            case OptionsEnumBtns.KEYBOARD_BINDINGS:
-                SystemsManager.Instance.ShowHideEditControls();
-                break;
-        }
-    }
-    public void OnPointerExit(PointerEventData eventData)
-    {
-
-    }
+	
+	private RectTransform 	mHilite;
+	private int 			mCurIndex;
+	private GameState		mPreviousGameState;
+	
+	void Start ()
+	{
+		mHilite = transform.Find( "OptionsMenu/Selection" ).gameObject.GetComponent<RectTransform>();
+		GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+	}
+	public void HiliteIndex( int index )
+	{
+		mCurIndex = index;
+		// Rows are 25 units apart starting at -63, so index 2 puts the highlight at y = -113.
+		mHilite.anchoredPosition3D = new Vector3( 0, -63 - 25 * mCurIndex, 0 );
+	}
+	
+	public void OnEnable()
+	{
+		mCurIndex = 0;  // use on enable to defult to first item
+		// Remembers the state so OnDisable can restore it after the options menu closes.
+		mPreviousGameState = StateManager.Instance.CurrentGameState;
+		StateManager.Instance.ChangeGameState(GameState.ViewOptionsMenu);	
+	}
+	
+	public void OnDisable()
+	{
+		StateManager.Instance.ChangeGameState(mPreviousGameState);		
+	}
 }
