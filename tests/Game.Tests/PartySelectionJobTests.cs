@@ -6,7 +6,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>The mission party: chosen and placed on the screen before a dungeon, the dungeon starting with it.</summary>
-public class CodexAndFloorsJobTests
+public class PartySelectionJobTests
 {
 	[Fact]
 	public void X11_EmbarkOpensThePartySelectionAndContinueSetsOutWithTheHeroesChosenInTheirPlaces()
