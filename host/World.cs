@@ -100,9 +100,9 @@ public static partial class GameHost
 		Obj("Bird/Sprite", null, typeof(SpriteRenderer));
 		var fog = Obj(path + "/Fog", null, typeof(WorldMapFog)).GetComponent<WorldMapFog>();
 		fog.RandomizeImages = true;
-		var banks = Obj(path + "/Fog/Bank", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-		banks.material = new Material((Shader)null);
-		Set(fog, "Fog", new[] { banks });
+		var bank = Obj(path + "/Fog/Bank", null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		bank.material = new Material((Shader)null);
+		Set(fog, "Fog", new[] { bank });
 	}
 
 	// The dungeon's ambience: a parallax backdrop, the reflecting water and the light props that the ambient light dims.

@@ -50,7 +50,7 @@ namespace HardShellStudios.CompleteControl
 			KeyCode key = hManager.Active().GetDetails(name).Positive.Primary;
 			if (key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9)
 			{
-				return ((int)(key - KeyCode.Alpha0)).ToString();
+				return (key - KeyCode.Alpha0).ToString();
 			}
 			return key.ToString();
 		}

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		/// <summary>Set when game code asks to quit; the host stops its loop.</summary>
 
 		// Assets/StreamingAssets of the repository: the first folder up from the working folder that has one.
 		public static string streamingAssetsPath

@@ -175,7 +175,7 @@ public class CombatJobTests
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == pyrolancer && engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 300));
 		Assert.True(pugilist.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) > def);
 		PlayerLoop.RunFrames(2);
-		ClickSlot(13);
+		ClickSlot(AbilityType.WAIT);
 		Assert.True(PlayerLoop.RunUntil(() => engine.GetCurrentCharactersTurn() == Hero("Guardian") && engine.CurrentCombatState == CombatState.CHOOSE_ACTION, 300));
 		PlayerLoop.RunFrames(2);
 		ClickSlot(12);
@@ -334,8 +334,7 @@ public class CombatJobTests
 		CombatEngineTIO engine = StartFight(false);
 		BaseClass pyrolancer = Hero("Pyrolancer");
 		Cell cell = pyrolancer.StageObject.Cell;
-		GameObject ground = new GameObject("Corruption");
-		CorruptedTile corruption = ground.AddComponent<CorruptedTile>();
+		CorruptedTile corruption = new GameObject("Corruption").AddComponent<CorruptedTile>();
 		corruption.OurCell = cell;
 		PlayerLoop.RunFrames(1);
 		int spirit = pyrolancer.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT);

@@ -319,7 +319,7 @@ public class DungeonJobTests
 		BaseClass hero = engine.GetCurrentCharactersTurn();
 
 		// Use Item, the bandage's slot, then the hero's own cell.
-		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability10"));
+		Assert.True(GameHost.Click("Canvas/CombatUI/Skillbar/Ability" + AbilityType.USE_ITEM));
 		PlayerLoop.RunFrames(2);
 		int slot = Object.FindObjectOfType<UseItemUi>().ItemsInInventory.FindIndex(i => i.uniqueID == "tioBandage");
 		Assert.True(GameHost.Click("Party/useItemUi/ItemsScrollRect/Content/Slot" + slot));

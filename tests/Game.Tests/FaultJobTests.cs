@@ -92,7 +92,7 @@ A toll-keeper takes a potion for passage.
 		var cities = RealmSimManager.Instance.GetCities();
 		System.Func<ResourceId, float> realm = id => cities.Sum(c => c.GetResource(id).ResourceCur);
 		var before = new[] { ResourceId.FOOD, ResourceId.WOOD, ResourceId.STONE, ResourceId.IRON }.ToDictionary(id => id, realm);
-		for (int day = 0; day < 30; day++) RealmSimManager.Instance.SimulateDay();
+		for (int day = 0; day < WorldInfo.DAYS_IN_MONTH; day++) RealmSimManager.Instance.SimulateDay();
 		Assert.All(before, b => Assert.True(realm(b.Key) > b.Value, b.Key + " fell"));
 	}
 

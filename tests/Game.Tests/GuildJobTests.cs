@@ -252,7 +252,7 @@ public class GuildJobTests
 		// A mentor must be older than 28 and at least level 5.
 		foreach (var card in cards.Skip(1).Take(2))
 		{
-			card.Character.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * 120;
+			card.Character.CharacterInfo.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - 40 * WorldInfo.DAYS_IN_YEAR;
 			if (card.Character.CurrentCharacterLevel < 5) typeof(BaseClass).GetField("mCurrentLevel", All).SetValue(card.Character, 5);
 		}
 		Click(cards[0]);

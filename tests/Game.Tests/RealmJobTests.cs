@@ -51,7 +51,7 @@ public class RealmJobTests
 
 		// A month: the month rolls over and the first battle of the war moves its score by the battle and the contested claims.
 		int month = world.CurrentMonth;
-		for (int d = 0; d < 30; d++) { RealmSimManager.Instance.SimulateDay(); PlayerLoop.RunFrame(); }
+		for (int d = 0; d < WorldInfo.DAYS_IN_MONTH; d++) { RealmSimManager.Instance.SimulateDay(); PlayerLoop.RunFrame(); }
 		Assert.Equal(month % WorldInfo.MONTHS_IN_YEAR + 1, world.CurrentMonth);
 		// The day it was declared was its first.
 		Assert.Equal(31, war.DaysOfWar);

@@ -178,8 +178,7 @@ namespace Yarn.Unity
                         Debug.LogError("The command \"" + text + "\" found more than one method to call on " + words[1]);
                         continue;
                     }
-                    object returned = method.Invoke(component, values);
-                    routine = returned as IEnumerator;
+                    routine = method.Invoke(component, values) as IEnumerator;
                 }
             }
             return found > 0;
