@@ -110,9 +110,8 @@ public class AbilityAegis : PlayerSkill
             tauntedData.Type = TauntType.ANY;
             tauntedData.TauntedBy = mLastUser;
             tauntedData.Taunted = user;
-            TauntedData item = tauntedData;
-            user.TauntedBy.Add(item);
-            Taunts.Add(item);
+            user.TauntedBy.Add(tauntedData);
+            Taunts.Add(tauntedData);
         }
     }
 

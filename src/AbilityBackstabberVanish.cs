@@ -105,7 +105,7 @@ public class AbilityBackstabberVanish : BaseSkill
             }
 
             // True when the caster landed beside a hero; only the fallback path calls ShowHim.
-            var debug = destination != null;
+            var landedBesideHero = destination != null;
 
             // The fallback tries the old cell first, then its free neighbours. If none is free, it
             // steps to the first neighbour and searches again.
@@ -143,7 +143,7 @@ public class AbilityBackstabberVanish : BaseSkill
             // Occupancy is restored by hand, because vanishing cleared it.
             mLastUser.StageObject.Cell = destination;
             mLastUser.StageObject.Cell.IsTaken = true;
-            if(!debug)
+            if(!landedBesideHero)
                 (mLastUser as OutlawBackstabber).ShowHim();
         }
     }

@@ -29,10 +29,10 @@ public class AbilityFrostcall : BaseSkill
         for (int i = IceTerrainCell.IceCells.Count - 1; i >= 0; i--)
         {
             IceTerrainCell ice = IceTerrainCell.IceCells[i];
-            var gameObject = Loader.Instance.LoadAsset("Prefabs/Combat/GeneralEffects/IcePillar/IcePillarEffect.prefab");
+            var pillarPrefab = Loader.Instance.LoadAsset("Prefabs/Combat/GeneralEffects/IcePillar/IcePillarEffect.prefab");
             // The pillar is parented to the ice's cell so it survives the ice object being
             // destroyed.
-            GameObject.Instantiate<GameObject>(gameObject, ice.transform.position, Quaternion.identity, ice.OurCell.transform);
+            GameObject.Instantiate<GameObject>(pillarPrefab, ice.transform.position, Quaternion.identity, ice.OurCell.transform);
             GameObject.Destroy(ice.gameObject);
         }
     }

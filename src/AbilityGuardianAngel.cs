@@ -104,12 +104,12 @@ public class AbilityGuardianAngel : PlayerSkill
             EventManager.Instance.TriggerOnExitCombatCellEvent(mLastTarget.Cell, mLastTarget.CharacterClass);
             // The destination is computed again here, so if positions have changed since the first
             // pass the ally may land somewhere other than the shown wings.
-            Cell re = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy) ?? mLastTarget.Cell;
-            mLastTarget.transform.position = re.transform.position;
+            Cell destination = mLastUser.StageObject.Cell.GetNeighbourFarthestFromEnemy(mLastUser.IsGoodGuy) ?? mLastTarget.Cell;
+            mLastTarget.transform.position = destination.transform.position;
             // The old cell is freed before the new one is claimed, and the exit and enter cell
             // events bracket the move.
             mLastTarget.Cell.IsTaken = false;
-            mLastTarget.Cell = re;
+            mLastTarget.Cell = destination;
             mLastTarget.Cell.IsTaken = true;
             SystemsManager.Instance.StartChildCoroutine(DelayEndofTurn());
             EventManager.Instance.TriggerOnEnterCombatCellEvent(mLastTarget.Cell, mLastTarget.CharacterClass);

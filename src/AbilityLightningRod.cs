@@ -76,8 +76,8 @@ public class AbilityLightningRod : PlayerSkill
             mCurrentStack = 0;
             DebuffDisabled debuff = new DebuffDisabled(mMarkedCharacter, null);
             mMarkedCharacter.AddDebuff(debuff);
-            float num = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
-            mMarkedCharacter.TakeDamage(this, DamageType.LIGHTNING, num, mLastUser, false);
+            float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
+            mMarkedCharacter.TakeDamage(this, DamageType.LIGHTNING, dmgAmount, mLastUser, false);
             mMarkedCharacter = null;
             EventManager.Instance.OnCharacterDiedEvent -= OnCharacterDeath;
         }
@@ -96,14 +96,14 @@ public class AbilityLightningRod : PlayerSkill
             {
                 // Damage grows with the stack: stack 0 gives strength 0.35 * 1/3, stack 1 gives
                 // 0.35 * 2/3, and only a quarter of the final amount is applied.
-                float num2 = GetDamageAmount(mLastUser, mDamageStrength * ((float)(mCurrentStack + 1) / 3f), StatXP);
-                bool flag = false;
+                float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength * ((float)(mCurrentStack + 1) / 3f), StatXP);
+                bool didWeCrit = false;
                 if (_CheckForCrit(mLastUser, mLastTarget.CharacterClass))
                 {
-                    flag = true;
-                    num2 = GetCritDamageAmount(num2);
+                    didWeCrit = true;
+                    dmgAmount = GetCritDamageAmount(dmgAmount);
                 }
-                mLastTarget.CharacterClass.TakeDamage(this, mDamageType, num2 * 0.25f, mLastUser, flag);
+                mLastTarget.CharacterClass.TakeDamage(this, mDamageType, dmgAmount * 0.25f, mLastUser, didWeCrit);
             }
             // The damage listener is subscribed only at stack 0, which keeps one subscription per
             // mark.

@@ -41,7 +41,7 @@ public class AbilitySkewer : PlayerSkill
 		float dmgAmount = this.GetDamageAmount(this.mLastUser, this.mDamageStrength * attackStrength, CharacterEnums.CharacterStats.STR);
 		// Set only when some target fails to block or dodge, so the hit sound plays once at most
 		// and never on a full miss.
-		bool flag = false;
+		bool anyHit = false;
 		for (int i = 0; i < targettedCells.Count; i++)
 		{
 			if (targettedCells[i].IsTaken)
@@ -52,7 +52,7 @@ public class AbilitySkewer : PlayerSkill
 				{
 					if (!base.CheckForBlockOrDodge(unitOfCell.CharacterClass))
 					{
-						flag = true;
+						anyHit = true;
 						bool didWeCrit = false;
 						if (this._CheckForCrit(this.mLastUser, unitOfCell.CharacterClass))
 						{
@@ -64,18 +64,18 @@ public class AbilitySkewer : PlayerSkill
 						unitOfCell.CharacterClass.TakeDamage(this, this.mDamageType, dmgAmount, this.mLastUser, didWeCrit);
 						// The second target's move gets a 0.5 value while the first gets 0; that
 						// value is the third argument of AttemptMoveToNewCell.
-						float num = (i != 0) ? 0.5f : 0f;
+						float moveDelay = (i != 0) ? 0.5f : 0f;
 						// Picks directions by screen x: for a target to the right, the first cell
 						// moves RIGHT (away) and the second moves LEFT (toward the caster).
 						if (this.mLastUser.StageObject.GetStagePosition().x < unitOfCell.CharacterClass.StageObject.GetStagePosition().x)
 						{
 							HexDirection direction = (i != 0) ? HexDirection.LEFT : HexDirection.RIGHT;
-							unitOfCell.AttemptMoveToNewCell(direction, i != 0, num);
+							unitOfCell.AttemptMoveToNewCell(direction, i != 0, moveDelay);
 						}
 						else
 						{
 							HexDirection direction2 = (i != 0) ? HexDirection.RIGHT : HexDirection.LEFT;
-							unitOfCell.AttemptMoveToNewCell(direction2, i != 0, num);
+							unitOfCell.AttemptMoveToNewCell(direction2, i != 0, moveDelay);
 						}
 					}
 				}
@@ -88,7 +88,7 @@ public class AbilitySkewer : PlayerSkill
 			// becomes 75, or 150 becomes 112.5 after a crit on the first.
 			dmgAmount -= dmgAmount * 0.25f;
 		}
-		if (flag)
+		if (anyHit)
 		{
 			FModSounds.Instance.PlayOneShot(FModEvents.ValkyrieAttackHit, this.mLastUser.StageObject.transform.position);
 		}

@@ -32,10 +32,10 @@ public class AbilitySweepingSpear : PlayerSkill
 		base.DealDamage(attackStrength);
 		// The resist type passed is SLASHING even though mDamageType is PIERCING; only units
 		// returned as hit get the stun.
-		List<BaseClass> list = base.DoAttackAdjacentCells(this.mLastCellTargetted != null, 1f, ResistType.SLASHING, 0f);
-		if (list.Count > 0)
+		List<BaseClass> hitUnits = base.DoAttackAdjacentCells(this.mLastCellTargetted != null, 1f, ResistType.SLASHING, 0f);
+		if (hitUnits.Count > 0)
 		{
-			foreach (BaseClass baseClass in list)
+			foreach (BaseClass baseClass in hitUnits)
 			{
 				// A one-round DebuffDisabled is the Stun named in the description.
 				DebuffDisabled buff = new DebuffDisabled(baseClass, null, 1);
@@ -57,18 +57,18 @@ public class AbilitySweepingSpear : PlayerSkill
 
 	public override List<Cell> GetTargettableCells(Unit unit)
 	{
-		List<Cell> list = new List<Cell>();
+		List<Cell> targettable = new List<Cell>();
 		List<Cell> neighbours = unit.Cell.GetNeighbours();
 		// Only occupied neighbours that the grid also reports as attackable can be chosen.
-		List<Cell> list2 = neighbours.FindAll((Cell c) => c.IsTaken);
-		for (int i = 0; i < list2.Count; i++)
+		List<Cell> occupied = neighbours.FindAll((Cell c) => c.IsTaken);
+		for (int i = 0; i < occupied.Count; i++)
 		{
-			if (CellGrid.IsAttackableCell(list2[i]))
+			if (CellGrid.IsAttackableCell(occupied[i]))
 			{
-				list.Add(list2[i]);
+				targettable.Add(occupied[i]);
 			}
 		}
-		return list;
+		return targettable;
 	}
 
 	public override void DoSkill(BaseClass user, Cell cell, bool costsSpirit, float attackStrength)

@@ -140,10 +140,9 @@ public class AbilityTakeFlight : PlayerSkill
 			this.mLastUser.StageObject.transform.position = new Vector3(newX, this.mLastUser.StageObject.transform.position.y, this.mLastUser.StageObject.transform.position.z - 100f);
 			yield return null;
 		}
-		Cell newCell = this.mLastCellTargetted;
 		(this.mLastUser.StageObject.Cell as MyHexagon).MarkAsTurnover();
 		this.mLastUser.StageObject.Cell.IsTaken = false;
-		this.mLastUser.StageObject.Cell = newCell;
+		this.mLastUser.StageObject.Cell = this.mLastCellTargetted;
 		this.mLastUser.StageObject.Cell.IsTaken = true;
 		this.mLastUser.StageObject.transform.position = this.mLastUser.StageObject.Cell.transform.position;
 		yield return new WaitForSeconds(0.5f);

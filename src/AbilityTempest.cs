@@ -66,25 +66,25 @@ public class AbilityTempest : PlayerSkill
             {
                 FModSounds.Instance.PlayOneShot(FModEvents.StormcallerTempestHitLanded);
                 BaseClass characterClass = unitOfCell.CharacterClass;
-                float num = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
-                bool flag = false;
+                float dmgAmount = GetDamageAmount(mLastUser, mDamageStrength, StatXP);
+                bool didWeCrit = false;
                 if (_CheckForCrit(mLastUser, characterClass))
                 {
-                    flag = true;
-                    num = GetCritDamageAmount(num);
+                    didWeCrit = true;
+                    dmgAmount = GetCritDamageAmount(dmgAmount);
                 }
-                characterClass.TakeDamage(this, mDamageType, num, mLastUser, flag);
+                characterClass.TakeDamage(this, mDamageType, dmgAmount, mLastUser, didWeCrit);
                 // The count starts at 1 for the current strike plus earlier ones. The stun fires
                 // only on the third strike, not on the fourth or later.
-                int num2 = 1;
+                int timesStruck = 1;
                 for (int i = 0; i < mTargetsStruck.Count; i++)
                 {
                     if (mTargetsStruck[i] == characterClass.UNIQUE_ID.ToString())
                     {
-                        num2++;
+                        timesStruck++;
                     }
                 }
-                if (num2 == 3)
+                if (timesStruck == 3)
                 {
                     DebuffDisabled debuff = new DebuffDisabled(characterClass, null);
                     characterClass.AddDebuff(debuff);

@@ -1098,12 +1098,12 @@ public class BaseClass
             CharacterConfigJson cfgJson = DynamicDataManager.Instance.CharacterConfig[ClassName];
             // Core stats are filled by list position, so the order STR, DEX, INT, CHA, CON, WIS
             // must match the stat enum.
-            mCoreStats[0].SetStartingValue(cfgJson.STR);
-            mCoreStats[1].SetStartingValue(cfgJson.DEX);
-            mCoreStats[2].SetStartingValue(cfgJson.INT);
-            mCoreStats[3].SetStartingValue(cfgJson.CHA);
-            mCoreStats[4].SetStartingValue(cfgJson.CON);
-            mCoreStats[5].SetStartingValue(cfgJson.WIS);
+            mCoreStats[(int)CharacterEnums.CharacterStats.STR].SetStartingValue(cfgJson.STR);
+            mCoreStats[(int)CharacterEnums.CharacterStats.DEX].SetStartingValue(cfgJson.DEX);
+            mCoreStats[(int)CharacterEnums.CharacterStats.INT].SetStartingValue(cfgJson.INT);
+            mCoreStats[(int)CharacterEnums.CharacterStats.CHA].SetStartingValue(cfgJson.CHA);
+            mCoreStats[(int)CharacterEnums.CharacterStats.CON].SetStartingValue(cfgJson.CON);
+            mCoreStats[(int)CharacterEnums.CharacterStats.WIS].SetStartingValue(cfgJson.WIS);
 
             mSubStats[(int)CharacterEnums.CharacterSubStats.FOCUS].SetStartingValue(STARTING_FOCUS);
             mSubStats[(int)CharacterEnums.CharacterSubStats.SPIRIT].SetStartingValue(100);
@@ -1189,7 +1189,7 @@ public class BaseClass
         {
             // Every type up to 29 is removed through the method that shuts each one down. The
             // final Clear only catches anything left over.
-            for (int i = 0; i < 29; i++)
+            for (int i = 0; i < (int)ResistType.TOTAL; i++)
             {
                 RemoveDebuffByType((ResistType)i);
             }
@@ -1198,7 +1198,7 @@ public class BaseClass
 
         if (buffs)
         {
-            for (int i = 0; i < 29; i++)
+            for (int i = 0; i < (int)ResistType.TOTAL; i++)
             {
                 RemoveBuffByType((ResistType)i);
             }
@@ -1419,16 +1419,16 @@ public class BaseClass
 
     public List<CharacterTrait> GetPersonalityTraits()
     {
-        List<CharacterTrait> obj = new List<CharacterTrait>();
+        List<CharacterTrait> traits = new List<CharacterTrait>();
         foreach (CharacterTraitObject charObj in mTraits)
         {
             if (CharacterTraitObject.PersonalityTraits.Contains(charObj.TraitEnum))
             {
-                obj.Add(charObj.TraitEnum);
+                traits.Add(charObj.TraitEnum);
             }
         }
 
-        return obj;
+        return traits;
     }
 
     public void AddRelationship(BaseClass b)
@@ -2327,9 +2327,9 @@ public class BaseClass
             }
 
             //add hate!
-            float hp2 = GetSubStat(CharacterEnums.CharacterSubStats.HP).MaxStat;
+            float maxHp = GetSubStat(CharacterEnums.CharacterSubStats.HP).MaxStat;
             //create a scale with gets increasingly more agro based on damage taken relative to total HP
-            float hatePercent = (damageDealt / hp2);
+            float hatePercent = (damageDealt / maxHp);
             if (dmgObject.attacker != null)
             {
                 dmgObject.attacker.TotalDamageDealt += Mathf.RoundToInt(damageDealt);
@@ -3593,15 +3593,13 @@ public class BaseClass
         // counts must not exceed 6 core and 13 sub-stats.
         for (int i = 0; i < numCoreStats; i++)
         {
-            CoreStatObject item = mCoreStats[i];
-            item.LoadData(reader);
+            mCoreStats[i].LoadData(reader);
         }
 
         int numSubStats = reader.Read<int>();
         for (int i = 0; i < numSubStats; i++)
         {
-            SubStatObject item = mSubStats[i];
-            item.LoadData(reader);
+            mSubStats[i].LoadData(reader);
         }
 
         int numInjuries = reader.Read<int>();

@@ -12,8 +12,8 @@ public class BaseEnemy : BaseClass
 	public CombatPositionCol PreferredCol { get; protected set; }
 
 	/// <summary>
-	/// Ticked once at the start of each of this enemy's turns; a passive whose VarNum reaches
-	/// VarNum2 is handed to HandlePassiveCallback (a VarNum2 of 0 fires every turn).
+	/// Ticked once at the start of each of this enemy's turns; a passive whose TurnCount reaches
+	/// TurnLimit is handed to HandlePassiveCallback (a TurnLimit of 0 fires every turn).
 	/// </summary>
 	public List<CharacterPassiveDetails> Passives = new List<CharacterPassiveDetails>();
 
@@ -89,8 +89,8 @@ public class BaseEnemy : BaseClass
 	{
 		foreach (CharacterPassiveDetails passive in Passives)
 		{
-			passive.VarNum++;
-			if (passive.VarNum >= passive.VarNum2)
+			passive.TurnCount++;
+			if (passive.TurnCount >= passive.TurnLimit)
 			{
 				HandlePassiveCallback(passive);
 			}

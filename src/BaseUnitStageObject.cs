@@ -466,8 +466,6 @@ public class BaseUnitStageObject : BaseUnit
             SetFacing(endingDirectionFacing == 1);
         }
 
-        Cell newCell = destinationCell;
-
         // Assumes every combat cell is a MyHexagon; another Cell type would throw on the next
         // line.
         MyHexagon mh = Cell as MyHexagon;
@@ -483,7 +481,7 @@ public class BaseUnitStageObject : BaseUnit
         // The exit event is raised for the old cell before Cell is reassigned, so listeners still
         // see the previous cell.
         EventManager.Instance.TriggerOnExitCombatCellEvent(Cell, CharacterClass);
-        Cell = newCell;
+        Cell = destinationCell;
         // A unit that died during the move does not occupy its destination.
         if (CharacterClass.IsAlive)
         {

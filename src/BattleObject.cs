@@ -114,16 +114,16 @@ public class BattleObject : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
                     if(BattleArea.Data.Ruler.Seat == BattleArea.Data)
                     {
                         CityDetails city = null;
-                        float militaryDiff = 0;
+                        float highestMilitary = 0;
 
                         // The remaining holding with the highest military is chosen, skipping the
                         // captured city. With no other holding, city stays null and the last-city
                         // branch runs.
                         for (int i = 0; i < BattleArea.Data.Ruler.Holdings.Count; i++)
                         {
-                            if (BattleArea.Data.Ruler.Holdings[i] != BattleArea.Data && (city == null || militaryDiff < BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur))
+                            if (BattleArea.Data.Ruler.Holdings[i] != BattleArea.Data && (city == null || highestMilitary < BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur))
                             {
-                                militaryDiff = BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur;
+                                highestMilitary = BattleArea.Data.Ruler.Holdings[i].Military.ResourceCur;
                                 city = BattleArea.Data.Ruler.Holdings[i];
                             }
                         }

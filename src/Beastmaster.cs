@@ -13,9 +13,9 @@ public class Beastmaster : BaseClass
 		mCoreStats[5].SetStartingValue(5); //LUK
 		
 		// Base HP is derived from the core stats just set, so it must stay after them.
-		mSubStats[0].SetStartingValue(CalculateBaseHp());
-		mSubStats[5].SetStartingValue (100); //Crit chance
-		mSubStats[3].SetStartingValue(5); //Evasion Chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
+		mSubStats[(int)CharacterEnums.CharacterSubStats.CRIT_CHANCE].SetStartingValue (100); //Crit chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.EVA].SetStartingValue(5); //Evasion Chance
 
 		// The basic weapon attack is added first, so it sits at index 0 of mSkills for this class.
 		WeaponAttack basicAttack = new WeaponAttack(this);

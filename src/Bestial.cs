@@ -12,9 +12,9 @@ public class Bestial : BaseClass
 		mCoreStats[5].SetStartingValue(5); //LUK
 
 		// HP is derived from the STR to LUK values above, so keep it after them.
-		mSubStats[0].SetStartingValue(CalculateBaseHp());
-		mSubStats[5].SetStartingValue (100); //Crit chance
-		mSubStats[3].SetStartingValue(5); //Evasion Chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
+		mSubStats[(int)CharacterEnums.CharacterSubStats.CRIT_CHANCE].SetStartingValue (100); //Crit chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.EVA].SetStartingValue(5); //Evasion Chance
 
 		// This is the only skill, and it scales off STR.
 		WeaponAttack basicAttack = new WeaponAttack(this);

@@ -63,68 +63,68 @@ public class BountiesManager
         description = Utility.InsertNpcNames(description);
         nameOfCreator = Utility.InsertNpcNames(nameOfCreator);
 
-        BountyAgainstPlayer bounyt = new BountyAgainstPlayer();
-        bounyt.BountyCreator = nameOfCreator;
-        bounyt.BountyDescription = description;
-        bounyt.Severity = severity;
-        bounyt.Source = source;
+        BountyAgainstPlayer bounty = new BountyAgainstPlayer();
+        bounty.BountyCreator = nameOfCreator;
+        bounty.BountyDescription = description;
+        bounty.Severity = severity;
+        bounty.Source = source;
 
 
         int amount = 0;
         RealmSimVarData vars = RealmSimManager.Instance.Variables.Data;
 
-        int timestring = 0;
+        int durationDays = 0;
         switch (severity)
         {
             case BountySeverity.LIGHT:
                 {
-                    bounyt.BribeMultiplier = vars.BountyLightBribeMultiplier;
+                    bounty.BribeMultiplier = vars.BountyLightBribeMultiplier;
                     // Lengths are multiplied by 120 days; Random.Range on ints excludes the upper
                     // bound, so limits of 2 and 4 give 240 to 479 days.
-                    timestring = UnityEngine.Random.Range(120 * vars.BountyLightMonthsLength[0], 120 * vars.BountyLightMonthsLength[1]);
+                    durationDays = UnityEngine.Random.Range(120 * vars.BountyLightMonthsLength[0], 120 * vars.BountyLightMonthsLength[1]);
                     // The upper bound of the amount range is never drawn.
                     amount = UnityEngine.Random.Range(vars.BountyLight[0], vars.BountyLight[1]);
                 }
                 break;
             case BountySeverity.MEDIUM:
                 {
-                    bounyt.BribeMultiplier = vars.BountyMediumBribeMultiplier;
-                    timestring = UnityEngine.Random.Range(120 * vars.BountyMediumYearsLength[0], 120 * vars.BountyMediumYearsLength[1]);
+                    bounty.BribeMultiplier = vars.BountyMediumBribeMultiplier;
+                    durationDays = UnityEngine.Random.Range(120 * vars.BountyMediumYearsLength[0], 120 * vars.BountyMediumYearsLength[1]);
                     amount = UnityEngine.Random.Range(vars.BountyMedium[0], vars.BountyMedium[1]);
                 }
                 break;
             case BountySeverity.HIGH:
                 {
-                    bounyt.BribeMultiplier = vars.BountyHighBribeMultiplier;
-                    timestring = UnityEngine.Random.Range(120 * vars.BountyHighYearsLength[0], 120 * vars.BountyHighYearsLength[1]);
+                    bounty.BribeMultiplier = vars.BountyHighBribeMultiplier;
+                    durationDays = UnityEngine.Random.Range(120 * vars.BountyHighYearsLength[0], 120 * vars.BountyHighYearsLength[1]);
                     amount = UnityEngine.Random.Range(vars.BountyHigh[0], vars.BountyHigh[1]);
                 }
                 break;
             case BountySeverity.SEVERE:
                 {
-                    bounyt.BribeMultiplier = vars.BountySevereBribeMultiplier;
-                    timestring = UnityEngine.Random.Range(120 * vars.BountySevereYearsLength[0], 120 * vars.BountySevereYearsLength[1]);
+                    bounty.BribeMultiplier = vars.BountySevereBribeMultiplier;
+                    durationDays = UnityEngine.Random.Range(120 * vars.BountySevereYearsLength[0], 120 * vars.BountySevereYearsLength[1]);
                     amount = UnityEngine.Random.Range(vars.BountySevere[0], vars.BountySevere[1]);
                 }
                 break;
         }
 
         // An unmatched severity leaves the length at 0, so the bounty expires today.
-        bounyt.ExpirationDate = WorldInfo.Instance.CurrentDaySinceStartOfTime + timestring;
+        bounty.ExpirationDate = WorldInfo.Instance.CurrentDaySinceStartOfTime + durationDays;
 
         // Copied so later changes to the caller's list do not alter the bounty.
-        bounyt.EffectedKingdoms = new List<Kingdom>(kingdomsInvolved);
-        bounyt.EventToSpawnAfterBribing = eventAfterBribe;
-        bounyt.EventToSpawnAfterExpiration = eventAfterExpiring;
+        bounty.EffectedKingdoms = new List<Kingdom>(kingdomsInvolved);
+        bounty.EventToSpawnAfterBribing = eventAfterBribe;
+        bounty.EventToSpawnAfterExpiration = eventAfterExpiring;
         
         foreach(BaseClass c in persons)
         {
             BountyOnPerson person = new BountyOnPerson();
             person.Character = c;
             person.Amount = amount;
-            bounyt.Characters.Add(person);
+            bounty.Characters.Add(person);
         }
         
-        Bounties.Add(bounyt);
+        Bounties.Add(bounty);
     }
 }

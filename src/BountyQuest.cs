@@ -78,8 +78,8 @@ public class BountyQuest : Quest
 				if (img != null)
 				{
 					img.filterMode = FilterMode.Point;
-					Sprite img2 = Sprite.Create(img, new Rect(0f, 0f, (float)img.width, (float)img.height), Vector2.zero);
-					Item item = new Item(parameters[NAME], parameters[DESC], img2, 1, ItemType.None, string.Empty, new List<ItemAttribute>(), ShortGuid.NewGuid(), RarityTier.Common);
+					Sprite sprite = Sprite.Create(img, new Rect(0f, 0f, (float)img.width, (float)img.height), Vector2.zero);
+					Item item = new Item(parameters[NAME], parameters[DESC], sprite, 1, ItemType.None, string.Empty, new List<ItemAttribute>(), ShortGuid.NewGuid(), RarityTier.Common);
 					this.QuestItem = item.uniqueID;
 					GuildManager.Instance.ItemDataBase.itemList.Add(item);
 				}
@@ -99,12 +99,12 @@ public class BountyQuest : Quest
 	/// </summary>
 	public void SetKillTags(string prop)
 	{
-		string[] array = prop.Split(new char[]
+		string[] tags = prop.Split(new char[]
 		{
 			':'
 		});
-		string text = array[0];
-		if (text == "Skeleton")
+		string targetType = tags[0];
+		if (targetType == "Skeleton")
 		{
 			this.EnemyBountyGroup = EnemyGroupClassification.SKELETON;
 		}
@@ -112,7 +112,7 @@ public class BountyQuest : Quest
 		{
 			return;
 		}
-		if (!int.TryParse(array[1], out this.GoalAmount))
+		if (!int.TryParse(tags[1], out this.GoalAmount))
 		{
 			Debug.LogError("Tried to parse the kill tags for a bounty quest but failed. Defaulting to 5");
 			this.GoalAmount = 5;

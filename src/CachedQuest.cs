@@ -50,16 +50,16 @@ public class CachedQuest
 		this.SynergyBonuses.Add(new SynergyBonusObject(SynergyBonusObject.Tier4[UnityEngine.Random.Range(0, SynergyBonusObject.Tier4.Length)]));
 		// This list always holds three entries, so the constructor returns after copying them and
 		// the weighted tier roll below never runs.
-		List<string> list = new List<string>();
-		list.Add(TimePartyModEnum.HEAVY_EYES.ToString());
-		list.Add(TimePartyModEnum.CLAIRVOYANCE.ToString());
-		list.Add(TimePartyModEnum.HARROWING_EXPERIENCE.ToString());
+		List<string> fixedTimeMods = new List<string>();
+		fixedTimeMods.Add(TimePartyModEnum.HEAVY_EYES.ToString());
+		fixedTimeMods.Add(TimePartyModEnum.CLAIRVOYANCE.ToString());
+		fixedTimeMods.Add(TimePartyModEnum.HARROWING_EXPERIENCE.ToString());
 		this.Difficulty = 1;
-		if (list.Count > 0)
+		if (fixedTimeMods.Count > 0)
 		{
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < fixedTimeMods.Count; i++)
 			{
-				this.DungeonTimeMods.Add(Utility.GetEnumFromString<TimePartyModEnum>(list[i]));
+				this.DungeonTimeMods.Add(Utility.GetEnumFromString<TimePartyModEnum>(fixedTimeMods[i]));
 			}
 			return;
 		}
@@ -68,27 +68,27 @@ public class CachedQuest
 			// Weighted pick per tier: mods already chosen are removed first so a tier never
 			// repeats one. With weights 2, 3 and 5 the total is 10, and a roll of 4.2 skips the
 			// first (4.2 - 2 = 2.2), then lands on the second since 2.2 < 3.
-			IList<TimePartyModEnum> list2 = new List<TimePartyModEnum>(DynamicDataManager.Instance.DungeonTimePartyModsByTier[j]);
+			IList<TimePartyModEnum> tierMods = new List<TimePartyModEnum>(DynamicDataManager.Instance.DungeonTimePartyModsByTier[j]);
 			foreach (TimePartyModEnum item in this.DungeonTimeMods)
 			{
-				list2.Remove(item);
+				tierMods.Remove(item);
 			}
-			float num = 0f;
-			int count = list2.Count;
+			float totalWeight = 0f;
+			int count = tierMods.Count;
 			for (int k = 0; k < count; k++)
 			{
-				num += DynamicDataManager.Instance.DungeonTimePartyMods[list2[k]].Weight;
+				totalWeight += DynamicDataManager.Instance.DungeonTimePartyMods[tierMods[k]].Weight;
 			}
-			float num2 = UnityEngine.Random.Range(0f, num);
+			float roll = UnityEngine.Random.Range(0f, totalWeight);
 			for (int l = 0; l < count; l++)
 			{
-				TimePartyModifier timePartyModifier = DynamicDataManager.Instance.DungeonTimePartyMods[list2[l]];
-				if (num2 < timePartyModifier.Weight)
+				TimePartyModifier timePartyModifier = DynamicDataManager.Instance.DungeonTimePartyMods[tierMods[l]];
+				if (roll < timePartyModifier.Weight)
 				{
 					this.DungeonTimeMods.Add(timePartyModifier.ModEnum);
 					break;
 				}
-				num2 -= timePartyModifier.Weight;
+				roll -= timePartyModifier.Weight;
 			}
 		}
 	}
@@ -243,26 +243,26 @@ public class CachedQuest
 		this.DaysUntilExpiring = reader.Read<int>();
 		this.DayQuestReceived = reader.Read<int>();
 		this.TurnInLocation = reader.Read<string>();
-		int num = reader.Read<int>();
-		for (int i = 0; i < num; i++)
+		int objectiveCount = reader.Read<int>();
+		for (int i = 0; i < objectiveCount; i++)
 		{
 			QuestObjective questObjective = new QuestObjective();
 			questObjective.LoadData(reader);
 			this.Objectives.Add(questObjective);
 		}
-		string entityName = reader.Read<string>();
-		string text = reader.Read<string>();
-		string entityName2 = reader.Read<string>();
+		string cityName = reader.Read<string>();
+		string houseId = reader.Read<string>();
+		string kingdomName = reader.Read<string>();
 		// Keys are resolved against the live realm and house data, so those managers must already
 		// be loaded. A city or house key that no longer exists throws from the dictionary lookup.
-		this.CityAssociatedWithQuest = ((entityName == string.Empty) ? null : RealmSimManager.Instance.CitiesDictionary[entityName]);
-		this.HouseAssociatedWithQuest = ((text == string.Empty) ? null : SimHouseDataManager.Instance.Houses[new ShortGuid(text)]);
-		this.KingdomAssociatedWithQuest = ((entityName2 == string.Empty) ? null : RealmSimManager.Instance.GetKingdom(entityName2));
+		this.CityAssociatedWithQuest = ((cityName == string.Empty) ? null : RealmSimManager.Instance.CitiesDictionary[cityName]);
+		this.HouseAssociatedWithQuest = ((houseId == string.Empty) ? null : SimHouseDataManager.Instance.Houses[new ShortGuid(houseId)]);
+		this.KingdomAssociatedWithQuest = ((kingdomName == string.Empty) ? null : RealmSimManager.Instance.GetKingdom(kingdomName));
 		this.Rewards.LoadData(reader);
-		string entityName3 = reader.Read<string>();
-		string text2 = reader.Read<string>();
-		this.CityNegativelyAssociatedWithQuest = ((entityName3 == string.Empty) ? null : RealmSimManager.Instance.CitiesDictionary[entityName3]);
-		this.HouseNegativelyAssociatedWithQuest = ((text2 == string.Empty) ? null : SimHouseDataManager.Instance.Houses[new ShortGuid(text2)]);
+		string negativeCityName = reader.Read<string>();
+		string negativeHouseId = reader.Read<string>();
+		this.CityNegativelyAssociatedWithQuest = ((negativeCityName == string.Empty) ? null : RealmSimManager.Instance.CitiesDictionary[negativeCityName]);
+		this.HouseNegativelyAssociatedWithQuest = ((negativeHouseId == string.Empty) ? null : SimHouseDataManager.Instance.Houses[new ShortGuid(negativeHouseId)]);
 		this.HasLocation = reader.Read<bool>();
 		this.DungeonLocation = reader.Read<string>();
 		if (reader.Read<bool>())
@@ -271,9 +271,9 @@ public class CachedQuest
 			// runs.
 			this.ShrineData.LoadData(reader);
 		}
-		int num2 = reader.Read<int>();
+		int synergyBonusCount = reader.Read<int>();
 		this.SynergyBonuses.Clear();
-		for (int j = 0; j < num2; j++)
+		for (int j = 0; j < synergyBonusCount; j++)
 		{
 			SynergyBonuses bonus = reader.Read<SynergyBonuses>();
 			SynergyBonusObject synergyBonusObject = new SynergyBonusObject(bonus);
@@ -284,9 +284,9 @@ public class CachedQuest
 		this.QuestNotes = reader.ReadList<string>();
 		this.QuestGiverFirstName = reader.Read<string>();
 		this.QuestGiverLastName = reader.Read<string>();
-		int num3 = reader.Read<int>();
+		int timeModCount = reader.Read<int>();
 		this.DungeonTimeMods = new List<TimePartyModEnum>();
-		for (int k = 0; k < num3; k++)
+		for (int k = 0; k < timeModCount; k++)
 		{
 			this.DungeonTimeMods.Add((TimePartyModEnum)reader.Read<int>());
 		}

@@ -297,10 +297,10 @@ public class CameraAnimManager : InputHandlerBase
                         focus.startQuat = GetCamera().transform.rotation;
                         focus.isRunning = true;
                     }
-                    Vector3 isOnScreen = GetCamera().WorldToViewportPoint(focus.pos);
+                    Vector3 focusViewportPoint = GetCamera().WorldToViewportPoint(focus.pos);
                     // Offsets by the difference between the target and the viewport centre at the
                     // same depth, so the target ends up centred on screen.
-                    Vector3 viewportOffset = focus.pos - GetCamera().ViewportToWorldPoint(new Vector3(0.5f, 0.5f, isOnScreen.z));
+                    Vector3 viewportOffset = focus.pos - GetCamera().ViewportToWorldPoint(new Vector3(0.5f, 0.5f, focusViewportPoint.z));
                     Vector3 centeredPos = cameraPos + viewportOffset;
 
                     // Jumps farther than 3000 units happen instantly rather than as a long pan.
@@ -339,7 +339,7 @@ public class CameraAnimManager : InputHandlerBase
                         randomness.z = 0;
                         // A shake replaces the pan position; it is offset from startPos, not
                         // accumulated, so it never drifts.
-                        cameraPos = focus.startPos + (Vector3)randomness * focus.shakeIntensity;
+                        cameraPos = focus.startPos + randomness * focus.shakeIntensity;
                     }
 
                     focus.focusLength -= Time.deltaTime;

@@ -360,7 +360,7 @@ public class CampingScreen : InputHandlerBase
 	private IEnumerator AnimateTimeMeter()
 	{
 		// Get time to spend
-		float totalTime = (float) (CurTimeLength * timePerUnit);
+		float totalTime = CurTimeLength * timePerUnit;
 		// totalTime / CurTimeLength equals timePerUnit; CurTimeLength must be above zero here.
 		float timePerPip = totalTime / CurTimeLength;
 		float elapsedTime = 0;
@@ -447,7 +447,7 @@ public class CampingScreen : InputHandlerBase
 		}
 	}
 
-	private void DoIncenseEffects(IncenseEffectEnum incense, bool isPrimary)
+	private void DoIncenseEffects(IncenseEffectEnum effect, bool isPrimary)
 	{
 		// Party is fetched when the effect fires, so members who died during the rest are skipped.
 		List<BaseClass> partyMembers = PartyManager.Instance.GetCurrentAliveParty().ToList<BaseClass>();
@@ -457,7 +457,7 @@ public class CampingScreen : InputHandlerBase
 			partyMembers.Remove(Lookout0);
 			partyMembers.Remove(Lookout1);
 		}
-		switch (incense)
+		switch (effect)
 		{
 		case IncenseEffectEnum.LargeHealthRecovery:
 			foreach (BaseClass character in partyMembers)
@@ -496,7 +496,7 @@ public class CampingScreen : InputHandlerBase
 			}
 			break;
 		default:
-			Debug.LogError(incense.ToString() + " isn't implemented");
+			Debug.LogError(effect.ToString() + " isn't implemented");
 			break;
 		}
 	}

@@ -24,7 +24,7 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 		{
 			if (mIsMouseDown)
 			{
-				RectTransform component = GetComponent<RectTransform>();
+				RectTransform panel = GetComponent<RectTransform>();
 
 				// Dragging pans at 15 times the mouse axis delta, only while the pointer is held
 				// and the game state is PlayerControl.
@@ -32,7 +32,7 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 				float y = 15.0f * Input.GetAxis("Mouse Y");
 
 				// Moved first, then clamped.
-				component.transform.Translate(x, y, 0f);
+				panel.transform.Translate(x, y, 0f);
 
 				Canvas canvas = GetComponentInParent<Canvas>();
 				float scale = canvas != null ? canvas.scaleFactor : 1f;
@@ -40,26 +40,26 @@ internal class CastleViewCamera : MonoBehaviour, IPointerUpHandler, IPointerDown
 				float minX = Mathf.Min(0f, Screen.width / scale - CAMERA_X_MAX);
 
 				//bounds
-				if (component.anchoredPosition.y < 0f)
+				if (panel.anchoredPosition.y < 0f)
 				{
 					// y stays within 0 to CAMERA_Y_MAX minus screen height. For example, at a
 					// height of 1080, y ranges from 0 to 58.
-					component.anchoredPosition = new Vector3(component.anchoredPosition.x, 0f, 0f);
+					panel.anchoredPosition = new Vector3(panel.anchoredPosition.x, 0f, 0f);
 				}
-				else if (component.anchoredPosition.y > maxY)
+				else if (panel.anchoredPosition.y > maxY)
 				{
-					component.anchoredPosition = new Vector3(component.anchoredPosition.x, maxY, 0f);
+					panel.anchoredPosition = new Vector3(panel.anchoredPosition.x, maxY, 0f);
 				}
 
-				if (component.anchoredPosition.x > 0f)
+				if (panel.anchoredPosition.x > 0f)
 				{
 					// x stays within screen width minus CAMERA_X_MAX to 0. At a width of 1920, x
 					// can only be 0.
-					component.anchoredPosition = new Vector3(0f, component.anchoredPosition.y, 0f);
+					panel.anchoredPosition = new Vector3(0f, panel.anchoredPosition.y, 0f);
 				}
-				else if (component.anchoredPosition.x < minX)
+				else if (panel.anchoredPosition.x < minX)
 				{
-					component.anchoredPosition = new Vector3(minX, component.anchoredPosition.y, 0f);
+					panel.anchoredPosition = new Vector3(minX, panel.anchoredPosition.y, 0f);
 				}
 			}
 		}

@@ -226,16 +226,16 @@ public class CellGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// The cell whose centre is nearest to position. With fixedWidth only free cells inside the
+    /// The cell whose centre is nearest to position. With onlyFreeValidCells only free cells inside the
     /// fight are considered, so a unit can be put there. Null when no cell qualifies.
     /// </summary>
-    public Cell GetClosestCellToPosition(Vector3 position, bool fixedWidth = false)
+    public Cell GetClosestCellToPosition(Vector3 position, bool onlyFreeValidCells = false)
     {
         Cell closest = null;
         float closestDist = float.MaxValue;
         foreach (Cell cell in Cells)
         {
-            if (fixedWidth && (cell.IsTaken || !cell.ValidHexInCombat))
+            if (onlyFreeValidCells && (cell.IsTaken || !cell.ValidHexInCombat))
             {
                 continue;
             }

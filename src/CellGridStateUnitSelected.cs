@@ -65,7 +65,6 @@ internal class CellGridStateUnitSelected : CellGridState
 				}
 				else
 				{
-					List<Cell> path = this.mPath;
 					// Subscribe before Move so the end of the move is caught. The callback
 					// unsubscribes itself.
 					this._unit.UnitFinishedMoving += this.FinishedMovingCallback;
@@ -80,7 +79,7 @@ internal class CellGridStateUnitSelected : CellGridState
 						this.didWeSprint = false;
 					}
 					cell.PlayClickToMove();
-					this._unit.Move(cell, path);
+					this._unit.Move(cell, this.mPath);
 				}
 			}
 		}

@@ -21,11 +21,11 @@ public class CharacterGridSlot : MonoBehaviour, IDropHandler
 
         if(transform.childCount == 1) // There is already a character in this slot, so swap positions!
         {
-            // x holds the dragged character's old position as [col, row]; the occupant takes it
+            // oldCombatPos holds the dragged character's old position as [col, row]; the occupant takes it
             // over before the dragged character claims this cell.
-            var x = PartyManager.Instance.GetCombatPos(droppedItem.Character.UNIQUE_ID);
+            var oldCombatPos = PartyManager.Instance.GetCombatPos(droppedItem.Character.UNIQUE_ID);
             var slotChild = transform.GetChild(0);
-            Screen.SetCombatPosition(slotChild.GetComponent<CharacterUiDraggable>().Character, (CombatPositionCol)x[0], (CombatPositionRow)x[1]);
+            Screen.SetCombatPosition(slotChild.GetComponent<CharacterUiDraggable>().Character, (CombatPositionCol)oldCombatPos[0], (CombatPositionRow)oldCombatPos[1]);
 
             // The occupant moves into the slot the dragged portrait came from.
             slotChild.SetParent(droppedItem.LastSlot, false);

@@ -1,17 +1,17 @@
 /// <summary>
-/// A passive of an enemy class and its two counters (e.g. Volatile counts turns in VarNum up to
-/// VarNum2).
+/// A passive of an enemy class and its two counters (e.g. Volatile counts turns in TurnCount up to
+/// TurnLimit).
 /// </summary>
 public class CharacterPassiveDetails
 {
 	public CharacterPassiveEnum Passive;
-	public int VarNum;
-	public int VarNum2;
+	public int TurnCount;
+	public int TurnLimit;
 
 	public CharacterPassiveDetails(CharacterPassiveEnum passive, int varNum, int varNum2)
 	{
 		Passive = passive;
-		VarNum = varNum;
-		VarNum2 = varNum2;
+		TurnCount = varNum;
+		TurnLimit = varNum2;
 	}
 }

@@ -13,7 +13,7 @@ public class CharionBehemoth : BaseEnemy
 		this.mIsGoodGuy = false;
 		this.Type = EnemyType.MELEE;
 		this.CanBleed = true;
-		// Volatile passive starting at 0 with a limit of 5. DoCombatAi treats VarNum == VarNum2 -
+		// Volatile passive starting at 0 with a limit of 5. DoCombatAi treats TurnCount == TurnLimit -
 		// 1 (here 4) as the last turn before the blast.
 		this.Passives.Add(new CharacterPassiveDetails(CharacterPassiveEnum.Volatile, 0, 5));
 		// Stays in the turn order after death, so a unit that exploded is still tracked there.
@@ -124,19 +124,19 @@ public class CharionBehemoth : BaseEnemy
 		weaponAttack.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.STR, "Fire Claw", string.Empty, WeaponDamageAmount.MID, 1f, FModEvents.CharionFireClaw);
 		this.mSkills.Add(weaponAttack);
 		this.mSkills.Add(new AbilityCharionBlaze(this));
-		SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("CharionBehemothVolatile", this);
-		simpleSkillWithCallback.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Volatile", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack4", new SimpleSkillWithCallback.OnHitCallback(this.VolatileCallback), SkillTypeClassification.BUFF_SELF);
-		simpleSkillWithCallback.PreventMovement = true;
-		simpleSkillWithCallback.CanWeCrit = false;
+		SimpleSkillWithCallback volatileSkill = new SimpleSkillWithCallback("CharionBehemothVolatile", this);
+		volatileSkill.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Volatile", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack4", new SimpleSkillWithCallback.OnHitCallback(this.VolatileCallback), SkillTypeClassification.BUFF_SELF);
+		volatileSkill.PreventMovement = true;
+		volatileSkill.CanWeCrit = false;
 		// MiscCB runs after the explosion and kills the caster itself, so Volatile always ends in
 		// self-destruction.
-		simpleSkillWithCallback.MiscCB = new SimpleSkillWithCallback.OnHitCallback(this.VolatileExplodeOverCB);
-		this.mSkills.Add(simpleSkillWithCallback);
-		SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("CharionBehemothVent", this);
-		simpleSkillWithCallback2.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Vent", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.VentCallback), SkillTypeClassification.BUFF_SELF);
-		simpleSkillWithCallback2.PreventMovement = true;
-		simpleSkillWithCallback2.CanWeCrit = false;
-		this.mSkills.Add(simpleSkillWithCallback2);
+		volatileSkill.MiscCB = new SimpleSkillWithCallback.OnHitCallback(this.VolatileExplodeOverCB);
+		this.mSkills.Add(volatileSkill);
+		SimpleSkillWithCallback ventSkill = new SimpleSkillWithCallback("CharionBehemothVent", this);
+		ventSkill.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Vent", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.VentCallback), SkillTypeClassification.BUFF_SELF);
+		ventSkill.PreventMovement = true;
+		ventSkill.CanWeCrit = false;
+		this.mSkills.Add(ventSkill);
 		this.mSkills.Add(new AbilityCharionHeatwave("CharionBehemothHeatWave", this));
 		this.ClassName = "CharionBehemoth";
 		this.ClassDescription = "<elementdark></elementdark>Charion";
@@ -160,7 +160,7 @@ public class CharionBehemoth : BaseEnemy
 	private void VentCallback(SimpleSkillWithCallback s, BaseClass caster, BaseClass target)
 	{
 		// Throws if the Volatile passive is missing. The constructor always adds it.
-		this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile).VarNum = 0;
+		this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile).TurnCount = 0;
 		using (List<Cell>.Enumerator enumerator = caster.StageObject.Cell.GetValidCellNeighbours().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -213,8 +213,7 @@ public class CharionBehemoth : BaseEnemy
 	public override void HandlePassiveCallback(CharacterPassiveDetails passive)
 	{
 		base.HandlePassiveCallback(passive);
-		CharacterPassiveEnum passive2 = passive.Passive;
-		if (passive2 != CharacterPassiveEnum.Volatile)
+		if (passive.Passive != CharacterPassiveEnum.Volatile)
 		{
 			return;
 		}
@@ -248,7 +247,7 @@ public class CharionBehemoth : BaseEnemy
 	{
 		base.Init();
 		this.CharacterInfo.FirstName = "Charion Behemoth";
-		this.mSubStats[0].SetStartingValue(this.CalculateBaseHp());
+		this.mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(this.CalculateBaseHp());
 	}
 
 	/// <summary>
@@ -271,7 +270,7 @@ public class CharionBehemoth : BaseEnemy
 		else if (skillToUse.IdName == "CharionBehemothHeatWave")
 		{
 			Cell cell = this.StageObject.Cell;
-			bool flag = false;
+			bool heatwaveHasRoom = false;
 			// Steps up to three hexes to the Right, stopping at the first missing or invalid cell.
 			// Heat Wave is used only if the cell reached is valid and empty.
 			for (int i = 0; i < 3; i++)
@@ -303,10 +302,10 @@ public class CharionBehemoth : BaseEnemy
 				}
 				if (cell != null && cell.ValidHexInCombat && !cell.IsTaken)
 				{
-					flag = true;
+					heatwaveHasRoom = true;
 				}
 			}
-			if (!flag)
+			if (!heatwaveHasRoom)
 			{
 				skillToUse = this.mSkills.Find((BaseSkill s) => s.IdName == "CharionBehemothFireClaw");
 			}
@@ -323,22 +322,22 @@ public class CharionBehemoth : BaseEnemy
 		}
 		CharacterPassiveDetails characterPassiveDetails = this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile);
 		// Example with limit 5: the counter sits at 4, one step before the forced blast.
-		if (characterPassiveDetails.VarNum == characterPassiveDetails.VarNum2 - 1)
+		if (characterPassiveDetails.TurnCount == characterPassiveDetails.TurnLimit - 1)
 		{
-			int num = 0;
+			int adjacentHeroes = 0;
 			using (List<BaseClass>.Enumerator enumerator = PartyManager.Instance.GetCurrentAliveParty().GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					if (enumerator.Current.StageObject.Cell.GetDistance(this.StageObject.Cell) == 1)
 					{
-						num++;
+						adjacentHeroes++;
 					}
 				}
 			}
 			// Vents only when HP is low relative to crowding. With 3 party members adjacent, HP
 			// must be below 30%; with none, 0 < 0 never holds, so it never vents.
-			if (this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.1f * (float)num)
+			if (this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) < 0.1f * (float)adjacentHeroes)
 			{
 				list.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.SkillsByName.GetValue("CharionBehemothVent", null), 1f));
 			}

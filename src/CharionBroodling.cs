@@ -119,18 +119,18 @@ public class CharionBroodling : BaseEnemy
 		WeaponAttack weaponAttack = new WeaponAttack("CharionBroodlingFireClaw", this);
 		weaponAttack.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.STR, "Fire Claw", string.Empty, WeaponDamageAmount.MID, 1f, FModEvents.Count);
 		this.mSkills.Add(weaponAttack);
-		SimpleSkillWithCallback simpleSkillWithCallback = new SimpleSkillWithCallback("CharionBroodlingVolatile", this);
-		simpleSkillWithCallback.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Volatile", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack4", new SimpleSkillWithCallback.OnHitCallback(this.VolatileCallback), SkillTypeClassification.BUFF_SELF);
-		simpleSkillWithCallback.PreventMovement = true;
-		simpleSkillWithCallback.CanWeCrit = false;
+		SimpleSkillWithCallback volatileSkill = new SimpleSkillWithCallback("CharionBroodlingVolatile", this);
+		volatileSkill.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Volatile", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack4", new SimpleSkillWithCallback.OnHitCallback(this.VolatileCallback), SkillTypeClassification.BUFF_SELF);
+		volatileSkill.PreventMovement = true;
+		volatileSkill.CanWeCrit = false;
 		// Runs after the explosion and kills the caster with 9999 damage that ignores defense.
-		simpleSkillWithCallback.MiscCB = new SimpleSkillWithCallback.OnHitCallback(this.VolatileExplodeOverCB);
-		this.mSkills.Add(simpleSkillWithCallback);
-		SimpleSkillWithCallback simpleSkillWithCallback2 = new SimpleSkillWithCallback("CharionBroodlingVent", this);
-		simpleSkillWithCallback2.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Vent", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.VentCallback), SkillTypeClassification.BUFF_SELF);
-		simpleSkillWithCallback2.PreventMovement = true;
-		simpleSkillWithCallback2.CanWeCrit = false;
-		this.mSkills.Add(simpleSkillWithCallback2);
+		volatileSkill.MiscCB = new SimpleSkillWithCallback.OnHitCallback(this.VolatileExplodeOverCB);
+		this.mSkills.Add(volatileSkill);
+		SimpleSkillWithCallback ventSkill = new SimpleSkillWithCallback("CharionBroodlingVent", this);
+		ventSkill.InitWeaponAttack(DamageType.FIRE, CharacterEnums.CharacterStats.INT, "Vent", string.Empty, 0f, FModEvents.ArrowReleased, string.Empty, 1, "Attack1", new SimpleSkillWithCallback.OnHitCallback(this.VentCallback), SkillTypeClassification.BUFF_SELF);
+		ventSkill.PreventMovement = true;
+		ventSkill.CanWeCrit = false;
+		this.mSkills.Add(ventSkill);
 		this.ClassName = "CharionBroodling";
 		this.ClassDescription = "<elementdark></elementdark>Charion";
 		this.PreferredCol = CombatPositionCol.FRONT;
@@ -153,7 +153,7 @@ public class CharionBroodling : BaseEnemy
 	{
 		// Relies on the Volatile passive the constructor adds. Without it Find returns null and
 		// this throws.
-		this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile).VarNum = 0;
+		this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile).TurnCount = 0;
 		using (List<Cell>.Enumerator enumerator = caster.StageObject.Cell.GetValidCellNeighbours().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -201,8 +201,7 @@ public class CharionBroodling : BaseEnemy
 	public override void HandlePassiveCallback(CharacterPassiveDetails passive)
 	{
 		base.HandlePassiveCallback(passive);
-		CharacterPassiveEnum passive2 = passive.Passive;
-		if (passive2 != CharacterPassiveEnum.Volatile)
+		if (passive.Passive != CharacterPassiveEnum.Volatile)
 		{
 			return;
 		}
@@ -237,7 +236,7 @@ public class CharionBroodling : BaseEnemy
 	{
 		base.Init();
 		this.CharacterInfo.FirstName = "Charion Broodling";
-		this.mSubStats[0].SetStartingValue(this.CalculateBaseHp());
+		this.mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(this.CalculateBaseHp());
 	}
 
 	/// <summary>
@@ -268,23 +267,23 @@ public class CharionBroodling : BaseEnemy
 		}
 		CharacterPassiveDetails characterPassiveDetails = this.Passives.Find((CharacterPassiveDetails p) => p.Passive == CharacterPassiveEnum.Volatile);
 		// Acts on the turn before the counter reaches its limit (4 of 5).
-		if (characterPassiveDetails.VarNum == characterPassiveDetails.VarNum2 - 1)
+		if (characterPassiveDetails.TurnCount == characterPassiveDetails.TurnLimit - 1)
 		{
-			int num = 0;
+			int adjacentHeroes = 0;
 			using (List<BaseClass>.Enumerator enumerator = PartyManager.Instance.GetCurrentAliveParty().GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					if (enumerator.Current.StageObject.Cell.GetDistance(this.StageObject.Cell) == 1)
 					{
-						num++;
+						adjacentHeroes++;
 					}
 				}
 			}
 			// The comparison runs the other way from the Behemoth's: it vents while HP is above
 			// 25% per adjacent party member. Example: with 2 adjacent it needs more than 50% HP.
 			// With none adjacent, any HP above 0 qualifies.
-			if (this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) > 0.25f * (float)num)
+			if (this.GetCurStatPercent(CharacterEnums.CharacterSubStats.HP) > 0.25f * (float)adjacentHeroes)
 			{
 				list.Add(new AiCombatDesire(AiCombatDesireType.BuffSelf, this.SkillsByName.GetValue("CharionBroodlingVent", null), 1f));
 			}

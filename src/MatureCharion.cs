@@ -77,7 +77,7 @@ public class MatureCharion : BaseEnemy
 		var volInfo = Passives.Find(p => p.Passive == CharacterPassiveEnum.Volatile);
 		// Find returns null if the passive list lacks Volatile; the constructor always adds it, so
 		// removing that entry would make this line throw.
-		volInfo.VarNum = 0;
+		volInfo.TurnCount = 0;
 
 		var Neighbours = caster.StageObject.Cell.GetValidCellNeighbours();
 		for (int i = 0; i < Neighbours.Count; i++)

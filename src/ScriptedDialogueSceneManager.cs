@@ -188,7 +188,7 @@ public class ScriptedDialogueSceneManager : MonoBehaviour
         // offset position.
         stageObj.Cell.IsTaken = false;
         stageObj.GetAnimator().Play("Idle", 0);
-        Cell newCell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position, fixedWidth:true);
+        Cell newCell = CombatEngineTIO.Instance.CellGrid.GetClosestCellToPosition(position, onlyFreeValidCells:true);
         stageObj.MoveToNewLocationGradually(newCell, Vector2.Distance(newCell.transform.position, stageObj.Cell.transform.position) / 300 / speed, true, true, 0);
     }
 
