@@ -188,9 +188,7 @@ public class CityDetails
     #endregion
     public Sprite GetHouseFlagImage()
     {
-        var Flag = Ruler.GetHouseFlagImage();
-
-        return Flag;
+        return Ruler.GetHouseFlagImage();
     }
     #region Quest Management
     public void PopulateWithRepeatableQuests()
@@ -295,7 +293,7 @@ public class CityDetails
         // Both of these must be read before Them is reassigned and the faith mods are rebuilt
         // below. Reading them afterwards would reflect the new ruler.
         bool ourFaithWasOfficial = ReputationWithRulers.HasOpinion(OpinionModifierEnum.OfficialReligionIsMine);
-        bool youWereReverted = ReputationWithRulers.GetRelationshipStatus() >= HouseRelationship.GREAT_FRIENDS;
+        bool rulerWasRevered = ReputationWithRulers.GetRelationshipStatus() >= HouseRelationship.GREAT_FRIENDS;
 
         // From here on, ReputationWithRulers describes the new ruler. The TookMyCity check above
         // had to run while Them still held the old house.
@@ -325,7 +323,7 @@ public class CityDetails
             ReputationWithRulers.AddOpinionMod(OpinionModifierEnum.FormerRulerWasMartyr);
         }
 
-        if(youWereReverted)
+        if(rulerWasRevered)
         {
             ReputationWithRulers.AddOpinionMod(OpinionModifierEnum.FormerRulerWasRevered);
         }

@@ -296,8 +296,7 @@ public class CityStageObject : TravelDestinationObj
                 var travelNode = node.gameObject.GetComponent<TravelPathNode>();
                 if(travelNode != null && travelNode.IsNodeOnWater)
                 {
-                    PointNode n = path[i] as PointNode;
-                    cityBoatDepartsFrom = RealmSimManager.Instance.GetClosestCity(n.gameObject.transform.position);
+                    cityBoatDepartsFrom = RealmSimManager.Instance.GetClosestCity(node.gameObject.transform.position);
                     break;
                 }
             }

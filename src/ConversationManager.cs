@@ -33,7 +33,7 @@ public class ConversationManager : MonoBehaviour
                 // shutdown so teardown does not recreate it.
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-                    GameObject obj = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject obj = UnityEngine.Object.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = obj.GetComponent<ConversationManager>();
                 }
             }
@@ -85,7 +85,7 @@ public class ConversationManager : MonoBehaviour
     public MessageDisplayedInScene ShowMessage(string msg, float time)
     {
         GameObject dialogue = GameObject.FindGameObjectWithTag("Dialogue");
-        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/InDungeonMessage.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/InDungeonMessage.prefab"), Vector3.zero, Quaternion.identity);
         obj.GetComponent<RectTransform>().SetParent(dialogue.transform, false);
         obj.GetComponent<MessageDisplayedInScene>().ShowMessage(msg, time);
         return obj.GetComponent<MessageDisplayedInScene>();
@@ -175,7 +175,7 @@ public class ConversationManager : MonoBehaviour
 
         Init();
 
-        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"), Vector3.zero, Quaternion.identity);
         obj.GetComponent<RectTransform>().SetParent(GameObject.FindGameObjectWithTag("Canvas").transform, false);
         dialogueContainer = obj;
         currentDialoguePanel = dialogueContainer.GetComponent<DynamicDialogueUiPanel>();
@@ -245,7 +245,7 @@ public class ConversationManager : MonoBehaviour
     /// <param name="quest">The quest.</param>
     public void StartQuestDialogue(Quest quest)
     {
-        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/QuestGiverDialogue.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/QuestGiverDialogue.prefab"), Vector3.zero, Quaternion.identity);
         GameObject dialogue = GameObject.FindGameObjectWithTag("Dialogue");
         obj.GetComponent<RectTransform>().SetParent(dialogue.transform, false);
     }

@@ -11,7 +11,7 @@ public class DebuffSleep : DebuffBase
         : base(character, secondaryCharacter, roundsTolast, ResistType.SLEEP)
     {
         mResourceIcon = "sleeping";
-        mName = Resist.Name[14];
+        mName = Resist.Name[(int)ResistType.SLEEP];
         mDescription = "Unable to act. Any damage incurred will dispel the condition.";
         this.IconClassName = "debuffsleep";
         ConditionEffectOnPlayerToLoadLoc = "Prefabs/Combat/GeneralEffects/Sleep/Sleep.prefab";

@@ -9,7 +9,7 @@ public class DebuffTaunt : DebuffBase
         : base(character, secondaryCharacter, roundsTolast, ResistType.TAUNT)
     {
         mResourceIcon = "taunted";
-        mName = Resist.Name[21];
+        mName = Resist.Name[(int)ResistType.TAUNT];
         mDescription = "Taunted units are forced to attack the source of the taunt, so long as they remain in range. They can not perform Attacks of Opportunity on others.";
         ConditionEffectOnPlayerToLoadLoc = "Prefabs/Combat/SpriteEffects/ConditionEffects/tauntFX.prefab";
         IconClassName = "debufftaunt";

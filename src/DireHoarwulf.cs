@@ -165,15 +165,15 @@ public class DireHoarwulf : BaseEnemy
 			{
 				// Spawned 15 units below the cell and parented to it, so it follows the cell's
 				// transform.
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/GeneralEffects/FrozenTerrain.prefab"), cell.transform.position - new Vector3(0f, 15f, 0f), Quaternion.identity, cell.transform);
-				AvoidCell component = gameObject.GetComponent<AvoidCell>();
-				component.AddDebuffOnEnter(ResistType.SLOW, 3);
-				component.AutoDispellInNumTurns = 3;
+				GameObject frozenTerrain = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/Combat/GeneralEffects/FrozenTerrain.prefab"), cell.transform.position - new Vector3(0f, 15f, 0f), Quaternion.identity, cell.transform);
+				AvoidCell avoidCell = frozenTerrain.GetComponent<AvoidCell>();
+				avoidCell.AddDebuffOnEnter(ResistType.SLOW, 3);
+				avoidCell.AutoDispellInNumTurns = 3;
 				// Slows only good guys who enter, for 3 turns. The terrain clears itself after 3
 				// turns.
-				component.CellEffectsEnemies = false;
+				avoidCell.CellEffectsEnemies = false;
 				// Tied to the caster's stage object, so the ice goes away when the wolf does.
-				obj.DestroyWhenStageObjDestroyed.Add(gameObject);
+				obj.DestroyWhenStageObjDestroyed.Add(frozenTerrain);
 			}
 		}
 	}

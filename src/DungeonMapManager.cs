@@ -472,7 +472,7 @@ public class DungeonMapManager
 
         // The first tile plus up to three more gives a count of up to 4, but the cost is capped at
         // 3. For example, scouting only the first tile costs 1, and 4 tiles cost 3.
-        DungeonTime.AdvanceTime(TimeActionEnum.Scouting, (float)Mathf.Min(3, tilesToScout.Count));
+        DungeonTime.AdvanceTime(TimeActionEnum.Scouting, Mathf.Min(3, tilesToScout.Count));
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class DungeonTrap : MonoBehaviour
             Debug.Log("Trap triggered");
             // Disabled before spawning so another overlap cannot fire it twice.
             TrapEnabled = false;
-            GameObject obj1 = GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap", BundleEnum.Dungeons), transform.position + new Vector3(0f, 300f, 0f), Quaternion.identity) as GameObject;
+            GameObject obj1 = GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/Dungeons/Traps/Arrow/ArrowFromWallTrap", BundleEnum.Dungeons), transform.position + new Vector3(0f, 300f, 0f), Quaternion.identity);
             obj1.transform.parent = this.transform;          
         }
     }

@@ -109,8 +109,7 @@ public class DungeonTravelDestinationObj : TravelDestinationObj
                 }
             }
 
-            Vector3 TargetPos = this.transform.position;
-            GameObject.Find("TargetPos").transform.position = TargetPos;
+            GameObject.Find("TargetPos").transform.position = this.transform.position;
             GameObject.Find("AStar").GetComponent<AstarPath>().Scan();
             GameObject.FindGameObjectWithTag("PlayerMapIcon").GetComponent<AIPath2DWorldMapPlayer>().TrySearchPath();
         }

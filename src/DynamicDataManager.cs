@@ -91,9 +91,9 @@ internal class DynamicDataManager : MonoBehaviour
                 {
                     if (StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                     {
-                        GameObject Object = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                        GameObject globals = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
 
-                        _instance = Object.GetComponent<DynamicDataManager>();
+                        _instance = globals.GetComponent<DynamicDataManager>();
                     }
                 }
             }
@@ -194,7 +194,7 @@ internal class DynamicDataManager : MonoBehaviour
         }
 
         // Guild Council Suggestions
-        for (int i = 0; i < 30; i++)
+        for (int i = 0; i < (int)GuildReportStatus.TOTAL; i++)
         {
             CouncilSuggestions[(GuildReportStatus)i] = new List<CouncilSuggestion>();
         }
@@ -269,7 +269,7 @@ internal class DynamicDataManager : MonoBehaviour
 
                     // Keyed by type, so a second entry whose name strips to the same text replaces
                     // the first.
-                    OpinionModifiers[(OpinionModifierEnum)opinion.Type] = opinion;
+                    OpinionModifiers[opinion.Type] = opinion;
                 }
             }
             catch (Exception)
@@ -333,14 +333,14 @@ internal class DynamicDataManager : MonoBehaviour
                     var obj = JsonConvert.DeserializeObject<DynamicDialogueJsonObject>(data[j]);
                     if (obj != null)
                     {
-                        PartyMakeupEnum x = Utility.GetEnumFromString<PartyMakeupEnum>(obj.PartyMakeupReq);
-                        DialogueTriggerEnum y = Utility.GetEnumFromString<DialogueTriggerEnum>(obj.Catalyst);
+                        PartyMakeupEnum partyMakeup = Utility.GetEnumFromString<PartyMakeupEnum>(obj.PartyMakeupReq);
+                        DialogueTriggerEnum catalystTrigger = Utility.GetEnumFromString<DialogueTriggerEnum>(obj.Catalyst);
                         // COUNT stands for "no trigger" when Trigger is null or empty. A Catalyst,
                         // by contrast, is always parsed.
-                        DialogueTriggerEnum z = DialogueTriggerEnum.COUNT;
+                        DialogueTriggerEnum firingTrigger = DialogueTriggerEnum.COUNT;
                         if (obj.Trigger != null && obj.Trigger != string.Empty)
                         {
-                            z = Utility.GetEnumFromString<DialogueTriggerEnum>(obj.Trigger);
+                            firingTrigger = Utility.GetEnumFromString<DialogueTriggerEnum>(obj.Trigger);
                         }
                         int speakers = 1;
                         // Any text line containing "1:" marks the dialogue as two-speaker.
@@ -357,8 +357,8 @@ internal class DynamicDataManager : MonoBehaviour
                             obj.Text                    // Text
                             , obj.DaysUntilExpiration   // DaysUntilExpiration
                             , obj.DayDelayForTrigger    // DayDelayForTrigger
-                            , z                         // DialogueTriggerEnum
-                            , y                         // DialogueTriggerCatalystEnum
+                            , firingTrigger             // DialogueTriggerEnum
+                            , catalystTrigger           // DialogueTriggerCatalystEnum
                             , obj.Priority              // DialoguePriorityEnum
                             , obj.ClearQueueOnFinish    // ClearQueue
                             , obj.QuestName             // QuestName
@@ -369,7 +369,7 @@ internal class DynamicDataManager : MonoBehaviour
                             , obj.MetaData              // MetaData
                             , new List<RandomDialogueRequirementTags>() // CharTagReq
                             , new List<RandomDialogueRequirementTags>() // CharTagExclusion
-                            , x                         // PartyMakeupReq
+                            , partyMakeup               // PartyMakeupReq
                             , speakers                  // SpeakerCount
                             , obj.AutoAdvanceTime       // Auto Advance Time
                             , obj.ToolTip

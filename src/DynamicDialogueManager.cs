@@ -59,7 +59,7 @@ public class DynamicDialogueManager : MonoBehaviour
         DialogueIsActive = false;
         // The maps are filled for enum values 0 to 63 only. Any trigger used as a key must fall in
         // that range, or the dictionary lookups throw KeyNotFoundException.
-        for (int i = 0; i < 64; i++)
+        for (int i = 0; i < (int)DialogueTriggerEnum.COUNT; i++)
         {
             mTriggerFrequencies[(DialogueTriggerEnum)i] = new TriggerFrequencyObject();
             mCatalystDialogues[(DialogueTriggerEnum)i] = new List<DynamicDialogueObjectCatalyst>();
@@ -889,7 +889,7 @@ public class DynamicDialogueObjectPrepared : DynamicDialogueObject
     public int PreparedDay { get; private set; }
 
     //Copy constructor
-    public DynamicDialogueObjectPrepared(DynamicDialogueObjectCatalyst dialogueObj) : base((DynamicDialogueObject)dialogueObj)
+    public DynamicDialogueObjectPrepared(DynamicDialogueObjectCatalyst dialogueObj) : base(dialogueObj)
     {
         PreparedDay = WorldInfo.Instance.CurrentDaySinceStartOfTime;
         // For example, PreparedDay 3 plus ExpireDay 2 gives expiry day 5.

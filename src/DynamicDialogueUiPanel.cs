@@ -265,7 +265,7 @@ public class DynamicDialogueUiPanel : MonoBehaviour
 
     protected void AddDialogueChoice(string gameObjectName, string text, int choiceIndex, Transform parent)
     {
-        var textChoice = (GameObject) Instantiate(
+        var textChoice = Instantiate(
                          Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/ScriptedEvents/ScriptedEventTextChoice.prefab"), Vector3.zero,
                          Quaternion.identity);
         textChoice.name = gameObjectName;

@@ -23,7 +23,7 @@ public class EventManager : MonoBehaviour
                 _instance = FindObjectOfType(typeof(EventManager)) as EventManager;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-                    GameObject obj = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = obj.GetComponent<EventManager>();
                 }
             }

@@ -34,7 +34,7 @@ public class FModSounds : MonoBehaviour
                 _instance = FindObjectOfType(typeof(FModSounds)) as FModSounds;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-                    GameObject obj = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = obj.GetComponent<FModSounds>();
                 }
             }

@@ -39,7 +39,7 @@ public class GlobalPrefabs : MonoBehaviour
                 _instance = FindObjectOfType(typeof(GlobalPrefabs)) as GlobalPrefabs;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-                    GameObject obj = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                    GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = obj.GetComponent<GlobalPrefabs>();
                 }
             }

@@ -43,11 +43,9 @@ public class Guardian : BaseClass
 		mSkills.Add (new AbilityBlindingStrike (this));
 		mSkills.Add (new AbilityCleansingLight (this));
 		mSkills.Add (new AbilityDawn (this));
-		AbilitySafeguard abilitySafeguard = new AbilitySafeguard(this);
-		mSkills.Add (abilitySafeguard);
+		mSkills.Add (new AbilitySafeguard(this));
 		mSkills.Add(new AbilityRushOfLight(this));
-		AbilityJudgement AbilityJudgement = new AbilityJudgement (this);
-		mSkills.Add (AbilityJudgement);
+		mSkills.Add (new AbilityJudgement (this));
 
 
 		// The centre front spot is listed first, ahead of the other three.

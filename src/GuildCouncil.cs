@@ -61,109 +61,109 @@ public class GuildCouncil
     {
         level = Mathf.Min(Mathf.Max(0, level), 10);
 
-        GuildCouncilEmissary E = new GuildCouncilEmissary();
+        GuildCouncilEmissary emissary = new GuildCouncilEmissary();
 
-        E.Character = character;
-        E.Level = level;
+        emissary.Character = character;
+        emissary.Level = level;
 
         // Mock up 
         if (character == null)
         {
-            E.FirstName = "FName";
-            E.LastName = "LName";
+            emissary.FirstName = "FName";
+            emissary.LastName = "LName";
 
             // With 120 days to a year, this places the birth date 35 to 49 years back, since
             // integer Random.Range excludes its upper bound.
-            E.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (120 * UnityEngine.Random.Range(35, 50));
+            emissary.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (WorldInfo.DAYS_IN_YEAR * UnityEngine.Random.Range(35, 50));
 
             var json = DynamicDataManager.Instance.GetRandomEmissary(level);
-            E.Description = json.Description;
-            E.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
+            emissary.Description = json.Description;
+            emissary.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
         }
         else
         {
-            E.FirstName = character.CharacterInfo.FirstName;
-            E.LastName = character.CharacterInfo.LastName;
-            E.BirthDate = character.CharacterInfo.DayBorn;
-            E.Description = "TODO, need some form a description for guild council members that come from retired players";
+            emissary.FirstName = character.CharacterInfo.FirstName;
+            emissary.LastName = character.CharacterInfo.LastName;
+            emissary.BirthDate = character.CharacterInfo.DayBorn;
+            emissary.Description = "TODO, need some form a description for guild council members that come from retired players";
         }
 
-        E.FactionRepGainBonus = Mathf.Min(1.0f, (E.Level * 0.1f) + UnityEngine.Random.Range(0.0f, 0.05f));
-        E.GoldQuestBonusRate = Mathf.Min(1.0f, (E.Level * 0.1f) + UnityEngine.Random.Range(0.0f, 0.05f));
+        emissary.FactionRepGainBonus = Mathf.Min(1.0f, (emissary.Level * 0.1f) + UnityEngine.Random.Range(0.0f, 0.05f));
+        emissary.GoldQuestBonusRate = Mathf.Min(1.0f, (emissary.Level * 0.1f) + UnityEngine.Random.Range(0.0f, 0.05f));
         // Cost grows as a power of ten: level 0 costs 11, level 5 costs 10 + (int)10^1.3 = 29,
         // level 10 costs 10 + (int)10^2.6 = 408.
-        E.CostPerMonth = 10 + (int)Mathf.Pow(10.0f, ((float)E.Level * .26f));
+        emissary.CostPerMonth = 10 + (int)Mathf.Pow(10.0f, (emissary.Level * .26f));
         // Skill centres on (level + 1) * 10 with a spread of -5..+4; level 0 gives 5..14, level 10
         // gives 105..114.
-        E.DiplomaticSkills = (E.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
+        emissary.DiplomaticSkills = (emissary.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
 
-        return E;
+        return emissary;
     }
 
     public static GuildCouncilSpymaster CreatePotentialSpymaster(BaseClass character, int level)
     {
         level = Mathf.Min(Mathf.Max(0, level), 10);
 
-        var mP = new GuildCouncilSpymaster();
+        var spymaster = new GuildCouncilSpymaster();
 
-        mP.Character = character;
-        mP.Level = level;
+        spymaster.Character = character;
+        spymaster.Level = level;
 
         // Mock up 
         if (character == null)
         {
-            mP.FirstName = "FName";
-            mP.LastName = "LName";
+            spymaster.FirstName = "FName";
+            spymaster.LastName = "LName";
 
-            mP.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (120 * UnityEngine.Random.Range(35, 50));
+            spymaster.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (WorldInfo.DAYS_IN_YEAR * UnityEngine.Random.Range(35, 50));
 
             var json = DynamicDataManager.Instance.GetRandomSpymaster(level);
-            mP.Description = json.Description;
-            mP.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
+            spymaster.Description = json.Description;
+            spymaster.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
         }
         else
         {
-            mP.FirstName = character.CharacterInfo.FirstName;
-            mP.LastName = character.CharacterInfo.LastName;
-            mP.BirthDate = character.CharacterInfo.DayBorn;
-            mP.Description = "TODO, need some form a description for guild council members that come from retired players";
+            spymaster.FirstName = character.CharacterInfo.FirstName;
+            spymaster.LastName = character.CharacterInfo.LastName;
+            spymaster.BirthDate = character.CharacterInfo.DayBorn;
+            spymaster.Description = "TODO, need some form a description for guild council members that come from retired players";
         }
 
         // Same level formula as the emissary's diplomatic skill: level 3 gives 35..44.
-        mP.Stealth = (mP.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
-        mP.CostPerMonth = 10 + (int)Mathf.Pow(10.0f, ((float)mP.Level * .26f));
-        mP.SpymasterSkill = (mP.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
+        spymaster.Stealth = (spymaster.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
+        spymaster.CostPerMonth = 10 + (int)Mathf.Pow(10.0f, (spymaster.Level * .26f));
+        spymaster.SpymasterSkill = (spymaster.Level + 1) * 10 + UnityEngine.Random.Range(0, 10) - 5;
 
-        return mP;
+        return spymaster;
     }
 
     public static GuildCouncilBattlemaster CreatePotentialBattlemaster(BaseClass character, int level)
     {
         level = Mathf.Min(Mathf.Max(0, level), 10);
 
-        GuildCouncilBattlemaster M = new GuildCouncilBattlemaster();
+        GuildCouncilBattlemaster battlemaster = new GuildCouncilBattlemaster();
 
-        M.Character = character;
-        M.Level = level;
+        battlemaster.Character = character;
+        battlemaster.Level = level;
 
         // Mock up 
         if (character == null)
         {
-            M.FirstName = "FName";
-            M.LastName = "LName";
+            battlemaster.FirstName = "FName";
+            battlemaster.LastName = "LName";
 
-            M.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (120 * UnityEngine.Random.Range(35, 50));
+            battlemaster.BirthDate = WorldInfo.Instance.CurrentDaySinceStartOfTime - (WorldInfo.DAYS_IN_YEAR * UnityEngine.Random.Range(35, 50));
 
             var json = DynamicDataManager.Instance.GetRandomBattlemaster(level);
-            M.Description = json.Description;
-            M.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
+            battlemaster.Description = json.Description;
+            battlemaster.Sex = json.Sex.ToUpperInvariant() == "M" ? SexEnum.MALE : SexEnum.FEMALE;
         }
         else
         {
-            M.FirstName = character.CharacterInfo.FirstName;
-            M.LastName = character.CharacterInfo.LastName;
-            M.BirthDate = character.CharacterInfo.DayBorn;
-            M.Description = "TODO, need some form a description for guild council members that come from retired players";
+            battlemaster.FirstName = character.CharacterInfo.FirstName;
+            battlemaster.LastName = character.CharacterInfo.LastName;
+            battlemaster.BirthDate = character.CharacterInfo.DayBorn;
+            battlemaster.Description = "TODO, need some form a description for guild council members that come from retired players";
         }
 
         // Each case is a fixed tier table, and level was already clamped to 0..10, so some case
@@ -172,142 +172,142 @@ public class GuildCouncil
         {
             case 0:
             {
-                M.XpRate = 0.05f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 1;
-                M.TotalTraitsToRemoveAtATime = 1;
-                M.ExtraTraitsToRevealFromRecruits = 1;
-                M.ExtraRecruitsInCities = 1;
-                M.TeachingSpeed = 1;
-                M.CostPerMonth = UnityEngine.Random.Range(8, 12);
+                battlemaster.XpRate = 0.05f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 1;
+                battlemaster.TotalTraitsToRemoveAtATime = 1;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 1;
+                battlemaster.ExtraRecruitsInCities = 1;
+                battlemaster.TeachingSpeed = 1;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(8, 12);
                 break;
             }
             case 1:
             {
-                M.XpRate = 0.07f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 1;
-                M.TotalTraitsToRemoveAtATime = 1;
-                M.ExtraTraitsToRevealFromRecruits = 1;
-                M.ExtraRecruitsInCities = 1;
-                M.TeachingSpeed = 2;
-                M.CostPerMonth = UnityEngine.Random.Range(14, 18);
+                battlemaster.XpRate = 0.07f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 1;
+                battlemaster.TotalTraitsToRemoveAtATime = 1;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 1;
+                battlemaster.ExtraRecruitsInCities = 1;
+                battlemaster.TeachingSpeed = 2;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(14, 18);
                 break;
             }
             case 2:
             {
-                M.XpRate = 0.09f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 1;
-                M.TotalTraitsToRemoveAtATime = 1;
-                M.ExtraTraitsToRevealFromRecruits = 1;
-                M.ExtraRecruitsInCities = 2;
-                M.TeachingSpeed = 3;
-                M.CostPerMonth = UnityEngine.Random.Range(20, 25);
+                battlemaster.XpRate = 0.09f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 1;
+                battlemaster.TotalTraitsToRemoveAtATime = 1;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 1;
+                battlemaster.ExtraRecruitsInCities = 2;
+                battlemaster.TeachingSpeed = 3;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(20, 25);
                 break;
             }
             case 3:
             {
-                M.XpRate = 0.11f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 2;
-                M.TotalTraitsToRemoveAtATime = 1;
-                M.ExtraTraitsToRevealFromRecruits = 2;
-                M.ExtraRecruitsInCities = 2;
-                M.TeachingSpeed = 4;
-                M.CostPerMonth = UnityEngine.Random.Range(30, 40);
+                battlemaster.XpRate = 0.11f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 2;
+                battlemaster.TotalTraitsToRemoveAtATime = 1;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 2;
+                battlemaster.ExtraRecruitsInCities = 2;
+                battlemaster.TeachingSpeed = 4;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(30, 40);
                 break;
             }
             case 4:
             {
-                M.XpRate = 0.13f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 2;
-                M.TotalTraitsToRemoveAtATime = 1;
-                M.ExtraTraitsToRevealFromRecruits = 2;
-                M.ExtraRecruitsInCities = 2;
-                M.TeachingSpeed = 5;
-                M.CostPerMonth = UnityEngine.Random.Range(55, 65);
+                battlemaster.XpRate = 0.13f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 2;
+                battlemaster.TotalTraitsToRemoveAtATime = 1;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 2;
+                battlemaster.ExtraRecruitsInCities = 2;
+                battlemaster.TeachingSpeed = 5;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(55, 65);
                 break;
             }
             case 5:
             {
-                M.XpRate = 0.15f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 2;
-                M.TotalTraitsToRemoveAtATime = 2;
-                M.ExtraTraitsToRevealFromRecruits = 2;
-                M.ExtraRecruitsInCities = 2;
-                M.TeachingSpeed = 6;
-                M.CostPerMonth = UnityEngine.Random.Range(75, 90);
+                battlemaster.XpRate = 0.15f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 2;
+                battlemaster.TotalTraitsToRemoveAtATime = 2;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 2;
+                battlemaster.ExtraRecruitsInCities = 2;
+                battlemaster.TeachingSpeed = 6;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(75, 90);
                 break;
             }
             case 6:
             {
-                M.XpRate = 0.17f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 2;
-                M.TotalTraitsToRemoveAtATime = 2;
-                M.ExtraTraitsToRevealFromRecruits = 2;
-                M.ExtraRecruitsInCities = 3;
-                M.TeachingSpeed = 7;
-                M.CostPerMonth = UnityEngine.Random.Range(120, 150);
+                battlemaster.XpRate = 0.17f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 2;
+                battlemaster.TotalTraitsToRemoveAtATime = 2;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 2;
+                battlemaster.ExtraRecruitsInCities = 3;
+                battlemaster.TeachingSpeed = 7;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(120, 150);
                 break;
             }
             case 7:
             {
-                M.XpRate = 0.19f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 2;
-                M.TotalTraitsToRemoveAtATime = 2;
-                M.ExtraTraitsToRevealFromRecruits = 2;
-                M.ExtraRecruitsInCities = 3;
-                M.TeachingSpeed = 8;
-                M.CostPerMonth = UnityEngine.Random.Range(150, 180);
+                battlemaster.XpRate = 0.19f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 2;
+                battlemaster.TotalTraitsToRemoveAtATime = 2;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 2;
+                battlemaster.ExtraRecruitsInCities = 3;
+                battlemaster.TeachingSpeed = 8;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(150, 180);
                 break;
             }
             case 8:
             {
-                M.XpRate = 0.2f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 3;
-                M.TotalTraitsToRemoveAtATime = 2;
-                M.ExtraTraitsToRevealFromRecruits = 3;
-                M.ExtraRecruitsInCities = 3;
-                M.TeachingSpeed = 9;
-                M.CostPerMonth = UnityEngine.Random.Range(200, 230);
+                battlemaster.XpRate = 0.2f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 3;
+                battlemaster.TotalTraitsToRemoveAtATime = 2;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 3;
+                battlemaster.ExtraRecruitsInCities = 3;
+                battlemaster.TeachingSpeed = 9;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(200, 230);
                 break;
             }
             case 9:
             {
-                M.XpRate = 0.22f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 3;
-                M.TotalTraitsToRemoveAtATime = 3;
-                M.ExtraTraitsToRevealFromRecruits = 4;
-                M.ExtraRecruitsInCities = 4;
-                M.TeachingSpeed = 10;
-                M.CostPerMonth = UnityEngine.Random.Range(300, 350);
+                battlemaster.XpRate = 0.22f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 3;
+                battlemaster.TotalTraitsToRemoveAtATime = 3;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 4;
+                battlemaster.ExtraRecruitsInCities = 4;
+                battlemaster.TeachingSpeed = 10;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(300, 350);
                 break;
             }
             case 10:
             {
-                M.XpRate = 0.23f + UnityEngine.Random.Range(0.0f, 0.02f);
-                M.TotalCharactersToTrainAtATime = 3;
-                M.TotalTraitsToRemoveAtATime = 3;
-                M.ExtraTraitsToRevealFromRecruits = 5;
-                M.ExtraRecruitsInCities = 5;
-                M.TeachingSpeed = 11;
-                M.CostPerMonth = UnityEngine.Random.Range(400, 500);
+                battlemaster.XpRate = 0.23f + UnityEngine.Random.Range(0.0f, 0.02f);
+                battlemaster.TotalCharactersToTrainAtATime = 3;
+                battlemaster.TotalTraitsToRemoveAtATime = 3;
+                battlemaster.ExtraTraitsToRevealFromRecruits = 5;
+                battlemaster.ExtraRecruitsInCities = 5;
+                battlemaster.TeachingSpeed = 11;
+                battlemaster.CostPerMonth = UnityEngine.Random.Range(400, 500);
                 break;
             }
         }
 
         // Rounding to two decimals keeps the shown XP rate tidy; level 0 gives a value from 0.05
         // to 0.07.
-        M.XpRate = (float)Math.Round(M.XpRate, 2);
+        battlemaster.XpRate = (float)Math.Round(battlemaster.XpRate, 2);
 
         // The development trait list is copied before trimming, so removing entries never alters
         // the shared population catalogue.
-        M.Traits[CharacterTraitCategory.Development] = new List<CharacterTrait>(PopulationManager.Instance.CharacterTraitByCategory[CharacterTraitCategory.Development]);
+        battlemaster.Traits[CharacterTraitCategory.Development] = new List<CharacterTrait>(PopulationManager.Instance.CharacterTraitByCategory[CharacterTraitCategory.Development]);
         // Random entries are removed until at most four are left, so each battlemaster gets a
         // random subset of the development traits.
-        while (M.Traits[CharacterTraitCategory.Development].Count > 4)
+        while (battlemaster.Traits[CharacterTraitCategory.Development].Count > 4)
         {
-            M.Traits[CharacterTraitCategory.Development].RemoveAt(UnityEngine.Random.Range(0, M.Traits[CharacterTraitCategory.Development].Count));
+            battlemaster.Traits[CharacterTraitCategory.Development].RemoveAt(UnityEngine.Random.Range(0, battlemaster.Traits[CharacterTraitCategory.Development].Count));
         }
 
-        return M;
+        return battlemaster;
     }
 
     public void AdvanceDay()
@@ -419,28 +419,28 @@ public class GuildCouncil
         int amt = reader.Read<int>();
         for (int i = 0; i < amt; ++i)
         {
-            var MAA = new GuildCouncilBattlemaster();
+            var battlemaster = new GuildCouncilBattlemaster();
 
-            MAA.LoadData(reader);
-            PreviousBattlemaster.Add(MAA);
+            battlemaster.LoadData(reader);
+            PreviousBattlemaster.Add(battlemaster);
         }
 
         amt = reader.Read<int>();
         for (int i = 0; i < amt; ++i)
         {
-            var MOE = new GuildCouncilEmissary();
+            var emissary = new GuildCouncilEmissary();
 
-            MOE.LoadData(reader);
-            PreviousEmissary.Add(MOE);
+            emissary.LoadData(reader);
+            PreviousEmissary.Add(emissary);
         }
 
         amt = reader.Read<int>();
         for (int i = 0; i < amt; ++i)
         {
-            var mP = new GuildCouncilSpymaster();
+            var spymaster = new GuildCouncilSpymaster();
 
-            mP.LoadData(reader);
-            PreviousSpymaster.Add(mP);
+            spymaster.LoadData(reader);
+            PreviousSpymaster.Add(spymaster);
         }
     }
 }

@@ -156,31 +156,31 @@ public class GuildCouncilBattlemaster : GuildCouncilMemberBase
 	{
 		if (CharactersRemovingTraits.Count > 0)
 		{
-			int num = 0;
+			int lastDay = 0;
 			for (int i = 0; i < CharactersRemovingTraits.Count; i++)
 			{
-				if (CharactersRemovingTraits[i].LastDay > num)
+				if (CharactersRemovingTraits[i].LastDay > lastDay)
 				{
-					num = CharactersRemovingTraits[i].LastDay;
+					lastDay = CharactersRemovingTraits[i].LastDay;
 				}
 			}
-			int num2 = num - WorldInfo.Instance.CurrentDaySinceStartOfTime;
-			string text = ((num2 != 1) ? (num2 + " days") : (num2 + " day"));
-			return "Teaching " + CharactersRemovingTraits[0].Character.CharacterInfo.FirstLastName + " for another " + text;
+			int daysLeft = lastDay - WorldInfo.Instance.CurrentDaySinceStartOfTime;
+			string daysText = ((daysLeft != 1) ? (daysLeft + " days") : (daysLeft + " day"));
+			return "Teaching " + CharactersRemovingTraits[0].Character.CharacterInfo.FirstLastName + " for another " + daysText;
 		}
 		if (CharactersLearningTraits.Count > 0)
 		{
-			int num3 = 0;
+			int lastDay = 0;
 			for (int j = 0; j < CharactersLearningTraits.Count; j++)
 			{
-				if (CharactersLearningTraits[j].LastDay > num3)
+				if (CharactersLearningTraits[j].LastDay > lastDay)
 				{
-					num3 = CharactersLearningTraits[j].LastDay;
+					lastDay = CharactersLearningTraits[j].LastDay;
 				}
 			}
-			int num4 = num3 - WorldInfo.Instance.CurrentDaySinceStartOfTime;
-			string text2 = ((num4 != 1) ? (num4 + " days") : (num4 + " day"));
-			return "Working with " + CharactersLearningTraits[0].Character.CharacterInfo.FirstLastName + " for another " + text2;
+			int daysLeft = lastDay - WorldInfo.Instance.CurrentDaySinceStartOfTime;
+			string daysText = ((daysLeft != 1) ? (daysLeft + " days") : (daysLeft + " day"));
+			return "Working with " + CharactersLearningTraits[0].Character.CharacterInfo.FirstLastName + " for another " + daysText;
 		}
 		return "Ready for orders";
 	}

@@ -63,8 +63,7 @@ public class GuildCouncilEmissary : GuildCouncilMemberBase
 		{
 			// Expanded this is 185 - skill*1.75 + distance/50, at least 10. Example: skill 40 at
 			// distance 500 gives 185 - 70 + 10 = 125 days.
-			int num = Mathf.Max(10, 120 - ((int)((float)DiplomaticSkills * 1.75f) - 65 - (int)(distanceToCity / 50f)));
-			return num;
+			return Mathf.Max(10, 120 - ((int)(DiplomaticSkills * 1.75f) - 65 - (int)(distanceToCity / 50f)));
 		}
 		// -1 marks an unreachable seat, so no task is started.
 		return -1;
@@ -75,8 +74,7 @@ public class GuildCouncilEmissary : GuildCouncilMemberBase
 		float distanceToCity = RealmSimManager.Instance.GetDistanceToCity(GuildManager.Instance.GuildWorldMapLocation, city);
 		if (distanceToCity != -1f)
 		{
-			int num = Mathf.Max(10, 120 - ((int)((float)DiplomaticSkills * 1.75f) - 65 - (int)(distanceToCity / 50f)));
-			return num;
+			return Mathf.Max(10, 120 - ((int)(DiplomaticSkills * 1.75f) - 65 - (int)(distanceToCity / 50f)));
 		}
 		return -1;
 	}
@@ -136,8 +134,8 @@ public class GuildCouncilEmissary : GuildCouncilMemberBase
 			{
 				// Example: skill 50 with reputation 20 gives 50 + 10 + 4 = 64%; reputation below
 				// zero lowers the chance.
-				float num2 = 50f + (float)DiplomaticSkills * 0.2f + CityWorkingWith.CitizenReputationOfGuild.Reputation * 0.2f;
-				if ((float)UnityEngine.Random.Range(0, 100) <= num2)
+				float num2 = 50f + DiplomaticSkills * 0.2f + CityWorkingWith.CitizenReputationOfGuild.Reputation * 0.2f;
+				if (UnityEngine.Random.Range(0, 100) <= num2)
 				{
 					// Adds num, since the Reputation setter adds to the current value.
 					CityWorkingWith.CitizenReputationOfGuild.Reputation = num;
@@ -151,8 +149,8 @@ public class GuildCouncilEmissary : GuildCouncilMemberBase
 			}
 			if (HouseWorkingWith != null)
 			{
-				float num3 = 50f + (float)DiplomaticSkills * 0.2f + HouseWorkingWith.GuildReputation.Reputation * 0.2f;
-				if ((float)UnityEngine.Random.Range(0, 100) <= num3)
+				float num3 = 50f + DiplomaticSkills * 0.2f + HouseWorkingWith.GuildReputation.Reputation * 0.2f;
+				if (UnityEngine.Random.Range(0, 100) <= num3)
 				{
 					HouseWorkingWith.GuildReputation.Reputation = num;
 					text = "Your emissary has returned from House " + HouseWorkingWith.HouseName + ". Relationship +" + num;

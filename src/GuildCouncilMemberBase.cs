@@ -45,7 +45,7 @@ public class GuildCouncilMemberBase
 	public int GetAge()
 	{
 		// Integer division happens before rounding, so age is a whole number of 120-day units.
-		return Mathf.RoundToInt((WorldInfo.Instance.CurrentDaySinceStartOfTime - BirthDate) / 120);
+		return Mathf.RoundToInt((WorldInfo.Instance.CurrentDaySinceStartOfTime - BirthDate) / WorldInfo.DAYS_IN_YEAR);
 	}
 
 	public virtual string GetCurrentTaskInfo()

@@ -38,11 +38,11 @@ public class GuildCouncilSpymaster : GuildCouncilMemberBase
 			HouseWorkingAgainst = null;
 			// Here the formula is 55 - skill*1.75 - distance/50, at least 10, so distance shortens
 			// the task instead of lengthening it as the Emissary formula does.
-			int num = Mathf.Max(10, 120 - (int)(SpymasterSkill * 1.75f) - 65 - (int)(distanceToCity / 50f));
-			int num2 = Mathf.Max(10, 120 - (int)(SpymasterSkill * 1.75f) - 65 - (int)(distanceToCity2 / 50f));
+			int daysToHouseA = Mathf.Max(10, 120 - (int)(SpymasterSkill * 1.75f) - 65 - (int)(distanceToCity / 50f));
+			int daysToHouseB = Mathf.Max(10, 120 - (int)(SpymasterSkill * 1.75f) - 65 - (int)(distanceToCity2 / 50f));
 			// Uses the mean of the two durations. Example: 10 and 20 give 15 days.
-			int num3 = Mathf.RoundToInt((float)(num + num2) * 0.5f);
-			NextTaskDay = WorldInfo.Instance.CurrentDaySinceStartOfTime + num3;
+			int days = Mathf.RoundToInt((daysToHouseA + daysToHouseB) * 0.5f);
+			NextTaskDay = WorldInfo.Instance.CurrentDaySinceStartOfTime + days;
 		}
 	}
 
@@ -73,18 +73,18 @@ public class GuildCouncilSpymaster : GuildCouncilMemberBase
 				// Example: skill 40 gives 50 + 18 = 68%. From skill about 111 the roll (0 to 99)
 				// always succeeds.
 				float num2 = 50f + SpymasterSkill * 0.45f;
-				if ((float)UnityEngine.Random.Range(0, 100) <= num2)
+				if (UnityEngine.Random.Range(0, 100) <= num2)
 				{
 					SimHouseReputationData reputationDataOfTwoHouses = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(HouseInfiltratedA, HouseInfiltratedB);
 					OpinionModifier opinionModifier = reputationDataOfTwoHouses.AddOpinionMod(OpinionModifierEnum.SpymasterRumor);
 					// The opinion modifier is added for both directions so each house distrusts
 					// the other. Example: skill 40 gives strength 12, lasting 600 days.
 					opinionModifier.CurrentValue = Mathf.Round(SpymasterSkill * 0.3f);
-					opinionModifier.LastDay = Mathf.RoundToInt((float)WorldInfo.Instance.CurrentDaySinceStartOfTime + SpymasterSkill * 0.5f * 30f);
+					opinionModifier.LastDay = Mathf.RoundToInt(WorldInfo.Instance.CurrentDaySinceStartOfTime + SpymasterSkill * 0.5f * 30f);
 					reputationDataOfTwoHouses = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(HouseInfiltratedB, HouseInfiltratedA);
 					opinionModifier = reputationDataOfTwoHouses.AddOpinionMod(OpinionModifierEnum.SpymasterRumor);
 					opinionModifier.CurrentValue = Mathf.Round(SpymasterSkill * 0.3f);
-					opinionModifier.LastDay = Mathf.RoundToInt((float)WorldInfo.Instance.CurrentDaySinceStartOfTime + SpymasterSkill * 0.5f * 30f);
+					opinionModifier.LastDay = Mathf.RoundToInt(WorldInfo.Instance.CurrentDaySinceStartOfTime + SpymasterSkill * 0.5f * 30f);
 					text = "Your Master Of Intrigue has returned successfully. House " + HouseInfiltratedA.HouseName + " and House " + HouseInfiltratedB.HouseName + " are now growing more suspicious of each other.";
 				}
 				else
@@ -99,7 +99,7 @@ public class GuildCouncilSpymaster : GuildCouncilMemberBase
 			if (HouseWorkingAgainst != null)
 			{
 				float num3 = 50f + SpymasterSkill * 0.45f;
-				text = ((!((float)UnityEngine.Random.Range(0, 100) <= num3)) ? ("Your Master Of Intrigue was unable to uncover anything being plotted by House " + HouseWorkingAgainst.HouseName) : ("Your Master Of Intrigue has a returned with a detailed report on House " + HouseWorkingAgainst.HouseName));
+				text = ((!(UnityEngine.Random.Range(0, 100) <= num3)) ? ("Your Master Of Intrigue was unable to uncover anything being plotted by House " + HouseWorkingAgainst.HouseName) : ("Your Master Of Intrigue has a returned with a detailed report on House " + HouseWorkingAgainst.HouseName));
 				HouseWorkingAgainst = null;
 			}
 			NotificationEvent notificationEvent = new NotificationEvent(NotificationType.GuildEvent, WorldInfo.Instance.CurrentDaySinceStartOfTime, text);

@@ -161,7 +161,7 @@ public class GuildHistoryScreen : BaseGuildManagementScreen
 				// Input is clamped to [-1, 1], then scaled so that longer lists scroll in smaller
 				// steps. With 20 notes a full push moves the scrollbar by 1/20*0.05 = 0.0025. With
 				// an empty list, NumInList is 0 and the step becomes infinite or NaN.
-				float num = Mathf.Max(-1f, Mathf.Min(1f, inputValue)) / (float)NumInList * 0.05f;
+				float num = Mathf.Max(-1f, Mathf.Min(1f, inputValue)) / NumInList * 0.05f;
 				Debug.LogWarning(num);
 				AchievementsScrollRect.verticalScrollbar.value += num;
 				result = true;

@@ -152,17 +152,17 @@ public class GuildManagementAbilityScreen : BaseGuildManagementScreen
 		{
 			AbilityScrollRect.SetCurSelection();
 		}
-		int num = 0;
+		int iconIndex = 0;
 		foreach (PlayerSkill skill in RosterCard.Character.GetSkills())
 		{
 			// Skills without an icon sprite are skipped and take no slot, so the slot index only
 			// counts skills that are shown.
 			if (skill.GetIconSprite() != null)
 			{
-				AbilityIcon component = AbilityScrollRect.content.GetChild(num).GetComponent<AbilityIcon>();
+				AbilityIcon component = AbilityScrollRect.content.GetChild(iconIndex).GetComponent<AbilityIcon>();
 				component.Screen = this;
 				component.SetSkill(skill);
-				num++;
+				iconIndex++;
 			}
 		}
 	}

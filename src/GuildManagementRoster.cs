@@ -72,9 +72,9 @@ public class GuildManagementRoster : BaseGuildManagementScreen
         string text = string.Empty;
         // Destroy is deferred to the end of the frame, so removing children while enumerating them
         // is allowed. The old cards still exist alongside the new ones until the frame ends.
-        foreach (Transform transform in Tsr.content.transform)
+        foreach (Transform child in Tsr.content.transform)
         {
-            Destroy(transform.gameObject);
+            Destroy(child.gameObject);
         }
         List<BaseClass> list = new List<BaseClass>();
         switch (CurSort)
@@ -139,9 +139,9 @@ public class GuildManagementRoster : BaseGuildManagementScreen
     /// </summary>
     protected override void OnDisable()
     {
-        foreach (Transform transform in Tsr.content.transform)
+        foreach (Transform child in Tsr.content.transform)
         {
-            Destroy(transform.gameObject);
+            Destroy(child.gameObject);
         }
         base.OnDisable();
     }
@@ -176,10 +176,10 @@ public class GuildManagementRoster : BaseGuildManagementScreen
             case TioInputAction.SORT:
                 if (inputValue != 0f)
                 {
-                    // Each Sort press advances one mode. The wrap at 6 means enum values 0 to 5
+                    // Each Sort press advances one mode. The wrap at Total (6) means enum values 0 to 5
                     // are the six modes handled in BuildList.
-                    CurSort = (RosterSortEnum)(CurSort + 1);
-                    if ((int)CurSort >= 6)
+                    CurSort = CurSort + 1;
+                    if (CurSort >= RosterSortEnum.Total)
                     {
                         CurSort = RosterSortEnum.Available;
                     }

@@ -126,13 +126,13 @@ public class GuildManagementRosterDetails : BaseGuildManagementScreen
     {
         foreach (TioScrollRect tioScrollRect in ScrollRects)
         {
-            foreach (Transform transform in tioScrollRect.content.transform)
+            foreach (Transform child in tioScrollRect.content.transform)
             {
                 // Children that carry a Button are kept, so the fixed action buttons in
                 // ButtonsScrollRect survive a rebuild. Only generated list items are removed.
-                if (transform.GetComponent<Button>() == null)
+                if (child.GetComponent<Button>() == null)
                 {
-                    Destroy(transform.gameObject);
+                    Destroy(child.gameObject);
                 }
             }
         }
@@ -231,7 +231,7 @@ public class GuildManagementRosterDetails : BaseGuildManagementScreen
                 case TioInputAction.MOVE_VERT:
                     if (inputValue != 0f)
                     {
-                        int num = CurrentScrollRectFocusIndex;
+                        int previousFocusIndex = CurrentScrollRectFocusIndex;
                         if (inputValue > 0f)
                         {
                             // Focus is clamped rather than wrapped. Pressing further past the last
@@ -243,15 +243,15 @@ public class GuildManagementRosterDetails : BaseGuildManagementScreen
                         {
                             CurrentScrollRectFocusIndex = Mathf.Max(0, CurrentScrollRectFocusIndex - 1);
                         }
-                        if (CurrentScrollRectFocusIndex != num)
+                        if (CurrentScrollRectFocusIndex != previousFocusIndex)
                         {
                             // The new rect receives the old focus position shifted by the vertical
                             // distance between the two rects. That lets it pick the item at
                             // roughly the same on-screen height.
-                            ScrollRects[CurrentScrollRectFocusIndex].FocusBasedOnPosition(new Vector2(0f, ScrollRects[num].transform.position.y - ScrollRects[CurrentScrollRectFocusIndex].transform.position.y) + ScrollRects[num].GetFocusPosition());
+                            ScrollRects[CurrentScrollRectFocusIndex].FocusBasedOnPosition(new Vector2(0f, ScrollRects[previousFocusIndex].transform.position.y - ScrollRects[CurrentScrollRectFocusIndex].transform.position.y) + ScrollRects[previousFocusIndex].GetFocusPosition());
                             // The highlight is cleared in the old rect so that only one rect shows
                             // a highlight at a time.
-                            ScrollRects[num].SetCurHighlight(null);
+                            ScrollRects[previousFocusIndex].SetCurHighlight(null);
                         }
                     }
                     break;

@@ -61,7 +61,7 @@ public class GuildManager : MonoBehaviour
                 _instance = FindObjectOfType(typeof(GuildManager)) as GuildManager;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-					GameObject globals = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject globals = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = globals.GetComponent<GuildManager>();
                 }
             }
@@ -1372,9 +1372,9 @@ public class GuildManager : MonoBehaviour
         MonthlyReports = new List<GuildMonthlyReportData>();
         for (int i = 0; i < numMonthlyReports; ++i)
         {
-            GuildMonthlyReportData strix = new GuildMonthlyReportData();
-            strix.LoadData(reader);
-            MonthlyReports.Add(strix);
+            GuildMonthlyReportData report = new GuildMonthlyReportData();
+            report.LoadData(reader);
+            MonthlyReports.Add(report);
         }
 
         int numMentorships = reader.Read<int>();
@@ -1439,18 +1439,18 @@ public class GuildManager : MonoBehaviour
 
         for (int i = 0; i < numQuests; ++i)
         {
-            CachedBounty cq = new CachedBounty();
-            cq.LoadData(reader);
-            mActiveBounties.Add(cq);
+            CachedBounty bounty = new CachedBounty();
+            bounty.LoadData(reader);
+            mActiveBounties.Add(bounty);
         }
 
         numQuests = reader.Read<int>();
         mFinishedBounties = new List<CachedBounty>();
         for (int i = 0; i < numQuests; ++i)
         {
-            CachedBounty cq = new CachedBounty();
-            cq.LoadData(reader);
-            mFinishedBounties.Add(cq);
+            CachedBounty bounty = new CachedBounty();
+            bounty.LoadData(reader);
+            mFinishedBounties.Add(bounty);
         }
 
 
@@ -1458,9 +1458,9 @@ public class GuildManager : MonoBehaviour
         History = new List<GuildHistoryNote>();
         for (int i = 0; i < numQuests; ++i)
         {
-            GuildHistoryNote cq = new GuildHistoryNote();
-            cq.LoadData(reader);
-            History.Add(cq);
+            GuildHistoryNote note = new GuildHistoryNote();
+            note.LoadData(reader);
+            History.Add(note);
         }
 
         TotalBattles = reader.Read<int>();

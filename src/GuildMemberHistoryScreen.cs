@@ -95,13 +95,13 @@ public class GuildMemberHistoryScreen : BaseGuildManagementScreen {
         foreach (Transform t in HistoryRect.content.transform) {
             Destroy(t.gameObject);
         }
-        GuildMemberHistoryListItem lt = Instantiate(HistoryDetailItemPrefab, HistoryRect.content).GetComponent<GuildMemberHistoryListItem>();
+        GuildMemberHistoryListItem detailItem = Instantiate(HistoryDetailItemPrefab, HistoryRect.content).GetComponent<GuildMemberHistoryListItem>();
         string text = string.Empty;
         // Show Character History
-        foreach (BackstoryForPerson event1 in character.CharacterInfo.BackstoryElements) {
-            text += event1.GetDisplayText() + " ";
+        foreach (BackstoryForPerson backstoryElement in character.CharacterInfo.BackstoryElements) {
+            text += backstoryElement.GetDisplayText() + " ";
         }
-        lt.SetDetails(string.Empty, text);
+        detailItem.SetDetails(string.Empty, text);
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ public class GuildMemberPartySelectCard : GridListItem {
 
         // Creates a new stage object on each call and binds it to the character, replacing any
         // earlier binding.
-        GameObject go = Instantiate(Loader.Instance.LoadAsset(character.ResourceObject, BundleEnum.CharacterClasses), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(Loader.Instance.LoadAsset(character.ResourceObject, BundleEnum.CharacterClasses), Vector3.zero, Quaternion.identity);
         // Setting parent directly keeps the current world position.
         go.transform.parent = transform;
         go.transform.position = transform.position + new Vector3(73 , 135, 0);

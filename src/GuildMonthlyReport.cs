@@ -220,25 +220,22 @@ public class GuildMonthlyReport : MonoBehaviour
             // Age in years is the day difference divided by 120, so the code treats 120 days as
             // one year. For example, a battlemaster born 2,500 days ago shows as 20 years old,
             // because integer division drops the remainder.
-            str = str + ((WorldInfo.Instance.CurrentDaySinceStartOfTime - battlemaster.BirthDate) / 120) + " Years Old\n";
-            // Sex value 0 shows as Male; every other value shows as Female.
-            str += ((int)battlemaster.Sex == 0 ? "Male" : "Female");
-            string text1 = str;
+            str = str + ((WorldInfo.Instance.CurrentDaySinceStartOfTime - battlemaster.BirthDate) / WorldInfo.DAYS_IN_YEAR) + " Years Old\n";
+            // MALE shows as Male; every other value shows as Female.
+            str += (battlemaster.Sex == SexEnum.MALE ? "Male" : "Female");
             // XpRate is a fraction, so 0.25 is shown as "+25% XP Rate".
-            str = text1 + "\n+" + battlemaster.XpRate * 100f + "% XP Rate\n";
+            str += "\n+" + battlemaster.XpRate * 100f + "% XP Rate\n";
             if (battlemaster.ExtraTraitsToRevealFromRecruits == 1)
                 str = str + battlemaster.ExtraTraitsToRevealFromRecruits + " hidden trait revealed from potential recruits\n";
             else
                 str = str + battlemaster.ExtraTraitsToRevealFromRecruits + " hidden traits revealed from potential recruits\n";
             if (battlemaster.ExtraRecruitsInCities == 1)
             {
-                string text2 = str;
-                str = text2 + "Up to " + battlemaster.ExtraRecruitsInCities + " additional recruit found in cities\n";
+                str += "Up to " + battlemaster.ExtraRecruitsInCities + " additional recruit found in cities\n";
             }
             else
             {
-                string text2 = str;
-                str = text2 + "Up to " + battlemaster.ExtraRecruitsInCities + " additional recruits found in cities\n";
+                str += "Up to " + battlemaster.ExtraRecruitsInCities + " additional recruits found in cities\n";
             }
             str += "\nTraits To Teach Guild Members\n";
             // Only traits in the Development category are listed as teachable.
@@ -246,13 +243,11 @@ public class GuildMonthlyReport : MonoBehaviour
                 str = str + battlemaster.Traits[CharacterTraitCategory.Development][index].ToString() + "\n";
             for (int index = 0; index < battlemaster.CharactersLearningTraits.Count; ++index)
             {
-                string text2 = str;
-                str = text2 + "Learning " + battlemaster.CharactersLearningTraits[index].Trait.ToString() + " trait : " + battlemaster.CharactersLearningTraits[index].Character.CharacterInfo.FirstLastName + "\n";
+                str += "Learning " + battlemaster.CharactersLearningTraits[index].Trait.ToString() + " trait : " + battlemaster.CharactersLearningTraits[index].Character.CharacterInfo.FirstLastName + "\n";
             }
             for (int index = 0; index < battlemaster.CharactersRemovingTraits.Count; ++index)
             {
-                string text2 = str;
-                str = text2 + "Removing " + battlemaster.CharactersRemovingTraits[index].Trait.ToString() + " trait : " + battlemaster.CharactersRemovingTraits[index].Character.CharacterInfo.FirstLastName + "\n";
+                str += "Removing " + battlemaster.CharactersRemovingTraits[index].Trait.ToString() + " trait : " + battlemaster.CharactersRemovingTraits[index].Character.CharacterInfo.FirstLastName + "\n";
             }
             Info.SetText(str);
         }
@@ -279,7 +274,7 @@ public class GuildMonthlyReport : MonoBehaviour
         // Placeholder values for the suggestion text, grouped by status. Statuses 0 to 29 get
         // empty lists so that Add calls never hit a missing key.
         Dictionary<GuildReportStatus, List<string>> dictionary = new Dictionary<GuildReportStatus, List<string>> ();
-        for (int index = 0; index < 30; ++index)
+        for (int index = 0; index < (int)GuildReportStatus.TOTAL; ++index)
             dictionary[(GuildReportStatus)index] = new List<string> ();
         int currentDaySinceStartOfTime = WorldInfo.Instance.CurrentDaySinceStartOfTime;
         GuildManager instance = GuildManager.Instance;
@@ -317,51 +312,51 @@ public class GuildMonthlyReport : MonoBehaviour
         // whether any unit has been off missions for more than 120 days.
         if (instance.GuildCouncil.Battlemaster != null)
         {
-            int num1 = 0;
-            int num2 = 0;
-            int num3 = 0;
-            int num4 = 0;
-            bool flag1 = false;
+            int offenseCount = 0;
+            int tankCount = 0;
+            int supportCount = 0;
+            int injuredCount = 0;
+            bool hasIdleUnit = false;
             foreach (BaseClass baseClass in instance.GetRoster())
             {
                 switch (baseClass.Archetype)
                 {
                     case ClassArchetype.OFFENSE:
-                        ++num1;
+                        ++offenseCount;
                         break;
                     case ClassArchetype.TANK:
-                        ++num2;
+                        ++tankCount;
                         break;
                     case ClassArchetype.SUPPORT:
-                        ++num3;
+                        ++supportCount;
                         break;
                 }
                 foreach (BodyPartInjuryTier injury in baseClass.GetInjuries(false))
                 {
                     if (injury.InjuryTier > 0)
                     {
-                        ++num4;
+                        ++injuredCount;
                         break;
                     }
                 }
                 if (currentDaySinceStartOfTime - baseClass.LastDayOfMission > 120)
-                    flag1 = true;
+                    hasIdleUnit = true;
             }
             // Each role needs at least 3 units. The mission suggestion only comes up on a 25% roll
             // and only when there are active quests.
             if (roster.Count <= 5)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.LOW_UNITS;
-            else if (num3 < 3)
+            else if (supportCount < 3)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.LOW_SUPPORTS;
-            else if (num2 < 3)
+            else if (tankCount < 3)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.LOW_TANKS;
-            else if (num1 < 3)
+            else if (offenseCount < 3)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.LOW_DPS;
-            else if (num4 > 5)
+            else if (injuredCount > 5)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.INJURIES;
             else if (instance.GetAllActiveQuests().Count > 0 && UnityEngine.Random.Range(0, 100) >= 75)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.SUGGEST_MISSION;
-            else if (flag1)
+            else if (hasIdleUnit)
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.SUGGEST_UNIT_FOR_MISSION;
             else
                 currentMonthlyData.BattlemasterSuggestionEnum = GuildReportStatus.BATTLEMASTER_GENERAL_TIP;
@@ -377,7 +372,7 @@ public class GuildMonthlyReport : MonoBehaviour
             int num3 = currentDaySinceStartOfTime;
             foreach (CityDetails city in RealmSimManager.Instance.GetCities())
             {
-                if (city.CitizenReputationOfGuild.Status > (RelationshipStatus) 1)
+                if (city.CitizenReputationOfGuild.Status > RelationshipStatus.NEUTRAL)
                     ++num1;
                 // num3 starts at today and only goes down, so the earliest qualifying
                 // DayOfLastAssistance wins.
@@ -394,7 +389,7 @@ public class GuildMonthlyReport : MonoBehaviour
             List<SimRulingHouse> simRulingHouseList = new List<SimRulingHouse>();
             foreach (SimRulingHouse activeHouse in SimHouseDataManager.Instance.GetActiveHouses())
             {
-                if (activeHouse.GuildReputation.Status > (RelationshipStatus) 1)
+                if (activeHouse.GuildReputation.Status > RelationshipStatus.NEUTRAL)
                 {
                     ++num2;
                     simRulingHouseList.Add(activeHouse);
@@ -408,7 +403,7 @@ public class GuildMonthlyReport : MonoBehaviour
                 // order is kept.
                 if (activeHouse.IsKing && activeHouse.GuildReputation.DayOfLastAssistance > 10000 && UnityEngine.Random.Range(0, 100) > 75)
                     simRulingHouse2 = activeHouse;
-                if ((int)activeHouse.GuildReputation.Status < 1 && activeHouse.GuildReputation.Reputation > -20.0 && UnityEngine.Random.Range(0, 100) > 60)
+                if (activeHouse.GuildReputation.Status < RelationshipStatus.NEUTRAL && activeHouse.GuildReputation.Reputation > -20.0 && UnityEngine.Random.Range(0, 100) > 60)
                     simRulingHouse3 = activeHouse;
             }
             // Looks for the first active war that has an allied house on both sides, then stops

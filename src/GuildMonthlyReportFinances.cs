@@ -47,7 +47,7 @@ public class GuildMonthlyReportFinances : MonoBehaviour
             IncomeTitles.SetText("Base Income:\nMission Rewards:\nLooted:\nStolen:\nSold Items:\nMiscellaneous:");
             // Values follow the same order as the titles above, one per line, so both strings have
             // to change together.
-            IncomeValues.SetText(string.Empty + (object) baseIncome + '\n' + (object)missionIncome + '\n' + (object)goldLooted + '\n' + (object)goldStolen + '\n' + (object)soldItemsGold + '\n' + (object)latestMonthlyReport.MiscIncome);
+            IncomeValues.SetText(string.Empty + baseIncome + '\n' + missionIncome + '\n' + goldLooted + '\n' + goldStolen + '\n' + soldItemsGold + '\n' + latestMonthlyReport.MiscIncome);
             int salaryCosts = latestMonthlyReport.SalaryCosts;
             int bonusCosts = latestMonthlyReport.SalaryBonusCosts;
             int councilCosts = latestMonthlyReport.CouncilCosts;
@@ -58,11 +58,11 @@ public class GuildMonthlyReportFinances : MonoBehaviour
             ExpensesTitles.SetText("Salaries:\nSigning Bonuses:\nCouncil Salaries:\nItems Purchased:\nInfirmary Bills:\nTravel:\nMiscellaneous:");
             // Follows the order of the expense titles, which is not the order of the fields in
             // TotalGoldExpenses.
-            ExpensesValues.SetText(string.Empty + (object)salaryCosts + '\n' + (object)bonusCosts + '\n' + (object)councilCosts + '\n' + (object)itemsPurchasedCosts + '\n' + (object)infirmaryCosts + '\n' + (object)travelCosts + '\n' + (object)miscCosts);
+            ExpensesValues.SetText(string.Empty + salaryCosts + '\n' + bonusCosts + '\n' + councilCosts + '\n' + itemsPurchasedCosts + '\n' + infirmaryCosts + '\n' + travelCosts + '\n' + miscCosts);
             TotalGold.SetText(latestMonthlyReport.TotalGold.ToString());
             ProfitGold.SetText(latestMonthlyReport.Profit.ToString());
             TotalsTitles.SetText("Monthly Income:\nMonthly Expenses:\nNet:");
-            TotalsValues.SetText(string.Empty + (object)latestMonthlyReport.TotalGoldIncome + '\n' + (object)latestMonthlyReport.TotalGoldExpenses + '\n' + (object)latestMonthlyReport.Profit);
+            TotalsValues.SetText(string.Empty + latestMonthlyReport.TotalGoldIncome + '\n' + latestMonthlyReport.TotalGoldExpenses + '\n' + latestMonthlyReport.Profit);
             // Salaries are read from the current roster, not from the report, so they show today's
             // members and pay.
             foreach (BaseClass baseClass in GuildManager.Instance.GetRoster())

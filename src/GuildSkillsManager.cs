@@ -38,7 +38,7 @@ public class GuildSkillsManager
     {
         // Guild Council starts at its maximum level of 3, and its three next-level lines match the
         // three advisor seats.
-        GuildSkill GC = new GuildSkill
+        GuildSkill guildCouncilSkill = new GuildSkill
         {
             Level = 3,
             MaxLevel = 3,
@@ -46,11 +46,11 @@ public class GuildSkillsManager
             Description = "Allows you to hire guild council members.",
         };
 
-        GC.NextLevelDescription.Add("Unlock the ability to hire a Battlemaster to aid with training your troops.");
-        GC.NextLevelDescription.Add("Unlock the ability to hire an Emissary to help improve relations among other factions.");
-        GC.NextLevelDescription.Add("Unlock the ability to hire a Master Of Intrigue to aid your ability to make political plays from the shadows.");
+        guildCouncilSkill.NextLevelDescription.Add("Unlock the ability to hire a Battlemaster to aid with training your troops.");
+        guildCouncilSkill.NextLevelDescription.Add("Unlock the ability to hire an Emissary to help improve relations among other factions.");
+        guildCouncilSkill.NextLevelDescription.Add("Unlock the ability to hire a Master Of Intrigue to aid your ability to make political plays from the shadows.");
 
-        Skills[GuildSkillEnum.GuildCouncil] = GC;
+        Skills[GuildSkillEnum.GuildCouncil] = guildCouncilSkill;
     }
 
     public void SaveData(ES2Writer writer)

@@ -73,7 +73,7 @@ public abstract class Hexagon : Cell
 
             // Index i is cast to HexDirection, so HexDirection values double as indices into
             // _directions.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < (int)HexDirection.TOTAL_DIRECTIONS; i++)
             {
                 Unit n = CombatEngineTIO.Instance.CellGrid.GetUnitOfCell(currentCell.GetCelInDirection(i));
                 if (n != null)
@@ -351,7 +351,7 @@ public abstract class Hexagon : Cell
     public override Cell GetCelInDirection(int direction)
     {
         Cell wantedCell = null;
-        if (direction >= 6)
+        if (direction >= (int)HexDirection.TOTAL_DIRECTIONS)
         {
             Debug.Log("Tried looking for a cell in a specific direction that doesn't exist");
         }
