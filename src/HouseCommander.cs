@@ -96,22 +96,22 @@ public class HouseCommander : BaseEnemy
 			}
 		}
 
-		// Despite the name this holds a percent chance: 35 per other debuffed unit in reach, so 3
+		// A percent chance: 35 per other debuffed unit in reach, so 3
 		// units give 105, a certain buff.
-		int numDubCharsWithinRange = 0;
+		int buffUnitChance = 0;
 		// Reach is counted in cells within this unit's movement points.
 		List<Cell> range = CombatEngineTIO.Instance.CellGrid.GetCellsInRange(StageObject.Cell, MovementPoints);
-		foreach (var hld in CombatEngineTIO.Instance.GetEnemies())
+		foreach (var other in CombatEngineTIO.Instance.GetEnemies())
 		{
-			if (hld != this && hld.CurrentDebuffs.Count > 0)
+			if (other != this && other.CurrentDebuffs.Count > 0)
 			{
-				if (range.Contains(hld.StageObject.Cell))
+				if (range.Contains(other.StageObject.Cell))
 				{
-					numDubCharsWithinRange += 35;
+					buffUnitChance += 35;
 				}
 			}
 		}
-		if (numDubCharsWithinRange > 0 && UnityEngine.Random.Range(0, 100) <= numDubCharsWithinRange)
+		if (buffUnitChance > 0 && UnityEngine.Random.Range(0, 100) <= buffUnitChance)
 		{
 			ai.Add(new AiCombatDesire(AiCombatDesireType.BuffUnit, SkillsByName.GetValue(string.Empty)));
 		}

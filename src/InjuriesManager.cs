@@ -60,8 +60,8 @@ internal class InjuriesManager : MonoBehaviour
 					InjuriesManager._instance = (UnityEngine.Object.FindObjectOfType(typeof(InjuriesManager)) as InjuriesManager);
 					if (InjuriesManager._instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
-						InjuriesManager._instance = gameObject.GetComponent<InjuriesManager>();
+						GameObject global = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+						InjuriesManager._instance = global.GetComponent<InjuriesManager>();
 					}
 				}
 				return InjuriesManager._instance;
@@ -121,7 +121,7 @@ internal class InjuriesManager : MonoBehaviour
 						if (bodyPartInjuryTierJsonObject.Name == "Laceration" || bodyPartInjuryTierJsonObject.Name == "Complication")
 						{
 							BodyPartInjuryTierJsonObject sourceInjury = bodyPartInjuryTierJsonObject;
-							for (int k = 0; k < 6; k++)
+							for (int k = 0; k < (int)BodyPartCategoryEnum.TOTAL; k++)
 							{
 								bodyPartInjuryTierJsonObject = new BodyPartInjuryTierJsonObject(sourceInjury);
 								bodyPartInjuryTierJsonObject.TypeEnum = Utility.GetEnumFromString<BodyPartLocationEnum>(((BodyPartCategoryEnum)k).ToString() + bodyPartInjuryTierJsonObject.Name);
@@ -450,67 +450,59 @@ internal class InjuriesManager : MonoBehaviour
 			{
 				List<BodyPartInjuryTierJsonObject> list = this.Injuries[location];
 				int count = list.Count;
-				float[] array = null;
-				int num;
+				int rank;
 				// The roll odds depend on how many tiers exist. With 4 or more tiers the odds are
 				// 90% / 8.5% / 1.45% / 0.05%, and ranks above 4 are never rolled.
 				if (count == 1)
 				{
-					num = 1;
+					rank = 1;
 				}
 				else if (count == 2)
 				{
-					float num2 = UnityEngine.Random.Range(0f, 1f);
-					if (num2 <= 0.95f)
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll <= 0.95f)
 					{
-						num = 1;
+						rank = 1;
 					}
 					else
 					{
-						num = 2;
+						rank = 2;
 					}
 				}
 				else if (count == 3)
 				{
-					float num3 = UnityEngine.Random.Range(0f, 1f);
-					if (num3 <= 0.9f)
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll <= 0.9f)
 					{
-						num = 1;
+						rank = 1;
 					}
-					else if (num3 <= 0.99f)
+					else if (roll <= 0.99f)
 					{
-						num = 2;
+						rank = 2;
 					}
 					else
 					{
-						num = 3;
+						rank = 3;
 					}
 				}
 				else
 				{
-					array = new float[]
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll <= 0.9f)
 					{
-						0.9f,
-						0.085f,
-						0.01f,
-						0.005f
-					};
-					float num4 = UnityEngine.Random.Range(0f, 1f);
-					if (num4 <= 0.9f)
-					{
-						num = 1;
+						rank = 1;
 					}
-					else if (num4 <= 0.985f)
+					else if (roll <= 0.985f)
 					{
-						num = 2;
+						rank = 2;
 					}
-					else if (num4 < 0.9995f)
+					else if (roll < 0.9995f)
 					{
-						num = 3;
+						rank = 3;
 					}
 					else
 					{
-						num = 4;
+						rank = 4;
 					}
 				}
 				if (curInjury != null)
@@ -518,10 +510,10 @@ internal class InjuriesManager : MonoBehaviour
 					// A worsening hit adds the rolled rank to the current tier, capped at the last
 					// index. For example, tier 1 plus a roll of 2 with 3 tiers gives min(3, 2) =
 					// 2.
-					float num5 = (float)Mathf.Min(curInjury.InjuryTier + num, count - 1);
+					int targetTier = Mathf.Min(curInjury.InjuryTier + rank, count - 1);
 					for (int i = 0; i < list.Count; i++)
 					{
-						if ((float)list[i].InjuryTier == num5)
+						if (list[i].InjuryTier == targetTier)
 						{
 							bodyPartInjuryTierJsonObject = list[i];
 							break;
@@ -532,7 +524,7 @@ internal class InjuriesManager : MonoBehaviour
 				{
 					// A fresh injury takes the list position of the rolled rank, which assumes
 					// tier N-1 sits at index N-1.
-					bodyPartInjuryTierJsonObject = list[num - 1];
+					bodyPartInjuryTierJsonObject = list[rank - 1];
 				}
 				if (bodyPartInjuryTierJsonObject == null)
 				{
@@ -542,8 +534,7 @@ internal class InjuriesManager : MonoBehaviour
 					bodyPartInjuryTierJsonObject = list.Find((BodyPartInjuryTierJsonObject f) => { return f.InjuryTier == curInjury.InjuryTier; });
 				}
 			}
-			BodyPartInjuryTier result = new BodyPartInjuryTier(bodyPartInjuryTierJsonObject);
-			return result;
+			return new BodyPartInjuryTier(bodyPartInjuryTierJsonObject);
 		}
 
 		/// <summary>
@@ -553,10 +544,10 @@ internal class InjuriesManager : MonoBehaviour
 		/// </summary>
 		public List<InjuryEffectReasonObject> HandleLogic(InjuryEffectEnum[] effectTypes, BaseClass character)
 		{
-			List<InjuryEffectReasonObject> list = new List<InjuryEffectReasonObject>();
+			List<InjuryEffectReasonObject> effects = new List<InjuryEffectReasonObject>();
 			IList<BodyPartInjuryTier> injuries = character.GetInjuries(true);
 			InjuryEffectJsonObject injuryEffectJsonObject;
-			List<BodyPartInjuryTier> list2 = new List<BodyPartInjuryTier>();
+			List<BodyPartInjuryTier> injuriesToWorsen = new List<BodyPartInjuryTier>();
 			foreach (BodyPartInjuryTier bodyPartInjuryTier in injuries)
 			{
 				foreach (string key in bodyPartInjuryTier.InjuryEffects)
@@ -568,38 +559,37 @@ internal class InjuriesManager : MonoBehaviour
 							InjuryEffect = injuryEffectJsonObject,
 							Location = bodyPartInjuryTier
 						};
-						list.Add(item);
-						InjuryEffectEnum typeEnum = injuryEffectJsonObject.TypeEnum;
-						if (typeEnum != InjuryEffectEnum.ChanceToWorsenInjuryInCombat)
+						effects.Add(item);
+						if (injuryEffectJsonObject.TypeEnum != InjuryEffectEnum.ChanceToWorsenInjuryInCombat)
 						{
 							continue;
 						}
 						// Amount is read as a 0..1 probability for this effect type.
 						if (UnityEngine.Random.Range(0f, 1f) <= injuryEffectJsonObject.Amount)
 						{
-							list2.Add(bodyPartInjuryTier);
+							injuriesToWorsen.Add(bodyPartInjuryTier);
 							continue;
 						}
 						continue;
 					}
 				}
 			}
-			for (int i = 0; i < list2.Count; i++)
+			for (int i = 0; i < injuriesToWorsen.Count; i++)
 			{
-				character.ApplyInjuryToBodyPart(list2[i].TypeEnum, true);
+				character.ApplyInjuryToBodyPart(injuriesToWorsen[i].TypeEnum, true);
 			}
-			return list;
+			return effects;
 		}
 
 		public BodyPartInjuryTierJsonObject GetInjuryByTierOffset(BodyPartLocationEnum loc, int currentTier, int offset)
 		{
 			// A negative target tier returns null. A tier past the end of the list still throws.
-			int num = currentTier + offset;
-			if (num < 0)
+			int targetTier = currentTier + offset;
+			if (targetTier < 0)
 			{
 				return null;
 			}
-			return this.Injuries[loc][Mathf.Max(0, num)];
+			return this.Injuries[loc][Mathf.Max(0, targetTier)];
 		}
 
 		private InjuryHitPercJson InjuryHitPerc;

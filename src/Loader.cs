@@ -124,10 +124,10 @@ public class Loader : MonoBehaviour
         Music.PlayDelayed(.25f);
         // load asset bundles
 
-        int BuildNum = Bundles.Keys.Count;
+        int loadedBundleCount = Bundles.Keys.Count;
         // A second run would otherwise keep the old bundles loaded, and loading the same bundle
         // files again would fail. Unload(false) leaves objects already in use alive.
-        if (BuildNum > 0)
+        if (loadedBundleCount > 0)
         {
             Debug.LogError("loading bundles error");
             foreach (var KeyValue in Bundles)
@@ -236,8 +236,7 @@ public class Loader : MonoBehaviour
 
     public GameObject LoadAsset(string loc)
     {
-        GameObject asset = LoadAsset(loc, BundleEnum.Prefabs);
-        return asset;
+        return LoadAsset(loc, BundleEnum.Prefabs);
     }
 
     /// <summary>
@@ -253,26 +252,22 @@ public class Loader : MonoBehaviour
             loc += ".prefab";
         }
         // Throws KeyNotFoundException if the bundle has not been loaded yet.
-        GameObject asset = Bundles[bundle].LoadAsset<GameObject>("assets/bundledassets/" + loc.ToLower());
-        return asset;
+        return Bundles[bundle].LoadAsset<GameObject>("assets/bundledassets/" + loc.ToLower());
     }
 
     public UnityEngine.Object LoadObjectAsset(string loc, BundleEnum bundle)
     {
-        UnityEngine.Object asset = Bundles[bundle].LoadAsset("assets/bundledassets/" + loc.ToLower());
-        return asset;
+        return Bundles[bundle].LoadAsset("assets/bundledassets/" + loc.ToLower());
     }
 
     public Sprite LoadSpriteAsset(string loc, BundleEnum bundle)
     {
-        Sprite asset = Bundles[bundle].LoadAsset<Sprite>("assets/bundledassets/" + loc.ToLower());
-        return asset;
+        return Bundles[bundle].LoadAsset<Sprite>("assets/bundledassets/" + loc.ToLower());
     }
 
     public Sprite[] LoadAllControllerIcons()
     {
-        Sprite[] allAssets = Bundles[BundleEnum.ControllerIcons].LoadAllAssets<Sprite>();
-        return allAssets;
+        return Bundles[BundleEnum.ControllerIcons].LoadAllAssets<Sprite>();
     }
 
     /// <summary>

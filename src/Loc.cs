@@ -36,7 +36,7 @@ public class Loc : MonoBehaviour
                     GameObject obj;
                     // Relies on the Global prefab carrying a Loc component. Otherwise _instance
                     // stays null.
-                    obj = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                    obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                     _instance = obj.GetComponent<Loc>();
                 }
             }

@@ -16,9 +16,9 @@ internal class LootableObject : MonoBehaviour
         }
         // The first instance of the session gets five empty slots, and every later one gets a
         // single slot, since the shared counter is only zero before any object has woken.
-        int num = (LootableObject.NUM_LOOTS != 0) ? 1 : 5;
+        int numEmptySlots = (LootableObject.NUM_LOOTS != 0) ? 1 : 5;
         LootableObjectData lootableObjectData = new LootableObjectData();
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < numEmptySlots; i++)
         {
             LootDetails item = new LootDetails();
             item.looted = false;
@@ -31,11 +31,11 @@ internal class LootableObject : MonoBehaviour
         {
             while (enumerator.MoveNext())
             {
-                Item item2 = enumerator.Current;
-                LootDetails item3 = new LootDetails();
-                item3.looted = false;
-                item3.uniqueItemId = item2.uniqueID;
-                lootableObjectData.Contents.Add(item3);
+                Item bountyItem = enumerator.Current;
+                LootDetails bountyLoot = new LootDetails();
+                bountyLoot.looted = false;
+                bountyLoot.uniqueItemId = bountyItem.uniqueID;
+                lootableObjectData.Contents.Add(bountyLoot);
             }
         }
         this.SetItemsInObject(lootableObjectData);
@@ -84,13 +84,13 @@ internal class LootableObject : MonoBehaviour
             }
             // This looks up the key on every frame while in range, not only on the frame E is
             // pressed.
-            ShortGuid x = PartyManager.Instance.FindKeyItemId(this.RequiredKeyId);
+            ShortGuid keyId = PartyManager.Instance.FindKeyItemId(this.RequiredKeyId);
             if (Input.GetKeyDown(KeyCode.E))
             {
                 // The key is consumed from the guild inventory, so each key opens only one lock.
-                if (x != ShortGuid.Empty)
+                if (keyId != ShortGuid.Empty)
                 {
-                    Item itemFromInventory = PartyManager.Instance.GetItemFromInventory(x);
+                    Item itemFromInventory = PartyManager.Instance.GetItemFromInventory(keyId);
                     if (itemFromInventory != null)
                     {
                         GuildManager.Instance.RemoveItemFromGuildInventory(itemFromInventory);
@@ -110,9 +110,9 @@ internal class LootableObject : MonoBehaviour
                     {
                         this.LootingAnimator.SetTrigger("open");
                     }
-                    GameObject gameObject = GameObject.FindGameObjectWithTag("Party");
-                    PlayerInventory component = gameObject.GetComponent<PlayerInventory>();
-                    component.OpenLootWindow(this.mItems);
+                    GameObject party = GameObject.FindGameObjectWithTag("Party");
+                    PlayerInventory partyInventory = party.GetComponent<PlayerInventory>();
+                    partyInventory.OpenLootWindow(this.mItems);
                     // Keeps a single handler across repeated opens; the handler removes itself only
                     // when a LootOverlay inventory closes.
                     EventManager.Instance.OnInventoryClosed -= this.OnInventoryClosed;
@@ -156,10 +156,10 @@ internal class LootableObject : MonoBehaviour
         {
             if (obj.tag == "Player")
             {
-                CircleCollider2D componentInChildren = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
+                CircleCollider2D leaderCollider = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
                 // Only the leader's own circle collider counts; other party members tagged Player
                 // are ignored.
-                if (componentInChildren == obj)
+                if (leaderCollider == obj)
                 {
                     this.ShowMessageToUser();
                 }
@@ -227,8 +227,8 @@ internal class LootableObject : MonoBehaviour
         {
             if (obj.tag == "Player")
             {
-                CircleCollider2D componentInChildren = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
-                if (componentInChildren == obj)
+                CircleCollider2D leaderCollider = PartyManager.Instance.GetLeader().StageObject.GetStageObject().transform.GetComponentInChildren<CircleCollider2D>();
+                if (leaderCollider == obj)
                 {
                     this.DestroyUiElements();
                     this.mLootingActive = false;

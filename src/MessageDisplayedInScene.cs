@@ -90,7 +90,7 @@ public class MessageDisplayedInScene : MonoBehaviour
 
     protected virtual void AddDialogueChoice(string gameObjectName, string text, int choiceIndex, Transform parent)
     {
-        var textChoice = (GameObject) Instantiate(
+        var textChoice = Instantiate(
                          Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DialogueTextChoice.prefab"), Vector3.zero,
                          Quaternion.identity);
         textChoice.name = gameObjectName;

@@ -61,7 +61,7 @@ public class MinimapOverlay : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
         if (mPlayerIcon == null)
         {
-            mPlayerIcon = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/PlayerMinimapIcon.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+            mPlayerIcon = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/PlayerMinimapIcon.prefab"), Vector3.zero, Quaternion.identity);
             mPlayerIcon.transform.SetParent(transform.Find("MapContainer/FogOfWar/"), false);
         }
 
@@ -77,13 +77,13 @@ public class MinimapOverlay : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             SetVisbility(false);
             GetComponent<CanvasGroup>().alpha = 0;
         }
-        StartCoroutine(FuckingShit());
+        StartCoroutine(EnableMapMaskAfterDelay());
     }
 
     /// <summary>
     /// Waits three seconds before switching on the container mask and image.
     /// </summary>
-    IEnumerator FuckingShit()
+    IEnumerator EnableMapMaskAfterDelay()
     {
         yield return new WaitForSeconds(3);
         var tr = transform.Find("MapContainer");
@@ -227,12 +227,12 @@ public class MinimapOverlay : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             
             GameObject minimapObj = null;
             if (left || right)
-                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapHoriz.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapHoriz.prefab"), Vector3.zero, Quaternion.identity);
             else if (up || down)
-                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapVert.prefab"), Vector3.zero, Quaternion.identity) as GameObject;
+                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapVert.prefab"), Vector3.zero, Quaternion.identity);
 
             if (minimapObj == null)
-                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapHoriz.prefab"), Vector3.zero, Quaternion.identity) as GameObject; 
+                minimapObj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Minimap/MinimapHoriz.prefab"), Vector3.zero, Quaternion.identity); 
 
             minimapObj.GetComponent<RectTransform>().SetParent(GameObject.Find("RenderCanvas/Map").transform, false);
             // Grid y grows downward while UI y grows upward, so y is negated.
@@ -306,7 +306,7 @@ public class MinimapOverlay : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         {
             // Adds the cursor movement since the last frame to the drag offset while the full map
             // is held.
-            var diff = (Vector2)TioInputManager.Instance.CursorPosition - mLastPosition;
+            var diff = TioInputManager.Instance.CursorPosition - mLastPosition;
 
             mOffset += diff;
             mLastPosition = TioInputManager.Instance.CursorPosition;

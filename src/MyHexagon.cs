@@ -318,10 +318,10 @@ public class MyHexagon : Hexagon
             {
                 // These are the bounds' lower-left and upper-right corners. Min is inclusive and
                 // max exclusive, so a cell on a shared edge counts for only one area.
-                Vector2 BoundsCenter = collision.bounds.center - collision.bounds.extents;
-                Vector2 ExtendedBounds = collision.bounds.center + collision.bounds.extents;
+                Vector2 boundsMin = collision.bounds.center - collision.bounds.extents;
+                Vector2 boundsMax = collision.bounds.center + collision.bounds.extents;
                 float errorTolerance = 0;
-                if (gameObject.transform.position.x >= BoundsCenter.x + errorTolerance && gameObject.transform.position.x < ExtendedBounds.x - errorTolerance && gameObject.transform.position.y >= BoundsCenter.y + errorTolerance && gameObject.transform.position.y < ExtendedBounds.y - errorTolerance)
+                if (gameObject.transform.position.x >= boundsMin.x + errorTolerance && gameObject.transform.position.x < boundsMax.x - errorTolerance && gameObject.transform.position.y >= boundsMin.y + errorTolerance && gameObject.transform.position.y < boundsMax.y - errorTolerance)
                     ValidHexInCombat = true;
             }
         }

@@ -115,7 +115,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         {
             // Four matches the cap in AddPersonToFormation; any other item is treated as a party
             // card.
-            if (mPartyCards.Count<4)
+            if (mPartyCards.Count<PartyManager.MAX_PARTY_MEMBERS)
             {
                 GuildMemberRosterCard card = item as GuildMemberRosterCard;
                 AddPersonToFormation(card.Character);
@@ -322,7 +322,7 @@ public class NewMissionPartySelectScreen : InputHandlerBase
     {
         var party = PartyManager.Instance.GetCurrentParty();
         // The party holds at most four members.
-        if (party.Count >= 4)
+        if (party.Count >= PartyManager.MAX_PARTY_MEMBERS)
         {
             Debug.Log("Please remove a party member first before adding anymore");
             return false;
@@ -346,15 +346,15 @@ public class NewMissionPartySelectScreen : InputHandlerBase
         mPartyCards.Add(card);
 
         // TOTAL/TOTAL is only a placeholder; each loop pass overwrites it.
-        var cook = new BaseClass.DesiredCombatPos(CombatPositionCol.TOTAL, CombatPositionRow.TOTAL);
+        var desiredPos = new BaseClass.DesiredCombatPos(CombatPositionCol.TOTAL, CombatPositionRow.TOTAL);
         // Tries the character's preferred positions in order and takes the first free one. If all
         // are taken, the character is left with no cell.
         for (int i = 0; i < PartyManager.MAX_PARTY_MEMBERS; ++i)
         {
-            cook = character.GetDesiredCombatPos(i);
-            if (!IsCombatPosTaken(cook.Col, cook.Row))
+            desiredPos = character.GetDesiredCombatPos(i);
+            if (!IsCombatPosTaken(desiredPos.Col, desiredPos.Row))
             {
-                SetCombatPosition(character, cook.Col, cook.Row);
+                SetCombatPosition(character, desiredPos.Col, desiredPos.Row);
                 break;
             }
         }

@@ -164,10 +164,10 @@ public class NpcEventManager : MonoBehaviour
             Destroy(CurrentEvent.gameObject);
         }
         
-        var temp = Instantiate(Loader.Instance.LoadAsset("Prefabs/NpcEvents/DungeonEvents/BasicEvent.prefab"), GameObject.Find("Floor").transform);
+        var eventObject = Instantiate(Loader.Instance.LoadAsset("Prefabs/NpcEvents/DungeonEvents/BasicEvent.prefab"), GameObject.Find("Floor").transform);
 
-        CurrentEvent = temp.GetComponent<BasicEvent>();
-        temp.GetComponent<BasicEvent>().StartEncounter(quest);
+        CurrentEvent = eventObject.GetComponent<BasicEvent>();
+        eventObject.GetComponent<BasicEvent>().StartEncounter(quest);
         CurrentEvent.CameraPosition = Camera.main.transform.position;
 
     }

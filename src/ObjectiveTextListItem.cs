@@ -24,10 +24,10 @@ public class ObjectiveTextListItem : MonoBehaviour
 
         Details.SetText(details);
         Details.UpdateVertexData();
-        RectTransform transform = this.GetComponent<RectTransform>();
+        RectTransform rowRect = this.GetComponent<RectTransform>();
         // Row height is the detail offset plus detail height; e.g. title 40 gives offset -45, and
         // details 20 give height 65.
-        transform.sizeDelta = new Vector2(transform.sizeDelta.x, -detailTransform.anchoredPosition.y + Details.preferredHeight);
+        rowRect.sizeDelta = new Vector2(rowRect.sizeDelta.x, -detailTransform.anchoredPosition.y + Details.preferredHeight);
 
         SuccessImage.SetActive(pass);
         FailImage.SetActive(!pass);

@@ -27,7 +27,7 @@ public class ObjectiveTrackerUi : MonoBehaviour
             Quest quest = QuestEngine.Instance.GetQuestByNodeName(PartyManager.Instance.CurrentlActiveQuestBeingRun);
 
             
-            GameObject go = (GameObject)GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/QuestLog/ObjectiveTracker/ObjectiveTitle.prefab"),
+            GameObject go = GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/QuestLog/ObjectiveTracker/ObjectiveTitle.prefab"),
                 Vector3.zero, Quaternion.identity);
             
 

@@ -32,8 +32,8 @@ public class PartyManager : MonoBehaviour
 				_instance = (UnityEngine.Object.FindObjectOfType(typeof(PartyManager)) as PartyManager);
 				if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
-					_instance = gameObject.GetComponent<PartyManager>();
+					GameObject global = UnityEngine.Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+					_instance = global.GetComponent<PartyManager>();
 				}
 			}
 			return _instance;

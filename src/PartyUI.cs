@@ -8,15 +8,15 @@ public class PartyUI : MonoBehaviour
   {
     get
     {
-      if ((Object) PartyUI._instance == (Object) null)
+      if (PartyUI._instance == null)
       {
         PartyUI._instance = Object.FindObjectOfType(typeof (PartyUI)) as PartyUI;
         // A missing PartyUI is created from the Global prefab, except during shutdown, where null
         // is returned.
-        if ((Object) PartyUI._instance == (Object) null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
+        if (PartyUI._instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
         {
-          GameObject gameObject = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
-          PartyUI._instance = gameObject.GetComponent<PartyUI>();
+          GameObject global = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+          PartyUI._instance = global.GetComponent<PartyUI>();
         }
       }
       return PartyUI._instance;

@@ -151,7 +151,7 @@ public class PopulationManager : MonoBehaviour
                 {
                     if (StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                     {
-                        GameObject SceneManagerObj = (GameObject)GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                        GameObject SceneManagerObj = GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                         _instance = SceneManagerObj.GetComponent<PopulationManager>();
                     }
                 }
@@ -242,7 +242,7 @@ public class PopulationManager : MonoBehaviour
             "FName" + UnityEngine.Random.Range(0, 50000),
             "LName" + UnityEngine.Random.Range(0, 50000),
             SexEnum.MALE,
-            WorldInfo.Instance.CurrentDaySinceStartOfTime - (120 * yearsOld),
+            WorldInfo.Instance.CurrentDaySinceStartOfTime - (WorldInfo.DAYS_IN_YEAR * yearsOld),
             house.UNIQUE_ID,
             father,
             mother
@@ -283,7 +283,7 @@ public class PopulationManager : MonoBehaviour
 
         ruler.Birthday = birthday;
         // Lifespan is 45 to 79 years of 120 days, plus up to 119 extra days.
-        ruler.Deathday = birthday + (120 * UnityEngine.Random.Range(45, 80)) + UnityEngine.Random.Range(0, 120);
+        ruler.Deathday = birthday + (WorldInfo.DAYS_IN_YEAR * UnityEngine.Random.Range(45, 80)) + UnityEngine.Random.Range(0, WorldInfo.DAYS_IN_YEAR);
 
         ruler.Sex = sex;
         ReligionDetails reli = new ReligionDetails();
@@ -372,36 +372,36 @@ public class PopulationManager : MonoBehaviour
 
         foreach (string o in objects)
         {
-            RulerTraits tmp = JsonConvert.DeserializeObject<RulerTraits>(o);
+            RulerTraits trait = JsonConvert.DeserializeObject<RulerTraits>(o);
 
-            if (tmp != null)
+            if (trait != null)
             {
                 try
                 {
 
                     // Trait names are matched to the enum after spaces and dashes are removed.
-                    string removeSpacesAndDashes = tmp.Name.Replace(" ", string.Empty).Replace("-", string.Empty);
-                    tmp.Type = Utility.GetEnumFromString<RulerTraitsEnum>(removeSpacesAndDashes);
-                    tmp.CategoryEnum = Utility.GetEnumFromString<RulerTraitCategory>(tmp.Category);
+                    string removeSpacesAndDashes = trait.Name.Replace(" ", string.Empty).Replace("-", string.Empty);
+                    trait.Type = Utility.GetEnumFromString<RulerTraitsEnum>(removeSpacesAndDashes);
+                    trait.CategoryEnum = Utility.GetEnumFromString<RulerTraitCategory>(trait.Category);
 
-                    for (int i = 0; i < tmp.ConflictingTraits.Length; i++)
+                    for (int i = 0; i < trait.ConflictingTraits.Length; i++)
                     {
-                        tmp.ConflictingTraitEnums.Add(Utility.GetEnumFromString<RulerTraitsEnum>(tmp.ConflictingTraits[i]));
+                        trait.ConflictingTraitEnums.Add(Utility.GetEnumFromString<RulerTraitsEnum>(trait.ConflictingTraits[i]));
                     }
 
-                    for (int i = 0; i < tmp.AttributeEffect.Length; i++)
+                    for (int i = 0; i < trait.AttributeEffect.Length; i++)
                     {
                         // The attribute modifiers are built from Name:value entries but are not
                         // stored anywhere.
                         AttributeMod attMod = new AttributeMod();
-                        string[] split = tmp.AttributeEffect[i].Split(':');
+                        string[] split = trait.AttributeEffect[i].Split(':');
                         attMod.Type = Utility.GetEnumFromString<RulerAttribute>(split[0]);
                         attMod.Value = int.Parse(split[1]);
                         attMod.From = new OpinionModifier(null);
                     }
 
-                    Traits[tmp.Type] = tmp;
-                    _TraitsByCategory[tmp.CategoryEnum].Add(tmp);
+                    Traits[trait.Type] = trait;
+                    _TraitsByCategory[trait.CategoryEnum].Add(trait);
                 }
                 catch (Exception e)
                 {

@@ -103,7 +103,7 @@ public class PlayerHealthbarOverlay : MonoBehaviour
                 }
         }
 
-        var go = Instantiate(Loader.Instance.LoadAsset(prefabLocation), Vector3.zero, Quaternion.identity) as GameObject;
+        var go = Instantiate(Loader.Instance.LoadAsset(prefabLocation), Vector3.zero, Quaternion.identity);
         // The suffix marks the text so it keeps running while the game is paused.
         go.name = go.name + "_noPause";
         go.transform.SetParent(transform.Find("Container"), false);

@@ -51,8 +51,8 @@ public class PlayerHoverDetailsUi : ShowHideOnMouseOverObjBase
 
   protected void SetMainStats()
   {
-    this.HealthText.SetText(ScriptLocalization.tio_AttributeHealth + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat((object) this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP), (object) "/", (object) this.Character.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP)), Globals.GlobalStyles.SecondaryColor));
-    this.SpiritText.SetText(ScriptLocalization.tio_AttributeSpirit + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat((object) this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT), (object) "/", (object) this.Character.GetMaxSubStat(CharacterEnums.CharacterSubStats.SPIRIT)), Globals.GlobalStyles.SecondaryColor));
+    this.HealthText.SetText(ScriptLocalization.tio_AttributeHealth + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat(this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP), "/", this.Character.GetMaxSubStat(CharacterEnums.CharacterSubStats.HP)), Globals.GlobalStyles.SecondaryColor));
+    this.SpiritText.SetText(ScriptLocalization.tio_AttributeSpirit + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat(this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.SPIRIT), "/", this.Character.GetMaxSubStat(CharacterEnums.CharacterSubStats.SPIRIT)), Globals.GlobalStyles.SecondaryColor));
     this.AttackPowerText.SetText(ScriptLocalization.tio_AttributeAtkPwr + " " + Globals.GlobalStyles.ColoredTextWithTags(this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.ATK).ToString(), Globals.GlobalStyles.SecondaryColor));
     this.DefenseText.SetText(ScriptLocalization.tio_AttributeDefense + " " + Globals.GlobalStyles.ColoredTextWithTags(this.Character.GetCurrentSubStat(CharacterEnums.CharacterSubStats.DEF) + "%", Globals.GlobalStyles.SecondaryColor));
   }
@@ -65,7 +65,7 @@ public class PlayerHoverDetailsUi : ShowHideOnMouseOverObjBase
     this.CritDamage.SetText(ScriptLocalization.tio_AttributeCritDmg + " " + Globals.GlobalStyles.ColoredTextWithTags(this.Character.GetBonusCritDamage() + "%", Globals.GlobalStyles.SecondaryColor));
     this.Evasion.SetText(ScriptLocalization.tio_AttributeEvasion + " " + Globals.GlobalStyles.ColoredTextWithTags(this.Character.GetBlockOrDodgeValue() + "%", Globals.GlobalStyles.SecondaryColor));
     // Shows base movement, then in brackets movement plus sprint points, e.g. 3 and 2 give "3(5)".
-    this.Movement.SetText(ScriptLocalization.tio_AttributeMovement + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat((object) this.Character.MovementPoints, "(", (object) (this.Character.MovementPoints + this.Character.SprintPoints), ")"), Globals.GlobalStyles.SecondaryColor));
+    this.Movement.SetText(ScriptLocalization.tio_AttributeMovement + " " + Globals.GlobalStyles.ColoredTextWithTags(string.Concat(this.Character.MovementPoints, "(", this.Character.MovementPoints + this.Character.SprintPoints, ")"), Globals.GlobalStyles.SecondaryColor));
   }
 
   protected virtual void SetText()
@@ -84,19 +84,19 @@ public class PlayerHoverDetailsUi : ShowHideOnMouseOverObjBase
     List<ResistType> rtType3 = new List<ResistType>();
     // The divider shows only when at least one of the three resist lists has entries.
     if (rtType1.Count == 0 && rtType2.Count == 0 && rtType3.Count == 0)
-      ((Component) this.Divider).gameObject.SetActive(false);
+      this.Divider.gameObject.SetActive(false);
     else
-      ((Component) this.Divider).gameObject.SetActive(true);
+      this.Divider.gameObject.SetActive(true);
     // Running top offset of the next resist row, starting below the fixed stat block at 285.
-    float num1 = this.DefaultHeight;
+    float rowTop = this.DefaultHeight;
     int numIconRows = 0;
     if (rtType1.Count > 0)
     {
       ++numIconRows;
-      ((Component) this.Resistances).GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -num1);
+      this.Resistances.GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -rowTop);
       for (int index = 0; index < rtType1.Count; ++index)
-        this.AddIcon(rtType1[index], new Vector2((float) (35 * index - (rtType1.Count - 1) * 35 * 0.5), (float) -(double) num1 - 34f));
-      num1 += 50f;
+        this.AddIcon(rtType1[index], new Vector2((float) (35 * index - (rtType1.Count - 1) * 35 * 0.5), -rowTop - 34f));
+      rowTop += 50f;
       this.mRectTransform.sizeDelta += new Vector2(0.0f, 66f);
     }
     else
@@ -104,20 +104,20 @@ public class PlayerHoverDetailsUi : ShowHideOnMouseOverObjBase
     if (rtType2.Count > 0)
     {
       ++numIconRows;
-      ((Component) this.Vulnerabilities).GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -num1);
+      this.Vulnerabilities.GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -rowTop);
       for (int index = 0; index < rtType2.Count; ++index)
-        this.AddIcon(rtType2[index], new Vector2((float) (35 * index - (rtType2.Count - 1) * 35 * 0.5), (float) -(double) num1 - 34f));
+        this.AddIcon(rtType2[index], new Vector2((float) (35 * index - (rtType2.Count - 1) * 35 * 0.5), -rowTop - 34f));
       this.mRectTransform.sizeDelta += new Vector2(0.0f, 56f);
-      num1 += 50f;
+      rowTop += 50f;
     }
     else
       this.Vulnerabilities.SetText(string.Empty);
     if (rtType3.Count > 0)
     {
       ++numIconRows;
-      ((Component) this.Immunities).GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -num1);
+      this.Immunities.GetComponent<RectTransform>().anchoredPosition = new Vector2(10f, -rowTop);
       for (int index = 0; index < rtType3.Count; ++index)
-        this.AddIcon(rtType3[index], new Vector2((float) (35 * index - (rtType3.Count - 1) * 35 * 0.5), (float) -(double) num1 - 34f));
+        this.AddIcon(rtType3[index], new Vector2((float) (35 * index - (rtType3.Count - 1) * 35 * 0.5), -rowTop - 34f));
       this.mRectTransform.sizeDelta += new Vector2(0.0f, 56f);
     }
     else
@@ -147,7 +147,7 @@ public class PlayerHoverDetailsUi : ShowHideOnMouseOverObjBase
     }
   }
 
-  private void AddIcon(ResistType resistType, Vector2 pos) => Debug.LogError((object) "AddIcon failed");
+  private void AddIcon(ResistType resistType, Vector2 pos) => Debug.LogError("AddIcon failed");
 
   /// <summary>
   /// Fixed spot relative to the anchor, unlike ResistHoverUi which follows the cursor.

@@ -294,16 +294,16 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
     {
         if (mBleedOutContainer != null)
         {
-            int childCount = 0;
+            int newPipCount = 0;
             while (mBleedOutContainer.childCount < mCharacter.CurrentBleedOutPips)
             {
                 GameObject newBleedOut = Instantiate(BleedOutPip, Vector3.zero, Quaternion.identity);
                 newBleedOut.transform.SetParent(mBleedOutContainer, false);
                 // Each new pip is offset 8px from the previous one created in this call. For
                 // example, three new pips sit at x = 0, 8 and 16.
-                newBleedOut.GetComponent<RectTransform>().anchoredPosition = new Vector2(8 * childCount, 0);
+                newBleedOut.GetComponent<RectTransform>().anchoredPosition = new Vector2(8 * newPipCount, 0);
 
-                childCount++;
+                newPipCount++;
             }
         }
     }
@@ -366,9 +366,9 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
             // The surplus of pips over the current count. A zero or negative surplus removes
             // nothing.
-            int currentPipCount = mBleedOutContainer.childCount - mCharacter.CurrentBleedOutPips;
+            int surplusPips = mBleedOutContainer.childCount - mCharacter.CurrentBleedOutPips;
             
-            for (int i = 0; i < currentPipCount; i++)
+            for (int i = 0; i < surplusPips; i++)
             {
                 // Destroy is deferred to the end of the frame, so childCount stays constant inside
                 // this loop and the index walks back from the last child. For example, 5 children
@@ -444,9 +444,7 @@ public class PlayerStatsUI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
 
     public BuffDebuffMouseOverUI AddBuff(BuffBase buff)
     {
-        BuffDebuffMouseOverUI toReturn = AddBuffDebuffIcon(this.mBuffsDebuffsContainer.transform, buff);
-
-        return toReturn;
+        return AddBuffDebuffIcon(this.mBuffsDebuffsContainer.transform, buff);
     }
 
     public BuffDebuffMouseOverUI AddDebuff(DebuffBase debuff)

@@ -36,8 +36,8 @@ public class PopupButtonObject : MonoBehaviour, IPointerClickHandler, IPointerDo
 
   public void Shutdown()
   {
-    this.mCallback = (PopupManager.PopupButtonCallback) null;
-    Object.Destroy((Object) this.gameObject);
+    this.mCallback = null;
+    Object.Destroy(this.gameObject);
   }
 
   public void OnPointerClick(PointerEventData eventData)
@@ -66,7 +66,7 @@ public class PopupButtonObject : MonoBehaviour, IPointerClickHandler, IPointerDo
     this.mText.color = this.mHighlightColor;
     // Hovering also moves the popup's current choice to this button, keeping mouse and other
     // selection in step.
-    if ((Object) this.Popup != (Object) null)
+    if (this.Popup != null)
       this.Popup.CurChoice = this.Index;
     if (this.mHoverCallback == null)
       return;

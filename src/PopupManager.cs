@@ -14,13 +14,13 @@ public class PopupManager : MonoBehaviour
     get
     {
       // The lookup result is cached; it may still be null if no PopupManager is in the scene.
-      if ((Object) PopupManager._instance == (Object) null)
+      if (PopupManager._instance == null)
         PopupManager._instance = Object.FindObjectOfType(typeof (PopupManager)) as PopupManager;
       return PopupManager._instance;
     }
   }
 
-  public bool DoesPopupExist => (Object) this.mCurrentPop != (Object) null;
+  public bool DoesPopupExist => this.mCurrentPop != null;
 
   public GenPop SpawnGenPop(string header, string body) => this.SpawnGenPop(header, body, PopupManager.DEFAULT_POP_SIZE);
 
@@ -28,23 +28,23 @@ public class PopupManager : MonoBehaviour
   {
     // Only one popup exists at a time; a new one closes the previous one first.
     this.ShutdownCurrentPop();
-    GameObject gameObject = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Popup/Popup.prefab"), (Vector3) new Vector2(0.0f, 0.0f), Quaternion.identity);
-    GenPop component = gameObject.GetComponent<GenPop>();
-    component.SetText(header, body);
+    GameObject popupObject = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset("Prefabs/UI/Popup/Popup.prefab"), (Vector3) new Vector2(0.0f, 0.0f), Quaternion.identity);
+    GenPop popup = popupObject.GetComponent<GenPop>();
+    popup.SetText(header, body);
     // The popup is parented under the object named "Canvas"; false keeps its local layout instead
     // of world position.
-    gameObject.transform.SetParent(GameObject.Find("Canvas").transform, false);
-    component.SetWidth(width);
-    this.mCurrentPop = component;
-    return component;
+    popupObject.transform.SetParent(GameObject.Find("Canvas").transform, false);
+    popup.SetWidth(width);
+    this.mCurrentPop = popup;
+    return popup;
   }
 
   public void ShutdownCurrentPop()
   {
-    if (!((Object) this.mCurrentPop != (Object) null))
+    if (!(this.mCurrentPop != null))
       return;
     this.mCurrentPop.Shutdown();
-    this.mCurrentPop = (GenPop) null;
+    this.mCurrentPop = null;
   }
 
   public delegate void PopupButtonCallback();

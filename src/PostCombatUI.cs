@@ -118,11 +118,11 @@ public class PostCombatUI : InputHandlerBase
     {
         yield return new WaitForSeconds(.5f);
 
-        int time = CombatEngineTIO.Instance.NumRounds;
+        int numRounds = CombatEngineTIO.Instance.NumRounds;
         // One pip per combat round, each 8 units to the right of the one before. For example, 3
         // rounds puts pips at x = 0, 8 and 16, about 0.15 s apart. Pips already in the container
         // count toward the total.
-        while (PipsContainer.childCount < time)
+        while (PipsContainer.childCount < numRounds)
         {
             float position = 8 * PipsContainer.childCount;
             GameObject newPip = Instantiate(TioDungeons.Instance.MapManager.DungeonTime.TimePipPrefab, PipsContainer);

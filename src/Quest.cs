@@ -47,22 +47,22 @@ public class Quest
 		// Rewards are copied so changes to the live quest leave the template unchanged.
 		cachedQuest.Rewards = new QuestRewards(this.Rewards);
 		cachedQuest.GenerateQuestGiverDetails();
-		QuestObjective item = new QuestObjective();
-		item.ShortDescription = this.ShortDescription;
-		cachedQuest.Objectives.Add(item);
+		QuestObjective objective = new QuestObjective();
+		objective.ShortDescription = this.ShortDescription;
+		cachedQuest.Objectives.Add(objective);
 		// The destination node is only read when a world map object exists; otherwise "origin"
 		// cannot resolve and logs an error.
-		GameObject gameObject = GameObject.FindGameObjectWithTag("WorldMap");
+		GameObject worldMap = GameObject.FindGameObjectWithTag("WorldMap");
 		TravelDestinationObj travelDestinationObj = null;
-		if (gameObject != null)
+		if (worldMap != null)
 		{
 			travelDestinationObj = (WorldInfo.Instance.DestinationNode as TravelDestinationObj);
 		}
 		CityDetails cityDetails = null;
-		string text = this.TurnInLocation.ToLowerInvariant();
-		if (text != null)
+		string turnInLocation = this.TurnInLocation.ToLowerInvariant();
+		if (turnInLocation != null)
 		{
-			if (text == "nearesttown")
+			if (turnInLocation == "nearesttown")
 			{
 				if (RealmSimManager.Instance != null)
 				{
@@ -77,7 +77,7 @@ public class Quest
 					}
 				}
 			}
-			else if (text == "origin")
+			else if (turnInLocation == "origin")
 			{
 				if (travelDestinationObj is CityStageObject)
 				{
@@ -320,8 +320,8 @@ public class Quest
 				if (img != null)
 				{
 					img.filterMode = FilterMode.Point;
-					Sprite img2 = Sprite.Create(img, new Rect(0f, 0f, (float)img.width, (float)img.height), Vector2.zero);
-					Item item = new Item(parameters[NAME], parameters[DESC], img2, 1, ItemType.None, string.Empty, new List<ItemAttribute>(), ShortGuid.NewGuid(), RarityTier.Common);
+					Sprite icon = Sprite.Create(img, new Rect(0f, 0f, img.width, img.height), Vector2.zero);
+					Item item = new Item(parameters[NAME], parameters[DESC], icon, 1, ItemType.None, string.Empty, new List<ItemAttribute>(), ShortGuid.NewGuid(), RarityTier.Common);
 					this.QuestItem = item.uniqueID;
 					GuildManager.Instance.ItemDataBase.itemList.Add(item);
 				}

@@ -45,14 +45,14 @@ class RandomChatterManager : MonoBehaviour
 
     public void Awake()
     {
-        GetHouseDataFromFile();
+        LoadChatterFromFile();
     }
 
     /// <summary>
     /// Splits the file into top-level brace-balanced chunks and deserializes each one on its own,
     /// so a single bad entry only logs an error instead of losing the whole file.
     /// </summary>
-    private void GetHouseDataFromFile()
+    private void LoadChatterFromFile()
     {
         int bracketCount = 0;
         // Read the json from a file

@@ -32,7 +32,7 @@ public class RangeOfLeaderCheck : MonoBehaviour
     
     private void ShowDemoSplash() 
     {
-        GameObject splash = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Debug/DemoSplash.prefab"), Vector3.zero, Quaternion.identity);
+        GameObject splash = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Debug/DemoSplash.prefab"), Vector3.zero, Quaternion.identity);
         // Needs an active object named "Canvas". If none exists, Find returns null and this
         // throws.
         splash.transform.SetParent(GameObject.Find("Canvas").transform, false);

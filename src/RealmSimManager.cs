@@ -168,8 +168,7 @@ public class RealmSimManager : MonoBehaviour
 				while (i++ < 100)
 				{
 					int randomCity = UnityEngine.Random.Range(0, Cities.Count);
-					// Size is compared as an int here; 0 is the first value of CitySize.
-					if ((int)Cities[randomCity].Size == 0)
+					if (Cities[randomCity].Size == CitySize.Small)
 					{
 						return Cities[randomCity].CityName;
 					}

@@ -44,7 +44,7 @@ class ReligionDataManager : MonoBehaviour
                 {
                     if (StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                     {
-                        GameObject SceneManagerObj = (GameObject)GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                        GameObject SceneManagerObj = GameObject.Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
                         _instance = SceneManagerObj.GetComponent<ReligionDataManager>();
                     }
                 }
@@ -59,14 +59,14 @@ class ReligionDataManager : MonoBehaviour
 
     public void Awake()
     {
-        GetHouseDataFromFile();
+        LoadReligionsFromFile();
     }
 
     /// <summary>
     /// Splits the file into top-level brace-balanced objects and deserializes each one as a
     /// religion.
     /// </summary>
-    void GetHouseDataFromFile()
+    void LoadReligionsFromFile()
     {
         int depth = 0;
         string fileName = "WorldSim/religions.json";
