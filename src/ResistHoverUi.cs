@@ -24,7 +24,7 @@ public class ResistHoverUi : ShowHideOnMouseOverObjBase
   {
     // Only debuffs get a resist-type name color; buffs keep the prefab color.
     if (this.BuffDebuffBase is DebuffBase)
-      ((Graphic) this.NameText).color = Resist.GetResistColor((this.BuffDebuffBase as DebuffBase).Type);
+      this.NameText.color = Resist.GetResistColor((this.BuffDebuffBase as DebuffBase).Type);
     this.NameText.SetText(this.BuffDebuffBase.Name);
     this.ClassText.SetText(this.BuffDebuffBase.Description);
     // Height is the description's preferred height plus its downward offset plus a 10 padding,
@@ -40,11 +40,11 @@ public class ResistHoverUi : ShowHideOnMouseOverObjBase
     // X sits 35 right of the cursor, at least 65, and at most screen width minus 85 minus panel
     // width so it stays on screen.
     float posX = Mathf.Min((float) (Screen.width - 20) - this.mRectTransform.sizeDelta.x - 65f, Mathf.Max(65f, cursorPosition.x + 35f));
-    float num = cursorPosition.y + 15f;
+    float posY = cursorPosition.y + 15f;
     // When the panel would drop below 20 from the bottom, it is lifted so its bottom edge sits at
     // 20.
-    if ((double) num - 15.0 - (double) this.mRectTransform.sizeDelta.y < 20.0)
-      num = this.mRectTransform.sizeDelta.y + 20f;
-    ((Transform) this.mRectTransform).position = (Vector3) new Vector2(posX, num);
+    if ((double) posY - 15.0 - (double) this.mRectTransform.sizeDelta.y < 20.0)
+      posY = this.mRectTransform.sizeDelta.y + 20f;
+    this.mRectTransform.position = new Vector2(posX, posY);
   }
 }

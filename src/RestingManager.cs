@@ -65,8 +65,8 @@ public class RestingManager : MonoBehaviour {
                 _instance = FindObjectOfType(typeof(RestingManager)) as RestingManager;
                 if (_instance == null && StateManager.Instance.CurrentGameState != GameState.ShuttingDown)
                 {
-                    GameObject RestingManager = (GameObject)Instantiate((GameObject)Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
-                    _instance = RestingManager.GetComponent<RestingManager>();
+                    GameObject obj = (GameObject)Instantiate(Loader.Instance.LoadAsset("Prefabs/CodeObjects/Global.prefab", BundleEnum.Global), Vector3.zero, Quaternion.identity);
+                    _instance = obj.GetComponent<RestingManager>();
                 }
 			}
 			return _instance;

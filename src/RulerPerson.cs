@@ -147,33 +147,32 @@ public class RulerPerson : PersonData
         {
             LastMarriageCheck = WorldInfo.Instance.CurrentDaySinceStartOfTime;
             List<PotentialSpouseAlly> spouses = new List<PotentialSpouseAlly>();
-            SimRulingHouse mehouse = SimHouseDataManager.Instance.Houses[this.HouseId];
-            Kingdom kingdom = mehouse.Seat.kingdom;
+            SimRulingHouse myHouse = SimHouseDataManager.Instance.Houses[this.HouseId];
+            Kingdom ownKingdom = myHouse.Seat.kingdom;
 
-            var Kingdoms = new List<Kingdom>(mehouse.Seat.kingdom.Neighbors);
+            var Kingdoms = new List<Kingdom>(myHouse.Seat.kingdom.Neighbors);
             // The ruler's own kingdom is included so its other counties, possibly even this house,
             // are candidates too.
-            Kingdoms.Add(kingdom);
+            Kingdoms.Add(ownKingdom);
 
             for (int i = 0; i < Kingdoms.Count; i++)
             {
-                var pkingdom = Kingdoms[i];
-                for (int k = 0; k < pkingdom.counties.Count; k++)
+                var kingdom = Kingdoms[i];
+                for (int k = 0; k < kingdom.counties.Count; k++)
                 {
-                    var cd = pkingdom.counties[k];
+                    var county = kingdom.counties[k];
                     try
                     {
-                        bool mayMarry = true;
                         // A null result from the war check means the two houses are not at war.
-                        if (mayMarry && mehouse.GetAreWeAtWarWithHouse(cd.Ruler) == null)
+                        if (myHouse.GetAreWeAtWarWithHouse(county.Ruler) == null)
                         {
                             PotentialSpouseAlly newAlly = new PotentialSpouseAlly();
-                            newAlly.county = cd;
+                            newAlly.county = county;
                             newAlly.score = 0;
 
                             newAlly.person = newAlly.county.Ruler.GetNextToMarry();
 
-                            SimHouseReputationData rep = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(newAlly.county.Ruler, mehouse);
+                            SimHouseReputationData rep = SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(newAlly.county.Ruler, myHouse);
                             HouseRelationship status = rep.GetRelationshipStatus();
                             // Friendly scores higher than great friends (10 versus 3); anything
                             // below friendly gets -50 but stays a candidate.
@@ -223,9 +222,9 @@ public class RulerPerson : PersonData
                 Spouse.Spouse = this;
                 // Marriage ties are added in both directions, since reputation is kept per ordered
                 // pair of houses.
-                SimHouseDataManager.Instance.HouseRep[mehouse.UNIQUE_ID][ally.county.Ruler.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.MarriageTies);
-                SimHouseDataManager.Instance.HouseRep[ally.county.Ruler.UNIQUE_ID][mehouse.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.MarriageTies);
-                RealmSimManager.Instance.AddLogText(mehouse.HouseName + " just formed a non aggression pact with " + ally.county.Ruler.HouseName + " through marriage");
+                SimHouseDataManager.Instance.HouseRep[myHouse.UNIQUE_ID][ally.county.Ruler.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.MarriageTies);
+                SimHouseDataManager.Instance.HouseRep[ally.county.Ruler.UNIQUE_ID][myHouse.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.MarriageTies);
+                RealmSimManager.Instance.AddLogText(myHouse.HouseName + " just formed a non aggression pact with " + ally.county.Ruler.HouseName + " through marriage");
             }
         }
 

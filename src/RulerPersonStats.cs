@@ -132,19 +132,17 @@ public class RulerPersonStats
             // added only once.
             RulerTraits trait = traitsInCategory[UnityEngine.Random.Range(0, traitsInCategory.Count)];
 
-            // Despite the name, this stays true only when the person holds none of the trait's
-            // conflicting traits.
-            bool haveAllConflictingTraits = true;
+            bool hasNoConflictingTraits = true;
             for (int k = 0; k < trait.ConflictingTraitEnums.Count; k++)
             {
                 if (_Traits.ContainsKey(trait.ConflictingTraitEnums[k]))
                 {
-                    haveAllConflictingTraits = false;
+                    hasNoConflictingTraits = false;
                     break;
                 }
             }
 
-            if (haveAllConflictingTraits && !_Traits.ContainsKey(trait.Type))
+            if (hasNoConflictingTraits && !_Traits.ContainsKey(trait.Type))
             {
                 this.AttributeMods.AddRange(trait.AttributeMods);
                 _Traits[trait.Type] = trait;

@@ -30,7 +30,7 @@ public class OpinionModifier
             {
                 // Duration counts years of 120 days, so a duration of 2 expires 240 days after
                 // creation; -1 never expires.
-                LastDay = CurrentDay + Data.Duration * 120;
+                LastDay = CurrentDay + Data.Duration * WorldInfo.DAYS_IN_YEAR;
             }
         }
     }
@@ -51,9 +51,9 @@ public class OpinionModifier
         CurrentDay = WorldInfo.Instance.CurrentDaySinceStartOfTime;
         DaysPassed += CurrentDay - lastday;
 
-        if (DaysPassed >= 120)
+        if (DaysPassed >= WorldInfo.DAYS_IN_YEAR)
         {
-            DaysPassed -= 120;
+            DaysPassed -= WorldInfo.DAYS_IN_YEAR;
             this.CurrentValue += Data.YearlyChange;
             // Clamps to the data's range, by default -9999 to 9999.
             this.CurrentValue = Mathf.Min(Mathf.Max(Data.ValueMin, CurrentValue), Data.ValueMax);

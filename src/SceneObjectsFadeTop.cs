@@ -20,17 +20,17 @@ public class SceneObjectsFadeTop : MonoBehaviour
 	{
 		// Starts at a large number so the first party member always sets the minimum; with no
 		// living members it stays large and the sprite stays opaque.
-		float num = 999999f;
+		float closestDistance = 999999f;
 		foreach (BaseClass baseClass in PartyManager.Instance.GetCurrentAliveParty())
 		{
-			float num2 = Vector2.Distance(baseClass.StageObject.transform.position, base.transform.position);
-			if (num2 < num)
+			float distance = Vector2.Distance(baseClass.StageObject.transform.position, base.transform.position);
+			if (distance < closestDistance)
 			{
-				num = num2;
+				closestDistance = distance;
 			}
 		}
 		// Closer than 200 units gives alpha 0.5, otherwise 1; the RGB values are left unchanged.
-		this.Top.color = new Color(this.Top.color.r, this.Top.color.g, this.Top.color.b, (num >= 200f) ? 1f : 0.5f);
+		this.Top.color = new Color(this.Top.color.r, this.Top.color.g, this.Top.color.b, (closestDistance >= 200f) ? 1f : 0.5f);
 	}
 
 	public void OnDisable()

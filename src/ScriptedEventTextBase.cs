@@ -14,17 +14,17 @@ public class ScriptedEventTextBase : MonoBehaviour
     {
         IsAnimating = false;
         // Looks up to five ancestors for the nearest TioScrollRect and stops early at the root.
-        var test1 = transform.parent;
-        if (test1 != null)
+        var ancestor = transform.parent;
+        if (ancestor != null)
         {
             for (int i = 0; i < 5; i++)
             {
-                TioSR = test1.GetComponent<TioScrollRect>();
-                if (TioSR != null || test1.parent == null)
+                TioSR = ancestor.GetComponent<TioScrollRect>();
+                if (TioSR != null || ancestor.parent == null)
                 {
                     break;
                 }
-                test1 = test1.parent;
+                ancestor = ancestor.parent;
             }
         }
 

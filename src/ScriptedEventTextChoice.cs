@@ -139,9 +139,9 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
         {
             Outline.gameObject.SetActive(value: true);
             FModSounds.Instance.PlayOneShot(FModEvents.MouseOverButton);
-            // Reactions only show in world state 0. Old bubbles are cleared first so that repeated
-            // hovers do not stack them.
-            if (GameSceneManager.Instance.CurrentWorldState == 0 && ShowReactions && IsEnabled)
+            // Reactions only show in the dungeon world state. Old bubbles are cleared first so
+            // that repeated hovers do not stack them.
+            if (GameSceneManager.Instance.CurrentWorldState == WorldState.DUNGEON && ShowReactions && IsEnabled)
             {
                 DestroyReactionObjects();
                 PlayerTeamStatsUI component = GameObject.Find("Canvas/CombatUIOther/PlayerTeamStats").GetComponent<PlayerTeamStatsUI>();
@@ -151,7 +151,7 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
                     baseClass = QuestAndDialogueLoader.Instance.TrapManager.GetCharacterBestChanceToDisarmCurTrap(mStatReq);
                 }
                 IList<BaseClass> currentAliveParty = PartyManager.Instance.GetCurrentAliveParty();
-                int num = 0;
+                int failedTargets = 0;
                 // This hover pass recalculates selectability, so it is reset here and cleared
                 // again only if every trap target fails.
                 IsSelectable = true;
@@ -176,26 +176,26 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
                         }
                         else if (mFocusCost != 0f && QuestAndDialogueLoader.Instance.TrapManager.TargetOfCurrentTrap.Contains(currentAliveParty[i]))
                         {
-                            bool flag = true;
-                            string empty = string.Empty;
-                            int value = -1;
+                            bool canDodge = true;
+                            string statName = string.Empty;
+                            int requiredValue = -1;
                             if (QuestAndDialogueLoader.Instance.TrapManager.TargetOfCurrentTrap.Contains(currentAliveParty[i]) && currentAliveParty[i].GetSubStat(CharacterEnums.CharacterSubStats.FOCUS).CalculatedValue < mFocusCost)
                             {
                                 text = "Not enough focus";
-                                flag = false;
+                                canDodge = false;
                             }
-                            else if (!QuestAndDialogueLoader.Instance.TrapManager.CheckForStatReq(currentAliveParty[i], mStatReq, mDodgeTrapDifficulty, out value, out empty))
+                            else if (!QuestAndDialogueLoader.Instance.TrapManager.CheckForStatReq(currentAliveParty[i], mStatReq, mDodgeTrapDifficulty, out requiredValue, out statName))
                             {
-                                text = "Requires " + value + " " + empty;
-                                flag = false;
+                                text = "Requires " + requiredValue + " " + statName;
+                                canDodge = false;
                             }
-                            // num counts trap targets that cannot dodge. The choice is blocked
+                            // failedTargets counts trap targets that cannot dodge. The choice is blocked
                             // only when that count reaches the total number of targets, meaning
                             // every target failed.
-                            if (!flag)
+                            if (!canDodge)
                             {
-                                num++;
-                                if (num >= QuestAndDialogueLoader.Instance.TrapManager.TargetOfCurrentTrap.Count)
+                                failedTargets++;
+                                if (failedTargets >= QuestAndDialogueLoader.Instance.TrapManager.TargetOfCurrentTrap.Count)
                                 {
                                     mText.color = Color.red;
                                     IsSelectable = false;
@@ -306,45 +306,45 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
         }
         // Only the first bracketed tag block is parsed; any later brackets stay in the displayed
         // text, and a ']' that comes before the first '[' gives a negative Substring length.
-        int num = text.IndexOf('[');
-        int num2 = text.IndexOf(']');
-        if (num != -1 && num2 != -1)
+        int tagStart = text.IndexOf('[');
+        int tagEnd = text.IndexOf(']');
+        if (tagStart != -1 && tagEnd != -1)
         {
             // Tags are comma separated, so the trait branch below only ever sees one entry per
             // split item; its inner comma split cannot produce more than one name.
-            string[] array = text.Substring(num + 1, num2 - num - 1).Split(',');
+            string[] tags = text.Substring(tagStart + 1, tagEnd - tagStart - 1).Split(',');
             // The tag block is removed before any tag runs, so Action inserts at the old '['
             // position and cost suffixes are appended after the remaining text.
-            text = text.Remove(num, num2 - num + 1);
-            for (int i = 0; i < array.Length; i++)
+            text = text.Remove(tagStart, tagEnd - tagStart + 1);
+            for (int i = 0; i < tags.Length; i++)
             {
-                if (array[i].StartsWith("CheckGold"))
+                if (tags[i].StartsWith("CheckGold"))
                 {
-                    string s = array[i].Split(new string[1] { ":" }, StringSplitOptions.None)[1].Trim();
+                    string s = tags[i].Split(new string[1] { ":" }, StringSplitOptions.None)[1].Trim();
                     // Only digits are kept, so "CheckGold: 150g" reads as 150. A value with no
                     // digits makes int.Parse throw.
                     char[] array2 = s.ToCharArray().Where(char.IsDigit).ToArray();
                     string s2 = new string(array2);
-                    int num3 = int.Parse(s2);
+                    int requiredGold = int.Parse(s2);
                     // An option that fails the check is disabled as soon as its text is set,
                     // before it is ever highlighted.
-                    Debug.Log($"Option requirement CheckGold {num3}");
-                    if (GuildManager.Instance.Gold < num3)
+                    Debug.Log($"Option requirement CheckGold {requiredGold}");
+                    if (GuildManager.Instance.Gold < requiredGold)
                     {
                         SetAsDisabled();
                     }
                 }
-                else if (array[i].StartsWith("DodgeTrap"))
+                else if (tags[i].StartsWith("DodgeTrap"))
                 {
-                    mDodgeTrapDifficulty = int.Parse(array[i].Split(':')[1].Trim());
+                    mDodgeTrapDifficulty = int.Parse(tags[i].Split(':')[1].Trim());
                 }
-                else if (array[i].StartsWith("FocusCost"))
+                else if (tags[i].StartsWith("FocusCost"))
                 {
                     ShowReactions = true;
                     // Tiers 0 to 10 map to focus costs 2, 5, 8, 10, 13, 15, 20, 25, 30, 35 and 40,
                     // so tier 3 costs 10 focus. Any other number falls to the default cost of 2,
                     // while a value that is not a number makes int.Parse throw.
-                    switch (int.Parse(array[i].Split(':')[1].ToLowerInvariant()))
+                    switch (int.Parse(tags[i].Split(':')[1].ToLowerInvariant()))
                     {
                         case 0:
                         default:
@@ -383,24 +383,24 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
                     }
                     text = text + " <sprite name=\"focus\">" + Globals.GlobalStyles.ColoredTextWithTags(mFocusCost.ToString(), Globals.GlobalStyles.LightBlueColor);
                 }
-                else if (array[i].StartsWith("Disarm"))
+                else if (tags[i].StartsWith("Disarm"))
                 {
                     ShowReactions = true;
-                    mDisarmDifficulty = int.Parse(array[i].Split(':')[1].Trim());
+                    mDisarmDifficulty = int.Parse(tags[i].Split(':')[1].Trim());
                 }
-                else if (array[i].StartsWith("Stat"))
+                else if (tags[i].StartsWith("Stat"))
                 {
-                    mStatReq = array[i].Split(':')[1].Trim();
+                    mStatReq = tags[i].Split(':')[1].Trim();
                 }
-                else if (array[i].StartsWith("Action"))
+                else if (tags[i].StartsWith("Action"))
                 {
-                    text = text.Insert(num, array[i].Split(':')[1]);
+                    text = text.Insert(tagStart, tags[i].Split(':')[1]);
                 }
-                else if (array[i].StartsWith("Time"))
+                else if (tags[i].StartsWith("Time"))
                 {
                     // If parsing fails, TryParse leaves mTimeCost at 0, and the reset repeats that
                     // so SelectOption skips advancing time.
-                    if (!int.TryParse(array[i].Split(':')[1].Trim(), out mTimeCost))
+                    if (!int.TryParse(tags[i].Split(':')[1].Trim(), out mTimeCost))
                     {
                         mTimeCost = 0;
                         Debug.LogWarning("Tried to assign a time cost to this event but couldn't parse it correctly");
@@ -417,7 +417,7 @@ public class ScriptedEventTextChoice : ScriptedEventTextBase, IPointerEnterHandl
                     // are still parsed.
                     try
                     {
-                        string[] array3 = array[i].Split(',');
+                        string[] array3 = tags[i].Split(',');
                         for (int j = 0; j < array3.Length; j++)
                         {
                             CharacterTrait item = Utility.GetEnumFromString<CharacterTrait>(array3[j]);

@@ -722,12 +722,12 @@ public class ScriptedSceneUiPanel : InputHandlerBase
         // 20.
         mMiscSizeHeight = Mathf.Round(-_maaSkills.GetComponent<RectTransform>().anchoredPosition.y + _maaSkills.preferredHeight + 20);
 
-        RectTransform _testRT = detailsObject.GetComponent<RectTransform>();
+        RectTransform detailsRect = detailsObject.GetComponent<RectTransform>();
         // The details block is placed 15 units below the bottom divider and 60 units in from the
         // left.
-        _testRT.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
+        detailsRect.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
 
-        ExtraDetailsTransform = _testRT;
+        ExtraDetailsTransform = detailsRect;
     }
 
     public void ShowEmissaryDetails(GuildCouncilEmissary emissary)
@@ -754,10 +754,10 @@ public class ScriptedSceneUiPanel : InputHandlerBase
 
         mMiscSizeHeight = Mathf.Round(-_emissarySkills.GetComponent<RectTransform>().anchoredPosition.y + _emissarySkills.preferredHeight + 20);
 
-        RectTransform _testRT = detailsObject.GetComponent<RectTransform>();
-        _testRT.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
+        RectTransform detailsRect = detailsObject.GetComponent<RectTransform>();
+        detailsRect.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
 
-        ExtraDetailsTransform = _testRT;
+        ExtraDetailsTransform = detailsRect;
     }
 
     public void ShowSpymasterDetails(GuildCouncilSpymaster moi)
@@ -780,10 +780,10 @@ public class ScriptedSceneUiPanel : InputHandlerBase
 
         mMiscSizeHeight = Mathf.Round(-_moiSkills.GetComponent<RectTransform>().anchoredPosition.y + _moiSkills.preferredHeight + 20);
 
-        RectTransform _testRT = detailsObject.GetComponent<RectTransform>();
-        _testRT.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
+        RectTransform detailsRect = detailsObject.GetComponent<RectTransform>();
+        detailsRect.anchoredPosition = new Vector2(60, DivBottom.anchoredPosition.y - 15);
 
-        ExtraDetailsTransform = _testRT;
+        ExtraDetailsTransform = detailsRect;
     }
 
     public bool IsAnimating()

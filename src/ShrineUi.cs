@@ -129,9 +129,8 @@ public class ShrineUi : MonoBehaviour
         yield return null;
         while (this.canvasGroup.alpha < 1f)
         {
-            CanvasGroup canvasGroup = this.canvasGroup;
             // At 6 alpha per second, the fade takes about a sixth of a second.
-            canvasGroup.alpha += 6f * Time.deltaTime;
+            this.canvasGroup.alpha += 6f * Time.deltaTime;
             yield return null;
         }
         this.canvasGroup.alpha = 1f;
@@ -147,8 +146,7 @@ public class ShrineUi : MonoBehaviour
     {
         while (this.canvasGroup.alpha > 0f)
         {
-            CanvasGroup canvasGroup = this.canvasGroup;
-            canvasGroup.alpha -= 6f * Time.deltaTime;
+            this.canvasGroup.alpha -= 6f * Time.deltaTime;
             yield return null;
         }
         this.canvasGroup.alpha = 0f;
@@ -272,14 +270,14 @@ public class ShrineUi : MonoBehaviour
                         if (int.TryParse(option.Variable, out change))
                         {
                             BaseClass baseClass = null;
-                            int num = 9999999;
+                            int lowestFocus = 9999999;
                             // On a tie, the member listed first wins.
                             for (int i = 0; i < currentAliveParty.Count; i++)
                             {
                                 int currentSubStat = currentAliveParty[i].GetCurrentSubStat(CharacterEnums.CharacterSubStats.FOCUS);
-                                if (currentSubStat < num)
+                                if (currentSubStat < lowestFocus)
                                 {
-                                    num = currentSubStat;
+                                    lowestFocus = currentSubStat;
                                     baseClass = currentAliveParty[i];
                                 }
                             }
@@ -300,13 +298,13 @@ public class ShrineUi : MonoBehaviour
                         if (int.TryParse(option.Variable, out amount))
                         {
                             BaseClass baseClass2 = null;
-                            int num2 = 9999999;
+                            int lowestHp = 9999999;
                             for (int j = 0; j < currentAliveParty.Count; j++)
                             {
                                 int currentSubStat2 = currentAliveParty[j].GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
-                                if (currentSubStat2 < num2)
+                                if (currentSubStat2 < lowestHp)
                                 {
-                                    num2 = currentSubStat2;
+                                    lowestHp = currentSubStat2;
                                     baseClass2 = currentAliveParty[j];
                                 }
                             }

@@ -111,7 +111,7 @@ public class SimFaction
 					// A Treacherous ruler raises the opinion threshold by 25, so they join a
 					// rebellion while still liking the liege more; e.g. required -50 becomes -25.
 					float num2 = (flag ? 25 : 0);
-					if (flag2 && (float)SimHouseDataManager.Instance.HouseRep[vassal.UNIQUE_ID][Liege.UNIQUE_ID].Rep <= simPlotData.RequiredTargetOpinion + num2)
+					if (flag2 && SimHouseDataManager.Instance.HouseRep[vassal.UNIQUE_ID][Liege.UNIQUE_ID].Rep <= simPlotData.RequiredTargetOpinion + num2)
 					{
 						list.Add(vassal);
 					}
@@ -124,16 +124,16 @@ public class SimFaction
 		}
 		float num3 = 0f;
 		SimRulingHouse simRulingHouse = null;
-		// num4 is the loyal side: the liege plus every vassal that did not qualify. num5 is the
-		// summed strength of the rebels.
-		float num4 = Liege.GetMilitaryStrength(false);
-		float num5 = 0f;
+		// loyalStrength is the loyal side: the liege plus every vassal that did not qualify.
+		// rebelStrength is the summed strength of the rebels.
+		float loyalStrength = Liege.GetMilitaryStrength(false);
+		float rebelStrength = 0f;
 		for (int j = 0; j < Vassals.Count; j++)
 		{
 			if (list.Contains(Vassals[j]))
 			{
 				float militaryStrength = Vassals[j].GetMilitaryStrength(false);
-				num5 += militaryStrength;
+				rebelStrength += militaryStrength;
 				// Uses >= so on equal strength the later vassal in Vassals order becomes the
 				// strongest rebel.
 				if (militaryStrength >= num3)
@@ -144,7 +144,7 @@ public class SimFaction
 			}
 			else
 			{
-				num4 += Vassals[j].GetMilitaryStrength(false);
+				loyalStrength += Vassals[j].GetMilitaryStrength(false);
 			}
 		}
 		int num6 = -1;
@@ -245,32 +245,32 @@ public class SimFaction
 				num9 = m;
 			}
 		}
-		SimRulingHouse simRulingHouse2 = list[num9];
-		bool flag3 = simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Ambitious) || simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Greedy);
-		bool flag4 = simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Rash) || simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Militant);
-		bool flag5 = simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Cautious) || simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.SelfPreserving);
-		bool flag6 = simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Content) || simRulingHouse2.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Pacifist);
+		SimRulingHouse rebelLeader = list[num9];
+		bool flag3 = rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Ambitious) || rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Greedy);
+		bool flag4 = rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Rash) || rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Militant);
+		bool flag5 = rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Cautious) || rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.SelfPreserving);
+		bool flag6 = rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Content) || rebelLeader.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Pacifist);
 		// Multiplier on loyal strength the rebels must match. Content/Pacifist outranks
 		// Cautious/SelfPreserving, then Rash/Militant, then Ambitious/Greedy; e.g. loyal 1000 with
 		// a Cautious leader needs rebels at 1200 or more, an Ambitious one only 700.
-		float num11 = 0.9f;
+		float strengthMultiplier = 0.9f;
 		if (flag6)
 		{
-			num11 = 1.5f;
+			strengthMultiplier = 1.5f;
 		}
 		else if (flag5)
 		{
-			num11 = 1.2f;
+			strengthMultiplier = 1.2f;
 		}
 		else if (flag4)
 		{
-			num11 = 0.8f;
+			strengthMultiplier = 0.8f;
 		}
 		else if (flag3)
 		{
-			num11 = 0.7f;
+			strengthMultiplier = 0.7f;
 		}
-		if (num5 >= num4 * num11)
+		if (rebelStrength >= loyalStrength * strengthMultiplier)
 		{
 			if (HousesPreparedToRebel.Count > 0)
 			{
@@ -280,7 +280,7 @@ public class SimFaction
 			// The whole candidate list is kept so BeginRebellion can later move all of them into
 			// the rebel faction, not only the leader.
 			HousesPreparedToRebel = list;
-			SimPlot plot = new SimPlot(simRulingHouse2, Liege, SimPlotCategory.REBELLION_TO_DEPOSE);
+			SimPlot plot = new SimPlot(rebelLeader, Liege, SimPlotCategory.REBELLION_TO_DEPOSE);
 			DynamicDataManager.Instance.ActivePlots[SimPlotCategory.REBELLION_TO_DEPOSE].Add(plot);
 		}
 	}
@@ -373,7 +373,7 @@ public class SimFaction
 		SimHouseReputationData simHouseReputationData = SimHouseDataManager.Instance.HouseRep[Liege.UNIQUE_ID][house.UNIQUE_ID];
 		float rep = simHouseReputationData.Rep;
 		RealmSimVarData data = RealmSimManager.Instance.Variables.Data;
-		int num = 0;
+		int holdingsToTake = 0;
 		switch (plot.Category)
 		{
 		case SimPlotCategory.STEAL:
@@ -400,9 +400,9 @@ public class SimFaction
 			}
 			break;
 		case SimPlotCategory.KIDNAP:
-			// num is how many holdings are taken: none for theft, one for kidnapping, and 999 for
-			// murder, which in effect takes every holding.
-			num = 1;
+			// holdingsToTake is how many holdings are taken: none for theft, one for kidnapping,
+			// and 999 for murder, which in effect takes every holding.
+			holdingsToTake = 1;
 			Liege.Seat.Wealth.AddResource(data.FeeFromFailedPlotToKidnap);
 			if (rep >= (float)data.PlotToKidnapBanishmentOpinion)
 			{
@@ -421,7 +421,7 @@ public class SimFaction
 			}
 			break;
 		case SimPlotCategory.MURDER:
-			num = 999;
+			holdingsToTake = 999;
 			Liege.Seat.Wealth.AddResource(data.FeeFromFailedPlotToKidnap);
 			if (rep >= (float)data.PlotToMurderBanishmentOpinion)
 			{
@@ -440,10 +440,10 @@ public class SimFaction
 			}
 			break;
 		}
-		int num2 = 0;
+		int holdingsTaken = 0;
 		// Always takes index 0, because RemoveHolding(0) shifts the rest down; stops early once
 		// the house has no holdings left.
-		while (num-- > 0)
+		while (holdingsToTake-- > 0)
 		{
 			if (house.Holdings.Count == 0)
 			{
@@ -452,10 +452,10 @@ public class SimFaction
 			house.Holdings[0].Ruler = Liege;
 			Liege.AddHolding(house.Holdings[0]);
 			house.RemoveHolding(0);
-			num2++;
+			holdingsTaken++;
 		}
 		// Only one RevokedMyHolding modifier is added however many holdings were taken.
-		if (num2 > 0)
+		if (holdingsTaken > 0)
 		{
 			SimHouseDataManager.Instance.HouseRep[house.UNIQUE_ID][Liege.UNIQUE_ID].AddOpinionMod(OpinionModifierEnum.RevokedMyHolding);
 		}

@@ -40,16 +40,16 @@ public class SimPlot
         switch (type)
         {
             case SimPlotCategory.STEAL:
-                this.Instigator.DayNextPlotToStealAllowed = this.StartDay + (Data.PersonalYearCooldown * 120);
+                this.Instigator.DayNextPlotToStealAllowed = this.StartDay + (Data.PersonalYearCooldown * WorldInfo.DAYS_IN_YEAR);
                 break;
             case SimPlotCategory.KIDNAP:
-                this.Instigator.DayNextPlotToKidnapAllowed = this.StartDay + (Data.PersonalYearCooldown * 120);
+                this.Instigator.DayNextPlotToKidnapAllowed = this.StartDay + (Data.PersonalYearCooldown * WorldInfo.DAYS_IN_YEAR);
                 break;
             case SimPlotCategory.MURDER:
-                this.Instigator.DayNextPlotToMurderAllowed = this.StartDay + (Data.PersonalYearCooldown * 120);
+                this.Instigator.DayNextPlotToMurderAllowed = this.StartDay + (Data.PersonalYearCooldown * WorldInfo.DAYS_IN_YEAR);
                 break;
             case SimPlotCategory.REBELLION_TO_DEPOSE:
-                this.Instigator.DayNextPlotToRebel = this.StartDay + (Data.PersonalYearCooldown * 120);
+                this.Instigator.DayNextPlotToRebel = this.StartDay + (Data.PersonalYearCooldown * WorldInfo.DAYS_IN_YEAR);
                 break;
         }
     }

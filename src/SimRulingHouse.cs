@@ -1105,19 +1105,19 @@ public class SimRulingHouse
 
             // The cooldowns take 120 days as one year. A two-year cooldown therefore adds 240 days
             // to the current day.
-            NextDayAnyWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.PersonalWarCooldownInYears * 120);
+            NextDayAnyWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.PersonalWarCooldownInYears * WorldInfo.DAYS_IN_YEAR);
 
             if (war.TypeOfWar == WarType.KINGDOM_VS_KINGDOM)
             {
-                SimHouseDataManager.Instance.NextDayOfKingVsKingWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.KingVsKingWarCooldownInYears * 120);
+                SimHouseDataManager.Instance.NextDayOfKingVsKingWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.KingVsKingWarCooldownInYears * WorldInfo.DAYS_IN_YEAR);
             }
             else if (war.TypeOfWar == WarType.Economic)
             {
-                SimHouseDataManager.Instance.NextDayOfEconomicWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.EconomicWarCooldownInYears * 120);
+                SimHouseDataManager.Instance.NextDayOfEconomicWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.EconomicWarCooldownInYears * WorldInfo.DAYS_IN_YEAR);
             }
             else if (war.TypeOfWar == WarType.Religious)
             {
-                SimHouseDataManager.Instance.NextDayOfReligiousWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.ReligiousWarCooldownInYears * 120);
+                SimHouseDataManager.Instance.NextDayOfReligiousWarAllowed = WorldInfo.Instance.CurrentDaySinceStartOfTime + (RealmSimManager.Instance.Variables.Data.ReligiousWarCooldownInYears * WorldInfo.DAYS_IN_YEAR);
             }
 
             // Claims are consumed when the war starts, so they cannot start a second war.

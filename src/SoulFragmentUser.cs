@@ -20,9 +20,9 @@ public class SoulFragmentUser : BaseEnemy
 		{
 			CombatEngineTIO.Instance.GetPlayerStatsUI(this).RemoveBuffDebuff(soulFragment.BufforDebuffObj);
 		}
-		BuffSoulFragment percentOfLives = new BuffSoulFragment(this, null, 99999);
-		percentOfLives.Value = NumFragments;
-		soulFragment = CombatEngineTIO.Instance.GetPlayerStatsUI(this).AddBuff(percentOfLives);
+		BuffSoulFragment fragmentBuff = new BuffSoulFragment(this, null, 99999);
+		fragmentBuff.Value = NumFragments;
+		soulFragment = CombatEngineTIO.Instance.GetPlayerStatsUI(this).AddBuff(fragmentBuff);
 	}
 
 	/// <summary>

@@ -12,9 +12,9 @@ public class Spellsinger : BaseClass
 		mCoreStats[5].SetStartingValue(5); //LUK
 
 		// HP is derived from the core stats above, so this line must follow them.
-		mSubStats[0].SetStartingValue(CalculateBaseHp());
-		mSubStats[5].SetStartingValue (100); //Crit chance
-		mSubStats[3].SetStartingValue(5); //Evasion Chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
+		mSubStats[(int)CharacterEnums.CharacterSubStats.CRIT_CHANCE].SetStartingValue (100); //Crit chance
+		mSubStats[(int)CharacterEnums.CharacterSubStats.EVA].SetStartingValue(5); //Evasion Chance
 		WeaponAttack basicAttack = new WeaponAttack(this);
 		basicAttack.InitWeaponAttack (DamageType.LIGHTNING, CharacterEnums.CharacterStats.STR, "Attack", "Default Weapon Attack", WeaponDamageAmount.MID);
 		mSkills.Add(basicAttack);

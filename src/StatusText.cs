@@ -37,7 +37,7 @@ public class StatusText : MonoBehaviour
   {
     float x = 0.0f;
     Text component = this.transform.Find("Text").GetComponent<Text>();
-    if ((Object) component != (Object) null)
+    if (component != null)
       x = component.preferredWidth;
     else
       x = this.transform.Find("Text").GetComponent<TextMeshProUGUI>().preferredWidth;
@@ -47,7 +47,7 @@ public class StatusText : MonoBehaviour
   public void SetText(string s)
   {
     Text component = this.transform.Find("Text").GetComponent<Text>();
-    if ((Object) component != (Object) null)
+    if (component != null)
       component.text = s;
     else
       this.transform.Find("Text").GetComponent<TextMeshProUGUI>().SetText(s);
@@ -55,7 +55,7 @@ public class StatusText : MonoBehaviour
 
   public void Update()
   {
-    if (!((Object) this.mHealthbar != (Object) null))
+    if (!(this.mHealthbar != null))
       return;
     // Keeps the linked healthbar over the character's head every frame.
     this.mHealthbar.transform.position = Utility.GetScreenPositionFromWorldPosition(this.mHealthbar.GetCharacter().StageObject.GetHeadOfCharacterWorldPos());
@@ -69,24 +69,24 @@ public class StatusText : MonoBehaviour
       switch (this.mType)
       {
         case StatusEffectType.DMG_TXT:
-          GameObject gameObject1 = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset(StatusText.DAMAGE_SLASH_PREFAB), Vector3.zero, Quaternion.identity);
+          GameObject damageSlash = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset(StatusText.DAMAGE_SLASH_PREFAB), Vector3.zero, Quaternion.identity);
           // The "_noPause" suffix is added to every spawned effect name, keeping them apart from
           // pausable objects.
-          gameObject1.name = gameObject1.name + "_noPause";
-          gameObject1.transform.SetParent(this.transform.parent, false);
+          damageSlash.name = damageSlash.name + "_noPause";
+          damageSlash.transform.SetParent(this.transform.parent, false);
           // Effects are put first among siblings so they draw behind the text.
-          gameObject1.transform.SetAsFirstSibling();
-          gameObject1.transform.localPosition = gameObject1.transform.localPosition + new Vector3(0.0f, gameObject1.GetComponent<StatusText>().mStartYOffset, 0.0f);
+          damageSlash.transform.SetAsFirstSibling();
+          damageSlash.transform.localPosition = damageSlash.transform.localPosition + new Vector3(0.0f, damageSlash.GetComponent<StatusText>().mStartYOffset, 0.0f);
           // Damage text makes its smear rise while fading; crit text does not.
           this.mSmearFadeOutAndRise = true;
           this.SpawnSlashBG();
           break;
         case StatusEffectType.CRIT:
-          GameObject gameObject2 = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset(StatusText.CRIT_SLASH_PREFAB), Vector3.zero, Quaternion.identity);
-          gameObject2.name = gameObject2.name + "_noPause";
-          gameObject2.transform.SetParent(this.transform.parent, false);
-          gameObject2.transform.SetAsFirstSibling();
-          gameObject2.transform.localPosition = gameObject2.transform.localPosition + new Vector3(0.0f, gameObject2.GetComponent<StatusText>().mStartYOffset, 0.0f);
+          GameObject critSlash = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset(StatusText.CRIT_SLASH_PREFAB), Vector3.zero, Quaternion.identity);
+          critSlash.name = critSlash.name + "_noPause";
+          critSlash.transform.SetParent(this.transform.parent, false);
+          critSlash.transform.SetAsFirstSibling();
+          critSlash.transform.localPosition = critSlash.transform.localPosition + new Vector3(0.0f, critSlash.GetComponent<StatusText>().mStartYOffset, 0.0f);
           this.SpawnSlashBG();
           break;
       }
@@ -104,38 +104,37 @@ public class StatusText : MonoBehaviour
     this.mTimer += Time.deltaTime;
     if ((double) this.mTimer < (double) this.mLife)
       return;
-    Object.Destroy((Object) this.gameObject);
+    Object.Destroy(this.gameObject);
   }
 
   private void EndOfAnimCallbackDestroy()
   {
     // The smear is told to fade before the text is destroyed, since it lives on a separate object.
     this.PlaySlashBGFadeOut();
-    Object.Destroy((Object) this.gameObject);
+    Object.Destroy(this.gameObject);
   }
 
   private void EarlyTriggerNextStatusText() => this.mHealthbar.ForceAdvanceToNextStatusText();
 
   private void PlaySlashBGFadeOut()
   {
-    if (!((Object) this.mSmear != (Object) null))
+    if (!(this.mSmear != null))
       return;
     string trigger = this.mSmearFadeOutAndRise ? "fadeOutAndRise" : "fadeOut";
     this.mSmear.GetComponent<Animator>().SetTrigger(trigger);
-    this.mSmear = (GameObject) null;
+    this.mSmear = null;
   }
 
   public void SpawnSlashBG()
   {
     // At most one smear per text, and crit text never spawns one.
-    if (!((Object) this.mSmear == (Object) null) || this.mType == StatusEffectType.CRIT)
+    if (!(this.mSmear == null) || this.mType == StatusEffectType.CRIT)
       return;
-    float num = 0.0f;
     this.mSmear = Object.Instantiate<GameObject>(Loader.Instance.LoadAsset(StatusText.SMEAR_BG_PREFAB), Vector3.zero, Quaternion.identity);
     this.mSmear.name = this.mSmear.name + "_noPause";
     this.mSmear.transform.SetParent(this.transform.parent, false);
     this.mSmear.transform.SetAsFirstSibling();
-    this.mSmear.transform.localPosition = this.mSmear.transform.localPosition + new Vector3(0.0f, num + this.mSmear.transform.GetChild(0).GetComponent<StatusText>().mStartYOffset, 0.0f);
+    this.mSmear.transform.localPosition = this.mSmear.transform.localPosition + new Vector3(0.0f, this.mSmear.transform.GetChild(0).GetComponent<StatusText>().mStartYOffset, 0.0f);
     // The reference is switched to the first child, which carries the Animator that
     // PlaySlashBGFadeOut triggers.
     this.mSmear = this.mSmear.transform.GetChild(0).gameObject;

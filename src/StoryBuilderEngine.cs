@@ -234,7 +234,7 @@ public class StoryBuilderEngine
 
         // Age is 18 to 34 years of 120 days, jittered by up to ±120 days; for example a roll of 20
         // and +30 puts birth 2430 days before today.
-        person.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - (UnityEngine.Random.Range(18, 35) * 120 + UnityEngine.Random.Range(-120, 120));
+        person.DayBorn = WorldInfo.Instance.CurrentDaySinceStartOfTime - (UnityEngine.Random.Range(18, 35) * WorldInfo.DAYS_IN_YEAR + UnityEngine.Random.Range(-120, 120));
 
         List<BackstoryObject> characterBackstory = new List<BackstoryObject>();
         // Origin is picked first with an empty history, so origin elements can't rely on story
@@ -245,7 +245,7 @@ public class StoryBuilderEngine
         // understands.
         person.PlaceOfBirth = RealmSimManager.Instance.GetRandomOriginCity(characterBackstory[0].Id);
 
-        person.Sex = (SexEnum)(UnityEngine.Random.Range(0, 2) == 1 ? (int)SexEnum.Male : (int)SexEnum.Female);
+        person.Sex = UnityEngine.Random.Range(0, 2) == 1 ? SexEnum.Male : SexEnum.Female;
         if (person.Sex == SexEnum.Male)
         {
             person.FirstName = IronOathNameGenerator.Instance.GetHumanMaleFirstName();

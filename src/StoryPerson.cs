@@ -45,7 +45,7 @@ public class StoryPerson {
     /// <summary>
     /// Integer division happens before rounding, so the result is floored: day 359 gives year 2.
     /// </summary>
-    public int YearBorn { get { return Mathf.RoundToInt(DayBorn / 120); } }
+    public int YearBorn { get { return Mathf.RoundToInt(DayBorn / WorldInfo.DAYS_IN_YEAR); } }
 
     /// <summary>
     /// Religion is never saved, so a loaded person keeps the one rolled in the constructor.
@@ -103,7 +103,7 @@ public class StoryPerson {
 	/// Integer division floors it: day 1000 with birth day 100 gives 900 / 120 = 7.
 	/// </summary>
 	public int GetAge() {
-		return Mathf.RoundToInt((WorldInfo.Instance.CurrentDaySinceStartOfTime - DayBorn) / 120);
+		return Mathf.RoundToInt((WorldInfo.Instance.CurrentDaySinceStartOfTime - DayBorn) / WorldInfo.DAYS_IN_YEAR);
 	}
 
 	public virtual void AdvanceDay() {

@@ -75,17 +75,17 @@ public class Teleporter : MonoBehaviour
         BaseClass leader = PartyManager.Instance.GetLeader();
         if (leader != null)
         {
-            float num = Vector2.Distance((Vector2)leader.StageObject.GetStagePosition(), (Vector2)base.transform.position);
+            float distance = Vector2.Distance((Vector2)leader.StageObject.GetStagePosition(), (Vector2)base.transform.position);
             // Alpha is clamp((450 - distance) / 150, 0.25, 1). It is full at 300 or closer, 0.5 at
             // 375, and stays at 0.25 from 412.5 on.
-            float num2 = Mathf.Max(0.25f, Mathf.Min(1f, ((150f - (num - 300f)) / 150f)));
+            float alpha = Mathf.Max(0.25f, Mathf.Min(1f, ((150f - (distance - 300f)) / 150f)));
             if (this.Icon.gameObject.activeInHierarchy)
             {
-                this.Icon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, num2);
+                this.Icon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, alpha);
             }
             else if (this.LockIcon != null)
             {
-                this.LockIcon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, num2);
+                this.LockIcon.color = new Color(this.Icon.color.r, this.Icon.color.g, this.Icon.color.b, alpha);
             }
             if ((StateManager.Instance.CurrentGameState == EnumGameState.RUNNING) && this.TryingToOpenDoor)
             {

@@ -216,27 +216,27 @@ internal class TileEngineHelper
     /// </summary>
     public string GetTilePrefab(TileVisual visual, TileSetType type, string tileName)
     {
-        string str = string.Empty;
+        string folderName = string.Empty;
         switch (type)
         {
             case TileSetType.MONASTERY:
-                str = "Monastery";
+                folderName = "Monastery";
                 break;
 
             case TileSetType.CAVE:
-                str = "Cave";
+                folderName = "Cave";
                 break;
 
             case TileSetType.PLAINS:
-                str = "Plains";
+                folderName = "Plains";
                 break;
 
             default:
-                str = "Sewer";
+                folderName = "Sewer";
                 break;
         }
-        string str2 = string.Empty;
-        str2 = "Prefabs/Dungeons/" + str + "/_SCENES/Layouts/Basic/";
+        string prefabPath = string.Empty;
+        prefabPath = "Prefabs/Dungeons/" + folderName + "/_SCENES/Layouts/Basic/";
         // With no name given, layouts rotate and need a non-empty StagePrefabNames. Only Sewer,
         // Cave and Plains have one. The index moves before use, so Cave gives layout1, layout2,
         // layout0, layout1 and so on. A single-entry list always gives entry 0.
@@ -247,15 +247,15 @@ internal class TileEngineHelper
             {
                 this.mTileSets[type].Details.CurTileUsedIndex = 0;
             }
-            str2 = str2 + this.mTileSets[type].Details.StagePrefabNames[this.mTileSets[type].Details.CurTileUsedIndex];
+            prefabPath = prefabPath + this.mTileSets[type].Details.StagePrefabNames[this.mTileSets[type].Details.CurTileUsedIndex];
         }
         else
         {
             // An explicit name gets .prefab appended, so pass it without the extension.
-            str2 = str2 + tileName + ".prefab";
+            prefabPath = prefabPath + tileName + ".prefab";
         }
-        Debug.Log("Trying to load " + str2);
-        return str2;
+        Debug.Log("Trying to load " + prefabPath);
+        return prefabPath;
     }
 
     /// <summary>

@@ -32,48 +32,47 @@ public class TilesetDetails
     /// <summary>
     /// Maps a tileset name to its type, ignoring case. Unknown names give NONE.
     /// </summary>
-    public static TileSetType GetTilesetFromString(string var)
+    public static TileSetType GetTilesetFromString(string name)
     {
-        var = var.ToLowerInvariant();
-        string key = var;
-        if (key == null)
+        name = name.ToLowerInvariant();
+        if (name == null)
         {
             return TileSetType.NONE;
         }
-        if (key == "monastery")
+        if (name == "monastery")
         {
             return TileSetType.MONASTERY;
         }
-        if (key == "crypt")
+        if (name == "crypt")
         {
             return TileSetType.CRYPT;
         }
-        if (key == "plains")
+        if (name == "plains")
         {
             return TileSetType.PLAINS;
         }
-        if (key == "prison")
+        if (name == "prison")
         {
             return TileSetType.PRISON;
         }
-        if (key == "sewer")
+        if (name == "sewer")
         {
             return TileSetType.SEWER;
         }
         // The name is one word with no separator.
-        if (key == "snowmountain")
+        if (name == "snowmountain")
         {
             return TileSetType.SNOW_MOUNTAIN;
         }
-        if (key == "stone")
+        if (name == "stone")
         {
             return TileSetType.STONE;
         }
-        if (key == "none")
+        if (name == "none")
         {
             return TileSetType.NONE;
         }
-        if (key == "cave")
+        if (name == "cave")
         {
             return TileSetType.CAVE;
         }

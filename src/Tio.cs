@@ -164,14 +164,14 @@ public class ExpeditionSummary : InputHandlerBase
         string pass = "Success";
         string fail = "Failed";
 
-        foreach (QuestObjective one in Quest.Objectives)
+        foreach (QuestObjective objective in Quest.Objectives)
         {
             ObjectiveTextListItem obj =
                 GameObject.Instantiate(ObjectivePrefab, ObjectiveList.content.transform).GetComponent<ObjectiveTextListItem>();
 
             // Any status other than SUCCESS shows as failed, and the pass flag is always true, so
             // the success image shows either way.
-            obj.SetQuestObjective(one.ShortDescription, one.Status == QuestObjectiveStatus.SUCCESS ? pass : fail, true);
+            obj.SetQuestObjective(objective.ShortDescription, objective.Status == QuestObjectiveStatus.SUCCESS ? pass : fail, true);
         }
 
         foreach (Transform child in ItemsList.content.transform)
@@ -180,13 +180,13 @@ public class ExpeditionSummary : InputHandlerBase
         }
 
         int totalValidItems = 0;
-        foreach (Item one in PartyManager.Instance.InventoryItems)
+        foreach (Item item in PartyManager.Instance.InventoryItems)
         {
             InvItemGraphic obj =
                 GameObject.Instantiate(ListItemPrefab, ItemsList.content.transform).GetComponent<InvItemGraphic>();
 
             obj.SelectedCallback = new GridListItem.OnItemSelected(OnItemSelected);
-            obj.SetItem(one);
+            obj.SetItem(item);
             totalValidItems++;
         }
 

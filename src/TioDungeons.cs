@@ -126,7 +126,7 @@ public class TioDungeons : InputHandlerBase
         tempFloor.mTileGrid = new TileObject[MAPSIZEX, MAPSIZEY];
 
         CachedQuest quest = QuestEngine.Instance.CurrentlyActiveQuest;
-        TileSetType tileset = quest == null ? TileSetType.PLAINS : (TileSetType)(int)QuestEngine.Instance.CurrentlyActiveQuest.Quest.Tileset;
+        TileSetType tileset = quest == null ? TileSetType.PLAINS : QuestEngine.Instance.CurrentlyActiveQuest.Quest.Tileset;
 
         Debug.Log("Generating new floor - " + tileset.ToString());
 
@@ -786,7 +786,7 @@ public class TioDungeons : InputHandlerBase
 
     public void PlayWalkSound(BaseUnitStageObject unit)
     {
-        if(StateManager.Instance.CurrentGameState == GameState.Combat || (object)PartyManager.Instance.GetLeader() == (object)unit.CharacterClass)
+        if(StateManager.Instance.CurrentGameState == GameState.Combat || PartyManager.Instance.GetLeader() == unit.CharacterClass)
         {
             FModSounds.Instance.PlayOneShot(FModEvents.ConcreteFootsteps);
         }

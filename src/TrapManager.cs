@@ -127,50 +127,50 @@ public class TrapManager
     /// Maps difficulty to a required value: 3 gives 10, 10 gives 20, and values outside 0..10
     /// require 5. Also caches the stat and requirement for GetCanDodgeCurrentTrap.
     /// </summary>
-    public bool CheckForStatReq (BaseClass character, string stat, int difficulty, out int num, out string str)
+    public bool CheckForStatReq (BaseClass character, string stat, int difficulty, out int requiredValue, out string statShortName)
     {
         switch (difficulty) {
             
         case 0:
         default:
-            num = 5;
+            requiredValue = 5;
             break;
         case 1:
-            num = 7;
+            requiredValue = 7;
             break;
         case 2:
-            num = 9;
+            requiredValue = 9;
             break;
         case 3:
-            num = 10;
+            requiredValue = 10;
             break;
         case 4:
-            num = 12;
+            requiredValue = 12;
             break;
         case 5:
-            num = 13;
+            requiredValue = 13;
             break;
         case 6:
-            num = 15;
+            requiredValue = 15;
             break;
         case 7:
-            num = 17;
+            requiredValue = 17;
             break;
         case 8:
-            num = 18;
+            requiredValue = 18;
             break;
         case 9:
-            num = 19;
+            requiredValue = 19;
             break;
         case 10:
-            num = 20;
+            requiredValue = 20;
             break;
             
         }
-        this.CachedStatValueRequired = num;
+        this.CachedStatValueRequired = requiredValue;
         this.CachedDodgeStat = stat;
         CharacterStatObject statValue = GetStatValue (stat, character);
-        str = statValue.ShortName;
+        statShortName = statValue.ShortName;
         return statValue.CalculatedValue >= this.CachedStatValueRequired;
     }
 
@@ -187,12 +187,10 @@ public class TrapManager
     {
         try {
             CharacterEnums.CharacterStats stat = Utility.GetEnumFromString<CharacterEnums.CharacterStats> (statString.ToUpperInvariant ());
-            CharacterStatObject statValue = character.GetCoreStat (stat);
-            return statValue;
+            return character.GetCoreStat (stat);
         } catch {
             CharacterEnums.CharacterSubStats substat = Utility.GetEnumFromString<CharacterEnums.CharacterSubStats> (statString.ToUpperInvariant ());
-            CharacterStatObject statValue = character.GetSubStat (substat);
-            return statValue;       
+            return character.GetSubStat (substat);
         }       
     }
 

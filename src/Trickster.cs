@@ -21,9 +21,9 @@ public class Trickster : BaseClass {
         mSubStats[(int)CharacterEnums.CharacterSubStats.EVA].SetStartingValue(5);
         mSubStats[(int)CharacterEnums.CharacterSubStats.CRIT_CHANCE].SetStartingValue(100);
 
-        WeaponAttack bcn = new WeaponAttack(this); //LIGHTNING
-        bcn.InitWeaponAttack(DamageType.LIGHTNING, CharacterEnums.CharacterStats.STR, "Attack", "Default Weapon Attack", WeaponDamageAmount.MID);
-		mSkills.Add(bcn);
+        WeaponAttack basicAttack = new WeaponAttack(this); //LIGHTNING
+        basicAttack.InitWeaponAttack(DamageType.LIGHTNING, CharacterEnums.CharacterStats.STR, "Attack", "Default Weapon Attack", WeaponDamageAmount.MID);
+		mSkills.Add(basicAttack);
 
         ClassName = "Trickster";
     }

@@ -111,8 +111,7 @@ public abstract class Unit : TioStageObject
     private List<string> AbilityLocks = new List<string>();
     public bool GetDoesAbilityLockExist( string abilityName )
     {
-        bool lockExists = AbilityLocks.Contains( abilityName ) == true;
-        return lockExists;
+        return AbilityLocks.Contains( abilityName );
     }
 
     public void RemoveAbilityLock( string abilityName )

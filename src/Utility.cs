@@ -556,9 +556,9 @@ public static class Utility
     public static string GetDateString(int currentDaySinceStartOfTime)
     {
         // Month is every 30 days.
-        int monthIndex = (currentDaySinceStartOfTime / 30) % 4;
-        int dayIndex = (currentDaySinceStartOfTime % 30) + 1;
-        int year = currentDaySinceStartOfTime / 120;
+        int monthIndex = (currentDaySinceStartOfTime / WorldInfo.DAYS_IN_MONTH) % WorldInfo.MONTHS_IN_YEAR;
+        int dayIndex = (currentDaySinceStartOfTime % WorldInfo.DAYS_IN_MONTH) + 1;
+        int year = currentDaySinceStartOfTime / WorldInfo.DAYS_IN_YEAR;
 
         string monthName = WorldInfo.MONTH_NAMES[monthIndex];
         string dayName = dayIndex.ToString() + WorldInfo.DAY_ENDING[dayIndex - 1];
@@ -578,8 +578,8 @@ public static class Utility
 
         // dateDiff / 120 is already integer division. The year part is left out under one year:
         // 250 gives "2 years, 10 days", 45 gives "45 days", and 120 gives "1 year, 0 days".
-        int year = Mathf.FloorToInt(dateDiff / 120);
-        int numDays = dateDiff % 120;
+        int year = Mathf.FloorToInt(dateDiff / WorldInfo.DAYS_IN_YEAR);
+        int numDays = dateDiff % WorldInfo.DAYS_IN_YEAR;
         if (year > 1)
         {
             dateString = year + " years, ";

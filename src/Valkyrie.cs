@@ -58,6 +58,6 @@ public class Valkyrie : BaseClass
 	{
 		// HP is recomputed after base.Init, so it reflects the core stats from the config.
 		base.Init();
-		mSubStats[0].SetStartingValue(CalculateBaseHp());
+		mSubStats[(int)CharacterEnums.CharacterSubStats.HP].SetStartingValue(CalculateBaseHp());
 	}
 }

@@ -314,7 +314,7 @@ public class WorldInfo : MonoBehaviour
         else if(CurrentDaySinceStartOfTime >= mNextMinorWorldEventDay && mNextMinorWorldEventDay != -1)
         {
             SetNextMinorEventDay();
-            MinorWorldEventEnum worldEvent = (MinorWorldEventEnum)UnityEngine.Random.Range(0, 4);
+            MinorWorldEventEnum worldEvent = (MinorWorldEventEnum)UnityEngine.Random.Range(0, (int)MinorWorldEventEnum.Count);
             MinorWorldEvent eventObj = new MinorWorldEvent(worldEvent);
             ActiveMinorWorldEvents.Add(eventObj);
 

@@ -132,7 +132,6 @@ public class WorldMapCanvasUi : MonoBehaviour
 
     public void ShowTravelPop(string city, TravelDestinationObj destinationNode)
     {
-        string tempname = city;
         // Travel estimates use the path already on the player icon, so it must be computed before
         // this is called.
         List<Vector3> localpath = GameObject.FindGameObjectWithTag("PlayerMapIcon").GetComponent<AIPath2DWorldMapPlayer>().CurrentPath;
@@ -156,7 +155,7 @@ public class WorldMapCanvasUi : MonoBehaviour
         
         // The estimate is the distance divided by 80, truncated: a 250-unit path reads 3, and
         // anything under 80 reads 0.
-        string basetimestring = Loc.Instance.Translate("Pop.TravelTimeEstimate", ((int)(travelDist / 80f)).ToString(), tempname);
+        string basetimestring = Loc.Instance.Translate("Pop.TravelTimeEstimate", ((int)(travelDist / 80f)).ToString(), city);
         TravelConfirmPop tempconfirmpop = Instantiate(TravelConfirmPopPrefab, GameObject.Find("Canvas").transform).GetComponent<TravelConfirmPop>();
         tempconfirmpop.SetTravelDestination(basetimestring, destinationNode);
         tempconfirmpop.Show();

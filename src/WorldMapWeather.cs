@@ -53,9 +53,9 @@ public class WorldMapWeather : MonoBehaviour
 
  private void CreateBird(Vector3 dir, int type, Vector3 pos, Vector3 scale)
  {
-  // The upper bound of the int Range is exclusive, so a flock has 2 or 3 birds. c3 must stay
+  // The upper bound of the int Range is exclusive, so a flock has 2 or 3 birds. birdCount must stay
   // within Offsets.Length.
-  int c3 = UnityEngine.Random.Range(2, 4);
+  int birdCount = UnityEngine.Random.Range(2, 4);
   Vector3[] Offsets = new Vector3[]
   {
             new Vector3(-20,0,0),
@@ -63,7 +63,7 @@ public class WorldMapWeather : MonoBehaviour
             new Vector3(0,-10,0),
             new Vector3(30,-10,0)
   };
-  for (int i = 0; i < c3; i++)
+  for (int i = 0; i < birdCount; i++)
   {
    BirdController birdCon = new BirdController();
    birdCon.Bird = GameObject.Instantiate(BirdPrefabs[type]);
