@@ -119,6 +119,10 @@ public class CampingScreen : InputHandlerBase
 
 	public void OnShortBtnClicked()
 	{
+		if (!InSetupPhase)
+		{
+			return;
+		}
 		ShortLengthButton.GetComponent<Image>().enabled = true;
 		MediumLengthButton.GetComponent<Image>().enabled = false;
 		LongLengthButton.GetComponent<Image>().enabled = false;
@@ -128,6 +132,10 @@ public class CampingScreen : InputHandlerBase
 
 	public void OnMediumBtnClicked()
 	{
+		if (!InSetupPhase)
+		{
+			return;
+		}
 		ShortLengthButton.GetComponent<Image>().enabled = false;
 		MediumLengthButton.GetComponent<Image>().enabled = true;
 		LongLengthButton.GetComponent<Image>().enabled = false;
@@ -137,6 +145,10 @@ public class CampingScreen : InputHandlerBase
 
 	public void OnLongBtnClicked()
 	{
+		if (!InSetupPhase)
+		{
+			return;
+		}
 		ShortLengthButton.GetComponent<Image>().enabled = false;
 		MediumLengthButton.GetComponent<Image>().enabled = false;
 		LongLengthButton.GetComponent<Image>().enabled = true;
@@ -295,7 +307,7 @@ public class CampingScreen : InputHandlerBase
 			Lookout1 = character;
 		}
 
-		UpdateIncenseTimeText();
+		UpdateDetailsText();
 	}
 
 	public bool ChooseIncense(CampingIncense incense)
@@ -420,6 +432,10 @@ public class CampingScreen : InputHandlerBase
 
 	public void AddTime()
 	{
+		if (!InSetupPhase)
+		{
+			return;
+		}
 		// Upper bound is the number of pips in the bar, lower bound in RemoveTime is 2.
 		CurTimeLength = Mathf.Min(TimePips.Count, CurTimeLength + 1);
 		UpdateIncenseTimeText();
@@ -427,6 +443,10 @@ public class CampingScreen : InputHandlerBase
 
 	public void RemoveTime()
 	{
+		if (!InSetupPhase)
+		{
+			return;
+		}
 		CurTimeLength = Mathf.Max(2, CurTimeLength - 1);
 		UpdateIncenseTimeText();
 	}

@@ -383,6 +383,9 @@ public class DungeonJobTests
 		Assert.True(GameHost.Click("+"));
 		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("Unspent Time: 0"));
 		Assert.True(GameHost.Click(at + "BeginCampButton"));
+		// Once the rest has begun, a length button changes nothing and Begin stays off.
+		Assert.True(GameHost.Click(at + "MediumLengthButton"));
+		Assert.False(camp.BeginCampButton.interactable);
 		PlayerLoop.RunFrames(300);
 		// The quest's camping event stays until its Continue.
 		Assert.Contains(GameHost.ScreenTexts(), l => l.EndsWith("HeaderText: A Quiet Night"));
