@@ -55,10 +55,9 @@ public class ItemDataBaseListRuntime
         bandage.cost = 20;
         bandage.itemAttributes.Add(new ItemAttribute("UseBandage", 1));
         itemList.Add(bandage);
-        // Gold reuses the small health potion art and carries the same RestoreHP attribute; its
-        // stack limit of 99999999 still fits in an int.
+        // Gold reuses the small health potion art but has no effect when used; its stack limit of
+        // 99999999 still fits in an int.
         Item gold = new Item("Gold", "The currency used in Caleum.",  DynamicDataManager.Instance.ItemArt["smallHealth"].Art, 99999999, ItemType.Consumable, string.Empty, new List<ItemAttribute>(), "tioGold", RarityTier.Common);
-        gold.itemAttributes.Add(new ItemAttribute("RestoreHP", 150));
         itemList.Add(gold);
 
         // Set last, so a throw above leaves it false.

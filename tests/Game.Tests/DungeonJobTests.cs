@@ -173,6 +173,19 @@ public class DungeonJobTests
 		Assert.True(guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP) > hp);
 		Assert.DoesNotContain(PartyManager.Instance.InventoryItems, i => i.uniqueID == "tioHealthPotion");
 		Assert.False(list.gameObject.activeInHierarchy);
+
+		// Gold in the pack is no potion: used on the member, it heals nothing.
+		guardian.ModifyHP(-40, false);
+		hp = guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP);
+		PartyManager.Instance.AddItemToInventory(GuildManager.Instance.ItemDataBase.getItemByGUID("tioGold"));
+		Input.PressKey(KeyCode.I);
+		PlayerLoop.RunFrames(2);
+		slot = list.GetComponentsInChildren<EquipScreenItemGraphic>().First(g => g.gameObject.activeInHierarchy);
+		ExecuteEvents.Execute(slot.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		PlayerLoop.RunFrames(2);
+		Assert.True(GameHost.Click("Agele Seerside"));
+		PlayerLoop.RunFrames(5);
+		Assert.Equal(hp, guardian.GetCurrentSubStat(CharacterEnums.CharacterSubStats.HP));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
