@@ -353,14 +353,6 @@ public class GuildManager : MonoBehaviour
             note.Description = GuildName + " was founded and their journey began.";
             History = new List<GuildHistoryNote>();
             History.Add(note);
-                        History.Add(note);
-            History.Add(note);
-            History.Add(note);
-            History.Add(note);
-            History.Add(note);
-            History.Add(note);
-            History.Add(note);
-            History.Add(note);
         }
 
         StartCoroutine(DelayedSetup());
@@ -888,6 +880,10 @@ public class GuildManager : MonoBehaviour
         }
         ContractCompletedUI com = ((GameObject)Instantiate(Loader.Instance.LoadObjectAsset("Prefabs/UI/Dungeon/MissionComplete/MissionCompleteScreen.prefab", BundleEnum.Prefabs),GameObject.Find("Canvas").transform)).GetComponent<ContractCompletedUI>();
         com.SetQuest(quest);
+        if (func != null)
+        {
+            func();
+        }
     }
 
     public IList<CachedQuest> GetAllActiveQuests()

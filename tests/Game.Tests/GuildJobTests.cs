@@ -224,6 +224,7 @@ public class GuildJobTests
 		var history = Shown<GuildHistoryScreen>();
 		Assert.Equal(GuildManager.Instance.GuildName, Text(history, "GuildName"));
 		Assert.Equal(GuildManager.Instance.History.Count, history.GetComponentsInChildren<GuildHistoryListItem>().Length);
+		Assert.Single(GuildManager.Instance.History, n => n.Description == GuildManager.Instance.GuildName + " was founded and their journey began.");
 
 		history.OnRosterHistory();
 		PlayerLoop.RunFrame();
