@@ -3451,6 +3451,11 @@ public class BaseClass
     {
         mTraits.Remove(trait);
     }
+
+    public void RemoveTrait(CharacterTrait trait)
+    {
+        mTraits.RemoveAll(t => t.TraitEnum == trait);
+    }
     #endregion
 
     public void AddFatigue(int daysFatigue)

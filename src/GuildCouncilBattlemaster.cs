@@ -104,6 +104,14 @@ public class GuildCouncilBattlemaster : GuildCouncilMemberBase
 				CharactersLearningTraits.RemoveAt(num--);
 			}
 		}
+		for (int num = 0; num < CharactersRemovingTraits.Count; num++)
+		{
+			if (currentDaySinceStartOfTime >= CharactersRemovingTraits[num].LastDay)
+			{
+				CharactersRemovingTraits[num].Character.RemoveTrait(CharactersRemovingTraits[num].Trait);
+				CharactersRemovingTraits.RemoveAt(num--);
+			}
+		}
 	}
 
 	/// <summary>

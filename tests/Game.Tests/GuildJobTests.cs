@@ -293,7 +293,7 @@ public class GuildJobTests
 
 	// ---- G6 ----
 	[Fact]
-	public void G6_EmissarySentToACityFromTheCouncilTabReturnsOnItsDay()
+	public void G6_CouncilTasksEndOnTheirDaysTheEmissarysCityWorkAndTheBattlemastersDiscipline()
 	{
 		BootToWorldMap();
 		HireFirstCouncil();
@@ -315,6 +315,19 @@ public class GuildJobTests
 		while (WorldInfo.Instance.CurrentDaySinceStartOfTime < back) RealmSimManager.Instance.SimulateDay();
 		Assert.Null(emissary.CityWorkingWith);
 		Assert.Equal(-1, emissary.NextReputationDayCheck);
+
+		// The battlemaster's discipline: a member's personality trait picked in its popup is gone on the task's last day.
+		ClickLabel(council, "Discipline");
+		var pop = Shown<CharacterInfoPop>();
+		while (pop.SelectedCharacter.GetPersonalityTraits().Count == 0) Click(pop.transform.Find("NextCharacterButton"));
+		BaseClass member = pop.SelectedCharacter;
+		CharacterTrait trait = member.GetPersonalityTraits()[0];
+		ClickLabel(pop, "Confirm");
+		var battlemaster = GuildManager.Instance.GuildCouncil.Battlemaster;
+		int last = battlemaster.CharactersRemovingTraits.Single().LastDay;
+		while (WorldInfo.Instance.CurrentDaySinceStartOfTime < last) RealmSimManager.Instance.SimulateDay();
+		Assert.False(member.HasTrait(trait));
+		Assert.Empty(battlemaster.CharactersRemovingTraits);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
