@@ -99,7 +99,6 @@ public class ConversationManager : MonoBehaviour
     public void StartDynamicDialogue(DynamicDialogueObjectPrepared dialogue, BaseUnitStageObject bc)
     {
         characterTalking = bc;
-        DialogueActive = true;
         CurrentDialogueObject = dialogue;
         StartDialogueByID(dialogue.ID);
     }
@@ -173,6 +172,7 @@ public class ConversationManager : MonoBehaviour
             yield return null;
         }
 
+        DialogueActive = true;
         Init();
 
         GameObject obj = Instantiate(Loader.Instance.LoadAsset("Prefabs/UI/Dialogue/DynamicDialogue/DialogueUi.prefab"), Vector3.zero, Quaternion.identity);

@@ -484,6 +484,11 @@ The sewer narrows ahead.
 
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DynamicDialogueUiPanel>() != null, 600));
 		Assert.Contains(GameHost.ScreenTexts(), t => t.Contains("Smells like rats down here."));
+		// The bark is under way while it shows, and its end is told to the dialogue queue.
+		Assert.True(ConversationManager.Instance.DialogueActive);
+		Assert.True(DynamicDialogueManager.Instance.DialogueIsActive);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<DynamicDialogueUiPanel>() == null, 1200));
+		Assert.False(DynamicDialogueManager.Instance.DialogueIsActive);
 	}
 
 	[Fact]
