@@ -24,6 +24,9 @@ public class QuestCategoryDropDown : MonoBehaviour, IPointerClickHandler
     bool mExpanded;
     public bool IsExpanded { get { return mExpanded; } }
 
+    // The last sort asked for; rows are built on every expand, so it is applied to them again.
+    QuestSorting? mSorting;
+
     /// <summary>
     /// Counts spawned rows rather than quests, so it is zero while collapsed.
     /// QuestLogUi.RePositionQuests relies on this for its layout height.
@@ -47,6 +50,7 @@ public class QuestCategoryDropDown : MonoBehaviour, IPointerClickHandler
 
     public void SortBy(QuestSorting sortingMethod)
     {
+        mSorting = sortingMethod;
         switch (sortingMethod)
         {
             case QuestSorting.Newest:
@@ -141,7 +145,14 @@ public class QuestCategoryDropDown : MonoBehaviour, IPointerClickHandler
 
             // Layout is refreshed only after the rows exist, so the new row count is used. Passing
             // null clears any selected quest.
-            PositionQuests();
+            if (mSorting.HasValue)
+            {
+                SortBy(mSorting.Value);
+            }
+            else
+            {
+                PositionQuests();
+            }
             GameObject.FindGameObjectWithTag("QuestLogUi").GetComponent<QuestLogUi>().UpdateCurrentQuest(null);
             GameObject.FindGameObjectWithTag("QuestLogUi").GetComponent<QuestLogUi>().RePositionQuests();
         }

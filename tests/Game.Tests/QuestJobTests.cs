@@ -183,6 +183,8 @@ tags: Quest
 		Assert.Contains(GameHost.ScreenTexts(), t => t.EndsWith(": The Old Mill | Expiring in 3 days"));
 		// Sorting cycles the pending quests' order: the oldest first, then by proximity, by expiry, and the newest first.
 		System.Func<bool> millFirst = () => JournalTitle("Quest.QJMill").transform.localPosition.y > JournalTitle("Quest.QJWell").transform.localPosition.y;
+		// Opened, the journal lists the newest first.
+		Assert.True(millFirst());
 		foreach (string sort in new[] { "Oldest", "Proximity", "Expiring", "Newest" })
 		{
 			Assert.True(GameHost.Click("Canvas/QuestLog(Clone)/Sorting"));
