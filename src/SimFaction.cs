@@ -95,11 +95,10 @@ public class SimFaction
 			{
 				SimRulingHouse vassal = Vassals[i];
 				bool flag = vassal.PersonInCharge.Stats.Traits.ContainsKey(RulerTraitsEnum.Treacherous);
-				// This returns from the whole method, not just this vassal: one vassal at war, in
-				// a plot or frozen stops the rebellion check for every vassal this tick.
+				// A vassal at war, in a plot or frozen is skipped; the others are still checked.
 				if (vassal.AreWeInAWar() || vassal.AreWeInvolvedInPlot() || vassal.IsAnyAiLogicFrozen())
 				{
-					return;
+					continue;
 				}
 				if (vassal.CanWeGoToWarWithHouse(Liege, false))
 				{
@@ -536,15 +535,15 @@ public class SimFaction
 			return;
 		}
 		RealmSimManager.Instance.AddLogText(vassal.HouseName + " (and Holdings) have left the " + Liege.Seat.kingdom);
-		// When a vassal leaves within the liege's own kingdom, rulers there outside this faction
-		// who are at least FRIENDLY with it also go through OnVassalExit. This recursion has no
-		// depth limit.
+		// When a vassal leaves within the liege's own kingdom, the vassals there still in this
+		// faction who are at least FRIENDLY with it leave too. Each leaves the faction before its
+		// own friends are gathered, so the cascade ends.
 		if (vassal.Seat.kingdom == Liege.Seat.kingdom)
 		{
 			List<SimRulingHouse> list = new List<SimRulingHouse>();
 			for (int i = 0; i < vassal.Seat.kingdom.counties.Count; i++)
 			{
-				if (!list.Contains(vassal.Seat.kingdom.counties[i].Ruler) && !vassal.Faction.CheckForHouse(vassal.Seat.kingdom.counties[i].Ruler))
+				if (!list.Contains(vassal.Seat.kingdom.counties[i].Ruler) && Vassals.Contains(vassal.Seat.kingdom.counties[i].Ruler))
 				{
 					list.Add(vassal.Seat.kingdom.counties[i].Ruler);
 				}

@@ -83,7 +83,10 @@ public class RealmJobTests
 			&& f.Vassals.All(v => v.CheckIfPlotTypeAllowed(SimPlotCategory.REBELLION_TO_DEPOSE, false))
 			&& f.Vassals.Sum(v => v.GetMilitaryStrength(false)) >= 1.5f * f.Liege.GetMilitaryStrength(false));
 		SimRulingHouse liege = faction.Liege;
-		List<SimRulingHouse> vassals = faction.Vassals.ToList();
+		// Its weakest vassal's AI is frozen: that one stays out, and the others plot without it.
+		SimRulingHouse frozen = faction.Vassals.OrderBy(v => v.GetMilitaryStrength(false)).First();
+		frozen.AiLogicFrozen[AiLogicFrozenEnum.HouseCannotBecomeInvolvedInWar] = true;
+		List<SimRulingHouse> vassals = faction.Vassals.Where(v => v != frozen).ToList();
 		// The liege's law: high taxes on his vassals, which each of them resents in place of the old rate.
 		liege.SetVassalTaxes(SimSizeEnum.High);
 		Assert.Equal(SimSizeEnum.High, liege.Laws.VassalTaxes);
@@ -116,7 +119,7 @@ public class RealmJobTests
 		Assert.True(leader.IsFactionLeader);
 		Assert.NotSame(faction, leader.Faction);
 		Assert.All(vassals, v => Assert.Same(leader.Faction, v.Faction));
-		Assert.Empty(faction.Vassals);
+		Assert.Equal(new[] { frozen }, faction.Vassals);
 		Assert.Same(faction, liege.Faction);
 		Assert.All(vassals, v => Assert.True(SimHouseDataManager.Instance.GetReputationDataOfTwoHouses(liege, v).HasOpinion(OpinionModifierEnum.Traitor)));
 		Assert.Empty(faction.HousesPreparedToRebel);
