@@ -187,10 +187,12 @@ public class WorldInfo : MonoBehaviour
                                                                         HistoricalImportance importance)
     {
         List<HistoricalEvent> eventsWithinRange = new List<HistoricalEvent>();
-        // Only the importance filter is applied; the date arguments do not narrow the result.
+        int start = DaySinceStartOfTime(startDay, startMonth, startYear);
+        int end = DaySinceStartOfTime(endDay, endMonth, endYear);
         foreach(HistoricalEvent hEvent in mHistoryList)
         {
-            if(hEvent.Importance == importance)
+            int date = DaySinceStartOfTime(hEvent.Day, hEvent.Month, hEvent.Year);
+            if(hEvent.Importance == importance && date >= start && date <= end)
             {
                 eventsWithinRange.Add(hEvent);
             }            
@@ -204,14 +206,26 @@ public class WorldInfo : MonoBehaviour
                                                                         HistoricalImportance importance)
     {
         List<HistoricalEvent> eventsWithinRange = new List<HistoricalEvent>();
+        int start = DaySinceStartOfTime(startDay, startMonth, startYear);
+        int end = DaySinceStartOfTime(endDay, endMonth, endYear);
         foreach(HistoricalEvent hEvent in mHistoryList)
         {
-            if(hEvent.City == city && hEvent.Importance == importance)
+            int date = DaySinceStartOfTime(hEvent.Day, hEvent.Month, hEvent.Year);
+            if(hEvent.City == city && hEvent.Importance == importance && date >= start && date <= end)
             {
                 eventsWithinRange.Add(hEvent);
             }
         }
         return eventsWithinRange;
+    }
+
+    /// <summary>
+    /// A date as CurrentDaySinceStartOfTime counts it. An unknown month or day (-1) counts as the
+    /// first.
+    /// </summary>
+    private static int DaySinceStartOfTime(int day, int month, int year)
+    {
+        return year * DAYS_IN_YEAR + (Mathf.Max(1, month) - 1) * DAYS_IN_MONTH + (Mathf.Max(1, day) - 1);
     }
 
     /// <summary>
