@@ -49,7 +49,7 @@ public class CharacterUiDraggable : MonoBehaviour, IBeginDragHandler, IDragHandl
         {
             CurrentObjectBeingDragged = null;
             transform.position = mStartPosition;
-            transform.SetParent(mStartSlot, false);
+            transform.SetParent(mStartSlot, true);
         }
         EventManager.Instance.TriggerDragEndCharacterPortraitUi();
     }

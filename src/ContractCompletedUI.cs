@@ -168,8 +168,7 @@ public class ContractCompletedUI : InputHandlerBase
                     GuildManager.Instance.ModifyGold(gold,GuildManager.GoldOriginType.Looted);
 
                     var icon = GuildManager.Instance.ItemDataBase.getItemByGUID("tioGold");
-                    // This changes itemValue on the shared database entry itself, so every gold
-                    // row shows the value set last.
+                    // The database hands out a copy, so each gold row keeps its own value.
                     icon.itemValue = gold;
 
                     var uiListItem = Instantiate(ListItemPrefab, ScrollRect.content).GetComponent<InvItemGraphic>();

@@ -25,7 +25,10 @@ public class DebuffResist : DebuffBase
     }
 
     public void OnDamage(BaseClass target, BaseSkill skill, float amount) {
-        BaseClass.DmgMitigation += amount * 1.2f;
+        // The event fires for damage to any fighter, so only this debuff's owner is affected.
+        if (target == mCharacter) {
+            BaseClass.DmgMitigation += amount * 1.2f;
+        }
     }
 
     /// <summary>
