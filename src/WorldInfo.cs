@@ -74,7 +74,7 @@ public class WorldInfo : MonoBehaviour
         {
             // Month and day are 1-based, so 1/1 of year 1200 gives 1200 * 120 = 144000, and 3/5 of
             // that year gives 144000 + 60 + 4 = 144064.
-            return CurrentYear * DAYS_IN_YEAR + (CurrentMonth - 1) * DAYS_IN_MONTH + (CurrentDay - 1);
+            return DaySinceStartOfTime(CurrentDay, CurrentMonth, CurrentYear);
         }
     }
     public int GetCurrentAgeFromBirthday(int daysSinceStart)
@@ -220,8 +220,7 @@ public class WorldInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// A date as CurrentDaySinceStartOfTime counts it. An unknown month or day (-1) counts as the
-    /// first.
+    /// Days since the start of time for a date. An unknown month or day (-1) counts as the first.
     /// </summary>
     private static int DaySinceStartOfTime(int day, int month, int year)
     {
